@@ -1,0 +1,25 @@
+using UnityEngine;
+using Evdebex;
+using Marlboro.Message;
+
+public class ClanExhibitionMode : GameMode
+{
+	public ClanExhibitionMode() : base(GameType.ClanExhibitionMode)
+	{
+	}
+
+	public override bool isShowPlayer {
+		get { return false; }
+	}
+
+	/// <summary>
+	/// Skips base.OnEnterMode and only initializes.
+	/// </summary>
+	public override void OnEnterMode() {
+		Initialization ();
+	}
+
+	public override void OnLeaveMode() {
+		base.OnLeaveMode ();
+	}
+}

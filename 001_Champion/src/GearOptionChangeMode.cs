@@ -1,0 +1,9 @@
+using Evdebex;
+
+public class GearOptionChangeMode : GameMode
+{
+	/// <summary>
+	/// Uses only the default GameMode behaviour.
+	/// </summary>
+	public GearOptionChangeMode() : base(GameType.GearOptionChangeMode) { }
+}

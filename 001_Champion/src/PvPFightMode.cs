@@ -1,0 +1,9 @@
+/// <summary>
+/// Shared base for player-versus-player fight modes.
+/// </summary>
+public abstract class PvPFightMode : FightMode
+{
+	public PvPFightMode(GameType fightType) : base(fightType)
+	{
+	}
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+using JaltaVan;
+using Marlboro.HeroSelectRoom;
+using Evdebex.Skill;
+using Champion.HTTP;
+
+
+/// <summary>
+/// Skill tree mode.
+/// </summary>
+public class SkillTreeMode : GameMode
+{
+    /// <summary>
+    /// Adds nothing to GameMode apart from its type.
+    /// </summary>
+    public SkillTreeMode() : base(GameType.SkillTreeMode) { }
+}

@@ -1,0 +1,26 @@
+using UnityEngine;
+
+using TelteRex.Util;
+using TelteRex.Core;
+using TelteRex.LitJson;
+using TelteRex.Channel;
+using TelteRex.Retention;
+
+namespace TelteRex
+{
+	public class MaldivesChannelFactory
+	{
+		private MaldivesChannelFactory()
+		{
+		}
+
+		/// <summary>
+		/// Always returns a new MaldivesGlobal whatever isGuest is. Each call yields a separate
+		/// instance.
+		/// </summary>
+		public static MaldivesChannelComponent GetCurChannel(bool isGuest)
+		{
+			return new Channel.MaldivesGlobal();
+		}
+	}
+}

@@ -1,0 +1,28 @@
+using UnityEngine;
+
+using TelteRex;
+
+using TelteRex.Item;
+
+using Firebase.Analytics;
+
+using Evdebex.Xml;
+using Evdebex.StringTable;
+using Evdebex.GameItem;
+using Evdebex.Common;
+
+using ParadoxNotion;
+using Logger = TelteRex.Logger;
+
+using UniRx;
+
+/// <summary>
+/// Empty panel activity that only runs the base entry behaviour.
+/// </summary>
+public class UIGloveLookChangePanel : UIPanelActivity
+{
+	public override void OnEnter()
+	{
+		base.OnEnter();
+	}
+}

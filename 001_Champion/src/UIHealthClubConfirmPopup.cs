@@ -1,0 +1,61 @@
+using UnityEngine;
+
+using TelteRex.Table;
+
+using Evdebex;
+using TelteRex.UnitySystem;
+using TelteRex.LitJson;
+using Marlboro.Gym;
+using Marlboro.GameData;
+
+using Champion.UI.WebView;
+
+
+using I2.Loc;
+
+using TelteRex;
+using TelteRex.Utils;
+using Champion.Misc;
+using Champion.Instructors.Enums;
+using Evdebex.Xml;
+using Marlboro.User;
+
+using NGUI.Localization;
+using Evdebex.StringTable;
+
+/// <summary>
+/// Confirmation popup holding labels for the before and after values of experience and stats. The
+/// lifecycle overrides add no behaviour of their own.
+/// </summary>
+public class UIHealthClubConfirmPopup : UIPopupActivity
+{
+    [SerializeField]
+    private UILabel labelTitle;
+    /// <summary>
+    /// The before and after stat label arrays are read side by side, one entry per stat.
+    /// </summary>
+    [SerializeField]
+    private UILabelHelper[] labelStatTitle;
+    [SerializeField]
+    private UILabelHelper labelBeforeExp;
+    [SerializeField]
+    private UILabelHelper[] labelBeforeStatValue;
+    [SerializeField]
+    private UILabelHelper labelExp;
+    [SerializeField]
+    private UILabelHelper[] labelStatValue;
+
+
+    public override void OnCreate(Intent context)
+    {
+    }
+
+    public override void OnClose()
+    {
+    }
+
+    public override void OnCancel()
+    {
+        base.OnCancel();
+    }
+}

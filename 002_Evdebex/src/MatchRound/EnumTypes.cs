@@ -1,0 +1,145 @@
+using System.Xml.Serialization;
+
+namespace Evdebex.MatchRound
+{
+    /// <summary>
+    /// 액션 타입
+    /// </summary>
+    public enum ActionType
+    {
+		/// <summary>
+		/// The punch codes JAB 1, HOOK 2 and UPPERCUT 3 match TargetCategory.
+		/// </summary>
+		NONE = 0,	
+		JAB,		
+		HOOK,		
+		UPPERCUT,	
+		WEAVING,	
+		CLINCH,		
+		BLOCK,		
+		MEGAPUNCH,	
+    }
+
+	/// <summary>
+	/// 선공 획득 상황
+	/// </summary>
+	public enum GainInitiative
+	{
+		/// <summary>
+		/// Invalid is 0, so a default-initialised field reads as no initiative.
+		/// </summary>
+		Invalid = 0,
+		FirstAttackAttempt,		// 공격자 공격 시도
+		FirstAttackSuccess,		// 공격자 공격 성공
+		BothFail,				// 수비자, 공격자 모두 실패
+		BothSuccess,			// 수비자, 공격자 모두 성공
+	}
+
+	/// <summary>
+	/// 그로기 기록
+	/// </summary>
+	public enum GroggyScore
+	{
+		/// <summary>
+		/// Values run from 0 to 3.
+		/// </summary>
+		BothFail = 0,
+		DefenseGroggy = 1,
+		SuccessGroggy = 2,
+		BothSuccess = 3,
+	}
+
+    public enum MatchResultGrade
+    {
+        /// <summary>
+        /// Grades rise with value from D = 0 to S = 4, so they can be compared with numeric
+        /// operators.
+        /// </summary>
+        [XmlEnum]D = 0,
+        C,
+        B,
+        A,
+        S,
+    }
+
+    public enum MatchType
+    {
+        /// <summary>
+        /// Modes run 0 to 13 by position; ANY is set apart at 100 to act as a wildcard.
+        /// </summary>
+        ARCADE = 0,
+        CHALLENGER,
+        REVENGE,
+        RANKER,
+        SURVIVAL,
+        TUTORIAL,
+        REPLAY,
+        SOCIAL,
+        EVENT,
+        CLANWAR,
+        PROMOTER,
+        PHOTO,
+        GROUP,
+        TOURNAMENT,
+        ANY = 100,
+    }
+
+	public enum MegaPunchScore
+	{
+		/// <summary>
+		/// The values rise from hit to down to KO.
+		/// </summary>
+		Invalid = 0,
+		MegaPunchHit = 1,
+		MegaPunchDown = 2,
+		MegaPunchKo = 3
+	}
+
+    public enum BreakTimeSelection
+    {
+        /// <summary>
+        /// Stored codes 0 to 4.
+        /// </summary>
+        None = 0,
+        DownHealthRecovery = 1,     // 다운시 DP 회복
+        KoHealthRecovery = 2,       // KO 예고시 DP회복
+        RageGauseRise = 3,          // 랙시 게이지 UR상승
+        KoProphecy = 4,             // KO 예고(홈에서는 이 후 정보를 봄)
+    }
+
+    public enum eModeType
+    {
+        /// <summary>
+        /// This is a separate numbering from MatchType, so do not cast between the two.
+        /// </summary>
+        CHALLENGE_MODE = 0,
+        REVENGE_MODE = 1,
+        RANKER_MODE = 2,
+        SOCIAL_MODE = 3,
+        CLANWAR_MODE = 4,
+        GROUP_MODE = 5,
+    }
+
+    // 유저를 벤치마킹하여 상태를 표현할 타입
+    public enum eMatchType
+    {
+        /// <summary>
+        /// Stored as the explicit codes 0 and 1.
+        /// </summary>
+        ATTACK_MATCH = 0,   // 공격자로서 매치하여 결과를 전달해야 한다.
+        DEFEND_MATCH = 1,   // 방어자로서 매치하여 결과를 전달해야 한다.
+    }
+
+    /// <summary>
+    /// 승리 결과 유형
+    /// </summary>
+    public enum eWinnerType
+    {
+        /// <summary>
+        /// FORGIVE 2 marks a draw.
+        /// </summary>
+        PLAYER = 0,     // 플레이어 승리
+        ENEMY = 1,      // 상대 승리 (패패...)
+        FORGIVE = 2,    // 무승부
+    }
+}

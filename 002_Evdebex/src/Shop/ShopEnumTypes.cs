@@ -1,0 +1,86 @@
+using System.Xml.Serialization;
+
+namespace Evdebex.Shop
+{
+	public enum ShopCategory
+	{
+		/// <summary>
+		/// ROTATION is pinned to 0 and the others follow by position.
+		/// </summary>
+		[XmlEnum] ROTATION = 0,
+		CRM,
+		BOX,
+		OTHER,
+		GOLD,
+		CASH,
+		SUBSCRIPTION,
+		CRMEVENT,
+        COSTUMEBOX,
+        STAFF,
+        NONSHOP,
+	}
+
+	public enum StaffOptionType
+	{
+		/// <summary>
+		/// Explicit codes 0 to 6.
+		/// </summary>
+		IncreaseDefenceEvasion = 0,
+		LeagueSearchFree = 1,
+		EnergyBarFree = 2,
+		HyperBoostFree = 3,
+		SponsorActiveEasy = 4,
+		IncreaseTireEffect = 5,
+		IncreaseUpgradeEffect = 6,
+	}
+
+	public enum StaffPurchaseCategory
+	{
+		/// <summary>
+		/// Explicit codes 0 to 2.
+		/// </summary>
+		Hire = 0,
+		Unlock = 1,
+		BonusHire = 2,
+	}
+
+	/// <summary>
+	/// The price fields can be set as well as read.
+	/// </summary>
+	public interface IPurchasable
+	{
+		int productID { get; set; }
+		string priceType { get; set; }
+		int priceAmount { get; set; }
+	}
+
+	public enum CRMCategory
+	{
+		/// <summary>
+		/// Explicit codes 0 to 3.
+		/// </summary>
+		DefaultType = 0,
+		SelectType = 1,
+		EventType = 2,
+		NormalizationType = 3,
+	}
+
+	public enum CRMConditionCategory
+	{
+		/// <summary>
+		/// None sits in the middle at 5, so it is not the default value; 0 is Trophy.
+		/// </summary>
+		Trophy = 0,
+		Defeat,
+		GloveUpgrade,
+		ArmorUpgrade,
+		NotConnected,
+		None,
+		TutorialEnd,
+		AchievementComplete,
+		BuyProduct,
+		ResetTutorialEnd,
+		Division_MaxRairty,
+		ArcadeDefeat,
+	}
+}

@@ -1,0 +1,27 @@
+namespace Evdebex.StringTable
+{
+    using System;
+
+    /// <summary>
+    /// Each language is one bit, so a set of languages is a bitwise OR; All is the twelve defined
+    /// bits, 0xfff.
+    /// </summary>
+    [Flags]
+    public enum LangId : uint
+    {
+        None = 0,
+        en_US = 1,
+        ko_KR = 2,
+        ja_JP = 4,
+        zh_CN = 8,
+        zh_TW = 0x10,
+        th_TH = 0x20,
+        de_DE = 0x40,
+        fr_FR = 0x80,
+        it_IT = 0x100,
+        pt_PT = 0x200,
+        es_ES = 0x400,
+        ru_RU = 0x800,
+        All = 0xfff,
+    }
+}

@@ -1,0 +1,14 @@
+namespace Evdebex.StringTable
+{
+    public enum StringItemCategory
+    {
+        /// <summary>
+        /// Invalid is zero, so a default-initialised category reads as Invalid.
+        /// </summary>
+        Invalid,
+        System,
+        Common,
+        Audio,
+        GameItem
+    }
+}

@@ -1,0 +1,12 @@
+namespace Evdebex.UserData
+{
+    public interface IProfileSocial
+    {
+        /// <summary>
+        /// Social profile fields are text only.
+        /// </summary>
+        string IntroMessage { get; set; }
+
+        string ProfileImageUrl { get; set; }
+    }
+}
