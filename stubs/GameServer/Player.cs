@@ -1,0 +1,209 @@
+// Stand-in for the game server's player store: one player's state in a JSON data file, in the wire names the
+// client reads. "ACCOUNT" holds the login (member number, tokens, guest id), "GAME_DATA" the sections that
+// Game/requestGameData answers, "TAKEN_NAMES" the names other players hold, "NAME_WORDS" what recommended
+// nicknames are built from and "FACE_ID" the face chosen at character creation.
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+    public class Player
+    {
+        const int InvalidName = 15001, DuplicatedName = 15003;
+
+        // Sections that GameService.LoadGameData reads without a ContainsKey guard, with their empty value.
+        static readonly string[] RequiredLists = {
+            "PLAY_RECORD", "SKILL_DATA", "USER_INVENTORY", "GEAR_LIST", "PURCHASED_GEARS", "ARCADE_PROGRESS",
+            "EQUIPPED_COSTUMES", "EQUIPPED_GEAR_SLOT", "ACHIEVEMENTS", "REPEAT_ACHIEVEMENTS", "COACHES",
+            "DIVISION_RANKING", "MATCH_LOG", "SKILL_SLOTS", "PURCHASED_SKILLS", "LEVEL_TABLE", "TUTORIAL_LIST",
+            "INGAME_EVENT_LIST", "UNEXPECTEDPOPUP_DATA_LIST", "SHOW_UNEXPECTEDPOPUP_STATUS",
+            "USER_UNEXPECTEDPOPUP_STATUS", "GACHA_DISCOUNT_LIST", "PURCHASEINFO_LIST", "CLAN_LEVEL_TABLE",
+            "RESOURCE_LIST", "COSTUME_SET_LIST" };
+        static readonly string[] RequiredObjects = { "USER_DATA", "TRAINING_DATA", "CHARACTER_STAT", "EQUIPPED_GLOVE" };
+        static readonly string[] RequiredInts = { "SUBSCRIPTION_STATUS", "LOSING_STREAK", "LAST_LOGIN_DAY" };
+
+        public readonly string StatePath;
+        readonly JsonObject state;
+        readonly Random random = new Random();
+
+        /// <summary>Reads statePath when it exists, else the shipped seed file; changes are written to statePath.</summary>
+        public Player(string seedPath, string statePath)
+        {
+            StatePath = statePath;
+            state = (JsonObject)JsonNode.Parse(File.ReadAllText(File.Exists(statePath) ? statePath : seedPath));
+        }
+
+        JsonObject Section(JsonObject parent, string key)
+        {
+            var o = parent[key] as JsonObject;
+            if (o == null) parent[key] = o = new JsonObject();
+            return o;
+        }
+
+        JsonObject Account { get { return Section(state, "ACCOUNT"); } }
+        JsonObject Data { get { return Section(state, "GAME_DATA"); } }
+        JsonObject Profile { get { return Section(Data, "USER_DATA"); } }
+
+        void Save()
+        {
+            string tmp = StatePath + ".tmp";
+            File.WriteAllText(tmp, state.ToJsonString(new JsonSerializerOptions { WriteIndented = true }));
+            File.Move(tmp, StatePath, true);
+        }
+
+        /// <summary>GameAuth/Login: the stored GAME_TOKEN or guest id answers the same member, anything else a new one.</summary>
+        public void Login(JsonObject req, Reply reply)
+        {
+            JsonNode param = Find(req, "LOGIN_PARAM");
+            string token = Text(Find(param, "GameToken"));
+            string platformId = Text(Find(Find(param, "PlatformInfo"), "PlatformId"));
+            JsonObject acc = Account;
+            long member = Long(acc["MEMBER_IDX"]);
+            bool known = member != 0 && ((token != "" && token == Text(acc["GAME_TOKEN"]))
+                || (platformId != "" && platformId == Text(acc["PLATFORM_ID"])));
+            if (!known)
+            {
+                member = Math.Max(Long(acc["NEXT_MEMBER_IDX"]), member + 1);
+                acc["MEMBER_IDX"] = member;
+                acc["NEXT_MEMBER_IDX"] = member + 1;
+                acc["GAME_TOKEN"] = Guid.NewGuid().ToString("N");
+                acc["GUEST_TOKEN"] = Guid.NewGuid().ToString("N");
+                acc["PLATFORM_ID"] = platformId;
+                Save();
+            }
+            reply.Ack["SESSION_KEY"] = ((long)random.Next(1, int.MaxValue) << 16) + random.Next(0, 65536);
+            reply.Ack["MEMBER_IDX"] = member;
+            reply.Ack["GAME_TOKEN"] = Text(acc["GAME_TOKEN"]);
+            reply.Ack["GUEST_TOKEN"] = Text(acc["GUEST_TOKEN"]);
+            reply.Ack["IS_REVIEW_SERVER"] = false;
+            reply.Ack["USER_DATA"] = ProfileCopy();
+        }
+
+        JsonNode ProfileCopy()
+        {
+            JsonNode p = Profile.DeepClone();
+            p["MEMBER_IDX"] = Long(Account["MEMBER_IDX"]);
+            return p;
+        }
+
+        /// <summary>Game/requestGameData: every GAME_DATA section, plus empty values for the ones the client requires.</summary>
+        public void GameData(Reply reply)
+        {
+            var ack = (JsonObject)Data.DeepClone();
+            foreach (string k in RequiredLists) if (ack[k] == null) ack[k] = new JsonArray();
+            foreach (string k in RequiredObjects) if (ack[k] == null) ack[k] = new JsonObject();
+            foreach (string k in RequiredInts) if (ack[k] == null) ack[k] = 0;
+            if (ack["RANKING_REFRESH_TIME"] == null) ack["RANKING_REFRESH_TIME"] = DateTime.Today.AddDays(1).Ticks;
+            ack["USER_DATA"] = ProfileCopy();
+            reply.Ack = ack;
+        }
+
+        public void UserData(Reply reply)
+        {
+            reply.Ack["USER_DATA"] = ProfileCopy();
+        }
+
+        /// <summary>Character/RequestRecommendNickname: two words of NAME_WORDS that no one holds yet.</summary>
+        public void RecommendName(Reply reply)
+        {
+            JsonObject words = Section(state, "NAME_WORDS");
+            var first = (words["FIRST"] as JsonArray ?? new JsonArray()).Select(Text).ToArray();
+            var second = (words["SECOND"] as JsonArray ?? new JsonArray()).Select(Text).ToArray();
+            string name = "Boxer";
+            for (int i = 0; i < 50; i++)
+            {
+                name = (first.Length > 0 ? first[random.Next(first.Length)] : "Boxer")
+                    + (second.Length > 0 ? second[random.Next(second.Length)] : "")
+                    + (i < 20 ? "" : random.Next(10, 100).ToString());
+                if (NameError(name) == 0) break;
+            }
+            reply.Ack["USER_NAME"] = name;
+        }
+
+        int NameError(string name)
+        {
+            if (string.IsNullOrWhiteSpace(name) || name.Trim().Length > 16) return InvalidName;
+            var taken = state["TAKEN_NAMES"] as JsonArray ?? new JsonArray();
+            return taken.Any(n => string.Equals(Text(n), name.Trim(), StringComparison.OrdinalIgnoreCase)) ? DuplicatedName : 0;
+        }
+
+        bool CheckName(string name, Reply reply)
+        {
+            int code = NameError(name);
+            if (code == InvalidName) reply.Fail(code, "invalid character name");
+            else if (code == DuplicatedName) reply.Fail(code, "duplicated character name");
+            return code == 0;
+        }
+
+        /// <summary>Character/requestCheckValidateNickname: USER_NAME free or taken.</summary>
+        public void CheckName(JsonObject req, Reply reply)
+        {
+            string name = Text(Find(req, "USER_NAME"));
+            if (CheckName(name, reply)) reply.Ack["USER_NAME"] = name.Trim();
+        }
+
+        /// <summary>Character/RequestCreateCharacter: USER_NAME, COUNTRY, USER_INTRO_MSG and FACE_ID into the profile.</summary>
+        public void CreateCharacter(JsonObject req, Reply reply)
+        {
+            string name = Text(Find(req, "USER_NAME"));
+            if (!CheckName(name, reply)) return;
+            JsonObject p = Profile;
+            p["USER_NAME"] = name.Trim();
+            foreach (string key in new[] { "COUNTRY", "USER_INTRO_MSG" })
+                if (Find(req, key) != null) p[key] = Text(Find(req, key));
+            if (Find(req, "FACE_ID") != null) state["FACE_ID"] = Long(Find(req, "FACE_ID"));
+            Save();
+            reply.Ack["USER_DATA"] = ProfileCopy();
+            reply.Ack["FACE_ID"] = Long(state["FACE_ID"]);
+        }
+
+        /// <summary>UserData/ChangeUserName: same rules as creation.</summary>
+        public void ChangeName(JsonObject req, Reply reply)
+        {
+            string name = Text(Find(req, "USER_NAME"));
+            if (!CheckName(name, reply)) return;
+            Profile["USER_NAME"] = name.Trim();
+            Save();
+            reply.Ack["USER_DATA"] = ProfileCopy();
+        }
+
+        /// <summary>test/testChangeMoney: GOLD_DELTA and CASH_DELTA added to the profile's GOLD and CASH.</summary>
+        public void ChangeMoney(JsonObject req, Reply reply)
+        {
+            JsonObject p = Profile;
+            p["GOLD"] = Math.Max(0, Long(p["GOLD"]) + Long(Find(req, "GOLD_DELTA")));
+            p["CASH"] = Math.Max(0, Long(p["CASH"]) + Long(Find(req, "CASH_DELTA")));
+            Save();
+            reply.Ack["USER_DATA"] = ProfileCopy();
+        }
+
+        // The client's own classes choose the wire names of a few fields (PlatformInfo's), so lookups ignore case and '_'.
+        static JsonNode Find(JsonNode node, string key)
+        {
+            var o = node as JsonObject;
+            if (o == null) return null;
+            string want = key.Replace("_", "").ToLowerInvariant();
+            foreach (var kv in o)
+                if (kv.Key.Replace("_", "").ToLowerInvariant() == want) return kv.Value;
+            return null;
+        }
+
+        static string Text(JsonNode n)
+        {
+            var v = n as JsonValue;
+            if (v == null) return "";
+            string s;
+            return v.TryGetValue(out s) ? s : v.ToJsonString();
+        }
+
+        static long Long(JsonNode n)
+        {
+            long l;
+            var v = n as JsonValue;
+            return v != null && long.TryParse(Text(v), out l) ? l : 0;
+        }
+    }
+}
