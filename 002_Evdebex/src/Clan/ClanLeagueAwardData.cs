@@ -4,7 +4,6 @@ using TelteRex.LitJson;
 using Evdebex.LeagueAward;
 using Evdebex.Stat;
 using Evdebex.GameItem;
-using Evdebex.Equipment;
 using Evdebex.UserData;
 
 namespace Evdebex.Clan

@@ -468,7 +468,7 @@ namespace Evdebex.Common
                 foreach (var item in Enum.GetValues(typeof(GloveFixedOption)))
                 {
                     GloveFixedOption option = (GloveFixedOption)item;
-                    if (option != GloveFixedOption.NONE)
+                    if (option != GloveFixedOption.None)
                     {
                         if ((fixedOption & option) == option)
                         {
@@ -879,7 +879,7 @@ namespace Evdebex.Common
 
                 // Only stat-up options count. ParseParam runs first so that paramInt is filled
                 // before it is checked. Negative values are clamped to 0.
-                if (option != null && option.Type == GearOptionType.STAT_UP)
+                if (option != null && option.Type == GearOptionType.STAT)
                 {
                     option.ParseParam();
 
@@ -913,7 +913,7 @@ namespace Evdebex.Common
                 {
                     var option = glove.Options[i];
 
-                    if (option != null && option.Type == GearOptionType.STAT_UP)
+                    if (option != null && option.Type == GearOptionType.STAT)
                     {
                         option.ParseParam();
 

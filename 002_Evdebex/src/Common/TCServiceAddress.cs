@@ -1,6 +1,5 @@
 using System;
 using Evdebex.Common;
-using Marlboro.Entities;
 
 namespace Evdebex.Common
 {

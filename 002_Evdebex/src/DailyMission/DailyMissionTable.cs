@@ -4,7 +4,7 @@
 // 예를 들어 테이블에 없을 때 해당 미션 달성 정보가 들어오면 비정상으로 처리한다.
 // 테이블에서 요일별 미션 ID를 정의해준다.
 // ********************************************************************
-using Marlboro.Achievement;
+using Evdebex.Achievement;
 using Evdebex.Database;
 using Evdebex.Xml;
 using TelteRex.LitJson;

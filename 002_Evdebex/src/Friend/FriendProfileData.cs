@@ -1,7 +1,6 @@
 using TelteRex.LitJson;
 using Evdebex.Database;
 using Evdebex.GameItem;
-using Marlboro.Logger;
 using Evdebex.UserData;
 using System;
 

@@ -396,5 +396,6 @@ namespace Evdebex.GameItem
         LEAGUE_RECORD_RESET,        // 전적 초기화
         GLOVE_CHOICE,               // 보급추첨권
         CLAN_MONEY,                 // 클랜 머니
+        BILL,
     }
 }

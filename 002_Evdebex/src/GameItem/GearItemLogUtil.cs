@@ -1,5 +1,4 @@
 using Evdebex.GameItem;
-using Evdebex.GameDataTable;
 using Evdebex.Xml;
 
 

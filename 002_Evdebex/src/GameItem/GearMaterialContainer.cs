@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using Evdebex.Xml;
-using Evdebex.ClientService;
 
 namespace Evdebex.GameItem
 {

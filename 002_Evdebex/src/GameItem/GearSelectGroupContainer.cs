@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Xml;
 using System.Xml.Serialization;
 using Evdebex.Xml;
-using Evdebex.ClientService;
 
 namespace Evdebex.GameItem
 {

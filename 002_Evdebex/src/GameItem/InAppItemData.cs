@@ -3,7 +3,6 @@ using System.Xml;
 using System.Xml.Serialization;
 using Evdebex.Xml;
 using Evdebex.Database;
-using Evdebex.GameDataTable;
 using Evdebex.GameAuth;
 
 namespace Evdebex.GameItem

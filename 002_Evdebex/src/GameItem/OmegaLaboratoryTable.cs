@@ -144,7 +144,7 @@ namespace Evdebex.GameItem
                     continue;
                 }
                 var category = gear_set_info.GetTargetCategory(gear);
-                if (category == GearSet.TargetCategory.NONE)
+                if (category == GearSet.TargetCategory.Invalid)
                 {
                     continue;
                 }

@@ -21,7 +21,7 @@ namespace Evdebex.GearPreset
             foreach (GearsPresetData data in container.itemList)
             {
                 // Duplicate PresetIDs are rejected here instead of letting Dictionary.Add throw.
-                if (base.items.ContainsKey(data.PresetID))
+                if (items.ContainsKey(data.PresetID))
                 {
                     message = message + string.Format("Build Failed : {0} \n", base.XmlFileName);
                     message = message + string.Format("  [Cause : Duplicated Key : {0}]\n", data.PresetID);
@@ -67,15 +67,15 @@ namespace Evdebex.GearPreset
                 }
                 // Only added after every check passes, so items never holds a preset that failed
                 // validation.
-                base.items.Add(data.PresetID, data);
+                items.Add(data.PresetID, data);
             }
-            message = message + string.Format("Build Success : {0}, {1} items\n", base.XmlFileName, base.items.Count);
+            message = message + string.Format("Build Success : {0}, {1} items\n", base.XmlFileName, items.Count);
             return true;
         }
 
         public override void Release()
         {
-            base.items.Clear();
+            items.Clear();
         }
     }
 }

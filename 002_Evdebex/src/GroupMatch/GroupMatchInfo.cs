@@ -3,7 +3,6 @@ namespace Evdebex.GroupMatch
     using System;
     using TelteRex.LitJson;
     using Evdebex.Database;
-    using Evdebex.Network;
 
     /// <summary>
     /// Group match state per member. The DatabaseColumn numbers set the column order in the result

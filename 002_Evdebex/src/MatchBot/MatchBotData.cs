@@ -6,7 +6,6 @@ using Evdebex.CostumeSet;
 using Evdebex.DivisionLeague;
 using Evdebex.GameItem;
 using Evdebex.GearPreset;
-using Evdebex.Glove;
 using Evdebex.Security;
 using Evdebex.Skill;
 using Evdebex.Stat;

@@ -13,7 +13,6 @@ using Evdebex.SuperRich;
 using Evdebex.DivisionLeague;
 using Evdebex.Vip;
 using Evdebex.GearPreset;
-using Evdebex.GearEnhance;
 
 namespace Evdebex.MatchBot
 {

@@ -1,7 +1,6 @@
 using Evdebex.Common;
 using Evdebex.Database;
 using TelteRex.LitJson;
-using Marlboro.Excutable;
 using Evdebex.UserData;
 
 namespace Evdebex.MatchRound

@@ -118,6 +118,8 @@ namespace Evdebex.MatchRound
         SOCIAL_MODE = 3,
         CLANWAR_MODE = 4,
         GROUP_MODE = 5,
+        NORMAL_MODE = 6,
+        SUPER_MODE = 7,
     }
 
     // 유저를 벤치마킹하여 상태를 표현할 타입

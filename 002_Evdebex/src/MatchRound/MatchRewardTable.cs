@@ -4,7 +4,6 @@ using Evdebex.Xml;
 using Evdebex.GameItem;
 using System.Xml.Serialization;
 using Evdebex.Rewards;
-using Evdebex.GameItem.Currency;
 
 namespace Evdebex.MatchRound
 {

@@ -1,4 +1,3 @@
-using Marlboro.Attribute;
 using System.Collections.Generic;
 using Evdebex.Xml;
 

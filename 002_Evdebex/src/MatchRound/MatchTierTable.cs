@@ -1,4 +1,3 @@
-using Marlboro.Attribute;
 using Evdebex.GameItem;
 using System.Collections.Generic;
 using Evdebex.Xml;

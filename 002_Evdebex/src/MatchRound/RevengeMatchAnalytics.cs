@@ -2,7 +2,6 @@ using System;
 using System.Xml.Serialization;
 using TelteRex.LitJson;
 using Evdebex.Stat;
-using Evdebex.GameItem.Currency;
 using Evdebex.GameItem;
 using Evdebex.Replay;
 using Evdebex.Npc;

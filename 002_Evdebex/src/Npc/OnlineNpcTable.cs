@@ -145,7 +145,7 @@ namespace Evdebex.Npc
         {
             foreach (OnlineNpcData source in container.OnlineList)
             {
-                if (!Evdebex.Xml.XmlUtil.IsValidString(source.Values))
+                if (!XmlUtil.IsValidString(source.Values))
                     continue;
 
                 OnlineNpcGroup group = null;

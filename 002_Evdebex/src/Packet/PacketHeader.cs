@@ -1,4 +1,3 @@
-using MaldiveCryptography;
 using System;
 using System.IO;
 using System.Text;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using Evdebex.Game;
 using Evdebex.Xml;
 using Evdebex.Database;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using TelteRex.LitJson;
-using Marlboro.Attribute;
 using Evdebex.Database;
 using Evdebex.Xml;
 

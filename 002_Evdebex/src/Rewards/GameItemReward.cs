@@ -3,7 +3,6 @@ namespace Evdebex.Rewards
     using System;
     using TelteRex.LitJson;
     using Evdebex.Database;
-    using Evdebex.Game;
     using Evdebex.Xml;
 
     /// <summary>

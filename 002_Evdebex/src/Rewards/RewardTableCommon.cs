@@ -52,12 +52,12 @@ namespace Evdebex.Rewards
             {
                 // Only icons with a valid name are used for icon lookups and sort numbers. For the
                 // same type, a later row overwrites the sort number.
-                if (Evdebex.Xml.XmlUtil.IsValidString(iconData.iconName))
+                if (XmlUtil.IsValidString(iconData.iconName))
                 {
                     iconDatas.Add(iconData);
                     sortNum[iconData.rewardType] = iconData.DrectionSort;
                 }
-                if (Evdebex.Xml.XmlUtil.IsValidString(iconData.descId))
+                if (XmlUtil.IsValidString(iconData.descId))
                 {
                     descIds[iconData.rewardType] = iconData.descId;
                 }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using Evdebex.Network;
 using Evdebex.Xml;
 
 namespace Evdebex.Shop

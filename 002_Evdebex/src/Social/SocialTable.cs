@@ -200,7 +200,7 @@ namespace Evdebex.Social
                 {
                     // The same LeaderBoardID used on two platforms throws here, so IDs must be
                     // unique across OS values.
-                    base.items.Add(data.LeaderBoardID, data);
+                    items.Add(data.LeaderBoardID, data);
                 }
                 // Add throws if these keys already exist. A second Build without Release in
                 // between would therefore always fail.
@@ -218,7 +218,7 @@ namespace Evdebex.Social
                 message = message + string.Format("Build Fail : {0}\n", base.XmlFileName);
                 return false;
             }
-            message = message + string.Format("Build Success : {0}, {1} items\n", base.XmlFileName, base.items.Count);
+            message = message + string.Format("Build Success : {0}, {1} items\n", base.XmlFileName, items.Count);
             return true;
         }
 
@@ -238,13 +238,13 @@ namespace Evdebex.Social
         public List<LeaderboardData> GetLeaderBoardList(OSType os)
         {
             List<LeaderboardData> source = null;
-            if (base.items == null)
+            if (items == null)
             {
                 return null;
             }
             // Builds a fresh list on every call, which makes this linear in the number of
             // leaderboards. The result is empty when no entry matches.
-            source = new List<LeaderboardData>(base.items.Values);
+            source = new List<LeaderboardData>(items.Values);
             return source.FindAll(o => o.OS == os);
         }
 
@@ -254,7 +254,7 @@ namespace Evdebex.Social
         /// </summary>
         public List<LeaderboardData> GetLeaderBoardList(AchievementType type, OSType os)
         {
-            if (base.items == null)
+            if (items == null)
             {
                 return null;
             }
@@ -276,7 +276,7 @@ namespace Evdebex.Social
 
         public override void Release()
         {
-            base.items.Clear();
+            items.Clear();
             if (SocialAchievements != null)
             {
                 SocialAchievements.Clear();

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using TelteRex.LitJson;
 using Evdebex.Database;
-using Marlboro.Resources;
 using Evdebex.Rewards;
 using Evdebex.GameAuth;
 

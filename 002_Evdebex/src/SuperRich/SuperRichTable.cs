@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using Evdebex.Xml;
-using Evdebex.BonusGame;
 
 namespace Evdebex.SuperRich
 {

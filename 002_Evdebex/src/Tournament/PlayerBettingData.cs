@@ -44,6 +44,6 @@ namespace Evdebex.Tournament
         /// <summary>
         /// Any flag other than NONE means the player has already placed a bet.
         /// </summary>
-        public bool IsBetted { get { return bettingDone != BettingFlag.NONE; } }
+        public bool IsBetted { get { return bettingDone != BettingFlag.None; } }
     }
 }

@@ -38,7 +38,7 @@ namespace Evdebex.Tournament
         /// <summary>
         /// Any result other than NONE means the match is settled.
         /// </summary>
-        public bool IsFinished { get { return MatchResult != BettingFlag.NONE; } }
+        public bool IsFinished { get { return MatchResult != BettingFlag.None; } }
 
         /// <summary>
         /// Columns 10 to 15 belong to Player1; reading them creates the profile on first use.

@@ -2,7 +2,6 @@ namespace Evdebex.Tutorial
 {
 	using Evdebex;
 	using Evdebex.Database;
-	using Marlboro.Networks;
 	using Evdebex.Xml;
 	using System;
 	using System.Collections.Generic;

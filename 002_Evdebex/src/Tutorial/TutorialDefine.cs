@@ -98,7 +98,8 @@ namespace Evdebex.Tutorial
     {
         NONE,
         PLAYING,
-        CLEAR
+        CLEAR,
+        WAIT
     }
 
     public enum eiNDICATORState

@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using System.Xml.Serialization;
+using Evdebex.Xml;
+
+namespace Evdebex.Achievement
+{
+	[XmlRoot("AchievementTable")]
+	[XmlOption(UsingFlags.Client | UsingFlags.Server)]
+	public class AchievementContainer
+	{
+		[XmlArray("AchievementData"), XmlArrayItem("Data", typeof(AchievementData))]
+		public List<AchievementData> items { get; set; }
+	}
+}
