@@ -1,0 +1,136 @@
+using System;
+using System.IO;
+using Evdebex.Common;
+using Evdebex.Constants;
+using Evdebex.Skill;
+using Evdebex.Steal;
+using Evdebex.Xml;
+using Xunit;
+
+namespace Champion.Tests
+{
+    /// <summary>
+    /// 002's tables built from small XML files in their containers' schema, read by XmlUtil and
+    /// built by the table's own Build, then the shared rules on that data. The tables are static,
+    /// so these cases share one class and run one after another.
+    /// </summary>
+    public class EvdebexTableTests
+    {
+        static string WriteXml(string name, string xml)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "evdebex-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string path = Path.Combine(dir, name);
+            File.WriteAllText(path, xml);
+            return path;
+        }
+
+        static bool Build<TContainer>(IDataTable table, string xml, ref string message)
+        {
+            object container = XmlUtil.Deserialize(typeof(TContainer), WriteXml(table.XmlFileName, xml));
+            Assert.NotNull(container);
+            return table.Build(ref message, container, true);
+        }
+
+        static void BuildConstants(params string[] typeValuePairs)
+        {
+            string rows = "";
+            for (int i = 0; i < typeValuePairs.Length; i += 2)
+                rows += string.Format("<Constant Type=\"{0}\" Value=\"{1}\" />", typeValuePairs[i], typeValuePairs[i + 1]);
+            ConstantTable.Instance.Release();
+            string message = "";
+            Assert.True(Build<ConstantContainer>(ConstantTable.Instance, "<ConstantTable><Constants>" + rows + "</Constants></ConstantTable>", ref message), message);
+        }
+
+        [Fact]
+        public void ConstantTableBuildsFromXmlAndDrivesThePriceRules()
+        {
+            ConstantTable.Instance.Release();
+            string path = WriteXml("ConstantTable.xml", "<ConstantTable><Constants>"
+                + "<Constant Type=\"CurrencyExchangeDiaHandler\" Value=\"0.015\" />"
+                + "<Constant Type=\"NoSuchConstant\" Value=\"9\" />"
+                + "</Constants></ConstantTable>");
+            XmlUtil.Deserialize(typeof(ConstantContainer), path);
+            string message = "";
+            // The loaded container is found through XmlUtil, as the game's loader does.
+            Assert.True(ConstantTable.Instance.Build(ref message, UsingFlags.Client, true), message);
+            Assert.Contains("NoSuchConstant", message);
+            Assert.Equal(0.015, ConstantTable.Instance[ConstantsType.CurrencyExchangeDiaHandler]);
+            Assert.Equal(80.0, ConstantTable.Instance[ConstantsType.MaxLostGoldRate]);
+
+            // Dia cost = price * handler, rounded up.
+            Assert.Equal(15, CommonLogicFunc.GetCurrencyExchangeDiaCost(1000));
+            Assert.Equal(16, CommonLogicFunc.GetCurrencyExchangeDiaCost(1001));
+            // One unit per started 600 s, plus the gold part rounded up (5000 gold adds 3).
+            Assert.Equal(3, CommonLogicFunc.GetImmediatlyPrice(1500));
+            Assert.Equal(6L, CommonLogicFunc.GetImmediatlyPriceWithGoldPrice(5000, 1500));
+
+            ConstantTable.Instance.Release();
+            message = "";
+            Assert.False(Build<ConstantContainer>(ConstantTable.Instance, "<ConstantTable><Constants>"
+                + "<Constant Type=\"StealRateHandler\" Value=\"1\" /><Constant Type=\"StealRateHandler\" Value=\"2\" />"
+                + "</Constants></ConstantTable>", ref message));
+            Assert.Contains("Duplicate", message);
+        }
+
+        [Fact]
+        public void StealTableLimitsTheStolenGold()
+        {
+            BuildConstants("StealRate_MinReviseValue", "5", "StealRateHandler", "10000", "StealRate_MaxValue", "10");
+            StealTable.Instance.Release();
+            string message = "";
+            Assert.True(Build<StealContainer>(StealTable.Instance, "<StealTable><StealData>"
+                + "<Data Level=\"10\" StealableGoldPC=\"5000\" StealableGoldNPC=\"3000\" StealableGoldMIN=\"100\" />"
+                + "<Data Level=\"20\" StealableGoldPC=\"8000\" StealableGoldNPC=\"6000\" StealableGoldMIN=\"200\" />"
+                + "</StealData></StealTable>", ref message), message);
+            Assert.Equal(6000, StealTable.Instance.GetStealableGoldNPC(20));
+            Assert.Equal(0, StealTable.Instance.GetStealableGoldPC(99));
+
+            // 35000 gold: rate 5 + floor(3.5) = 8%, 2800, plus the level-20 minimum 200.
+            Assert.Equal(3000L, CommonLogicFunc.CalcPcStealableGold(10, 35000, 20));
+            Assert.Equal(2800L, CommonLogicFunc.CalcNpcStealableGold(10, 35000, 20));
+            // A rich target hits the extra-rate cap and then the player's level-10 cap of 5000.
+            Assert.Equal(5000L, CommonLogicFunc.CalcPcStealableGold(10, 1000000, 20));
+
+            message = "";
+            Assert.False(Build<StealContainer>(StealTable.Instance, "<StealTable><StealData>"
+                + "<Data Level=\"10\" StealableGoldPC=\"1\" StealableGoldNPC=\"1\" StealableGoldMIN=\"1\" />"
+                + "</StealData></StealTable>", ref message));
+            Assert.Contains("Duplicate", message);
+        }
+
+        const string SkillXmlHead = "<SkillTable><SkillData>";
+        const string SkillXmlTail = "</SkillData><AbilityData>"
+            + "<Data AbilityID=\"11\" Level=\"2\" AbilityValue=\"7.5\" />"
+            + "<Data AbilityID=\"11\" Level=\"1\" AbilityValue=\"5\" />"
+            + "<Data AbilityID=\"12\" Level=\"1\" AbilityValue=\"1\" />"
+            + "</AbilityData><BuffData /><SkillPresetData><Data PresetIdx=\"0\" Type=\"ABSENCE\" /></SkillPresetData>"
+            + "<SlotData /><IdleAnimation /><EffectData /><SkillSpecialData /><ClanSkillUnlock /></SkillTable>";
+
+        [Fact]
+        public void SkillTableJoinsSkillsToTheirAbilities()
+        {
+            SkillTable.Instance.Release();
+            string message = "";
+            Assert.True(Build<SkillContainer>(SkillTable.Instance, SkillXmlHead
+                + "<Data Skill_ID=\"101\" Ability_01=\"11,12\" Ability_02=\"-1\" Ability_03=\"-1\" />"
+                + SkillXmlTail, ref message), message);
+
+            SkillItemData skill = SkillTable.Instance.GetSkillItemData(101);
+            Assert.Equal(new[] { 11, 12 }, skill.listAbilityId_1.ConvertAll(id => (int)id).ToArray());
+            Assert.Equal(2, SkillTable.Instance.GetAbilityMaxLevel(11));
+            Assert.Equal(new[] { 1, 2 }, SkillTable.Instance.GetAbilityList(11).ConvertAll(a => a.Level).ToArray());
+            Assert.Equal(7.5f, SkillTable.Instance.GetSkillAbilityItemData(11, 2).AbilityValue);
+            Assert.Null(SkillTable.Instance.GetSkillItemData(999));
+
+            // A skill naming an ability that the table lacks fails the build.
+            SkillTable.Instance.Release();
+            message = "";
+            Assert.False(Build<SkillContainer>(SkillTable.Instance, SkillXmlHead
+                + "<Data Skill_ID=\"102\" Ability_01=\"13\" Ability_02=\"-1\" Ability_03=\"-1\" />"
+                + SkillXmlTail, ref message));
+            Assert.Contains("Not Found Ability01(13)", message);
+            SkillTable.Instance.Release();
+        }
+    }
+}
