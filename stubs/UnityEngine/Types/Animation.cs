@@ -20,6 +20,7 @@ namespace UnityEngine
         public bool legacy { get; set; } = true;
     }
 
+    [Serializable]
     public sealed class AnimationState
     {
         internal AnimationState(AnimationClip clip, string name) { this.clip = clip; this.name = name; }
@@ -42,7 +43,8 @@ namespace UnityEngine
 
     public sealed class Animation : Behaviour, IEnumerable
     {
-        private readonly List<AnimationState> states = new List<AnimationState>();
+        // not readonly: Instantiate copies the clip list to the new object
+        private List<AnimationState> states = new List<AnimationState>();
 
         public AnimationClip clip { get; set; }
         public bool playAutomatically { get; set; } = true;
