@@ -50,6 +50,61 @@ public class XmlUtil {
         return pathname.Contains(resourcePath);
     }
 
+    //已加载的容器，按类型保存，供表格取用.
+    private static readonly Dictionary<Type, object> containers = new Dictionary<Type, object>();
+
+    public static bool IsValidString(string value) {
+        return !string.IsNullOrEmpty(value) && value.Trim().Length > 0;
+    }
+
+    /// <summary>
+    /// 最近一次加载的该类型容器，未加载时为 null.
+    /// </summary>
+    public static object GetContainer(Type type) {
+        lock (containers) {
+            object container;
+            containers.TryGetValue(type, out container);
+            return container;
+        }
+    }
+
+    public static object Deserialize(Type type, string filename) {
+        return DecryptDeserialize(type, filename, null);
+    }
+
+    /// <summary>
+    /// 反序列化并保存容器；key 为空时按明文读取. 文件不存在时返回 null.
+    /// </summary>
+    public static object DecryptDeserialize(Type type, string filename, string encryptionKey) {
+        Stream stream = null;
+        if (IsResourceFile(filename)) {
+            TextAsset textAsset = Resources.Load(GetResourceFileName(filename), typeof(TextAsset)) as TextAsset;
+            if (textAsset != null) {
+                stream = new MemoryStream(textAsset.bytes);
+            }
+        }
+        else if (File.Exists(filename)) {
+            stream = File.OpenRead(filename);
+        }
+        if (stream == null) {
+            return null;
+        }
+
+        using (stream) {
+            Stream source = stream;
+            if (!string.IsNullOrEmpty(encryptionKey)) {
+                DESCryptoServiceProvider des = new DESCryptoServiceProvider();
+                ICryptoTransform ct = des.CreateDecryptor(ASCIIEncoding.ASCII.GetBytes(encryptionKey), ASCIIEncoding.ASCII.GetBytes(encryptionKey));
+                source = new CryptoStream(stream, ct, CryptoStreamMode.Read);
+            }
+            object container = new XmlSerializer(type).Deserialize(source);
+            lock (containers) {
+                containers[type] = container;
+            }
+            return container;
+        }
+    }
+
     public static bool IsValidValue(string value) {
         return !string.IsNullOrEmpty(value) && !value.Equals(InvalidValueString);
     }
@@ -142,7 +197,7 @@ public class XmlUtil {
 
         using (FileStream stream = new FileStream(filename, FileMode.Open)) {
             XmlSerializer xmlSerializer = new XmlSerializer(typeof(T));
-            Object obj = xmlSerializer.Deserialize(stream);
+            object obj = xmlSerializer.Deserialize(stream);
             return (T)obj;
         }
     }
