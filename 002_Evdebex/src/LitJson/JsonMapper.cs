@@ -12,10 +12,13 @@ namespace TelteRex.LitJson
     public delegate void ExporterFunc<T>(T obj, JsonWriter writer);
 
     /// <summary>
-    /// Maps JSON text to objects and back. Public fields and properties are mapped under their
-    /// JsonAttrib name (or their own name); on reading, missing keys leave the member as it is and
-    /// unknown keys are skipped. Registered importers convert a JSON value (string, int, long, double
-    /// or bool) to a member type; registered exporters write a type their own way.
+    /// Maps JSON text to objects and back. Public fields and properties are read under their JsonAttrib
+    /// name (or their own name); missing keys leave the member as it is and unknown keys are skipped.
+    /// On writing, a type that marks any member with JsonAttrib writes only its marked members (so
+    /// computed or storage-only members stay out, e.g. InventoryItem.PurchasedDateTime, which is sent
+    /// as the marked PurchasedDateTimeTicks); a type with no marks writes all its readable members.
+    /// Registered importers convert a JSON value (string, int, long, double or bool) to a member type;
+    /// registered exporters write a type their own way.
     /// </summary>
     public static class JsonMapper
     {
@@ -28,6 +31,7 @@ namespace TelteRex.LitJson
             public bool IgnoreNull;
             public bool CanRead;
             public bool CanWrite;
+            public bool Marked;
             public object Get(object o) { return Field != null ? Field.GetValue(o) : Property.GetValue(o, null); }
             public void Set(object o, object v) { if (Field != null) Field.SetValue(o, v); else Property.SetValue(o, v, null); }
         }
@@ -249,10 +253,12 @@ namespace TelteRex.LitJson
                 w.WriteArrayEnd();
                 return;
             }
+            List<Member> members = MembersOf(type);
+            bool marked = members.Exists(x => x.Marked);
             w.WriteObjectStart();
-            foreach (Member m in MembersOf(type))
+            foreach (Member m in members)
             {
-                if (!m.CanRead)
+                if (!m.CanRead || (!m.Marked && marked))
                     continue;
                 object v = m.Get(obj);
                 if (v == null && m.IgnoreNull)
@@ -295,6 +301,7 @@ namespace TelteRex.LitJson
                             Field = f,
                             Property = p,
                             IgnoreNull = attr != null && attr.NullValueIgnore,
+                            Marked = attr != null,
                             CanRead = f != null || p.GetGetMethod() != null,
                             CanWrite = f != null || p.GetSetMethod(true) != null
                         });
