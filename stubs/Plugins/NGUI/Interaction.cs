@@ -237,16 +237,16 @@ public class UIToggle : UIWidgetContainer
         }
     }
 
-
     void OnEnable() { if (!list.Contains(this)) list.Add(this); }
     void OnDisable() { list.Remove(this); }
 
+    /// The first state is set (and announced through onChange) when the toggle starts.
     void Start()
     {
         if (mStarted) return;
-        mStarted = true;
         mIsActive = !startsActive;
-        Set(startsActive, false);
+        mStarted = true;
+        Set(startsActive);
     }
 
     void OnClick()
@@ -256,10 +256,10 @@ public class UIToggle : UIWidgetContainer
     }
 
     /// Changes the state; with notify, runs onChange with UIToggle.current set. Turning one of a group on turns the
-    /// others of the group off.
+    /// others of the group off. Before the toggle starts, only its starting state is kept.
     public void Set(bool state, bool notify = true)
     {
-        if (!mStarted) { mStarted = true; mIsActive = !state; }
+        if (!mStarted) { mIsActive = startsActive = state; return; }
         if (mIsActive == state) return;
         if (state && group != 0)
         {
