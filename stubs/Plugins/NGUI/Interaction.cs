@@ -418,6 +418,15 @@ public class UIPopupList : UIWidgetContainer
         }
     }
 
+    /// On start the selection is announced: the kept one, or else the first item.
+    void Start()
+    {
+        string s = mSelectedItem;
+        mSelectedItem = null;
+        if (!string.IsNullOrEmpty(s)) value = s;
+        else if (items.Count > 0) value = items[0];
+    }
+
     public void Clear() { items.Clear(); itemData.Clear(); }
     public void AddItem(string text) { AddItem(text, null); }
     public void AddItem(string text, object data) { items.Add(text); itemData.Add(data); }
@@ -447,13 +456,16 @@ public class UIProgressBar : UIWidgetContainer
             float before = this.value;
             mValue = v;
             ForceUpdate();
-            if (before != this.value && onChange.Count > 0 && current == null)
-            {
-                current = this;
-                try { EventDelegate.Execute(onChange); }
-                finally { current = null; }
-            }
+            if (before != this.value && NGUITools.GetActive(this)) Notify();
         }
+    }
+
+    void Notify()
+    {
+        if (current != null || onChange.Count == 0) return;
+        current = this;
+        try { EventDelegate.Execute(onChange); }
+        finally { current = null; }
     }
 
     /// Shows the value on the foreground widget (its fill amount when it is a filled sprite).
@@ -463,7 +475,8 @@ public class UIProgressBar : UIWidgetContainer
         if (s != null && s.type == UIBasicSprite.Type.Filled) s.fillAmount = value;
     }
 
-    protected virtual void Start() { ForceUpdate(); }
+    /// On start the value is shown and announced.
+    protected virtual void Start() { ForceUpdate(); Notify(); }
 }
 
 public class UISlider : UIProgressBar { }
