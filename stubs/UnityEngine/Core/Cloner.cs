@@ -45,7 +45,7 @@ namespace UnityEngine
         {
             var dst = new GameObject(src.name);
             dst.wasLive = false;
-            dst.tag = src.tag; dst.layer = src.layer; dst.selfActive = src.selfActive; dst.hideFlags = src.hideFlags;
+            dst.tag = src.tag; dst.layer = src.layer; dst.selfActive = src.selfActive;
             map[src] = dst;
             foreach (Component c in src.components)
             {

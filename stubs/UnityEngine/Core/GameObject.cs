@@ -34,7 +34,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return this; } }
         public int layer { get; set; }
         public string tag { get; set; }
-        public bool isStatic { get; set; }
         public bool CompareTag(string t) { return tag == t; }
         public bool activeSelf { get { return selfActive; } }
         internal bool ActiveChain { get { return selfActive && (tr.parentTr == null || tr.parentTr.go.ActiveChain); } }

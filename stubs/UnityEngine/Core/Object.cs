@@ -5,8 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
-
     public class Object
     {
         static int lastId;
@@ -15,15 +13,14 @@ namespace UnityEngine
         string objName = "";
 
         public virtual string name { get { return objName; } set { objName = value; } }
-        public HideFlags hideFlags { get; set; }
         public int GetInstanceID() { return instanceId; }
         internal Object CloneRaw() { var o = (Object)MemberwiseClone(); o.instanceId = ++lastId; return o; }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
         public override int GetHashCode() { return instanceId; }
         public override bool Equals(object other)
         {
-            if (other != null && !(other is Object)) return false;
-            return this == (Object)other;
+            if (other == null) return isDestroyed;   // as the engine: a destroyed object equals null
+            return ReferenceEquals(this, other);
         }
 
         static bool Dead(Object o) { return ReferenceEquals(o, null) || o.isDestroyed; }
