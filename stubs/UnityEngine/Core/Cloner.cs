@@ -11,6 +11,12 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
+    public interface ISerializationCallbackReceiver
+    {
+        void OnBeforeSerialize();
+        void OnAfterDeserialize();
+    }
+
     internal static class Cloner
     {
         sealed class ById : IEqualityComparer<Object>
@@ -30,7 +36,12 @@ namespace UnityEngine
             var map = new Dictionary<Object, Object>(new ById());
             var pairs = new List<KeyValuePair<Component, Component>>();
             GameObject root = CopyTree(src, map, pairs);
-            foreach (var p in pairs) CopyFields(p.Key, p.Value, p.Key.GetType(), map, 0);
+            foreach (var p in pairs)
+            {
+                if (p.Key is ISerializationCallbackReceiver) ((ISerializationCallbackReceiver)p.Key).OnBeforeSerialize();
+                CopyFields(p.Key, p.Value, p.Key.GetType(), map, 0);
+                if (p.Value is ISerializationCallbackReceiver) ((ISerializationCallbackReceiver)p.Value).OnAfterDeserialize();
+            }
             root.name = src.name + "(Clone)";
             Transform rt = root.transform, st = src.transform;
             if (parent != null) { rt.parentTr = parent; parent.children.Add(rt); }
