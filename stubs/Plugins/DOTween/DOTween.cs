@@ -1,5 +1,5 @@
-// Stand-in for the DOTween tweening library (namespace DG.Tweening): DOTween, DOVirtual, Tween/Tweener, TweenParams,
-// Ease, the callback delegates and the shortcut/settings extension methods the program calls.
+// Stand-in for the DOTween tweening library (namespace DG.Tweening): DOTween, DOVirtual, Tweener, TweenParams, Ease,
+// the callback delegates and the shortcut extension methods the program calls.
 // Nothing is animated over time: a tween jumps to its end value at once, and a callback given to a finished tween
 // (OnStart, OnComplete) runs as soon as it is given, so code waiting on a tween goes on at once.
 using System;
@@ -14,21 +14,17 @@ namespace DG.Tweening
 
     public enum Ease { Unset, Linear, OutQuad }
 
-    public abstract class Tween
+    public class Tweener
     {
-        internal Action apply;
-        internal TweenCallback onStart, onComplete;
-        internal bool killed;
-        internal float delay;
-        internal Ease ease;
+        private readonly Action apply;
+        private TweenCallback onStart, onComplete;
+        private bool killed;
 
-        // Runs the whole tween in one step: start, end value, completion.
-        internal void Run()
+        // Makes the tween and sets its end value at once.
+        internal Tweener(Action apply)
         {
-            if (killed) return;
-            if (onStart != null) onStart();
+            this.apply = apply;
             if (apply != null) apply();
-            if (onComplete != null) onComplete();
         }
 
         public bool IsPlaying() { return false; }
@@ -40,32 +36,51 @@ namespace DG.Tweening
             killed = true;
         }
 
+        // Runs the whole tween again in one step: start, end value, completion.
         public void Restart(bool includeDelay = true, float changeDelayTo = -1f)
         {
-            if (changeDelayTo >= 0f) delay = changeDelayTo;
-            Run();
-        }
-    }
-
-    public class Tweener : Tween
-    {
-        internal Tweener(Action apply)
-        {
-            this.apply = apply;
+            if (killed) return;
+            if (onStart != null) onStart();
             if (apply != null) apply();
+            if (onComplete != null) onComplete();
+        }
+
+        public Tweener OnStart(TweenCallback action)
+        {
+            onStart = action;
+            if (!killed && action != null) action();
+            return this;
+        }
+
+        public Tweener OnComplete(TweenCallback action)
+        {
+            onComplete = action;
+            if (!killed && action != null) action();
+            return this;
+        }
+
+        public Tweener SetDelay(float delay) { return this; }
+
+        public Tweener SetEase(Ease ease) { return this; }
+
+        public Tweener SetOptions(bool snapping) { return this; }
+
+        // Takes the callbacks of a TweenParams; they run at once, as the tween has finished.
+        public Tweener SetAs(TweenParams p)
+        {
+            OnStart(p.onStart);
+            return OnComplete(p.onComplete);
         }
     }
 
     public class TweenParams
     {
-        internal float delay;
-        internal Ease ease;
-        internal AnimationCurve curve;
         internal TweenCallback onStart, onComplete;
 
-        public TweenParams SetDelay(float delay) { this.delay = delay; return this; }
-        public TweenParams SetEase(Ease ease) { this.ease = ease; return this; }
-        public TweenParams SetEase(AnimationCurve curve) { this.curve = curve; return this; }
+        // Timing and easing do not matter: every tween finishes at once.
+        public TweenParams SetDelay(float delay) { return this; }
+        public TweenParams SetEase(Ease ease) { return this; }
+        public TweenParams SetEase(AnimationCurve curve) { return this; }
         public TweenParams OnStart(TweenCallback action) { onStart = action; return this; }
         public TweenParams OnComplete(TweenCallback action) { onComplete = action; return this; }
     }
@@ -114,53 +129,12 @@ namespace DG.Tweening
     {
         public static Tweener DelayedCall(float delay, TweenCallback callback, bool ignoreTimeScale = true)
         {
-            Tweener t = new Tweener(null);
-            t.onComplete = callback;
-            t.Run();
-            return t;
+            return new Tweener(null).OnComplete(callback);
         }
 
         public static Tweener Float(float from, float to, float duration, TweenCallback<float> onVirtualUpdate)
         {
             return new Tweener(() => onVirtualUpdate(to));
-        }
-    }
-
-    public static class TweenSettingsExtensions
-    {
-        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
-        {
-            t.onComplete = action;
-            if (!t.killed && action != null) action();
-            return t;
-        }
-
-        public static T OnStart<T>(this T t, TweenCallback action) where T : Tween
-        {
-            t.onStart = action;
-            if (!t.killed && action != null) action();
-            return t;
-        }
-
-        public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = delay; return t; }
-
-        public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
-
-        public static Tweener SetOptions(this Tweener t, bool snapping) { return t; }
-
-        // Takes the settings of a TweenParams; its callbacks run at once, as the tween has finished.
-        public static T SetAs<T>(this T t, TweenParams p) where T : Tween
-        {
-            t.delay = p.delay;
-            t.ease = p.ease;
-            t.onStart = p.onStart;
-            t.onComplete = p.onComplete;
-            if (!t.killed)
-            {
-                if (p.onStart != null) p.onStart();
-                if (p.onComplete != null) p.onComplete();
-            }
-            return t;
         }
     }
 

@@ -1,6 +1,6 @@
 // Stand-in for PlayMaker's components and helpers: the PlayMakerFSM component (global namespace) that runs one Fsm
 // on the engine's frame loop, PlayMakerGlobals (global variables), the PlayMakerUtils add-on (set/get variables by
-// name), and HutongGames.PlayMaker's FsmTemplate and ActionHelpers.
+// name), FsmTemplate (a saved FSM), and HutongGames.PlayMaker.ActionHelpers.
 using HutongGames.PlayMaker;
 using UnityEngine;
 
@@ -69,14 +69,14 @@ public static class PlayMakerUtils
     }
 }
 
+// A saved FSM that components can share.
+public class FsmTemplate : ScriptableObject
+{
+    public Fsm fsm = new Fsm();
+}
+
 namespace HutongGames.PlayMaker
 {
-    // A saved FSM that components can share.
-    public class FsmTemplate : ScriptableObject
-    {
-        public Fsm fsm = new Fsm();
-    }
-
     public static class ActionHelpers
     {
         private static Texture2D white;
