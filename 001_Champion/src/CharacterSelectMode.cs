@@ -42,7 +42,7 @@ public class CharacterSelectMode : GameMode
     {
         UIWaitResponse.instance.Dimmed(true, 0.47f);
         // Uses memberIdx cast to int as the id, whereas the tutorial select screen passes npcID.
-        ArcadeService.StartGame((int)Npc.instance.selected.memberIdx, Npc.instance.selectedMission.MissionLevel, delegate (IxbenixsResult result)
+        ArcadeService.StartGame((int)Npc.instance.selected.memberIdx, Npc.instance.selectedMission.MissionLevel, delegate (MaldivesResult result)
         {
             if (result.isSuccess == false)
             {

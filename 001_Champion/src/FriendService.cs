@@ -19,23 +19,23 @@ public class FriendService
 {
 	#region	callbackDelegate
 
-	public delegate void OnDownloadGameFriendData( IxbenixsResult result,  Dictionary<long, KeyValuePair<FriendProfileData, GearItem>> friendData );
-	public delegate void OnGiftAP( IxbenixsResult result, DateTime lastGameFriendGiftApTime, GameItemReward restFriendReward);
-	public delegate void OnDownloadInviteFriendRewards( IxbenixsResult result, List<FriendInviteData> rewards );
-	public delegate void OnRecommandFriendList( IxbenixsResult result, List<FriendProfileData> friendList );
-	public delegate void OnFriendAvaileableMemberList( IxbenixsResult result, List<FriendProfileData> memberList );
-	public delegate void OnRejectFriend( IxbenixsResult result );
-	public delegate void OnAcceptFriend( IxbenixsResult result, FriendProfileData addFriendProfileData );
-	public delegate void OnDeleteFriend( IxbenixsResult result );
-	public delegate void OnRejectAllFriend( IxbenixsResult result );
-	public delegate void OnFacebookFriendList( IxbenixsResult result, List<FriendProfileData> memberList );
-	public delegate void OnFindFriendByName( IxbenixsResult result );
-	public delegate void OnFacebookLink( IxbenixsResult result );
-	public delegate void OnInvite( IxbenixsResult result, int InviteCount );
-	public delegate void OnTodayFacebookInviteFriend( IxbenixsResult result, int todayInviteCount );
-	public delegate void OnFriendList( IxbenixsResult result, List<FriendProfileData> friendList );
-	public delegate void OnFacebookUsn( IxbenixsResult result, string facebookUsn );
-	public delegate void OnGachaResult( IxbenixsResult result, List<GameItemReward> rewards );
+	public delegate void OnDownloadGameFriendData( MaldivesResult result,  Dictionary<long, KeyValuePair<FriendProfileData, GearItem>> friendData );
+	public delegate void OnGiftAP( MaldivesResult result, DateTime lastGameFriendGiftApTime, GameItemReward restFriendReward);
+	public delegate void OnDownloadInviteFriendRewards( MaldivesResult result, List<FriendInviteData> rewards );
+	public delegate void OnRecommandFriendList( MaldivesResult result, List<FriendProfileData> friendList );
+	public delegate void OnFriendAvaileableMemberList( MaldivesResult result, List<FriendProfileData> memberList );
+	public delegate void OnRejectFriend( MaldivesResult result );
+	public delegate void OnAcceptFriend( MaldivesResult result, FriendProfileData addFriendProfileData );
+	public delegate void OnDeleteFriend( MaldivesResult result );
+	public delegate void OnRejectAllFriend( MaldivesResult result );
+	public delegate void OnFacebookFriendList( MaldivesResult result, List<FriendProfileData> memberList );
+	public delegate void OnFindFriendByName( MaldivesResult result );
+	public delegate void OnFacebookLink( MaldivesResult result );
+	public delegate void OnInvite( MaldivesResult result, int InviteCount );
+	public delegate void OnTodayFacebookInviteFriend( MaldivesResult result, int todayInviteCount );
+	public delegate void OnFriendList( MaldivesResult result, List<FriendProfileData> friendList );
+	public delegate void OnFacebookUsn( MaldivesResult result, string facebookUsn );
+	public delegate void OnGachaResult( MaldivesResult result, List<GameItemReward> rewards );
 
 	#endregion delegate
 

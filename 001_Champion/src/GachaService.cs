@@ -14,9 +14,9 @@ using Evdebex.UserData;
 public class GachaService
 {
 	#region Call back delegate
-	public delegate void OnDownloadGachaInfo( IxbenixsResult result, Dictionary<int, List<GachaPriceItem>> shopInfo, Dictionary<int, List<GachaItemSaleInfo>> gachaTable );
-	public delegate void OnBuyGachaItem( IxbenixsResult result, List<GameItemReward> rewardList, ProfileData profile, GachaTicketHoldingAmount ticketRemainAmount, GachaDiscountData discountData, GachaItemSaleInfo bonusItem );
-	public delegate void OnDownloadGachaTicketHoldings( IxbenixsResult result, Dictionary<int, GachaTicketHoldingAmount> ticketList);
+	public delegate void OnDownloadGachaInfo( MaldivesResult result, Dictionary<int, List<GachaPriceItem>> shopInfo, Dictionary<int, List<GachaItemSaleInfo>> gachaTable );
+	public delegate void OnBuyGachaItem( MaldivesResult result, List<GameItemReward> rewardList, ProfileData profile, GachaTicketHoldingAmount ticketRemainAmount, GachaDiscountData discountData, GachaItemSaleInfo bonusItem );
+	public delegate void OnDownloadGachaTicketHoldings( MaldivesResult result, Dictionary<int, GachaTicketHoldingAmount> ticketList);
 
 	#endregion
 
@@ -44,7 +44,7 @@ public class GachaService
 	{
 		// Both maps stay null on failure, so callbacks must check the result before using them.
 		TelteRexController.Instance.SendPacket("Gachapon/DownloadGachaInfo", new TelteRex.LitJson.JsonData(),
-			delegate(IxbenixsResult download_result, TelteRex.LitJson.JsonData req, TelteRex.LitJson.JsonData ack)
+			delegate(MaldivesResult download_result, TelteRex.LitJson.JsonData req, TelteRex.LitJson.JsonData ack)
 		{
 			Dictionary<int, List<GachaPriceItem>>		gachaShopInfo	= null;
 			Dictionary<int, List<GachaItemSaleInfo>>	gachaTable		= null;
@@ -77,7 +77,7 @@ public class GachaService
 		reqBody["IDX_LIST"] = idxs;
 
 		TelteRexController.Instance.SendPacket("Gachapon/DownloadGachaInfoByIdx", reqBody,
-			delegate(IxbenixsResult download_result, TelteRex.LitJson.JsonData req, TelteRex.LitJson.JsonData ack)
+			delegate(MaldivesResult download_result, TelteRex.LitJson.JsonData req, TelteRex.LitJson.JsonData ack)
 		{
 			Dictionary<int, List<GachaPriceItem>>		gachaShopInfo	= null;
 			Dictionary<int, List<GachaItemSaleInfo>>	gachaTable		= null;
@@ -99,7 +99,7 @@ public class GachaService
 		reqBody["GACHAITEM_IDX"]	= gachaItemIdx;
 		reqBody["GACHA_SALE_IDX"]	= gachaSaleIdx;
 		
-		TelteRexController.Instance.SendPacket("Gachapon/BuyGachaItem", reqBody, delegate(IxbenixsResult buy_result, JsonData req, JsonData ack)
+		TelteRexController.Instance.SendPacket("Gachapon/BuyGachaItem", reqBody, delegate(MaldivesResult buy_result, JsonData req, JsonData ack)
 		{
 			List<GameItemReward>	rewardList		= null;
 			ProfileData				profile			= null;
@@ -154,7 +154,7 @@ public class GachaService
 	public static void GetUserTicketHoldings( OnDownloadGachaTicketHoldings result)
 	{
 		TelteRexController.Instance.SendPacket("Gachapon/UserTicketHoldings", new TelteRex.LitJson.JsonData(),
-			delegate(IxbenixsResult download_result, TelteRex.LitJson.JsonData req, TelteRex.LitJson.JsonData ack)
+			delegate(MaldivesResult download_result, TelteRex.LitJson.JsonData req, TelteRex.LitJson.JsonData ack)
 		{
 			List<GachaTicketHoldingAmount>			ticketHoldingList			= null;
 			Dictionary<int, GachaTicketHoldingAmount>		holdingAmountDictList	= null;

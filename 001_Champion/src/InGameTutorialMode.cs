@@ -281,7 +281,7 @@ public class InGameTutorialMode : FightMode
         if (CheckMaximumLvTutorial.instance.showMaximumLvTutorial) return;
 
 		ArcadeService.GameResult((int)Npc.instance.selected.memberIdx,
-			delegate (IxbenixsResult result,
+			delegate (MaldivesResult result,
 						List<PlayLog> logList,
 						MatchResult matchResult,
 						ArcadeClearProgress clearNpc)

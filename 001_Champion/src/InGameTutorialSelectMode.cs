@@ -41,7 +41,7 @@ public class InGameTutorialSelectMode : GameMode
         UIWaitResponse.instance.Dimmed(true, 0.47f);
         // Enters tutorial mode only after the server accepts the start; a failure shows a popup
         // and keeps this screen.
-        ArcadeService.StartGame(Npc.instance.selected.npcID, Npc.instance.selectedMission.MissionLevel, delegate (IxbenixsResult result)
+        ArcadeService.StartGame(Npc.instance.selected.npcID, Npc.instance.selectedMission.MissionLevel, delegate (MaldivesResult result)
         {
             if (result.isSuccess == false)
             {

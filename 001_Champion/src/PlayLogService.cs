@@ -1,5 +1,6 @@
 using UnityEngine;
 using TelteRex.Core;
+using TelteRex;
 using TelteRex.LitJson;
 using System.Collections.Generic;
 

@@ -173,7 +173,7 @@ public class PlayerSearchMode : GameMode
 		}
 	}
 
-	protected void CheckResult(BrinovelResult result) 
+	protected void CheckResult(MaldivesResult result) 
 	{
 		if (result.isSuccess)
 		{
@@ -270,7 +270,7 @@ public class PlayerSearchMode : GameMode
 			{
 				switch (result.errorTag)
 				{
-					case BrinovelResult.ErrorTag.SERVER:
+					case MaldivesResult.ErrorTag.SERVER:
 					{
 						switch ((ExceptionCodes)result.errorCode)
 						{
@@ -297,8 +297,8 @@ public class PlayerSearchMode : GameMode
 						}
 					}
 					break;
-					case BrinovelResult.ErrorTag.NETWORK:
-					case BrinovelResult.ErrorTag.UNDEFINED:
+					case MaldivesResult.ErrorTag.NETWORK:
+					case MaldivesResult.ErrorTag.UNDEFINED:
 					default:
 					{
 						UIPopupShortcut.CreateServerRequestFailed(result: result);
@@ -578,7 +578,7 @@ public class PlayerSearchMode : GameMode
 		SetState(OpponentSearchState.SearchEnd);
 	}
 
-	protected void OnUserSearchResult(BrinovelResult result, PcCharacterData searched, List<ClanSkillItem> clan_skill_list, ClanSkillSlotItem clan_skill_slot, List<SearchUserProfile> userProfile)
+	protected void OnUserSearchResult(MaldivesResult result, PcCharacterData searched, List<ClanSkillItem> clan_skill_list, ClanSkillSlotItem clan_skill_slot, List<SearchUserProfile> userProfile)
 	{
 		if (result.isSuccess == true)
 		{
@@ -603,7 +603,7 @@ public class PlayerSearchMode : GameMode
 				{
 					//MAX 부스터킷 팝업이 활성화된 상황에서 SearchUserProfile 응답이 FATAL이 떨어지면 Restart하지 않습니다
 					//MAX 부스터킷에 TelteRex 참조 못하게 코드가 삭제되어있어 Restart 코드를 날리면 멈춘 게임화면을 영원히 볼 수 있습니다.
-					if (result.errorLevel == BrinovelResult.ErrorLevel.FATAL)
+					if (result.errorLevel == MaldivesResult.ErrorLevel.FATAL)
 					{
 						TelteRexController.Instance.Restart();
 					}

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using TelteRex.Core;
+using TelteRex;
 using TelteRex.LitJson;
 
 using Evdebex.Rewards;

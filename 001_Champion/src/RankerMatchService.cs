@@ -15,9 +15,9 @@ using TelteRex.LitJson;
 /// call reports back through its delegate, which may be null.
 /// </summary>
 public class RankerMatchService {
- public delegate void OnSearchResult(BrinovelResult result, PcCharacterData enemy, List<SkillItem> skills, List<SkillSlotItem> skillSlots, List<ClanSkillItem> clan_skill_list, ClanSkillSlotItem clan_skill_slot);
- public delegate void OnStartGameResult(BrinovelResult result);
- public delegate void OnMatchResult(BrinovelResult result, MatchResult matchResult, DivisionRanking divisionRanking, Evdebex.DivisionLeague.DivisionRankingItem divisionRankingItem, long changedLeaderScore, bool changeWeek);
+ public delegate void OnSearchResult(MaldivesResult result, PcCharacterData enemy, List<SkillItem> skills, List<SkillSlotItem> skillSlots, List<ClanSkillItem> clan_skill_list, ClanSkillSlotItem clan_skill_slot);
+ public delegate void OnStartGameResult(MaldivesResult result);
+ public delegate void OnMatchResult(MaldivesResult result, MatchResult matchResult, DivisionRanking divisionRanking, Evdebex.DivisionLeague.DivisionRankingItem divisionRankingItem, long changedLeaderScore, bool changeWeek);
  /// <summary>
  /// Asks the server for the opponent chosen by memberIdx. On success, the opponent profile is
  /// stored as the replay enemy before any callback runs. On failure, every argument after the
@@ -26,7 +26,7 @@ public class RankerMatchService {
  public static void PickUser(long memberIdx, OnSearchResult result) {
   var packet = new JsonData();
   packet["NPC_MEMBER_IDX"] = memberIdx;
-  TelteRexController.Instance.SendPacket ("RankerMatch/requestPickPlayer", packet, (BrinovelResult pick_result , JsonData req , JsonData ack ) => {
+  TelteRexController.Instance.SendPacket ("RankerMatch/requestPickPlayer", packet, (MaldivesResult pick_result , JsonData req , JsonData ack ) => {
    MatchUserProfile opp = null;
    if ( pick_result.isSuccess ) {
     // Later code reads opp without a null check, so a successful reply is expected to include
@@ -55,7 +55,7 @@ public class RankerMatchService {
   // The opponent sent here comes from GameManager.searchedData, so PickUser or another search has
   // to have filled it first.
   packet["NPC_MEMBER_IDX"] = MonoSingleton<GameManager>.instance.searchedData.memberIdx;
-  TelteRexController.Instance.SendPacket ("RankerMatch/requestRankerMatchGameStart", packet, (BrinovelResult start_result , JsonData req , JsonData ack ) => {
+  TelteRexController.Instance.SendPacket ("RankerMatch/requestRankerMatchGameStart", packet, (MaldivesResult start_result , JsonData req , JsonData ack ) => {
    if ( start_result.isSuccess == true ) {
     // Both enemy keys may be missing. When one is absent, that part of the opponent setup is
     // skipped rather than treated as an error.
@@ -107,7 +107,7 @@ public class RankerMatchService {
   // The analytics object is serialised and parsed again so it can be placed in the packet as a
   // JsonData node.
   packet ["MATCH_ANALYTICS"] = JsonMapper.ToObject (JsonMapper.ToJson (analytics));
-  TelteRexController.Instance.SendPacket ("RankerMatch/requestRankerMatchGameResult", packet, (BrinovelResult reqResult , JsonData req , JsonData ack ) => {
+  TelteRexController.Instance.SendPacket ("RankerMatch/requestRankerMatchGameResult", packet, (MaldivesResult reqResult , JsonData req , JsonData ack ) => {
    MatchResult matchResult = null;
    DivisionRanking rankingData = null;
    Evdebex.DivisionLeague.DivisionRankingItem rankingItem = null;

@@ -38,7 +38,7 @@ class RankerMatchWaitMode : GameMode
 		base.OnLeaveMode();
 	}
 
-	protected void CheckResult(BrinovelResult result)
+	protected void CheckResult(MaldivesResult result)
 	{
 		if (result.isSuccess)
 		{

@@ -27,11 +27,11 @@ public class ReplayService : MonoSingleton<ReplayService> {
   return profile != null ? profile.MemberIdx : 0;
  }
 
- public delegate void OnRequestReplay(BrinovelResult result, ReplayVideo videoTape);
+ public delegate void OnRequestReplay(MaldivesResult result, ReplayVideo videoTape);
 
- public delegate void OnRequestNewReplay(BrinovelResult result, NewReplayData videoTape);
+ public delegate void OnRequestNewReplay(MaldivesResult result, NewReplayData videoTape);
 
- public delegate void OnReportCrackUser(BrinovelResult result, byte remainCrackerReportCount);
+ public delegate void OnReportCrackUser(MaldivesResult result, byte remainCrackerReportCount);
 
  public override void OnReset() {
  }
@@ -43,7 +43,7 @@ public class ReplayService : MonoSingleton<ReplayService> {
   var packet = new JsonData ();
   packet["MATCH_ID"] = match_id;
   packet["MODE_TYPE"] = (int) mode_type;
-  TelteRexController.Instance.SendPacket ("Replay/RequestReplayData" , packet , (BrinovelResult request_result , JsonData req , JsonData ack ) => {
+  TelteRexController.Instance.SendPacket ("Replay/RequestReplayData" , packet , (MaldivesResult request_result , JsonData req , JsonData ack ) => {
    ReplayVideo replay = null;
    if ( request_result.isSuccess == true ) {
     replay = JsonMapper.ToObject<ReplayVideo> (ack ["REPLAY_VIDEO"].ToJson ());
@@ -63,7 +63,7 @@ public class ReplayService : MonoSingleton<ReplayService> {
   packet["ENEMY_MEMBER_IDX"] = enemy_member_idx;
   packet["MATCH_ID"] = match_id;
   packet["MODE_TYPE"] = (int) mode_type;
-  TelteRexController.Instance.SendPacket ("Replay/ReportCrackUser" , packet , (BrinovelResult request_result , JsonData req , JsonData ack ) => {
+  TelteRexController.Instance.SendPacket ("Replay/ReportCrackUser" , packet , (MaldivesResult request_result , JsonData req , JsonData ack ) => {
    // 255 is what callers receive when the call failed or the reply had no REMAIN_COUNT. The int
    // value is cast down to a byte without a range check.
    byte remainCount = 255;

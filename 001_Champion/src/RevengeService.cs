@@ -15,20 +15,20 @@ using UnityEngine;
 /// </summary>
 public class RevengeService {
  // result log_list
- public delegate void OnMatchLogResult(BrinovelResult result, IList<MatchLogItem> logList);
+ public delegate void OnMatchLogResult(MaldivesResult result, IList<MatchLogItem> logList);
 
  // result user_info skill_list
- public delegate void OnRequestUser(BrinovelResult result, PcCharacterData user, List<SkillItem> skill_list, List<SkillSlotItem> skill_slot_list, List<ClanSkillItem> clan_skill_list, ClanSkillSlotItem clan_slot_item);
+ public delegate void OnRequestUser(MaldivesResult result, PcCharacterData user, List<SkillItem> skill_list, List<SkillSlotItem> skill_slot_list, List<ClanSkillItem> clan_skill_list, ClanSkillSlotItem clan_slot_item);
 
  // result match_info
- public delegate void OnTargetMatchLogResult(BrinovelResult result, MatchLogItem logList);
+ public delegate void OnTargetMatchLogResult(MaldivesResult result, MatchLogItem logList);
 
- public delegate void OnMatchResult(BrinovelResult result, List<Evdebex.UserData.PlayLog> playLogList, MatchResult matchResult, long changedLeaderScore, bool changeWeek);
+ public delegate void OnMatchResult(MaldivesResult result, List<Evdebex.UserData.PlayLog> playLogList, MatchResult matchResult, long changedLeaderScore, bool changeWeek);
 
  // result
- public delegate void OnStartGame(BrinovelResult result);
+ public delegate void OnStartGame(MaldivesResult result);
 
- public delegate void OnRevengeCount(BrinovelResult result, int count);
+ public delegate void OnRevengeCount(MaldivesResult result, int count);
 
  /// <summary>
  /// 내 리스트
@@ -36,8 +36,8 @@ public class RevengeService {
  public static void RequestMatchLog(OnMatchLogResult result) {
   // Adding an empty handler makes the delegate non-null, so it can be invoked below without a
   // check.
-  result += (BrinovelResult a , IList<MatchLogItem> b) => { };
-  TelteRexController.Instance.SendPacket ("RevengeMatch/requestMatchLog", new JsonData(), (BrinovelResult download_result , JsonData req , JsonData ack ) => {
+  result += (MaldivesResult a , IList<MatchLogItem> b) => { };
+  TelteRexController.Instance.SendPacket ("RevengeMatch/requestMatchLog", new JsonData(), (MaldivesResult download_result , JsonData req , JsonData ack ) => {
    IList<MatchLogItem> targetList = null;
    if ( download_result.isSuccess ) {
     targetList = JsonMapper.ToObject<List<MatchLogItem>> (ack ["MATCH_LOG_DATA"].ToJson ());
@@ -52,11 +52,11 @@ public class RevengeService {
  /// 원하는 리스트
  /// </summary>
  public static void RequestTargetMatchLog(long memberIdx , long matchSN , OnTargetMatchLogResult result) {
-  result += (BrinovelResult a , MatchLogItem b) => { };
+  result += (MaldivesResult a , MatchLogItem b) => { };
   var packet = new JsonData ();
   packet["TARGET_MEMBER_IDX"] = memberIdx;
   packet["MATCH_SN"] = matchSN;
-  TelteRexController.Instance.SendPacket ("MatchBase/GetMatchLog", packet, (BrinovelResult download_result , JsonData req , JsonData ack ) => {
+  TelteRexController.Instance.SendPacket ("MatchBase/GetMatchLog", packet, (MaldivesResult download_result , JsonData req , JsonData ack ) => {
    MatchLogItem matchLog = null;
    if ( download_result.isSuccess ) {
     matchLog = JsonMapper.ToObject<MatchLogItem> (ack ["MATCH_LOG_DATA"].ToJson ());
@@ -72,11 +72,11 @@ public class RevengeService {
  /// <param name="match"> 매치 로그 </param>
  /// <param name="result"> 결과 </param>
  public static void RequestRevengePlayer(MatchLogItem match , OnRequestUser result) {
-  result += (BrinovelResult a , PcCharacterData b , List<SkillItem> c , List<SkillSlotItem> d , List<ClanSkillItem> e , ClanSkillSlotItem f) => { };
+  result += (MaldivesResult a , PcCharacterData b , List<SkillItem> c , List<SkillSlotItem> d , List<ClanSkillItem> e , ClanSkillSlotItem f) => { };
   JsonData packet = new JsonData ();
   // Only MATCH_SN identifies the revenge target; the server decides who the opponent is.
   packet["MATCH_SN"] = match.MATCH_SN;
-  TelteRexController.Instance.SendPacket ("RevengeMatch/requestRevengePlayer", packet, (BrinovelResult download_result , JsonData req , JsonData ack ) => {
+  TelteRexController.Instance.SendPacket ("RevengeMatch/requestRevengePlayer", packet, (MaldivesResult download_result , JsonData req , JsonData ack ) => {
    PcCharacterData user = null;
    List<SkillItem> skills = null;
    List<SkillSlotItem> skillSlots = null;
@@ -100,10 +100,10 @@ public class RevengeService {
  /// <param name="match"> 매치 로그 </param>
  /// <param name="result"> 결과 </param>
  public static void RequestGameStart(MatchLogItem match , OnStartGame result) {
-  result += (BrinovelResult a) => { };
+  result += (MaldivesResult a) => { };
   JsonData packet = new JsonData ();
   packet["MATCH_SN"] = match.MATCH_SN;
-  TelteRexController.Instance.SendPacket ("RevengeMatch/requestGameStart", packet, (BrinovelResult start_result , JsonData req , JsonData ack ) => {
+  TelteRexController.Instance.SendPacket ("RevengeMatch/requestGameStart", packet, (MaldivesResult start_result , JsonData req , JsonData ack ) => {
    if ( start_result.isSuccess ) {
     // GameData
     MatchService.ApplyPlayData (ack);
@@ -146,7 +146,7 @@ public class RevengeService {
                          isCleanKo = MonoSingleton<GameManager>.instance.isCleanKO
           };
   packet ["MATCH_ANALYTICS"] = JsonMapper.ToObject (JsonMapper.ToJson (analytics));
-  TelteRexController.Instance.SendPacket ("RevengeMatch/requestGameResult", packet, (BrinovelResult reqResult , JsonData req , JsonData ack ) => {
+  TelteRexController.Instance.SendPacket ("RevengeMatch/requestGameResult", packet, (MaldivesResult reqResult , JsonData req , JsonData ack ) => {
    MatchResult matchResult = null;
    List<Evdebex.UserData.PlayLog> logs = null;
    bool isWeekChanged = false;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Champion.Util;
 using UnityEngine;
-using DesignPattern;
 
 
 /// <summary>

@@ -486,7 +486,7 @@ public class StaffManager : MonoSingleton<StaffManager>
     /// listeners are told, so handlers read fresh data. On failure nothing changes and only an
     /// error popup is shown.
     /// </summary>
-    private void OnRequestStaffInfo(IxbenixsResult result, List<StaffInfo> staffInfos, int commissionPoint, bool isUnlock)
+    private void OnRequestStaffInfo(MaldivesResult result, List<StaffInfo> staffInfos, int commissionPoint, bool isUnlock)
     {
         if (result.isSuccess)
         {

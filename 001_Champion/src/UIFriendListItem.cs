@@ -299,7 +299,7 @@ public class UIFriendListItem : MonoBehaviour
         }
 
         SocialMatchService.PickUser(_friend.MemberIdx,
-            (IxbenixsResult result) =>
+            (MaldivesResult result) =>
             {
                 if (result.isSuccess)
                 {
@@ -336,7 +336,7 @@ public class UIFriendListItem : MonoBehaviour
     void SendFriendPoint(bool isRestUser, bool withMail)
     {
         IxbenixsFriend.OnRequestSendPoint(_friend.MemberIdx, isRestUser, withMail,
-            (IxbenixsResult result, System.DateTime lastGameFriendGiftApTime, GameItemReward restFriendReward) =>
+            (MaldivesResult result, System.DateTime lastGameFriendGiftApTime, GameItemReward restFriendReward) =>
             {
                 // After a successful send, the row is refreshed first, so the button shows the
                 // cooldown before the follow up checks run.

@@ -1155,7 +1155,7 @@ public class UIMatchResult : UIPanelActivity, IBackable {
 	{
 		// Even when bonusValue is 0, a successful request still plays the effect and disables the
 		// ad button.
-		MatchService.RequestSuperRichMissionAdBonus((IxbenixsResult result, int bonusValue) =>
+		MatchService.RequestSuperRichMissionAdBonus((MaldivesResult result, int bonusValue) =>
         {
 			if (result.isSuccess)
             {

@@ -7,6 +7,7 @@ using Evdebex.Shop;
 using Evdebex.Xml;
 using Evdebex.Common;
 using Evdebex.GameItem;
+using TelteRex;
 using Marlboro.UI;
 
 using Marlboro.GympointProduct;

@@ -330,13 +330,13 @@ namespace TelteRex
 		{
 			get
 			{
-				return MarketType.Google;
+				return MarketType.GOOGLE_PLAY;
 			}
 		}
 
 		public MarketType GetMarketType()
 		{
-			return MarketType.Google;
+			return MarketType.GOOGLE_PLAY;
 		}
 
 		public static bool useAssetBundle

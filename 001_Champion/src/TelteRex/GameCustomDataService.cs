@@ -15,7 +15,7 @@ namespace TelteRex
 	public class GameCustomDataService
 	{
 		#region callbackDelegate
-		public delegate void OnLoadGameCustomData( IxbenixsResult result, GameCustomDataService gameCustomData, JsonData ack );
+		public delegate void OnLoadGameCustomData( MaldivesResult result, GameCustomDataService gameCustomData, JsonData ack );
 		#endregion delegate
 		
 		#region GameCustomDataService properties
@@ -158,7 +158,7 @@ namespace TelteRex
 		public static void LoadGameCustomData(JsonData extData, OnLoadGameCustomData result)
 		{
 			TelteRexController.Instance.SendPacket("GameCustomData/DownloadGameCustomData", extData,
-				delegate (IxbenixsResult download_result, JsonData req, JsonData ack )
+				delegate (MaldivesResult download_result, JsonData req, JsonData ack )
 				{
 					GameCustomDataService gameCustomData = null;
 					if( download_result.isSuccess )

@@ -71,7 +71,7 @@ namespace TelteRex
         public void LoadGachaShop(OnActionResult result)
         {
             GachaService.DownloadGachaInfo(
-                delegate(IxbenixsResult download_result, Dictionary<int, List<GachaPriceItem>> shopInfo,
+                delegate(MaldivesResult download_result, Dictionary<int, List<GachaPriceItem>> shopInfo,
                     Dictionary<int, List<GachaItemSaleInfo>> gachaTable)
                 {
                     // On failure the old shop data is kept rather than cleared, so the cache never
@@ -91,7 +91,7 @@ namespace TelteRex
         public void LoadGachaTicket(OnActionResult result)
         {
             GachaService.GetUserTicketHoldings(
-                delegate(IxbenixsResult load_result, Dictionary<int, GachaTicketHoldingAmount> ticketList)
+                delegate(MaldivesResult load_result, Dictionary<int, GachaTicketHoldingAmount> ticketList)
                 {
                     // The whole dictionary is swapped on success, so holdings missing from the new
                     // list disappear.
@@ -107,7 +107,7 @@ namespace TelteRex
             GachaService.OnBuyGachaItem result)
         {
             GachaService.BuyGachaItem(gachaitemIdx, gachaSaleIdx,
-                delegate(IxbenixsResult buy_result,
+                delegate(MaldivesResult buy_result,
                     List<GameItemReward> rewardList,
                     ProfileData profile,
                     GachaTicketHoldingAmount ticketRemainAmount,

@@ -109,7 +109,7 @@ namespace TelteRex
 
         public void SendAttendData(OnActionResult complete)
         {
-            StampService.RequestStampData(delegate (IxbenixsResult result, StampItemInfo stamp)
+            StampService.RequestStampData(delegate (MaldivesResult result, StampItemInfo stamp)
             {
                 if (result.isSuccess)
                 {

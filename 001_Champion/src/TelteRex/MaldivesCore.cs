@@ -27,6 +27,8 @@ namespace TelteRex
 
         public bool isLogin { get { return GameService.isLogin; } }
 
+        public void Init() { Init(null); }
+
         public override void Init(Intent it)
         {
             LoadAttributes();
@@ -108,7 +110,7 @@ namespace TelteRex
             // The join matches on exact runtime type, so instances of subclasses are not called
             // through a base class's entry.
             List<Pair<MonoBehaviour, MethodInfo>> allMonobehaviour =
-                    Enumerable.Join(FindObjectsOfType<MonoBehaviour>(),
+                    Enumerable.Join(UnityEngine.Object.FindObjectsOfType<MonoBehaviour>(),
                         methodList,
                         obj => obj.GetType(),
                         type => type.Key,

@@ -27,7 +27,7 @@ namespace TelteRex {
 		}
 
 		#region maldives static info
-		public delegate void OnRequestResourcesInfo(MaldivesResult result, string resourcesKey, string resourcesUrl);
+		public delegate void OnRequestResourcesInfo(MaldivesResult result, string resourcesUrl, string resourcesKey);
 
 		public static readonly string maldivesDirPath = string.Format("{0}/_maldives_", storagePath);
 		public static readonly string decompressionDirPath = string.Format("{0}/_maldives_decompression_ver2_", storagePath);

@@ -244,7 +244,7 @@ namespace Champion.SocialPlatforms
 
 			var profileUrl = (platform as Facebook).profileImageUrl;
 			if (MonoSingleton<PCDataManager>.instance.ThumbnailUrl != profileUrl) {
-				SocialService.UpdateProfileUrl(profileUrl, (IxbenixsResult result, JsonData json) => {
+				SocialService.UpdateProfileUrl(profileUrl, (MaldivesResult result, JsonData json) => {
 					if (result.isSuccess) {
 						MonoSingleton<PCDataManager>.instance.RefreshProfile(json, true);
 					}

@@ -50,18 +50,18 @@ namespace TelteRex.Channel
 
 		public override void ChannelingInit(OnActionResult result)
 		{
-			result.Invoke(BrinovelResult.CreateSuccess());
+			result.Invoke(MaldivesResult.CreateSuccess());
 		}
 
 		public override void ChannelingLogin( OnActionResult result )
 		{
             // 로그인 과계는 플랫폼마다 맞게 구성해야합니다.
-			result.Invoke(BrinovelResult.CreateSuccess());
+			result.Invoke(MaldivesResult.CreateSuccess());
 		}
 
 		public override void RequestFriendData(OnActionResult result)
 		{
-			result.Invoke(BrinovelResult.CreateSuccess());
+			result.Invoke(MaldivesResult.CreateSuccess());
 		}
 
 		public override void RequestMyData(OnActionResult result)
@@ -72,22 +72,22 @@ namespace TelteRex.Channel
 
 			_channelData.SetMe(ht);
 
-			result.Invoke( BrinovelResult.CreateSuccess() );
+			result.Invoke( MaldivesResult.CreateSuccess() );
 		}
 
 		public override void ChannelingLogout(OnActionResult result)
 		{
-			result.Invoke(BrinovelResult.CreateSuccess());
+			result.Invoke(MaldivesResult.CreateSuccess());
 		}
 
 		public override void ChannelingWithdraw(OnActionResult result)
 		{
-			result.Invoke(BrinovelResult.CreateSuccess());
+			result.Invoke(MaldivesResult.CreateSuccess());
 		}
 
 		public override void RequestSendMessage(string toUid, string message, string templateId, Dictionary<string, string> metaInfo, OnActionResult result)
 		{
-			result.Invoke(BrinovelResult.CreateSuccess());
+			result.Invoke(MaldivesResult.CreateSuccess());
             
 		}
 

@@ -1,0 +1,12 @@
+namespace TelteRex.Consts
+{
+	public enum DevelopmentEnvironment
+	{
+		Dev,
+		PreDev,
+		QA,
+		GlobalDev,
+		Pelvedex,
+		GlobalPelvedex,
+	}
+}

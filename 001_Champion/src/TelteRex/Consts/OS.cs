@@ -1,0 +1,8 @@
+namespace TelteRex.Consts
+{
+	public enum OS
+	{
+		Android,
+		IOS,
+	}
+}

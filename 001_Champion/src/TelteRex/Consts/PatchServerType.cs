@@ -1,0 +1,7 @@
+namespace TelteRex.Consts
+{
+	public enum PatchServerType
+	{
+		Default,
+	}
+}

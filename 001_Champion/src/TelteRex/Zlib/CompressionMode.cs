@@ -1,0 +1,8 @@
+namespace TelteRex.Zlib
+{
+	public enum CompressionMode
+	{
+		Compress,
+		Decompress,
+	}
+}
