@@ -81,5 +81,10 @@ namespace GooglePlayGames
         public string GetUserId() { return null; }
 
         public string GetServerAuthCode() { return null; }
+
+        // No Play Games screens exist here.
+        public void ShowAchievementsUI() { }
+
+        public void ShowLeaderboardUI() { }
     }
 }
