@@ -1,7 +1,7 @@
 // Stands in for the engine's UnityEngine.Resources and UnityEngine.TextAsset. Assets are files under the folders
 // listed in EngineLoop.resourceRoots (each a folder named Resources); a path names a file without its extension,
 // matched without regard to case. A text/data file loads as a TextAsset; a GameObject (or a component on one) is built
-// from a "<path>.prefab" description (see Prefab.cs); other engine asset types (textures, materials, clips, ...)
+// from a "<path>.prefab" description and a ScriptableObject from a "<path>.asset" one (see Prefab.cs); other engine asset types (textures, materials, clips, ...)
 // load as a blank placeholder of that type, as the art is not shipped. Loaded assets are cached, as in the engine.
 using System;
 using System.Collections.Generic;
@@ -35,7 +35,7 @@ namespace UnityEngine
             bool wantsPrefab = type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type);
             if (wantsPrefab || type == typeof(Object))
             {
-                string f = FindFile(path, true);
+                string f = FindFile(path, ".prefab");
                 if (f != null)
                 {
                     var go = (GameObject)Cached(f, () => Prefab.Build(f));
@@ -44,9 +44,15 @@ namespace UnityEngine
                 }
                 if (wantsPrefab) return null;
             }
+            if (typeof(ScriptableObject).IsAssignableFrom(type) || type == typeof(Object))
+            {
+                string f = FindFile(path, ".asset");
+                if (f != null) return Cached(f, () => Prefab.BuildAsset(f, type == typeof(Object) ? null : type));
+                if (type != typeof(Object)) return null;
+            }
             if (type.IsAssignableFrom(typeof(TextAsset)))
             {
-                string f = FindFile(path, false);
+                string f = FindFile(path, null);
                 return f == null ? null : Cached(f, () => new TextAsset(File.ReadAllBytes(f)) { name = Path.GetFileNameWithoutExtension(f) });
             }
             if (type.Assembly == typeof(Object).Assembly && !type.IsAbstract && typeof(Object).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
@@ -123,7 +129,8 @@ namespace UnityEngine
             }
             return dir != null && Directory.Exists(dir) ? dir : null;
         }
-        internal static string FindFile(string path, bool prefab)
+        // ext: the one extension wanted, or null for any but .prefab/.asset (a text or data file)
+        internal static string FindFile(string path, string ext)
         {
             string[] seg = Segments(path);
             if (seg.Length == 0) return null;
@@ -133,8 +140,8 @@ namespace UnityEngine
                 if (dir == null) continue;
                 var files = Directory.GetFiles(dir).Where(f =>
                 {
-                    string ext = Path.GetExtension(f).ToLowerInvariant();
-                    return ext != ".meta" && (ext == ".prefab") == prefab;
+                    string e = Path.GetExtension(f).ToLowerInvariant();
+                    return ext != null ? e == ext : e != ".meta" && e != ".prefab" && e != ".asset";
                 }).OrderBy(f => f, StringComparer.Ordinal);
                 string hit = Pick(files, seg[seg.Length - 1], Path.GetFileNameWithoutExtension);
                 if (hit != null) return hit;
