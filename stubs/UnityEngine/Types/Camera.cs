@@ -55,6 +55,17 @@ namespace UnityEngine
             return new Vector3((p.x / w + 1f) / 2f * pixelWidth, (p.y / h + 1f) / 2f * pixelHeight, p.z);
         }
 
+        // Viewport points run 0..1 across the view.
+        public Vector3 WorldToViewportPoint(Vector3 position)
+        {
+            Vector3 s = WorldToScreenPoint(position);
+            return new Vector3(s.x / pixelWidth, s.y / pixelHeight, s.z);
+        }
+        public Vector3 ViewportToWorldPoint(Vector3 position)
+        {
+            return ScreenToWorldPoint(new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z));
+        }
+
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
             float h = HalfHeight(position.z), w = h * aspect;

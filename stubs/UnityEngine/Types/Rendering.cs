@@ -147,7 +147,11 @@ namespace UnityEngine
         public float intensity { get; set; } = 1f;
     }
 
-    public sealed class Font : Object { }
+    public sealed class Font : Object
+    {
+        // Glyphs are drawn into the font's texture on demand; with nothing drawn there is nothing to prepare.
+        public void RequestCharactersInTexture(string characters, int size) { }
+    }
 
     public sealed class TextMesh : Component
     {

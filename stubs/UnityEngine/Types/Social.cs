@@ -61,4 +61,12 @@ namespace UnityEngine
         }
         public static ILocalUser localUser { get { return Active.localUser; } }
     }
+
+    // The platform's own achievements and leaderboard screens. There is no screen to show them on, so these do
+    // nothing for any platform (extension methods, so that platforms written elsewhere need not declare them).
+    public static class SocialPlatformScreens
+    {
+        public static void ShowAchievementsUI(this ISocialPlatform platform) { }
+        public static void ShowLeaderboardUI(this ISocialPlatform platform) { }
+    }
 }
