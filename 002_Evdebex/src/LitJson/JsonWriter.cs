@@ -1,3 +1,5 @@
+using System;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using System.Text.Encodings.Web;
@@ -23,9 +25,20 @@ namespace TelteRex.LitJson
         public void Write(int value) { _w.WriteNumberValue(value); }
         public void Write(long value) { _w.WriteNumberValue(value); }
         public void Write(ulong value) { _w.WriteNumberValue(value); }
-        public void Write(float value) { _w.WriteNumberValue(value); }
-        public void Write(double value) { _w.WriteNumberValue(value); }
+        public void Write(float value) { Write((double)value, value); }
+        public void Write(double value) { Write(value, value); }
         public void Write(decimal value) { _w.WriteNumberValue(value); }
+
+        /// <summary>NaN and infinities, which JSON numbers can't hold, are written as strings ("NaN", "Infinity").</summary>
+        private void Write(double d, IFormattable value)
+        {
+            if (double.IsNaN(d) || double.IsInfinity(d))
+                _w.WriteStringValue(value.ToString(null, CultureInfo.InvariantCulture));
+            else if (value is float)
+                _w.WriteNumberValue((float)value);
+            else
+                _w.WriteNumberValue(d);
+        }
 
         /// <summary>Writes a string, or a JSON null for null.</summary>
         public void Write(string value)
