@@ -72,7 +72,7 @@ namespace UnityEngine
                     if (t.Name == type || t.FullName == type) return c.isDestroyed ? null : c;
             return null;
         }
-        public Component[] GetComponents(Type type) { var l = new List<Component>(); Collect(type, l, false, false); return l.ToArray(); }
+        public Component[] GetComponents(Type type) { var l = new List<Component>(); Collect(type, l, false, false); return Typed(l, type); }
         public T[] GetComponents<T>() { return Cast<T>(GetComponents(typeof(T))); }
         public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
 
@@ -85,7 +85,7 @@ namespace UnityEngine
         public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T), false); }
         public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
         public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive) { var l = new List<Component>(); Collect(type, l, true, includeInactive); return l.ToArray(); }
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive) { var l = new List<Component>(); Collect(type, l, true, includeInactive); return Typed(l, type); }
         public T[] GetComponentsInChildren<T>() { return Cast<T>(GetComponentsInChildren(typeof(T), false)); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return Cast<T>(GetComponentsInChildren(typeof(T), includeInactive)); }
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
@@ -105,7 +105,7 @@ namespace UnityEngine
             var l = new List<Component>();
             for (Transform t = tr; t != null; t = t.parentTr)
                 if (includeInactive || t.go.ActiveChain) t.go.Collect(type, l, false, true);
-            return l.ToArray();
+            return Typed(l, type);
         }
         public T[] GetComponentsInParent<T>() { return Cast<T>(GetComponentsInParent(typeof(T), false)); }
         public T[] GetComponentsInParent<T>(bool includeInactive) { return Cast<T>(GetComponentsInParent(typeof(T), includeInactive)); }

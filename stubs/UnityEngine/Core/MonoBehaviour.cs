@@ -39,7 +39,6 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             var o = (ScriptableObject)Activator.CreateInstance(type, true);
-            o.name = type.Name;
             EngineLoop.CallMethod(o, "Awake");
             EngineLoop.CallMethod(o, "OnEnable");
             return o;

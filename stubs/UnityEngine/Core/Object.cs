@@ -14,6 +14,13 @@ namespace UnityEngine
 
         public virtual string name { get { return objName; } set { objName = value; } }
         public int GetInstanceID() { return instanceId; }
+        // arrays of the asked-for element type, as the engine returns (callers cast them, e.g. "as MonoSingleton[]")
+        internal static TBase[] Typed<TBase>(List<TBase> l, Type type)
+        {
+            var a = (TBase[])Array.CreateInstance(typeof(TBase).IsAssignableFrom(type) && !type.IsValueType ? type : typeof(TBase), l.Count);
+            l.CopyTo(a, 0);
+            return a;
+        }
         internal Object CloneRaw() { var o = (Object)MemberwiseClone(); o.instanceId = ++lastId; return o; }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
         public override int GetHashCode() { return instanceId; }
@@ -70,7 +77,7 @@ namespace UnityEngine
                 if (type.IsAssignableFrom(typeof(GameObject))) { found.Add(go); continue; }
                 foreach (Component c in go.components) if (type.IsInstanceOfType(c) && !c.isDestroyed) found.Add(c);
             }
-            return found.ToArray();
+            return Typed(found, type);
         }
         public static Object FindObjectOfType(Type type)
         {

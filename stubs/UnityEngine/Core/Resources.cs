@@ -88,7 +88,7 @@ namespace UnityEngine
                     if (o != null && type.IsInstanceOfType(o)) found.Add(o);
                 }
             }
-            return found.ToArray();
+            return Object.Typed(found, type);
         }
 
         public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
@@ -104,7 +104,7 @@ namespace UnityEngine
         {
             var l = new List<Component>();
             foreach (GameObject go in EngineLoop.SceneObjects()) go.Collect(type, l, false, true);
-            return l.ToArray();
+            return Object.Typed(l.Cast<Object>().ToList(), type);
         }
 
         // ---- files: <root>/<path>.<ext>, each segment matched without regard to case (an exact match wins)
