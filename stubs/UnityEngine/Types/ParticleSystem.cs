@@ -6,8 +6,19 @@ namespace UnityEngine
     {
         private float startTime = -1f;
         private float elapsedTime;
-        internal bool looping = true;
-        internal float durationSeconds = 5f;
+        internal bool looping = true, playAwake = true;
+        internal float durationSeconds = 5f, speed = 1f;
+        internal MinMaxCurve delay, lifetime = 5f;
+
+        // A setting that is a constant or a range; only constants are used here.
+        public struct MinMaxCurve
+        {
+            public float constantMin { get; set; }
+            public float constantMax { get; set; }
+            public float constant { get { return constantMax; } set { constantMin = constantMax = value; } }
+            public MinMaxCurve(float constant) : this() { this.constant = constant; }
+            public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
+        }
 
         // A view of the system's main settings: setting through it changes the system.
         public struct MainModule
@@ -16,6 +27,10 @@ namespace UnityEngine
             internal MainModule(ParticleSystem ps) { this.ps = ps; }
             public bool loop { get { return ps.looping; } set { ps.looping = value; } }
             public float duration { get { return ps.durationSeconds; } set { ps.durationSeconds = value; } }
+            public bool playOnAwake { get { return ps.playAwake; } set { ps.playAwake = value; } }
+            public float simulationSpeed { get { return ps.speed; } set { ps.speed = value; } }
+            public MinMaxCurve startDelay { get { return ps.delay; } set { ps.delay = value; } }
+            public MinMaxCurve startLifetime { get { return ps.lifetime; } set { ps.lifetime = value; } }
         }
 
         public MainModule main { get { return new MainModule(this); } }

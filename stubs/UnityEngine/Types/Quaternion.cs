@@ -46,7 +46,7 @@ namespace UnityEngine
             }
             set { this = Euler(value); }
         }
-        private static float Wrap(float deg) { deg %= 360f; return deg < 0f ? deg + 360f : deg; }
+        private static float Wrap(float deg) { deg %= 360f; return deg < 0f ? deg + 360f : deg + 0f; }
 
         public static Quaternion Inverse(Quaternion q)
         {
