@@ -1,11 +1,11 @@
 // Stand-in for the Adjust attribution SDK (namespace com.adjust.sdk): Adjust, AdjustConfig, AdjustEvent,
-// AdjustEnvironment, AdjustLogLevel and the settings asset AdjustSettings. Nothing is tracked or sent: the calls
-// only keep what they are given.
+// AdjustEnvironment, AdjustLogLevel and the settings asset AdjustSettings. Nothing is tracked or sent: every call
+// does nothing.
 namespace com.adjust.sdk
 {
     public enum AdjustEnvironment { Sandbox, Production }
 
-    public enum AdjustLogLevel { Verbose, Debug, Info, Warn, Error, Assert, Suppress }
+    public enum AdjustLogLevel { Info }
 
     // The app's Adjust settings; none are shipped here, so the token is empty and no app secret is used.
     public class AdjustSettings
@@ -21,13 +21,9 @@ namespace com.adjust.sdk
 
     public class AdjustConfig
     {
-        public AdjustConfig(string appToken, AdjustEnvironment environment) { AppToken = appToken; Environment = environment; }
+        public AdjustConfig(string appToken, AdjustEnvironment environment) { }
 
-        public string AppToken { get; private set; }
-        public AdjustEnvironment Environment { get; private set; }
-        public AdjustLogLevel LogLevel { get; private set; }
-
-        public void setLogLevel(AdjustLogLevel logLevel) { LogLevel = logLevel; }
+        public void setLogLevel(AdjustLogLevel logLevel) { }
         public void setSendInBackground(bool sendInBackground) { }
         public void setEventBufferingEnabled(bool eventBufferingEnabled) { }
         public void setLaunchDeferredDeeplink(bool launchDeferredDeeplink) { }
@@ -36,9 +32,7 @@ namespace com.adjust.sdk
 
     public class AdjustEvent
     {
-        public AdjustEvent(string eventToken) { EventToken = eventToken; }
-
-        public string EventToken { get; private set; }
+        public AdjustEvent(string eventToken) { }
 
         public void setRevenue(double amount, string currency) { }
         public void addPartnerParameter(string key, string value) { }

@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 
 namespace Firebase
 {
-    public enum DependencyStatus { Available, UnavailableDisabled, UnavailableInvalid, UnavailableMissing, UnavailablePermission, UnavailableUpdaterequired, UnavailableUpdating, UnavailableOther }
+    public enum DependencyStatus { Available, UnavailableOther }
 
     public sealed class FirebaseApp
     {
@@ -42,7 +42,7 @@ namespace Firebase.Analytics
 
 namespace Firebase.DynamicLinks
 {
-    public enum DynamicLinkPathLength { Default, Short, Unguessable }
+    public enum DynamicLinkPathLength { Default, Unguessable }
 
     public class DynamicLinkOptions
     {

@@ -8,30 +8,14 @@ using GooglePlayGames.BasicApi;
 
 namespace GooglePlayGames.BasicApi
 {
+    // What the client asks for at sign-in; nothing is asked of anyone here.
     public struct PlayGamesClientConfiguration
     {
-        public bool RequireServerAuthCode { get; private set; }
-        public bool ForceRefresh { get; private set; }
-        public bool RequireIdToken { get; private set; }
-
         public class Builder
         {
-            private PlayGamesClientConfiguration config;
-
-            public Builder RequestServerAuthCode(bool forceRefresh)
-            {
-                config.RequireServerAuthCode = true;
-                config.ForceRefresh = forceRefresh;
-                return this;
-            }
-
-            public Builder RequestIdToken()
-            {
-                config.RequireIdToken = true;
-                return this;
-            }
-
-            public PlayGamesClientConfiguration Build() { return config; }
+            public Builder RequestServerAuthCode(bool forceRefresh) { return this; }
+            public Builder RequestIdToken() { return this; }
+            public PlayGamesClientConfiguration Build() { return new PlayGamesClientConfiguration(); }
         }
     }
 }
@@ -58,14 +42,9 @@ namespace GooglePlayGames
         private static PlayGamesPlatform instance;
         private readonly LocalUser user = new LocalUser();
 
-        public PlayGamesClientConfiguration Configuration { get; private set; }
-
         public static PlayGamesPlatform Instance { get { return instance ?? (instance = new PlayGamesPlatform()); } }
 
-        public static void InitializeInstance(PlayGamesClientConfiguration configuration)
-        {
-            Instance.Configuration = configuration;
-        }
+        public static void InitializeInstance(PlayGamesClientConfiguration configuration) { }
 
         // Makes Play Games the engine's active social platform.
         public static PlayGamesPlatform Activate()

@@ -71,9 +71,6 @@ namespace HutongGames.PlayMaker
             return vars.TryGetValue(name, out v) ? v : null;
         }
 
-        // Adds the variable, replacing any of the same name.
-        public void Add(NamedVariable v) { vars[v.Name] = v; }
-
         private T Get<T>(string name) where T : NamedVariable, new()
         {
             T v = GetVariable(name) as T;
@@ -95,7 +92,6 @@ namespace HutongGames.PlayMaker
         public FsmFloat GetFsmFloat(string name) { return Get<FsmFloat>(name); }
         public FsmString GetFsmString(string name) { return Get<FsmString>(name); }
         public FsmGameObject GetFsmGameObject(string name) { return Get<FsmGameObject>(name); }
-        public FsmObject GetFsmObject(string name) { return Get<FsmObject>(name); }
         public FsmBool FindFsmBool(string name) { return Get<FsmBool>(name); }
         public FsmString FindFsmString(string name) { return Get<FsmString>(name); }
         public FsmGameObject FindFsmGameObject(string name) { return Get<FsmGameObject>(name); }

@@ -16,7 +16,6 @@ namespace JaltaVan
 
         public event PlaybackDelegate PlaybackStarted;
         public event PlaybackDelegate PlaybackStopped;
-        public event PlaybackDelegate PlaybackPaused;
         public event PlaybackDelegate PlaybackFinished;
 
         [SerializeField] private float duration = 10f;
@@ -26,11 +25,11 @@ namespace JaltaVan
 
         private float runningTime;
         private int resets;
+        private bool paused;
 
         public float Duration { get { return duration; } set { duration = value; } }
         public bool IsLopping { get { return isLopping; } set { isLopping = value; } }
         public bool IsPlaying { get; private set; }
-        public bool IsPaused { get; private set; }
         public USTimelineContainer[] TimelineContainers { get { return GetComponentsInChildren<USTimelineContainer>(true); } }
 
         public float RunningTime
@@ -50,9 +49,9 @@ namespace JaltaVan
         {
             if (IsPlaying) return;
             if (runningTime >= duration) ResetEvents(false);
-            bool fresh = !IsPaused;
+            bool fresh = !paused;
             IsPlaying = true;
-            IsPaused = false;
+            paused = false;
             if (fresh)
             {
                 if (PlaybackStarted != null) PlaybackStarted(this);
@@ -68,17 +67,16 @@ namespace JaltaVan
         {
             if (!IsPlaying) return;
             IsPlaying = false;
-            IsPaused = true;
+            paused = true;
             foreach (USEventBase e in Events())
                 if (e.fired && !e.ended) e.PauseEvent();
-            if (PlaybackPaused != null) PlaybackPaused(this);
         }
 
         public void Stop()
         {
             ResetEvents(true);
             IsPlaying = false;
-            IsPaused = false;
+            paused = false;
             if (PlaybackStopped != null) PlaybackStopped(this);
         }
 
