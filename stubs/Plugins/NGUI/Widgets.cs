@@ -339,7 +339,7 @@ public class UIPanel : UIRect
         set { mClipRange = new Vector4(value.x - mClipOffset.x, value.y - mClipOffset.y, value.z, value.w); }
     }
     public Vector4 finalClipRegion { get { return mClipping == UIDrawCall.Clipping.None ? new Vector4(0f, 0f, Screen.width, Screen.height) : clipRange; } }
-    // public Matrix4x4 worldToLocal { get { return transform.worldToLocalMatrix; } }
+    public Matrix4x4 worldToLocal { get { return Matrix4x4.TRS(transform.position, transform.rotation, transform.lossyScale).inverse; } }
 
     public override Vector3[] localCorners
     {
