@@ -1,6 +1,8 @@
 // Stand-in for the Firebase SDK (namespaces Firebase, Firebase.Analytics, Firebase.DynamicLinks). Nothing is sent
-// anywhere: the dependency check completes at once as available, analytics events and user properties are dropped,
-// no dynamic link is ever received, and a "short" link is the long link built from its components, made here.
+// anywhere: the dependency check completes at once reporting Firebase unavailable (UnavailableOther; its callers
+// continue the task on a worker thread, where "available" would have them build engine objects), analytics events
+// and user properties are dropped, no dynamic link is ever received, and a "short" link is the long link built
+// from its components.
 using System;
 using System.Threading.Tasks;
 
@@ -10,7 +12,7 @@ namespace Firebase
 
     public sealed class FirebaseApp
     {
-        public static Task<DependencyStatus> CheckDependenciesAsync() { return Task.FromResult(DependencyStatus.Available); }
+        public static Task<DependencyStatus> CheckDependenciesAsync() { return Task.FromResult(DependencyStatus.UnavailableOther); }
 
         public static Task<DependencyStatus> CheckAndFixDependenciesAsync() { return CheckDependenciesAsync(); }
     }
