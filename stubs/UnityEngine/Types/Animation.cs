@@ -15,9 +15,7 @@ namespace UnityEngine
     public sealed class AnimationClip : Object
     {
         public float length { get; set; }
-        public float frameRate { get; set; } = 30f;
         public WrapMode wrapMode { get; set; }
-        public bool legacy { get; set; } = true;
         // Posing an object needs curves; a clip here has none, so the object is left as it is.
         public void SampleAnimation(GameObject go, float time) { }
     }

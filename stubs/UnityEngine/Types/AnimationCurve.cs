@@ -24,9 +24,6 @@ namespace UnityEngine
             Array.Sort(m_Keys, (a, b) => a.time.CompareTo(b.time));
         }
 
-        public Keyframe[] keys { get { return (Keyframe[])m_Keys.Clone(); } }
-        public int length { get { return m_Keys.Length; } }
-
         public float Evaluate(float time)
         {
             if (m_Keys.Length == 0) return 0f;

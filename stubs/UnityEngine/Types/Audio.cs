@@ -10,9 +10,7 @@ namespace UnityEngine
     public sealed class AudioSource : Behaviour
     {
         public AudioClip clip { get; set; }
-        public float volume { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         // Playing lasts as long as the clip does, and a looping clip until stopped.
         private float endTime = -1f;
         public bool isPlaying { get { return endTime >= 0f && (loop || Time.time < endTime); } }
@@ -21,8 +19,5 @@ namespace UnityEngine
         public void Stop() { endTime = -1f; }
     }
 
-    public sealed class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1f;
-    }
+    public sealed class AudioListener : Behaviour { }
 }

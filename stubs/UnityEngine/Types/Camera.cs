@@ -14,7 +14,6 @@ namespace UnityEngine
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
         public float depth { get; set; }
 
         public int pixelWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }

@@ -12,17 +12,15 @@ namespace UnityEngine
     {
         public int width { get; set; }
         public int height { get; set; }
-        public int refreshRate { get; set; }
     }
 
     public static class Screen
     {
         public static int width { get { return 1280; } }
         public static int height { get { return 720; } }
-        public static float dpi { get { return 96f; } }
         public static Resolution currentResolution
         {
-            get { return new Resolution { width = width, height = height, refreshRate = 60 }; }
+            get { return new Resolution { width = width, height = height }; }
         }
     }
 

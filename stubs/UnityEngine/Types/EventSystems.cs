@@ -6,12 +6,7 @@ namespace UnityEngine.EventSystems
 {
     public interface IEventSystemHandler { }
 
-    public class BaseEventData
-    {
-        public bool used { get; private set; }
-        public void Use() { used = true; }
-        public void Reset() { used = false; }
-    }
+    public class BaseEventData { }
 
     public static class ExecuteEvents
     {

@@ -22,14 +22,8 @@ namespace UnityEngine
         public static int touchCount { get { return 0; } }
         public static Touch[] touches { get { return none; } }
         public static Touch GetTouch(int index) { return touches[index]; }
-        public static Vector3 mousePosition { get { return Vector3.zero; } }
         public static bool anyKeyDown { get { return false; } }
         public static bool GetKeyDown(KeyCode key) { return false; }
-        public static bool GetKey(KeyCode key) { return false; }
-        public static bool GetKeyUp(KeyCode key) { return false; }
-        public static bool GetMouseButton(int button) { return false; }
-        public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButtonUp(int button) { return false; }
         public static bool GetButtonDown(string buttonName) { return false; }
         public static bool GetButtonUp(string buttonName) { return false; }
         public static float GetAxis(string axisName) { return 0f; }

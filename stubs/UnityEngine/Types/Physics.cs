@@ -5,7 +5,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
     }
 
     public class BoxCollider : Collider
@@ -17,16 +16,12 @@ namespace UnityEngine
     public class SphereCollider : Collider
     {
         public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
     }
 
     public class Rigidbody : Component
     {
-        private bool sleeping;
-        public bool isKinematic { get; set; }
-        public void Sleep() { sleeping = true; }
-        public void WakeUp() { sleeping = false; }
-        public bool IsSleeping() { return sleeping; }
+        public void Sleep() { }
+        public void WakeUp() { }
     }
 
     public class Collision

@@ -37,7 +37,6 @@ namespace UnityEngine
 
         public Shader shader { get; set; }
         public string[] shaderKeywords { get; set; }
-        public int renderQueue { get; set; }
 
         // A property exists once it has been given a value.
         public bool HasProperty(string name) { return props.ContainsKey(name); }
@@ -125,14 +124,11 @@ namespace UnityEngine
 
     public class SkinnedMeshRenderer : Renderer
     {
-        private readonly Dictionary<int, float> weights = new Dictionary<int, float>();
-
         public Mesh sharedMesh { get; set; }
         public Transform[] bones { get; set; } = new Transform[0];
         public Transform rootBone { get; set; }
         public bool updateWhenOffscreen { get; set; }
-        public void SetBlendShapeWeight(int index, float value) { weights[index] = value; }
-        public float GetBlendShapeWeight(int index) { float w; return weights.TryGetValue(index, out w) ? w : 0f; }
+        public void SetBlendShapeWeight(int index, float value) { }
     }
 
     public class TrailRenderer : Renderer
@@ -144,7 +140,6 @@ namespace UnityEngine
     public sealed class Light : Behaviour
     {
         public Color color { get; set; } = Color.white;
-        public float intensity { get; set; } = 1f;
     }
 
     public sealed class Font : Object
