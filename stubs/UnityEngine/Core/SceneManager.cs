@@ -12,7 +12,15 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         internal int handle;
-        public string name { get { return SceneManager.Info(handle).name; } }
+        // the first scene is named by build index 0 when the start lists the build's scenes
+        public string name
+        {
+            get
+            {
+                string n = SceneManager.Info(handle).name;
+                return handle == 1 && n == "" && EngineLoop.buildScenes.Count > 0 ? EngineLoop.buildScenes[0] : n;
+            }
+        }
         public int buildIndex { get { return EngineLoop.buildScenes.IndexOf(name); } }
         public bool isLoaded { get { return SceneManager.Info(handle).loaded; } }
         public bool IsValid() { return handle != 0; }
