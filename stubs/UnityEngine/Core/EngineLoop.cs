@@ -84,6 +84,14 @@ namespace UnityEngine
             sceneObjs.RemoveAll(g => g.isDestroyed);
         }
 
+        /// <summary>for tests: destroys every object in the scenes now (OnDisable/OnDestroy run, DontDestroyOnLoad
+        /// ones too) and drops pending coroutines, invokes, destroys and recorded errors</summary>
+        public static void Clear()
+        {
+            foreach (GameObject g in SceneObjects()) if (g.transform.parentTr == null) DestroyNow(g);
+            sceneObjs.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear(); errors.Clear();
+        }
+
         static bool Runnable(MonoBehaviour b) { return !b.isDestroyed && b.enabledFlag && b.go != null && b.go.Live; }
         static void Run(Action a)
         {
