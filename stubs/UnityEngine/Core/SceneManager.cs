@@ -21,10 +21,7 @@ namespace UnityEngine.SceneManagement
                 return handle == 1 && n == "" && EngineLoop.buildScenes.Count > 0 ? EngineLoop.buildScenes[0] : n;
             }
         }
-        public int buildIndex { get { return EngineLoop.buildScenes.IndexOf(name); } }
         public bool isLoaded { get { return SceneManager.Info(handle).loaded; } }
-        public bool IsValid() { return handle != 0; }
-        public int rootCount { get { return GetRootGameObjects().Length; } }
         public GameObject[] GetRootGameObjects()
         {
             int h = handle;
@@ -46,11 +43,9 @@ namespace UnityEngine.SceneManagement
         sealed class Pending { public string name; public LoadSceneMode mode; public AsyncOperation op; }
         static readonly List<Pending> pending = new List<Pending>();
 
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
         internal static SceneInfo Info(int h) { SceneInfo i; return scenes.TryGetValue(h, out i) ? i : new SceneInfo { name = "" }; }
         internal static Scene ByHandle(int h) { return new Scene { handle = h }; }
 
-        public static int sceneCount { get { return scenes.Count(s => s.Value.loaded); } }
         public static int sceneCountInBuildSettings { get { return EngineLoop.buildScenes.Count; } }
         public static Scene GetActiveScene() { return ByHandle(activeHandle); }
         public static bool SetActiveScene(Scene scene)
@@ -64,7 +59,6 @@ namespace UnityEngine.SceneManagement
             foreach (var s in scenes) if (s.Value.loaded && string.Equals(s.Value.name, name, StringComparison.OrdinalIgnoreCase)) return ByHandle(s.Key);
             return default(Scene);
         }
-        public static Scene GetSceneAt(int index) { return ByHandle(scenes.Where(s => s.Value.loaded).ElementAt(index).Key); }
 
         static string NameOf(int index) { return index >= 0 && index < EngineLoop.buildScenes.Count ? EngineLoop.buildScenes[index] : null; }
         public static void LoadScene(string sceneName) { LoadSceneAsync(sceneName, LoadSceneMode.Single); }
@@ -104,7 +98,6 @@ namespace UnityEngine.SceneManagement
                 catch (Exception e) { EngineLoop.Report(e); }
                 activeHandle = was;
                 p.op.Finish();
-                if (sceneLoaded != null) sceneLoaded(ByHandle(h), p.mode);
             }
         }
     }
