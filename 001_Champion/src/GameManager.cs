@@ -159,6 +159,7 @@ public class GameManager : MonoSingleton<GameManager>
 			MonoSingleton<HealthClubManager>.instance.Init,
 			MonoSingleton<RevengeMatchManager>.instance.Init,
 			MonoSingleton<IntroTutorialManager>.instance.Init,
+			MonoSingleton<EventManager>.instance.Init,
 		};
 		// One manager failing on its section must not keep the others from their data.
 		foreach (Action<Intent> init in inits)
