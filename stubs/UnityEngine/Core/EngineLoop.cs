@@ -179,11 +179,14 @@ namespace UnityEngine
                         if (!seen.Contains(r.FullName)) { try { todo.Enqueue(Assembly.Load(r)); } catch (Exception) { } }
                     Type[] types;
                     try { types = a.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
+                    string an = a.GetName().Name;
+                    bool framework = an == "mscorlib" || an == "netstandard" || an.StartsWith("System") || an.StartsWith("Microsoft");
                     foreach (Type t in types)
                     {
                         if (t.FullName == null) continue;
                         typeCache[t.FullName] = t;
-                        if (!typeCache.ContainsKey(t.Name)) typeCache[t.Name] = t;
+                        Type had;   // simple names: the program's and its libraries' own, a top-level type before a nested one
+                        if (!framework && (!typeCache.TryGetValue(t.Name, out had) || (had.IsNested && !t.IsNested))) typeCache[t.Name] = t;
                     }
                 }
             }
