@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Marlboro.Achievement;
+using Evdebex.Achievement;
 using Evdebex.Rewards;
 using Evdebex.UserData;
 

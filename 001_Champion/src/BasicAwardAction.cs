@@ -10,7 +10,6 @@ using Evdebex.GameItem;
 using Evdebex.LeagueAward;
 using Evdebex.Rewards;
 using Evdebex.StringTable;
-using Marlboro.TOY2;
 using Evdebex.Xml;
 
 /// <summary>

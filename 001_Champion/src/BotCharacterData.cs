@@ -1,7 +1,6 @@
 using Champion.Skill;
 using Evdebex.UserData;
 using UnityEngine;
-using Marlboro.RedGas;
 using Evdebex.Skill;
 using Evdebex.GameItem;
 using Evdebex.Xml;

@@ -8,16 +8,12 @@ using Champion.Game;
 using Champion.Skill;
 using Champion.CharacterComponent;
 using Evdebex.GearSet;
-using Marlboro.SkylabEvent;
 using Evdebex.Skill;
 using Evdebex.MatchRound;
 using Evdebex.GameItem;
 using Evdebex.GameItem.Changer;
 using Evdebex.Stat;
-using Marlboro.Util;
-using Marlboro.Math;
 using Evdebex.Npc;
-using Marlboro.Random;
 using Evdebex.Security;
 using Evdebex.Xml;
 

@@ -2,7 +2,6 @@ using Champion;
 using Champion.SceneManagement;
 using Champion.UI;
 
-using Marlboro.Greeting;
 using UnityEngine;
 using JaltaVan;
 

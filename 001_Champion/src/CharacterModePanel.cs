@@ -1,9 +1,6 @@
-using Marlboro.Character;
 using Evdebex.GameItem;
 using Evdebex.StringTable;
 using Evdebex.Xml;
-using Marlboro.ZBase;
-using MarlboroZBase;
 using UnityEngine;
 
 /// <summary>

@@ -2,7 +2,6 @@ using UnityEngine;
 using Evdebex;
 using Evdebex.Clan;
 using Evdebex.GameCustomData;
-using Marlboro.Reward;
 
 public class ClanAwardMode : GameMode
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Evdebex;
-using Marlboro.Message;
 
 public class ClanExhibitionMode : GameMode
 {

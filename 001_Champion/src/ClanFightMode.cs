@@ -1,4 +1,3 @@
-using Marlboro.UserInformation;
 
 public class ClanFightMode : FightMode
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Evdebex;
 using UnityEngine.SceneManagement;
-using Marlboro.Message;
 
 
 public class ClanWaitMode : GameMode

@@ -5,10 +5,9 @@ using HutongGames.PlayMaker;
 using CharOp = Evdebex.Skill.Operand.Character;
 using SkillAbilityType = Evdebex.Skill.SkillAbilityType;
 using Evdebex;
-using MIsc = Marlboro.Misc;
+using MIsc = Evdebex.Misc;
 using MMR = Evdebex.MatchRound;
 using MSkill = Evdebex.Skill;
-using NRound = Marlboro.GameMain.RoundSystem.NewRound.NewRound;
 
 public class ClinchSystem : CharacterComponent, RoundEventHandler, MatchEventHandler {
     protected static readonly string varName = "clinchTime";

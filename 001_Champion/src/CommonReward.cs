@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using CodeStage.AntiCheat.ObscuredTypes;
-using Marlboro.Http;
-using Marlboro.SystemMessageNotification.XmlData;
 
 /// <summary>
 /// Holds one reward entry (id, type code, amount) and maps its type code to string table keys for

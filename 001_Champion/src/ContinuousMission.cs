@@ -1,5 +1,5 @@
 using UnityEngine;
-using Marlboro.Achievement;
+using Evdebex.Achievement;
 using Evdebex.DailyMission;
 
 // 도장깨기 무한모드

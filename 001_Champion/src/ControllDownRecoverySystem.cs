@@ -3,7 +3,6 @@ using Champion;
 using Champion.NewReplay;
 using Champion.UI;
 using Evdebex.Security;
-using Marlboro.Window;
 using UnityEngine;
 
 public sealed class ControllDownRecoverySystem : DownRecoverySystem

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Marlboro.Achievement;
+using Evdebex.Achievement;
 using Evdebex.DailyMission;
 
 /// <summary>

@@ -4,7 +4,6 @@ using TelteRex;
 using Evdebex.DivisionLeague;
 using TelteRex.LitJson;
 using Evdebex.Rewards;
-using Marlboro.Scene;
 using Evdebex.StringTable;
 using UnityEngine;
 

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using HutongGames.PlayMaker;
 using Evdebex;
 using Evdebex.MatchRound;
-using Marlboro.Signifier;
 using Evdebex.StringTable;
 using Evdebex.Tutorial;
 using TelteRex;

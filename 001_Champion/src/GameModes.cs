@@ -4,7 +4,6 @@ using TelteRex;
 using Evdebex;
 using Evdebex.GameItem;
 using Evdebex.Stat;
-using Marlboro.UI;
 using Sequence;
 using DoozyUI;
 using System.Collections.Generic;

@@ -7,7 +7,6 @@ using Evdebex.Common;
 using Evdebex.DivisionLeague;
 using Evdebex.ExceptionCode;
 using Evdebex.GameAuth;
-using Marlboro.Picker;
 using Evdebex.StringTable;
 using Evdebex.Stat;
 using Evdebex.UserData;

@@ -1,8 +1,6 @@
 using UnityEngine;
 using Evdebex;
 using Evdebex.Friend;
-using Marlboro.Achieve;
-using Marlboro.Schedule;
 using Evdebex.Xml;
 using Evdebex.StringTable;
 

@@ -4,7 +4,6 @@ using Evdebex.Xml;
 using Evdebex.GameItem;
 using Evdebex.StringTable;
 
-using Marlboro.Script.Type;
 using Evdebex.Constants;
 
 /// <summary>

@@ -1,7 +1,5 @@
 using Assets.Scripts.Maldives_PH2;
-using Marlboro.Audio;
-using Marlboro.DefensePractice;
-using Marlboro.Gym;
+using Evdebex.Gym;
 using Evdebex.StringTable;
 using Evdebex.Stat;
 using Evdebex.Xml;

@@ -2,7 +2,6 @@ using UnityEngine;
 using TelteRex.LitJson;
 using Champion.NewReplay;
 using Evdebex;
-using Marlboro.Command;
 using Evdebex.Constants;
 using Evdebex.GameItem;
 using Evdebex.MatchRound;

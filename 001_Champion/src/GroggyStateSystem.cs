@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Evdebex;
-using Marlboro.Command;
 using Evdebex.Constants;
 using Evdebex.MatchRound;
 using Evdebex.Replay;

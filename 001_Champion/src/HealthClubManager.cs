@@ -1,8 +1,8 @@
 using Assets.Scripts.Maldives_PH2;
 using TelteRex;
 using Evdebex.Common;
-using Marlboro.GympointProduct;
-using Marlboro.Gym;
+using Evdebex.GympointProduct;
+using Evdebex.Gym;
 using Evdebex.MatchRound;
 using Evdebex.Shop;
 using Evdebex.Stat;

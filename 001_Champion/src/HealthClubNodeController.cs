@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Marlboro.Gym;
+using Evdebex.Gym;
 using Evdebex.Xml;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Marlboro.Schedule;
 using System.Collections.Generic;
 using Evdebex.Gacha;
 using Champion.UI;

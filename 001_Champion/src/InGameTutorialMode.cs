@@ -1,17 +1,14 @@
-using Marlboro.EmblemBox;
 using Evdebex.UserData;
 using Evdebex.Xml;
-using Marlboro.Champion.Glove;
 using Evdebex.MatchRound;
 using Evdebex.Npc;
 using Evdebex.Rewards;
-using Marlboro.UserInformation;
 using Evdebex.Shop;
 using UnityEngine;
 using System.Collections.Generic;
 using TelteRex.Util;
 using Evdebex.Tutorial;
-using Marlboro.Champion.SceneManagement;
+using Champion.SceneManagement;
 using TelteRex;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using Champion;
 using Champion.SceneManagement;
-using Marlboro.Greeting;
 
 using UnityEngine;
 using JaltaVan;

@@ -1,5 +1,5 @@
 using Evdebex;
-using Marlboro.KnockOutGame;
+using Evdebex.KnockOutGame;
 using TelteRex;
 using System.Collections.Generic;
 using System.Collections;

@@ -1,7 +1,7 @@
 using TelteRex;
 using TelteRex.Util;
 using Evdebex.GameItem;
-using Marlboro.KnockOutGame;
+using Evdebex.KnockOutGame;
 using Evdebex.MatchBot;
 using Evdebex.Rewards;
 using Evdebex.StringTable;

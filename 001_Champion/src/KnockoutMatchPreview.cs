@@ -2,7 +2,7 @@ using UnityEngine;
 
 using Champion.UI;
 
-using Marlboro.KnockOutGame;
+using Evdebex.KnockOutGame;
 using Evdebex.Xml;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using TelteRex;
-using Marlboro.EmblemBox;
 
 public class LeagueSelectMode : GameMode
 {

@@ -1,14 +1,11 @@
-using Marlboro.Achievement;
+using Evdebex.Achievement;
 using Evdebex.Clan;
-using Marlboro.Log;
-using Marlboro.Util;
 using Evdebex.Xml;
 using Evdebex.StringTable;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using TelteRex;
-using Marlboro.Glove;
 using Evdebex.GameItem;
 using Evdebex.DailyMission;
 

@@ -1,7 +1,5 @@
-using Marlboro.Achievement;
+using Evdebex.Achievement;
 using Evdebex.Clan;
-using Marlboro.Log;
-using Marlboro.Util;
 using Evdebex.Xml;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,4 @@
-using Marlboro.Achievement;
-using Marlboro.Log;
-using Marlboro.Util;
+using Evdebex.Achievement;
 using Evdebex.Xml;
 using Evdebex.StringTable;
 using System;

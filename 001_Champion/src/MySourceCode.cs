@@ -5,12 +5,9 @@ using System.Linq;
 using UnityEngine;
 using Champion;
 using Evdebex;
-using Marlboro.Manager;
 using Evdebex.Npc;
-using Marlboro.UI;
 using Evdebex.Xml;
 using Evdebex.GameItem;
-using Marlboro.PacketSchema;
 using IxbenixsUtility;
 
 /// <summary>

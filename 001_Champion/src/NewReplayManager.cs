@@ -1,8 +1,6 @@
 using Evdebex;
-using Marlboro.EventSystems;
 using Evdebex.NewReplay;
 using Evdebex.StringTable;
-using Marlboro.Utility;
 using Evdebex.Xml;
 using TelteRex;
 using TelteRex.LitJson;

@@ -3,9 +3,7 @@ using UnityEngine;
 
 using TelteRex;
 
-using Marlboro.UserInfo;
 using Evdebex.Notification;
-using Marlboro.GameResultData;
 using Evdebex.GameCustomData;
 using Evdebex.StringTable;
 

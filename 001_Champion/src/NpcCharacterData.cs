@@ -10,7 +10,6 @@ using Evdebex.NpcMission;
 using Evdebex.AI;
 using Evdebex.CostumeSet;
 using static Evdebex.Xml.XmlUtil;
-using Marlboro.OmegaBuff;
 using Evdebex.Security;
 
 [System.Serializable]

@@ -19,7 +19,7 @@ using Evdebex.MatchRound;
 using Evdebex.SuperRich;
 using Evdebex.Skill;
 using Evdebex.Shop;
-using Marlboro.ProfileItem;
+using Evdebex.ProfileItem;
 using Evdebex.Xml;
 using Evdebex.Constants;
 using Evdebex.ExtraIncome;

@@ -1,7 +1,6 @@
 using Champion.UI;
 using Evdebex;
-using Marlboro.Achievement;
-using Marlboro.AssetSystem;
+using Evdebex.Achievement;
 using Evdebex.Rewards;
 using Evdebex.Xml;
 using UnityEngine;

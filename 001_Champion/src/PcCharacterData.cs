@@ -11,7 +11,7 @@ using Evdebex.Security;
 using Evdebex.CostumeSet;
 using static Evdebex.Common.CommonLogicFunc;
 using Evdebex.StringTable;
-using Marlboro.ProfileItem;
+using Evdebex.ProfileItem;
 using Evdebex.Xml;
 using TelteRex.LitJson;
 

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Evdebex;
 using Evdebex.MatchBot;
-using Marlboro.Battle2D;
-using Marlboro.MatchRecord.Replay;
 using Evdebex.GameItem;
 using Champion;
 using Evdebex.StringTable;

@@ -6,9 +6,6 @@ using TelteRex.LitJson;
 
 using Evdebex.Rewards;
 using Evdebex.UserData;
-using Marlboro.UserInfo;
-using Marlboro.GameItemData;
-using Marlboro.GameItemData.Shop;
 
 public class ProfilePictureService
 {

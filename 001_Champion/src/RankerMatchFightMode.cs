@@ -3,7 +3,6 @@ using TelteRex;
 using Evdebex.MatchRound;
 using Evdebex.DivisionLeague;
 
-using Marlboro.BattleLog;
 using Evdebex.Xml;
 
 /// <summary>

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Evdebex.Clan;
 using Evdebex.MatchBot;
 using Evdebex.MatchRound;
-using Marlboro.MatchService;
 using Evdebex.Replay;
 using Evdebex.Skill;
 using Evdebex.UserData;

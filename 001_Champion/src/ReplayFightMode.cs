@@ -5,7 +5,6 @@ using System;
 using TelteRex;
 using Evdebex;
 using Evdebex.MatchRound;
-using Marlboro.BattleLog;
 using Evdebex.Xml;
 using Evdebex.ExceptionCode;
 using Evdebex.NewReplay;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Champion.Skill;
 using Evdebex.Clan;
 using Evdebex.MatchRound;
-using Marlboro.MatchService;
 using Evdebex.NewReplay;
 using Evdebex.Skill;
 using TelteRex;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using LitJson;
 using TelteRex;
 using Evdebex;
-using Marlboro.ButtonPolicy;
 using Evdebex.MatchRound;
 using Evdebex.StringTable;
 using Evdebex.UserData;

@@ -3,7 +3,6 @@ using UnityEngine;
 using JaltaVan;
 
 using Evdebex;
-using Marlboro.HeroSelectRoom;
 using Evdebex.Skill;
 using Evdebex.Xml;
 

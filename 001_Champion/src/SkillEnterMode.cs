@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using JaltaVan;
-using Marlboro.HeroSelectRoom;
 using Evdebex.Skill;
 
 

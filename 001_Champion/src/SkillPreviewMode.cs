@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 
 using JaltaVan;
-using Marlboro.HeroSelectRoom;
 using Evdebex.Skill;
 using Evdebex.Constants;
 

@@ -4,11 +4,9 @@ using System.Collections.Generic;
 
 using UnityEngine;
 using Evdebex;
-using Marlboro.Utils;
 using Evdebex.Skill;
 using Evdebex.MatchRound;
 using Evdebex.Xml;
-using Marlboro.Sequence;
 using Evdebex.Replay;
 using Evdebex.Common;
 using Evdebex.Constants;

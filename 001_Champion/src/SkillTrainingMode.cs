@@ -2,7 +2,6 @@ using UnityEngine;
 using Champion.SceneManagement;
 using Evdebex.Xml;
 using Evdebex.Constants;
-using Marlboro.HeroSelectRoom;
 using Evdebex.Skill;
 using Evdebex.MatchRound;
 

@@ -1,9 +1,6 @@
 using TelteRex;
 using Evdebex;
-using Marlboro.BattleItem;
-using Marlboro.HeroSelectRoom;
 using Evdebex.MatchRound;
-using Marlboro.SocialMatch;
 using Evdebex.Xml;
 using marlboro_type;
 using UnityEngine;

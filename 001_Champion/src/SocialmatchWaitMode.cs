@@ -1,10 +1,7 @@
-using Marlboro.SocialMatch;
 using UnityEngine;
 
 using Champion.SceneManagement;
 using Evdebex.GameItem;
-using Marlboro.HeroSelectRoom;
-using Marlboro.BattleItem;
 using TelteRex;
 
 /// <summary>

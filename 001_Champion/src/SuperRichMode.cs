@@ -1,10 +1,8 @@
 using UnityEngine;
 
 using Champion.SceneManagement;
-using Marlboro.BattleItem;
 using Evdebex.GameItem;
 using Evdebex.SuperRich;
-using Marlboro.HeroSelectRoom;
 using JaltaVan;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Champion.SceneManagement;
-using Marlboro.HeroSelectRoom;
 using Evdebex.SuperRich;
 
 /// <summary>

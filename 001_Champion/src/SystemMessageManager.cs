@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Assets.Scripts.Maldives_PH2;
 using Evdebex.SystemMessage;
-using Marlboro.Time;
 using TelteRex;
 using Evdebex;
 
@@ -15,7 +14,7 @@ public class SystemMessageManager : MonoSingleton<SystemMessageManager> {
     /// Read once when Collect starts, so a later change in the table does not change the polling
     /// interval.
     /// </summary>
-    float RefreshSeconds => Marlboro.Xml.BaseTable<int, Marlboro.GameCustomData.GameCustomData, Marlboro.GameCustomData.GameCustomContainer, Marlboro.GameCustomData.GameCustomTable>.Instance.GetSystemMessageRefreshSecs();
+    float RefreshSeconds => Evdebex.Xml.BaseTable<int, Evdebex.GameCustomData.GameCustomData, Evdebex.GameCustomData.GameCustomContainer, Evdebex.GameCustomData.GameCustomTable>.Instance.GetSystemMessageRefreshSecs();
     /// <summary>
     /// The first poll asks for messages from the last three minutes.
     /// </summary>

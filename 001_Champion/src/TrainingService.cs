@@ -4,7 +4,7 @@ using TelteRex.LitJson;
 using Evdebex;
 using Evdebex.Stat;
 using Evdebex.Coach;
-using Marlboro.Achievement;
+using Evdebex.Achievement;
 using Evdebex.UserData;
 using Champion.Advertisement;
 

@@ -4,7 +4,6 @@ using Assets.Scripts.Maldives_PH2.ByPolicy;
 using Champion.UI;
 using Champion.UI.Alram;
 using Evdebex.GameCustomData;
-using Marlboro.EventData;
 using Evdebex.Shop;
 using Evdebex.StringTable;
 using Evdebex.Xml;

@@ -10,7 +10,6 @@ using Champion.Playermanagement;
 using System;
 using System.Linq;
 using Champion.UI;
-using Marlboro.Type;
 using Evdebex.Box;
 using Evdebex.GameCustomData;
 using Evdebex.Rewards;

@@ -4,7 +4,6 @@ using Champion.UI;
 using Champion.UI.Alram;
 using Evdebex.Clan;
 using Evdebex.GameCustomData;
-using Marlboro.ID;
 using Evdebex.StringTable;
 using Evdebex.UserData;
 using Evdebex.Xml;

@@ -1,4 +1,3 @@
-using Marlboro.ID;
 using System.Collections.Generic;
 using Evdebex.Clan;
 using Evdebex.Rewards;

@@ -5,8 +5,6 @@ using Champion.UI.Adapter;
 using Champion.UI.Alram;
 using Evdebex.Clan;
 using Evdebex.GameCustomData;
-using Marlboro.EventMission;
-using Marlboro.ID;
 using Evdebex.StringTable;
 using Evdebex.Xml;
 using Evdebex.Rewards;

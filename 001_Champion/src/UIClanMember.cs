@@ -8,7 +8,6 @@ using Evdebex.StringTable;
 using Evdebex.UserData;
 using Evdebex.Xml;
 using Evdebex.Rewards;
-using Marlboro.Item;
 using Evdebex.GameCustomData;
 using Assets.Scripts.Brinovel_PH2.ClanService;
 using TelteRex;

@@ -1,5 +1,3 @@
-using Marlboro.ConstantData;
-using Marlboro.ID;
 using System.Collections.Generic;
 using Evdebex.Box;
 using Evdebex.Clan;

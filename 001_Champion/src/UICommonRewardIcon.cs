@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 using Evdebex.GameItem;
-using Marlboro.ProfileItem;
+using Evdebex.ProfileItem;
 using Evdebex.Rewards;
 using Evdebex.Xml;
 

@@ -2,7 +2,7 @@ using UnityEngine;
 using Evdebex;
 using Evdebex.GameItem;
 using Evdebex.Xml;
-using Marlboro.Achievement;
+using Evdebex.Achievement;
 
 /// <summary>
 /// Singleton tooltip: one instance is shared by every costume thumbnail, loaded from a prefab on

@@ -3,7 +3,6 @@ using UnityEngine;
 
 using Evdebex;
 using Evdebex.Xml;
-using Marlboro.Scene;
 using Evdebex.EventLeague;
 
 /// <summary>

@@ -3,7 +3,6 @@ using Evdebex.BlackGoldIncome;
 using Evdebex.Rewards;
 using Evdebex.Xml;
 using Evdebex.StringTable;
-using Marlboro.UIOperation;
 using System.Collections.Generic;
 using System;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using Evdebex;
 using Evdebex.ExtraIncome;
 using Evdebex.Rewards;
-using Marlboro.UIOperation;
 using Evdebex.Xml;
 using Evdebex.StringTable;
 using System.Collections.Generic;

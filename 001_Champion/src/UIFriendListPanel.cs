@@ -4,7 +4,6 @@ using Evdebex.Constants;
 using Evdebex.Friend;
 using Evdebex.GameCustomData;
 using Evdebex.StringTable;
-using Marlboro.UI;
 using Evdebex.Xml;
 using TelteRex;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Evdebex;
-using Marlboro.Contents;
 
 public class UIGearItemListColor : MonoBehaviour
 {

@@ -10,7 +10,6 @@ using UTransform = UnityEngine.Transform;
 using Evdebex.Xml;
 using Evdebex.UserData;
 using Champion.Game;
-using Marlboro.Serial;
 using Evdebex.StringTable;
 using Evdebex.Common;
 using Evdebex.Constants;

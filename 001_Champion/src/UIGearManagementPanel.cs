@@ -7,13 +7,10 @@ using Evdebex.Xml;
 using Evdebex.GameItem;
 using Evdebex.StringTable;
 using Evdebex.Constants;
-using Marlboro.CrossPlatform;
 using Evdebex.GearSet;
 
 using UnityEngine;
 using Evdebex;
-using Marlboro.UI.Rules;
-using Marlboro.Logging;
 using Champion.UI.Gear;
 
 /// <summary>

@@ -4,7 +4,6 @@ using Evdebex.Xml;
 using Evdebex.StringTable;
 using Evdebex.GameItem;
 using TelteRex;
-using Marlboro.Logging;
 
 public class UIGearMaterialItem : MonoBehaviour
 {

@@ -1,7 +1,6 @@
 using Champion;
 using Evdebex;
 using Evdebex.GameItem;
-using Marlboro.PollingServer.GearOptionChange;
 using Evdebex.UserData;
 using PlayMaker;
 using System;

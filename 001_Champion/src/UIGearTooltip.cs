@@ -4,10 +4,8 @@ using Evdebex.Constants;
 using Evdebex.GameItem;
 using Evdebex.StringTable;
 using Evdebex.Xml;
-using Marlboro.Script.Type;
 using Evdebex.Common;
 
-using Marlboro.Script.Function;
 
 using TelteRex.Json;
 using TelteRex;

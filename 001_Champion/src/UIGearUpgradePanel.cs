@@ -12,7 +12,6 @@ using Evdebex.Constants;
 using Evdebex.StringTable;
 using Champion.UI;
 using Champion.Game;
-using Marlboro.UI;
 using GloveDataExtension;
 
 public class UIGearUpgradePanel : UIPanelActivity

@@ -1,11 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
 using TelteRex.Json;
-using Marlboro.Script.Type;
 using Evdebex.GameItem;
 using Evdebex.Xml;
 using Evdebex.StringTable;
-using Marlboro.Item;
 using Evdebex.Constants;
 using Evdebex.Common;
 

@@ -9,7 +9,6 @@ using UnityEngine;
 using Evdebex.Constants;
 using JaltaVan;
 using TelteRex;
-using MarlboroRED;
 
 /// <summary>
 /// 글러브 도감

@@ -1,10 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Evdebex.GameItem;
-using Marlboro.Script.Type;
 using Evdebex.Constants;
 using Evdebex.Xml;
-using Marlboro.Item;
 using System;
 using Evdebex.Common;
 using Evdebex.StringTable;

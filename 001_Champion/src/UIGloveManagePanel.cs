@@ -2,8 +2,6 @@ using Evdebex;
 using Evdebex.Common;
 using Evdebex.Constants;
 using Evdebex.GameItem;
-using Marlboro.GameSetting;
-using Marlboro.Net;
 using Evdebex.UserData;
 using Evdebex.Xml;
 using TelteRex;

@@ -3,7 +3,6 @@ using Evdebex.Common;
 using Evdebex.Constants;
 using Evdebex.GameItem;
 using Evdebex.StringTable;
-using Marlboro.Net;
 using Evdebex.Xml;
 using TelteRex;
 using UnityEngine;

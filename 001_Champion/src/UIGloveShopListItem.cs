@@ -1,7 +1,6 @@
 using System;
 using DG.Tweening;
 using TelteRex;
-using MarlboroDefine;
 using UnityEngine;
 
 /// <summary>

@@ -4,7 +4,6 @@ using Evdebex;
 using Evdebex.Common;
 using Evdebex.GameItem;
 using Evdebex.StringTable;
-using Marlboro.Table;
 using Evdebex.Xml;
 using TelteRex;
 using System;

@@ -5,8 +5,7 @@ using TelteRex.Table;
 using Evdebex;
 using TelteRex.UnitySystem;
 using TelteRex.LitJson;
-using Marlboro.Gym;
-using Marlboro.GameData;
+using Evdebex.Gym;
 
 using Champion.UI.WebView;
 
@@ -18,7 +17,6 @@ using TelteRex.Utils;
 using Champion.Misc;
 using Champion.Instructors.Enums;
 using Evdebex.Xml;
-using Marlboro.User;
 
 using NGUI.Localization;
 using Evdebex.StringTable;

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Champion.UI;
 using Evdebex;
-using Marlboro.Gym;
+using Evdebex.Gym;
 using Evdebex.Xml;
 using Evdebex.StringTable;
 using Evdebex.Constants;

@@ -1,9 +1,8 @@
 using System.Collections.Generic;
-using Marlboro.Chatting;
 using UnityEngine;
 using UnityEngine.UI;
 using Evdebex;
-using Marlboro.Gym;
+using Evdebex.Gym;
 using Evdebex.StringTable;
 using Evdebex.Xml;
 using Champion.UI;
@@ -11,7 +10,6 @@ using Evdebex.Constants;
 using TelteRex.Util;
 using Evdebex.Common;
 using TelteRex.Net.PlayerInfo;
-using Marlboro.GoogleAnalyticsV3;
 
 /// <summary>
 /// Threshold entry: labels whose percent is at or above this value use colorString as their string

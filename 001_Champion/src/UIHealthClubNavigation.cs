@@ -1,11 +1,7 @@
 using UnityEngine;
 using Evdebex.Resource;
 using Evdebex.Xml;
-using Marlboro.Player;
-using Marlboro.Item;
-using Marlboro.USequencer;
-using Marlboro.Gym;
-using Time = Marlboro.Time;
+using Evdebex.Gym;
 
 /// <summary>
 /// Tapping a slot's navigation puts a copy of the selected goods item into that slot, replacing

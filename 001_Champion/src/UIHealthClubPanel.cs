@@ -5,12 +5,9 @@ using System.Linq;
 using UnityEngine;
 using Evdebex.Resource;
 using Evdebex.StringTable;
-using Marlboro.USequencer;
 using Evdebex.Xml;
-using Marlboro.Const;
-using Marlboro.Gym;
+using Evdebex.Gym;
 using Evdebex.Stat;
-using Marlboro.Player;
 using Champion.UI;
 
 /// <summary>

@@ -1,13 +1,11 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Marlboro.SoundManagement;
 using Evdebex.Xml;
-using Marlboro.Gym;
+using Evdebex.Gym;
 using System.Linq;
 using DG.Tweening;
 using Champion.SceneManagement;
-using Marlboro.Player;
 using UniRx;
 using Tutorial;
 using Champion.UI;

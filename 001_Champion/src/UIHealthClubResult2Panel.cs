@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Champion.SceneManagement;
-using Marlboro.Gym;
+using Evdebex.Gym;
 using Evdebex.Xml;
 using Champion;
 using Assets.Scripts.Maldives_PH2;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Champion.UI;
-using Marlboro.Gym;
+using Evdebex.Gym;
 using Evdebex.StringTable;
 using Evdebex.Xml;
 using UnityEngine;

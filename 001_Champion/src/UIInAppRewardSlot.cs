@@ -2,7 +2,6 @@ using UnityEngine;
 using Evdebex;
 using Champion.UI;
 using Milkshake;
-using Marlboro.LogTable;
 using UnityEngine.Analytics;
 
 using Evdebex.Rewards;
@@ -10,10 +9,6 @@ using Evdebex.Xml;
 using Evdebex.StringTable;
 using Champion;
 using Maldives;
-using Marlboro.Platform.Interface;
-using Marlboro.LogManager;
-using Marlboro.Platform;
-using Marlboro.Facebook;
 
 /// <summary>
 /// Has no members here.

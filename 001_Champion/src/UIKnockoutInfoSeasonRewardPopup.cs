@@ -1,4 +1,4 @@
-using Marlboro.KnockOutGame;
+using Evdebex.KnockOutGame;
 using Evdebex.Xml;
 using System.Collections.Generic;
 using UnityEngine;

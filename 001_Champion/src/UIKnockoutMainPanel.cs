@@ -2,7 +2,7 @@ using Champion;
 using Champion.SceneManagement;
 using Champion.UI;
 using Evdebex;
-using Marlboro.KnockOutGame;
+using Evdebex.KnockOutGame;
 using Evdebex.MatchBot;
 using Evdebex.Xml;
 using TelteRex.Util;

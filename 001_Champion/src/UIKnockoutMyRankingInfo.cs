@@ -1,6 +1,6 @@
 using Champion.UI;
 using Evdebex;
-using Marlboro.KnockOutGame;
+using Evdebex.KnockOutGame;
 using Evdebex.Rewards;
 using Evdebex.Xml;
 using System.Collections.Generic;

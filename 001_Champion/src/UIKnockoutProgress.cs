@@ -1,5 +1,5 @@
 using Evdebex;
-using Marlboro.KnockOutGame;
+using Evdebex.KnockOutGame;
 using Evdebex.Xml;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,7 +1,7 @@
 using Champion;
 using Champion.UI;
 using Evdebex;
-using Marlboro.KnockOutGame;
+using Evdebex.KnockOutGame;
 using Evdebex.MatchBot;
 using UnityEngine;
 

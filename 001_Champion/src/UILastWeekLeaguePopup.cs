@@ -9,8 +9,7 @@ using Champion.UI;
 
 using Evdebex;
 using Evdebex.StringTable;
-using Marlboro.Achievement;
-using Marlboro.CharacterCollection;
+using Evdebex.Achievement;
 using Evdebex.Xml;
 using Evdebex.DivisionLeague;
 using Evdebex.Rewards;

@@ -12,9 +12,8 @@ using TelteRex;
 using PELVEDEX.Common;
 using PELVEDEX.UnityNetwork;
 using Evdebex.Rewards;
-using Marlboro.KnockOutGame;
+using Evdebex.KnockOutGame;
 using Evdebex.UserData;
-using Marlboro.GameBalance;
 using Evdebex.GameAuth;
 using Evdebex.MatchRound;
 

@@ -1,18 +1,12 @@
 using Evdebex;
 using Evdebex.Rewards;
 using Evdebex.Tutorial;
-using Marlboro.Raids;
-using Marlboro.Reward;
-using Marlboro.Message;
 using Evdebex.Xml;
-using Marlboro.Utils;
-using Marlboro.Mission;
 using Evdebex.StringTable;
 using Evdebex.Common;
 using Evdebex.DivisionLeague;
 using Evdebex.Event;
-using Marlboro.Dictionary;
-using Marlboro.KnockOutGame;
+using Evdebex.KnockOutGame;
 
 using UnityEngine;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using Evdebex;
-using Marlboro.MemberInfo;
 using Evdebex.Xml;
 using Evdebex.StringTable;
 using Evdebex.DivisionLeague;

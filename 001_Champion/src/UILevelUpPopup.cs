@@ -7,7 +7,7 @@ using Evdebex.StringTable;
 using Evdebex.Constants;
 using Evdebex.Xml;
 using Evdebex.Rewards;
-using Marlboro.Achievement;
+using Evdebex.Achievement;
 
 using System.Collections.Generic;
 

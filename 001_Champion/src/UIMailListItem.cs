@@ -10,9 +10,9 @@ using TelteRex;
 using TelteRex.Util;
 using Champion.UI;
 using Evdebex.Rewards;
-using Marlboro.GearSelect;
+using Evdebex.GearSelect;
 using Champion.UI.Advertisement;
-using Marlboro.ProfileItem;
+using Evdebex.ProfileItem;
 
 /// <summary>
 /// One row of the recycling mail list; the same instance is rebound to different mail as the list

@@ -1,11 +1,9 @@
-using Marlboro.Achievement;
-using Marlboro.Glove;
+using Evdebex.Achievement;
 using Evdebex.GameItem;
 using Evdebex.Xml;
 using System.Collections.Generic;
 using UnityEngine;
 using Evdebex.StringTable;
-using Marlboro.GameDataTable;
 using Evdebex.GameItem.CategoryItemEffect;
 
 /// <summary>

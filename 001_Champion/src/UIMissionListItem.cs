@@ -6,7 +6,7 @@ using Champion.UI;
 using Evdebex;
 using Evdebex.Xml;
 using Evdebex.Rewards;
-using Marlboro.Achievement;
+using Evdebex.Achievement;
 using Evdebex.StringTable;
 using Evdebex.GameItem;
 

@@ -1,4 +1,4 @@
-using Marlboro.Achievement;
+using Evdebex.Achievement;
 
 /// <summary>
 /// Tabs: 0 daily, 1 other, 2 summary.

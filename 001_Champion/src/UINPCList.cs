@@ -5,7 +5,7 @@ using Evdebex.Xml;
 using Evdebex.MatchRound;
 using Evdebex.Npc;
 using Evdebex.StringTable;
-using Marlboro.Achievement;
+using Evdebex.Achievement;
 using Evdebex.Rewards;
 using Evdebex.NpcMission;
 using Champion.UI;

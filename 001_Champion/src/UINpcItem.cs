@@ -1,7 +1,6 @@
 using DG.Tweening;
 using UnityEngine;
 using Evdebex.Xml;
-using Marlboro.Game;
 
 /// <summary>
 /// Opponent card that toggles between locked, open and cleared looks and shows the grade mark after

@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using TelteRex;
 using Evdebex;
-using Marlboro.Achievement;
+using Evdebex.Achievement;
 using Evdebex.GameItem;
 using Evdebex.Rewards;
 using Evdebex.StringTable;
-using Marlboro.UI;
-using Marlboro.Util;
 using Evdebex.Xml;
 using UnityEngine;
 

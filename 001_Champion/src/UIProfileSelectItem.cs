@@ -1,6 +1,6 @@
 using TelteRex;
 using Evdebex;
-using Marlboro.ProfileItem;
+using Evdebex.ProfileItem;
 using Evdebex.Xml;
 using UnityEngine;
 

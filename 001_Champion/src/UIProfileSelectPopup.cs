@@ -1,7 +1,7 @@
 using System.Linq;
 using Champion.UI;
 using Evdebex;
-using Marlboro.ProfileItem;
+using Evdebex.ProfileItem;
 using Evdebex.Rewards;
 using Evdebex.Xml;
 using UnityEngine;

@@ -2,14 +2,8 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Evdebex.StringTable;
-using Save = Marlboro.Save;
-using Sound = Marlboro.Sound;
 using Evdebex.Xml;
 using Evdebex.Stat;
-using Marlboro.AnimEvent;
-using Marlboro.FSM;
-using Marlboro.Equip;
-using Marlboro.Character;
 using Evdebex.Common;
 
 public class UIProfileStatsTabPanel : UITabActivity

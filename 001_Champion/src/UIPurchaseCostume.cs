@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 
 using Evdebex;
-using Marlboro.Achievement;
+using Evdebex.Achievement;
 using Evdebex.Common;
 using Evdebex.GameItem;
 using Evdebex.Shop;

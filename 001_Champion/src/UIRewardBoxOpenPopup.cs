@@ -1,14 +1,13 @@
 using System;
 using System.Collections.Generic;
 using Evdebex;
-using Marlboro.Achievement;
+using Evdebex.Achievement;
 using Evdebex.Box;
 using Evdebex.Common;
 using Evdebex.Constants;
 using Evdebex.GameAuth;
 using Evdebex.GameItem;
 using Evdebex.Rewards;
-using Marlboro.Services;
 using Evdebex.Shop;
 using Evdebex.StringTable;
 using Evdebex.Tutorial;

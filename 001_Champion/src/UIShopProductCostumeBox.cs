@@ -3,7 +3,6 @@ using Champion.UI;
 using Evdebex;
 using Evdebex.GameItem;
 using Evdebex.Box;
-using Marlboro.UI;
 using Evdebex.Shop;
 using Evdebex.Xml;
 using Evdebex.StringTable;

@@ -2,7 +2,6 @@ using UnityEngine;
 using Champion.UI;
 using Evdebex;
 using Evdebex.Shop;
-using Marlboro.UI;
 using Evdebex.Xml;
 
 /// <summary>

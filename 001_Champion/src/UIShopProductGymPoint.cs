@@ -8,9 +8,8 @@ using Evdebex.Xml;
 using Evdebex.Common;
 using Evdebex.GameItem;
 using TelteRex;
-using Marlboro.UI;
 
-using Marlboro.GympointProduct;
+using Evdebex.GympointProduct;
 
 /// <summary>
 /// Slot for gym points, whose unit price depends on how many have been bought so far.

@@ -3,7 +3,6 @@ using Champion.UI;
 using Evdebex;
 using Evdebex.Shop;
 using Evdebex.GameItem;
-using Marlboro.UI;
 using Evdebex.Xml;
 
 /// <summary>

@@ -5,7 +5,6 @@ using Champion.UI;
 using Evdebex;
 using Evdebex.GameItem;
 using Evdebex.Shop;
-using Marlboro.UI;
 using Evdebex.Common;
 using Evdebex.Xml;
 using Evdebex.StringTable;

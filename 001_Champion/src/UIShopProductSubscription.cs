@@ -1,7 +1,6 @@
 using System;
 using Champion.UI;
 using Evdebex.Shop;
-using Marlboro.UI;
 using TelteRex;
 using Evdebex.Xml;
 using TelteRex.Util;

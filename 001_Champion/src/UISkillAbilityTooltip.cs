@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Champion;
-using Marlboro.Pc;
 using Evdebex.Skill;
 using Evdebex.StringTable;
 using Evdebex.Xml;

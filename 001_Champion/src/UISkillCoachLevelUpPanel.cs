@@ -2,7 +2,6 @@ using Champion.SceneManagement;
 using UnityEngine;
 using System.Collections.Generic;
 using Evdebex.Xml;
-using Marlboro.ServiceProtocols;
 using Evdebex;
 
 public class UISkillCoachLevelUpPanel : UIPanelActivity

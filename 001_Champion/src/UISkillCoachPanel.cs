@@ -2,7 +2,7 @@ using Champion;
 using Champion.UI;
 using Champion.UI.Advertisement;
 using Evdebex;
-using Marlboro.Achievement;
+using Evdebex.Achievement;
 using Evdebex.Coach;
 using Evdebex.Common;
 using Evdebex.Skill;

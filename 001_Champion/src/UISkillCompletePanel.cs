@@ -1,7 +1,6 @@
 using UnityEngine;
 using Evdebex;
 using Evdebex.Xml;
-using Marlboro.Pc;
 using Evdebex.Skill;
 using Evdebex.StringTable;
 using Evdebex.Common;

@@ -1,5 +1,5 @@
 using Champion;
-using Marlboro.Achievement;
+using Evdebex.Achievement;
 using Evdebex.Skill;
 using UnityEngine;
 

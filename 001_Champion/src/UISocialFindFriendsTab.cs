@@ -5,13 +5,8 @@ using System.Collections.Generic;
 
 using Champion;
 using Champion.UI;
-using Marlboro.Velaca;
 using Evdebex.StringTable;
 using Evdebex.Xml;
-using Marlboro.GameTime;
-using Marlboro.Sound;
-using Marlboro.Util.StateFlow;
-using Marlboro.UISaveData;
 
 using Evdebex.Social;
 

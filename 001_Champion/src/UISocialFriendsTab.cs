@@ -3,14 +3,9 @@ using System;
 using System.Collections.Generic;
 using Champion;
 using Champion.SocialPlatforms;
-using Marlboro.Velaca;
 using Evdebex.StringTable;
 using Evdebex.Xml;
-using Marlboro.GameTime;
 using Evdebex.GameAuth;
-using Marlboro.Sound;
-using Marlboro.Util.StateFlow;
-using Marlboro.UISaveData;
 
 using Evdebex.Social;
 

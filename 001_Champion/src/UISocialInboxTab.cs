@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Evdebex.Xml;
 using Evdebex.StringTable;
-using Marlboro.Game;
 using Evdebex.Social;
 using TelteRex;
 

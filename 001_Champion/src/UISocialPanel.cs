@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Champion.UI;
 using Champion.MaldivesExtensions;
-using Marlboro.Game;
 using Evdebex.UserData;
 using Evdebex.Social;
 using Evdebex.Xml;

@@ -4,7 +4,6 @@ using Evdebex.Common;
 using Evdebex.Stat;
 using Evdebex.Xml;
 using Evdebex.Coach;
-using Marlboro.EnumType;
 using Evdebex.StringTable;
 using System;
 

@@ -5,7 +5,6 @@ using Firebase;
 using DG.Tweening;
 using Evdebex.StringTable;
 using Evdebex.MatchRound;
-using Marlboro.DataCache;
 using Evdebex.Xml;
 using Usequencer;
 

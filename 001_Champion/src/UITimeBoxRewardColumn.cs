@@ -3,7 +3,6 @@ using UnityEngine;
 using System;
 
 using Evdebex;
-using Marlboro.Protocol;
 using Evdebex.Box;
 using Evdebex.StringTable;
 using Evdebex.Xml;

@@ -1,4 +1,4 @@
-using Marlboro.Achievement;
+using Evdebex.Achievement;
 using Evdebex.Xml;
 using UnityEngine;
 

@@ -1,9 +1,8 @@
 using UnityEngine;
 using Evdebex;
-using Marlboro.Achievement;
+using Evdebex.Achievement;
 using Evdebex.Xml;
 using Evdebex.Rewards;
-using Marlboro.Snapshot;
 using Evdebex.StringTable;
 using Champion;
 using Champion.UI;

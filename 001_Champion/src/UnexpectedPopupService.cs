@@ -5,7 +5,6 @@ using TelteRex.Util;
 using Evdebex;
 using Evdebex.Common;
 using Evdebex.Tutorial;
-using Marlboro.UI.Popups;
 using Evdebex.UnexpectedPopupTerms;
 using System;
 using System.Collections.Generic;

@@ -4,8 +4,6 @@ using TelteRex.LitJson;
 using Evdebex.Common;
 using Evdebex.GameAuth;
 using TelteRex;
-using Marlboro.GameClear;
-using Marlboro.Exchange;
 using Evdebex.StringTable;
 using NorveVan;
 using UnityEngine.SceneManagement;
@@ -270,38 +268,38 @@ namespace TelteRex
 			#region Marlboro - 추가로 열거형을 파싱해 줄 ValueParser
 			// Unknown strings become -1 for PlayLogType, while the enums below fall back to 0, so
 			// an unknown value never throws during mapping.
-			JsonMapper.RegisterImporter<string, Marlboro.UserData.PlayLogType>(value => {
-				Marlboro.UserData.PlayLogType val = (Marlboro.UserData.PlayLogType)(-1);
-				if (true == EnumUtil<Marlboro.UserData.PlayLogType>.Instance.IsDefined(value)) {
-					val = EnumUtil<Marlboro.UserData.PlayLogType>.Instance.Parse(value);
+			JsonMapper.RegisterImporter<string, Evdebex.UserData.PlayLogType>(value => {
+				Evdebex.UserData.PlayLogType val = (Evdebex.UserData.PlayLogType)(-1);
+				if (true == EnumUtil<Evdebex.UserData.PlayLogType>.Instance.IsDefined(value)) {
+					val = EnumUtil<Evdebex.UserData.PlayLogType>.Instance.Parse(value);
 				}
 				return val;
 			});
-			JsonMapper.RegisterImporter<string, Marlboro.Experience.eExperience>(value => {
-				Marlboro.Experience.eExperience val = (Marlboro.Experience.eExperience)(0);
-				if (true == EnumUtil<Marlboro.Experience.eExperience>.Instance.IsDefined(value)) {
-					val = EnumUtil<Marlboro.Experience.eExperience>.Instance.Parse(value);
+			JsonMapper.RegisterImporter<string, Evdebex.Experience.eExperience>(value => {
+				Evdebex.Experience.eExperience val = (Evdebex.Experience.eExperience)(0);
+				if (true == EnumUtil<Evdebex.Experience.eExperience>.Instance.IsDefined(value)) {
+					val = EnumUtil<Evdebex.Experience.eExperience>.Instance.Parse(value);
 				}
 				return val;
 			});
-			JsonMapper.RegisterImporter<string, Marlboro.Clan.ClanJoinType>(value => {
-				Marlboro.Clan.ClanJoinType val = (Marlboro.Clan.ClanJoinType)(0);
-				if (true == EnumUtil<Marlboro.Clan.ClanJoinType>.Instance.IsDefined(value)) {
-					val = EnumUtil<Marlboro.Clan.ClanJoinType>.Instance.Parse(value);
+			JsonMapper.RegisterImporter<string, Evdebex.Clan.ClanJoinType>(value => {
+				Evdebex.Clan.ClanJoinType val = (Evdebex.Clan.ClanJoinType)(0);
+				if (true == EnumUtil<Evdebex.Clan.ClanJoinType>.Instance.IsDefined(value)) {
+					val = EnumUtil<Evdebex.Clan.ClanJoinType>.Instance.Parse(value);
 				}
 				return val;
 			});
-			JsonMapper.RegisterImporter<string, Marlboro.Clan.MatchingState>(value => {
-				Marlboro.Clan.MatchingState val = (Marlboro.Clan.MatchingState)(0);
-				if (true == EnumUtil<Marlboro.Clan.MatchingState>.Instance.IsDefined(value)) {
-					val = EnumUtil<Marlboro.Clan.MatchingState>.Instance.Parse(value);
+			JsonMapper.RegisterImporter<string, Evdebex.Clan.MatchingState>(value => {
+				Evdebex.Clan.MatchingState val = (Evdebex.Clan.MatchingState)(0);
+				if (true == EnumUtil<Evdebex.Clan.MatchingState>.Instance.IsDefined(value)) {
+					val = EnumUtil<Evdebex.Clan.MatchingState>.Instance.Parse(value);
 				}
 				return val;
 			});
-			JsonMapper.RegisterImporter<string, Marlboro.GameItem.eIAPGoodsType>(value => {
-				Marlboro.GameItem.eIAPGoodsType val = (Marlboro.GameItem.eIAPGoodsType)(0);
-				if (true == EnumUtil<Marlboro.GameItem.eIAPGoodsType>.Instance.IsDefined(value)) {
-					val = EnumUtil<Marlboro.GameItem.eIAPGoodsType>.Instance.Parse(value);
+			JsonMapper.RegisterImporter<string, Evdebex.GameItem.eIAPGoodsType>(value => {
+				Evdebex.GameItem.eIAPGoodsType val = (Evdebex.GameItem.eIAPGoodsType)(0);
+				if (true == EnumUtil<Evdebex.GameItem.eIAPGoodsType>.Instance.IsDefined(value)) {
+					val = EnumUtil<Evdebex.GameItem.eIAPGoodsType>.Instance.Parse(value);
 				}
 				return val;
 			});

@@ -1,11 +1,8 @@
 using System.Collections.Generic;
 using Facebook.Unity;
 using LitJson;
-using Marlboro.Channel;
-using Marlboro.EmblemBox;
 using Evdebex.Gacha;
 using Evdebex.GameAuth;
-using Marlboro.GameData;
 using Evdebex.Rewards;
 using Evdebex.UserData;
 using Evdebex.Xml;

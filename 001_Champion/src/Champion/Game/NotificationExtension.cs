@@ -12,7 +12,7 @@ using Evdebex.SkillTrainingCoach;
 using Evdebex.StringTable;
 using Evdebex.Vip;
 using Evdebex.Xml;
-using Marlboro.Achievement;
+using Evdebex.Achievement;
 using Evdebex.PromoterMatch;
 using TelteRex;
 using TelteRex.Util;

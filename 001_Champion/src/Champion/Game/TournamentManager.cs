@@ -12,7 +12,6 @@ using TelteRex.Util;
 using Champion.Network;
 using Champion.UI;
 using UnityEngine;
-using Debug = Marlboro.Debug;
 
 using Evdebex.Tournament.Data;
 

@@ -4,7 +4,6 @@ using Champion.Advertisement;
 using Evdebex;
 using Evdebex.Xml;
 using Evdebex.Advertisement;
-using Marlboro.Item;
 using Evdebex.Stat;
 using Evdebex.MatchRound;
 using Evdebex.MatchBot;

@@ -1,7 +1,6 @@
 using Evdebex.NewReplay;
 using UnityEngine;
 using System;
-using Marlboro.UI;
 using DG.Tweening;
 
 namespace Champion.NewReplay

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Xml.Serialization;
 using System.Collections.Generic;
-using Marlboro.Maldives;
 using UnityEngine;
 using Evdebex;
 

@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using Marlboro.Game;
-using Marlboro.Game.Data;
 using Champion.Game;
 
 namespace Champion.UI

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Marlboro.AssetSystem;
 using DG.Tweening;
 using System.Collections.Generic;
 using System.Collections;

@@ -2,7 +2,6 @@ using System.Collections;
 
 using UnityEngine;
 
-using Marlboro.Table;
 using Evdebex.Xml;
 using Evdebex.Shop;
 

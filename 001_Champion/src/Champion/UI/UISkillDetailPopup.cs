@@ -6,14 +6,11 @@ using Evdebex.GameItem;
 using Champion.Data;
 using Champion.UI.Skill;
 using TelteRex;
-using Marlboro.GameEffect;
 using Evdebex.GameEvent;
-using Marlboro.NetworkLog;
 using Evdebex.Skill;
 using Evdebex.StringTable;
 using Defines;
 using Champion.View;
-using Marlboro.Scheme;
 
 namespace Champion.UI
 {

@@ -1,12 +1,9 @@
 using UnityEngine;
 using Evdebex.Xml;
 using Evdebex;
-using Marlboro.Resources;
 using TelteRex.UI;
 using Evdebex.GameItem;
 using Evdebex.Skill;
-using Marlboro.Entity;
-using Marlboro.GameAccount;
 
 namespace Champion.UI
 {

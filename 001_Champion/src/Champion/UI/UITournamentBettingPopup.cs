@@ -9,7 +9,6 @@ using Champion.UI.Tournament;
 
 using Evdebex.MatchRound;
 using Evdebex.Tournament;
-using Marlboro.Snapshot;
 
 
 namespace Champion.UI

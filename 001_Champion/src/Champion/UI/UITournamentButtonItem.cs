@@ -1,10 +1,8 @@
 using Champion.Game;
 using Champion.Resource;
 using Evdebex;
-using Marlboro.Context;
 using Evdebex.StringTable;
 using Evdebex.Tournament;
-using Marlboro.UniSignal;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

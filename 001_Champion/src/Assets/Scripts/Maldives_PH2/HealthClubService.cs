@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using TelteRex;
 using TelteRex.LitJson;
 using Evdebex.Advertisement;
-using Marlboro.Gym;
+using Evdebex.Gym;
 using Evdebex.Stat;
 using Evdebex.Xml;
-using Marlboro.Item;
-using Marlboro.Store;
 
 namespace Assets.Scripts.Maldives_PH2
 {

@@ -2,7 +2,6 @@ using System;
 using Evdebex;
 using Evdebex.GameItem;
 using TelteRex;
-using Marlboro.GameMode;
 using Evdebex.Xml;
 using Evdebex.StringTable;
 using Evdebex.Constants;

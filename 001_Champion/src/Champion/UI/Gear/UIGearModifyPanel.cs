@@ -10,7 +10,6 @@ using Champion.UI;
 using Evdebex;
 using Evdebex.Constants;
 using Evdebex.UserData;
-using Marlboro.GameData.UI;
 using Evdebex.GameItem;
 using Evdebex.StringTable;
 using Evdebex.Xml;

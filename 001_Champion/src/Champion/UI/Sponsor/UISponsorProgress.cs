@@ -1,5 +1,5 @@
 using DG.Tweening;
-using Marlboro.Achievement;
+using Evdebex.Achievement;
 using Evdebex.Vip;
 using UnityEngine;
 

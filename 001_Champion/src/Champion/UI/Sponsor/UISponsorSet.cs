@@ -1,4 +1,4 @@
-using Marlboro.Achievement;
+using Evdebex.Achievement;
 using Evdebex.GameItem;
 using Evdebex.Rewards;
 using Evdebex.StringTable;

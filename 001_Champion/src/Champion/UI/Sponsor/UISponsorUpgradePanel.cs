@@ -7,8 +7,7 @@ namespace Champion.UI.Sponsor
 	using Champion.Achievement;
 	using Champion.Vip;
 	using Evdebex;
-	using Marlboro.Achievement;
-	using Marlboro.AssetBundles;
+	using Evdebex.Achievement;
 	using Evdebex.Rewards;
 	using Evdebex.StringTable;
 	using Evdebex.Vip;

@@ -2,7 +2,6 @@ using Champion.Game;
 using Champion.Resource;
 using Evdebex;
 using Evdebex.Constants;
-using Marlboro.Control;
 using Evdebex.Tournament;
 using Evdebex.Xml;
 using System;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Marlboro.Champion.SceneManagement;
 
 namespace HutongGames.PlayMaker.Actions
 {

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Evdebex;
 using Evdebex.GameItem;
-using Marlboro.GearSelect;
+using Evdebex.GearSelect;
 using Evdebex.Xml;
 using UI.Popup.GearSelectCataloguePopup;
 using UnityEngine;
