@@ -162,9 +162,14 @@ namespace UnityEngine
         }
 
         static Dictionary<string, Type> typeCache;
+        static int typeCacheAssemblies;
         /// <summary>a type by full or simple name from any loaded assembly (and the ones they reference)</summary>
+        static bool Framework(string n) { return n == "mscorlib" || n == "netstandard" || n.StartsWith("System") || n.StartsWith("Microsoft"); }
         internal static Type FindType(string name)
         {
+            Type found;
+            if (typeCache != null && !typeCache.TryGetValue(name, out found) && AppDomain.CurrentDomain.GetAssemblies().Length != typeCacheAssemblies)
+                typeCache = null;   // assemblies loaded since: look again
             if (typeCache == null)
             {
                 typeCache = new Dictionary<string, Type>(StringComparer.Ordinal);
@@ -176,11 +181,10 @@ namespace UnityEngine
                     Assembly a = todo.Dequeue();
                     if (!seen.Add(a.FullName)) continue;
                     foreach (AssemblyName r in a.GetReferencedAssemblies())
-                        if (!seen.Contains(r.FullName)) { try { todo.Enqueue(Assembly.Load(r)); } catch (Exception) { } }
+                        if (!seen.Contains(r.FullName) && !Framework(r.Name)) { try { todo.Enqueue(Assembly.Load(r)); } catch (Exception) { } }
                     Type[] types;
                     try { types = a.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
-                    string an = a.GetName().Name;
-                    bool framework = an == "mscorlib" || an == "netstandard" || an.StartsWith("System") || an.StartsWith("Microsoft");
+                    bool framework = Framework(a.GetName().Name);
                     foreach (Type t in types)
                     {
                         if (t.FullName == null) continue;
@@ -189,8 +193,8 @@ namespace UnityEngine
                         if (!framework && (!typeCache.TryGetValue(t.Name, out had) || (had.IsNested && !t.IsNested))) typeCache[t.Name] = t;
                     }
                 }
+                typeCacheAssemblies = AppDomain.CurrentDomain.GetAssemblies().Length;
             }
-            Type found;
             if (!typeCache.TryGetValue(name, out found)) { found = Type.GetType(name); if (found != null) typeCache[name] = found; }
             return found;
         }
