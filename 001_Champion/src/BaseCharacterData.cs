@@ -6,7 +6,6 @@ using Evdebex.Skill;
 using Evdebex.Stat;
 using Evdebex.UserData;
 using Evdebex.Vip;
-using usequencer;
 
 /// <summary>
 /// Clone is shallow: the copy shares the same skills list, skill preset, stat objects, VIP info and

@@ -6,7 +6,6 @@ using UnityEngine;
 
 using DG.Tweening;
 
-using usequencer;
 
 using Evdebex;
 using Evdebex.Xml;

@@ -8,7 +8,6 @@ using Evdebex.Xml;
 using TelteRex;
 using TelteRex.Util;
 using UnityEngine;
-using SevenZip;
 
 
 #if (UNITY_ANDROID && !UNITY_EDITOR)

@@ -12,7 +12,6 @@ using Evdebex.Xml;
 using TelteRex.Util;
 
 using UnityEngine;
-using UnityEngine.Assertions;
 
 /// <summary>
 /// One row in the game message list. It shows the built message, a clickable item-name link and an

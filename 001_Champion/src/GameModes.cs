@@ -4,8 +4,6 @@ using TelteRex;
 using Evdebex;
 using Evdebex.GameItem;
 using Evdebex.Stat;
-using Sequence;
-using DoozyUI;
 using System.Collections.Generic;
 using Maldives.Promotion;
 

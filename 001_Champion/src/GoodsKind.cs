@@ -5,7 +5,6 @@ using Evdebex.Stat;
 using Evdebex.Xml;
 using System;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Serializable so Unity shows these fields in the Inspector when embedded.

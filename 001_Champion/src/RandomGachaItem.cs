@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Evdebex;
 using Evdebex.Gacha;
 using Evdebex.Rewards;
-using Milkshake;
 using Champion;
 using Champion.UI;
 using Evdebex.Xml;

@@ -9,7 +9,6 @@ using System.IO;
 using System.Security.Cryptography;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 
 /// <summary>
 /// Resolves assets from asset bundles when they are active and otherwise from built-in Resources,

@@ -18,7 +18,6 @@ using Champion.SceneManagement;
 using TelteRex;
 using TelteRex.Util;
 
-using usequencer;
 
 using Champion.UI;
 

@@ -1,12 +1,10 @@
 using System.Collections.Generic;
-using LitJson;
 using TelteRex;
 using Evdebex;
 using Evdebex.MatchRound;
 using Evdebex.StringTable;
 using Evdebex.UserData;
 using Evdebex.Xml;
-using Semver;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

@@ -16,7 +16,6 @@ using chs.pm.nodewindow;
 using Evdebex.Security;
 using Champion.Skill;
 using UnityEngine.EventSystems;
-using usequencer;
 
 public class SkillSystem : CharacterComponent, RoundEventHandler, Champion.IPreloadable, MatchEventHandler, IEventSystemHandler {
     public event Action<Character, bool, bool> onSuperArmor

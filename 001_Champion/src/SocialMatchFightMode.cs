@@ -5,7 +5,6 @@ using Evdebex.Xml;
 using marlboro_type;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 
 public class SocialMatchFightMode : PvPFightMode
 {

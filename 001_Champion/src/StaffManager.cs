@@ -1,4 +1,3 @@
-using CodeStage.AntiCheat.ObscuredTypes;
 using Evdebex.MatchBot;
 using Evdebex.Shop;
 using Evdebex.Xml;

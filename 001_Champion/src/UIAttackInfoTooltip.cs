@@ -10,7 +10,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Tooltip that slides between a hidden spot at x -300 and a shown spot at x 310 (y -130 for both)

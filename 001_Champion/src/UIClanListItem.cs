@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Sprites;
 using Champion.UI;
 using Evdebex.Xml;
 using Evdebex.GameCustomData;

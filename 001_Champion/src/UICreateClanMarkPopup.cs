@@ -1,4 +1,3 @@
-using LitJson;
 using Evdebex;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Drives the in-match gauges; index 0 is the player's fighter and index 1 the enemy's, so

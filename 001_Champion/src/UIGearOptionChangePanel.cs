@@ -2,7 +2,6 @@ using Champion;
 using Evdebex;
 using Evdebex.GameItem;
 using Evdebex.UserData;
-using PlayMaker;
 using System;
 using UnityEngine;
 

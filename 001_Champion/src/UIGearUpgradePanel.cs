@@ -7,7 +7,6 @@ using Evdebex.GameItem;
 using Evdebex.Shop;
 using Evdebex.Common;
 using System;
-using usequencer;
 using Evdebex.Constants;
 using Evdebex.StringTable;
 using Champion.UI;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Evdebex.GameItem;
 using UnityEngine;
 using Evdebex.Common;
-using PlayMaker;
 using Evdebex.Constants;
 using Evdebex.StringTable;
 using Evdebex.Xml;

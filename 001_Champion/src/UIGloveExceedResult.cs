@@ -1,7 +1,6 @@
 using Evdebex.Common;
 using Evdebex.GameItem;
 using UnityEngine;
-using PlayMaker;
 using TelteRex;
 using Evdebex.Constants;
 

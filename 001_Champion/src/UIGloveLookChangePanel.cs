@@ -11,10 +11,8 @@ using Evdebex.StringTable;
 using Evdebex.GameItem;
 using Evdebex.Common;
 
-using ParadoxNotion;
 using Logger = TelteRex.Logger;
 
-using UniRx;
 
 /// <summary>
 /// Empty panel activity that only runs the base entry behaviour.

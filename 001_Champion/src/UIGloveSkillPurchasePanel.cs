@@ -2,7 +2,6 @@ using Evdebex;
 using Evdebex.Skill;
 using Evdebex.StringTable;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Tab shown for a glove skill the player has not learned yet; the Intent must carry SKILL_ID (int)

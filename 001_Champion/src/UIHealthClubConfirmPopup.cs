@@ -10,7 +10,6 @@ using Evdebex.Gym;
 using Champion.UI.WebView;
 
 
-using I2.Loc;
 
 using TelteRex;
 using TelteRex.Utils;
@@ -18,7 +17,6 @@ using Champion.Misc;
 using Champion.Instructors.Enums;
 using Evdebex.Xml;
 
-using NGUI.Localization;
 using Evdebex.StringTable;
 
 /// <summary>

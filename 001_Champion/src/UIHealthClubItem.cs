@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 using Evdebex;
 using Evdebex.Gym;
 using Evdebex.StringTable;

@@ -1,8 +1,6 @@
 using UnityEngine;
 using Evdebex;
 using Champion.UI;
-using Milkshake;
-using UnityEngine.Analytics;
 
 using Evdebex.Rewards;
 using Evdebex.Xml;

@@ -16,8 +16,6 @@ using Evdebex.Xml;
 using TelteRex;
 using UnityEngine;
 
-using UnityEngine.UI;
-using UnityEngine.Assertions;
 using Champion.UI.Advertisement;
 
 public class UIMailPopup : UIPopupActivity

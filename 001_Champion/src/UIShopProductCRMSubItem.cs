@@ -2,11 +2,9 @@ using UnityEngine;
 using Evdebex.Xml;
 using Evdebex;
 using Evdebex.Shop;
-using UnityEngine.Events;
 using Evdebex.GameItem;
 using Evdebex.Rewards;
 using DG.Tweening;
-using DarkTonic.MasterAudio;
 
 /// <summary>
 /// Shop sub-item for a reward: its amount, its icon, and a rarity label looked up by item id from

@@ -6,7 +6,6 @@ using DG.Tweening;
 using Evdebex.StringTable;
 using Evdebex.MatchRound;
 using Evdebex.Xml;
-using Usequencer;
 
 
 

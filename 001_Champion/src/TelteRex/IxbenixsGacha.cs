@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Facebook.Unity;
-using LitJson;
 using Evdebex.Gacha;
 using Evdebex.GameAuth;
 using Evdebex.Rewards;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Champion.Game;
-using LitJson;
 using Evdebex;
 using Evdebex.Experience;
 using Evdebex.GameItem;

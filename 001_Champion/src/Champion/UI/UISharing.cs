@@ -1,4 +1,3 @@
-using DarkTonic.MasterAudio;
 using Evdebex;
 using Evdebex.GameCustomData;
 using Evdebex.StringTable;

@@ -8,7 +8,6 @@ using Evdebex.MatchRound;
 using Evdebex.Xml;
 using Evdebex.StringTable;
 using Evdebex.Tournament;
-using Image = UnityEngine.UI.Image;
 
 namespace Champion.UI
 {

@@ -3,7 +3,6 @@ using Pelvedex.Store.Server;
 using TelteRex;
 using TelteRex.LitJson;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace Pelvedex.Store.Logic
 {

@@ -5,7 +5,6 @@ using TelteRex;
 using TelteRex.LitJson;
 using TelteRex.Util;
 using Pelvedex.Store.Server;
-using UnityEngine.UI;
 using Evdebex.Xml;
 
 namespace Pelvedex.Store.Logic
