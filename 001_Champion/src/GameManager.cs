@@ -7,6 +7,7 @@ using Champion.SceneManagement;
 using Champion.UI;
 using Evdebex.GameAuth;
 using Evdebex.MatchRound;
+using Evdebex.Replay;
 using Evdebex.Rewards;
 using TelteRex;
 using UnityEngine;
@@ -18,9 +19,8 @@ using UnityEngine;
 /// </summary>
 public class GameManager : MonoSingleton<GameManager>
 {
-	/// <summary>Boot on Start (the first scene's GameManager does).</summary>
-	[SerializeField]
-	bool _bootOnStart = true;
+	/// <summary>Boot on Start: the first scene's GameManager does; one made on demand does not.</summary>
+	public bool bootOnStart;
 
 	public readonly GameSceneManager sceneManager = new GameSceneManager();
 
@@ -46,22 +46,9 @@ public class GameManager : MonoSingleton<GameManager>
 
 	#region boot
 
-	/// <summary>The boxers are the scene's objects tagged Player and Enemy.</summary>
-	void Awake()
-	{
-		player = FindBoxer("Player");
-		enemy = FindBoxer("Enemy");
-	}
-
-	static Character FindBoxer(string tag)
-	{
-		GameObject go = GameObject.FindGameObjectWithTag(tag);
-		return go != null ? go.GetComponent<Character>() : null;
-	}
-
 	IEnumerator Start()
 	{
-		if (_bootOnStart)
+		if (bootOnStart)
 			yield return StartCoroutine(Boot());
 	}
 
@@ -293,8 +280,26 @@ public class GameManager : MonoSingleton<GameManager>
 
 	#region match (the state of the fight in play; the round logic lives in the fight modes and systems)
 
-	public static Character player { get; set; }
-	public static Character enemy { get; set; }
+	static Character _player, _enemy;
+
+	/// <summary>The boxers are the scene's Character objects tagged Player and Enemy (looked up until found).</summary>
+	public static Character player
+	{
+		get { return _player != null ? _player : (_player = FindBoxer("Player")); }
+		set { _player = value; }
+	}
+
+	public static Character enemy
+	{
+		get { return _enemy != null ? _enemy : (_enemy = FindBoxer("Enemy")); }
+		set { _enemy = value; }
+	}
+
+	static Character FindBoxer(string tag)
+	{
+		GameObject go = GameObject.FindGameObjectWithTag(tag);
+		return go != null ? go.GetComponent<Character>() : null;
+	}
 
 	public static List<Character> boxers
 	{
@@ -418,6 +423,13 @@ public class GameManager : MonoSingleton<GameManager>
 	{
 		if (MonoSingleton<PCDataManager>.available)
 			MonoSingleton<PCDataManager>.instance.ResetCharacter();
+	}
+
+	/// <summary>Records a boxer's action for the replay being made.</summary>
+	public void OnReplayListener(Character target, ACTION_TYPE type, string param)
+	{
+		if (MonoSingleton<ReplayManager>.available)
+			MonoSingleton<ReplayManager>.instance.AddEventListener(target, type, param);
 	}
 
 	// Round and fight events: the fight issue gives these their work.
