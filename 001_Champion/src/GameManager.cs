@@ -216,10 +216,12 @@ public class GameManager : MonoSingleton<GameManager>
 			Goto("Menu");
 	}
 
-	/// <summary>The back key or button: the UI first (popups, panel), then the mode, then the scene history.</summary>
+	/// <summary>The back key or button: the top popup first, then the panel, the mode, and the scene history.</summary>
 	public void OnBackButton()
 	{
-		if (UIManager.available && UIManager.instance.Back())
+		if (MonoSingleton<UIPopupManager>.available && MonoSingleton<UIPopupManager>.instance.Back())
+			return;
+		if (MonoSingleton<UIPanelManager>.available && MonoSingleton<UIPanelManager>.instance.Back())
 			return;
 		if (MonoSingleton<GameModeManager>.instance.Back())
 			return;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using Champion;
 using Champion.SceneManagement;
 using Champion.UI;
 using UnityEngine;
@@ -9,7 +10,8 @@ using UnityEngine.SceneManagement;
 /// <summary>
 /// Goes from one game scene to another by name. The name is looked up in GameSceneTable and the
 /// row is handed to the UI (panel, top menu) and then to the mode manager. Each visited scene is
-/// kept with its context, so Back returns to the previous one while the scene allows it.
+/// kept with its context and the backups of its panel and mode, so Back returns to the previous
+/// one as it was; a scene marked ResetBackup starts the history anew.
 /// </summary>
 public class GameSceneManager
 {
@@ -17,6 +19,7 @@ public class GameSceneManager
 	{
 		public GameSceneData scene;
 		public Intent context;
+		public IBackup ui, mode;
 	}
 
 	GameSceneTable table;
@@ -66,6 +69,8 @@ public class GameSceneManager
 		}
 		if (scene.resetBackup)
 			history.Clear();
+		else if (history.Count > 0)
+			Backup(history[history.Count - 1]);
 		history.Add(new Visit { scene = scene, context = context });
 		Change(scene);
 		return true;
@@ -81,6 +86,7 @@ public class GameSceneManager
 		if (context != null)
 			prev.context = context;
 		Change(prev.scene);
+		Restore(prev);
 		return true;
 	}
 
@@ -94,7 +100,25 @@ public class GameSceneManager
 		if (context != null)
 			history[index].context = context;
 		Change(history[index].scene);
+		Restore(history[index]);
 		return true;
+	}
+
+	/// <summary>Keeps what the panel and the mode need to be shown again as they are.</summary>
+	static void Backup(Visit visit)
+	{
+		GameModeManager modes = MonoSingleton<GameModeManager>.instance;
+		visit.ui = UIManager.available ? UIManager.instance.Backup() : null;
+		visit.mode = modes.curGameMode != null ? modes.Backup() : null;
+	}
+
+	static void Restore(Visit visit)
+	{
+		if (visit.ui != null && UIManager.available)
+			UIManager.instance.Restore(visit.ui);
+		if (visit.mode != null && MonoSingleton<GameModeManager>.instance.curGameMode != null)
+			MonoSingleton<GameModeManager>.instance.Restore(visit.mode);
+		visit.ui = visit.mode = null;
 	}
 
 	void Change(GameSceneData scene)
