@@ -1,8 +1,9 @@
+using Evdebex.InGame;
 using UnityEngine;
 using System;
 
 using Champion.Game;
-using GameLogicFunc.Damage;
+using static GameLogicFunc.Damage;
 using Evdebex.Skill;
 
 /// <summary>

@@ -5,7 +5,6 @@ using USSequencer = JaltaVan.USSequencer;
 using System.Collections;
 using Evdebex.Xml;
 using Champion.UI;
-using Evdebex.Effect;
 
 /// <summary>
 /// Base timed buff: counts round time up to Duration, applies status effects on entry and undoes

@@ -1,3 +1,4 @@
+using Evdebex.InGame;
 using UnityEngine;
 using System.Collections.Generic;
 using Evdebex.Skill;

@@ -1,3 +1,4 @@
+using Evdebex.InGame;
 using UnityEngine;
 using System;
 using System.Collections;
@@ -1179,7 +1180,7 @@ public class Character : MonoBehaviour, Champion.IPreload, Champion.IPreloadable
 
     public Transform GetFingerTransform(SideType side)
     {
-        if (side == SideType.None)
+        if (side == SideType.Invalid)
         {
             // None picks a random hand: values 51–99 give Left and 0–50 give Right, about 49%
             // against 51%.
@@ -1191,7 +1192,7 @@ public class Character : MonoBehaviour, Champion.IPreload, Champion.IPreloadable
 
     public Transform GetHandTransform(SideType side)
     {
-        if (side == SideType.None)
+        if (side == SideType.Invalid)
         {
             side = (SideType)(UnityEngine.Random.Range(0, 100) > 50 ? SideType.Left : SideType.Right);
         }
@@ -1497,11 +1498,11 @@ public class Character : MonoBehaviour, Champion.IPreload, Champion.IPreloadable
         _handTransforms = new Transform[count];
         _fingerTransforms = new Transform[count];
 
-        _handTransforms[(int)SideType.None] = null;
+        _handTransforms[(int)SideType.Invalid] = null;
         _handTransforms[(int)SideType.Left] = transformTable["Bip001 L Hand"];
         _handTransforms[(int)SideType.Right] = transformTable["Bip001 R Hand"];
 
-        _fingerTransforms[(int)SideType.None] = null;
+        _fingerTransforms[(int)SideType.Invalid] = null;
 
         Transform fingerTm;
         // Prefers the Bone_FingerL/R pair, which must then both exist. Otherwise it uses the biped

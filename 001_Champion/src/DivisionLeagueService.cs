@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using TelteRex;
 using TelteRex.LitJson;
 using TelteRex.Core;
-using TelteRex.Core.Extension;
 
 using Evdebex.Rewards;
 using Evdebex.DivisionLeague;

@@ -1,3 +1,4 @@
+using Evdebex.InGame;
 using System;
 using System.Collections;
 using System.Collections.Generic;

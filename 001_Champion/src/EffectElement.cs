@@ -19,7 +19,7 @@ public class EffectElement : MonoBehaviour, IPreload
 		if( !GameManager.playing )
 		{
 			SideType stateDir = GameManager.ParseDirectionFromTypeName(target.curAnimName);
-			if( stateDir != SideType.Normal )
+			if( stateDir != SideType.Invalid )
 				resideType = stateDir;
 		}
 		return resideType;

@@ -1,10 +1,8 @@
 using TelteRex;
-using TelteRex.Network;
 using TelteRex.Util;
 using Evdebex;
 using Evdebex.GameItem;
 using Evdebex.Gacha;
-using Evdebex.Macro;
 using Evdebex.Rewards;
 using Evdebex.StringTable;
 using Evdebex.Tutorial;

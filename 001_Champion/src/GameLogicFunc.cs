@@ -1,3 +1,4 @@
+using Evdebex.InGame;
 using Evdebex.Common;
 using Evdebex.Constants;
 using Evdebex.GameItem;

@@ -1,4 +1,3 @@
-using Champion.IO;
 using Champion.SceneManagement;
 using System.Collections;
 using UnityEngine;

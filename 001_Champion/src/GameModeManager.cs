@@ -1,5 +1,4 @@
 using Champion;
-using Champion.IO;
 using Champion.SceneManagement;
 using System.Collections.Generic;
 using UnityEngine;

@@ -82,7 +82,7 @@ public static class GearOptionExtension
             {
               // For a missing option, the first entry of that slot's option group is shown as a
               // placeholder; an empty group leaves the slot unchanged.
-              Dictionary<int, GearOption> gearOptionGroup = BaseTable<int, GearOption, GearOptionContainer, GearOptionTable>.Instance.GetOptionGroup(curGloveData.OptionGroupIDs[i]);
+              Dictionary<int, GearOption> gearOptionGroup = BaseTable<int, GearOption, GearOptionContainer, Evdebex.GameItem.GearOptionTable>.Instance.GetOptionGroup(curGloveData.OptionGroupIDs[i]);
               foreach (GearOption gearOptionItem in gearOptionGroup.Values)
                 {
                     options[i].Set(gearOptionItem);
@@ -110,7 +110,7 @@ public static class GearOptionExtension
             }
             catch
             {
-                Dictionary<int, GearOption> gearOptionGroup = BaseTable<int, GearOption, GearOptionContainer, GearOptionTable>.Instance.GetOptionGroup(curGloveData.OptionGroupIDs[i]);
+                Dictionary<int, GearOption> gearOptionGroup = BaseTable<int, GearOption, GearOptionContainer, Evdebex.GameItem.GearOptionTable>.Instance.GetOptionGroup(curGloveData.OptionGroupIDs[i]);
                 foreach (GearOption gearOptionItem in gearOptionGroup.Values)
                 {
                     options[i].Set(gearOptionItem);

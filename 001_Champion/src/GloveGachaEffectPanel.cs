@@ -1,8 +1,5 @@
-using Evdebex.Actor;
 using Evdebex.GameItem;
 using Evdebex.Gacha;
-using Evdebex.IAP;
-using Evdebex.Macro;
 using Evdebex.Rewards;
 using Evdebex.StringTable;
 using Evdebex.Xml;

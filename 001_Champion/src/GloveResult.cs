@@ -1,5 +1,4 @@
 using UnityEngine;
-using TelteRex.Json;
 using Evdebex.Xml;
 using Evdebex.GameItem;
 using Evdebex.StringTable;

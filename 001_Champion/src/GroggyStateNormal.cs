@@ -1,3 +1,4 @@
+using Evdebex.InGame;
 using UnityEngine;
 using Evdebex.Constants;
 using Evdebex.MatchRound;

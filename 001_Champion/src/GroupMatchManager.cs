@@ -1,4 +1,3 @@
-using Champion.Config;
 using Champion.Game;
 using Champion.Network;
 using Champion.UI;

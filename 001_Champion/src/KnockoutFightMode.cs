@@ -1,3 +1,4 @@
+using MatchRound = Evdebex.MatchRound;
 using Evdebex;
 using Evdebex.KnockOutGame;
 using TelteRex;

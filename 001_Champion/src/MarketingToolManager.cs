@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using draco;
 
 public class MarketingToolManager : MonoBehaviour
 {

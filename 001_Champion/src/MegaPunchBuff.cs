@@ -1,6 +1,5 @@
 using Champion.NewReplay;
 using Evdebex.Skill;
-using RenroTix.TIB;
 using UnityEngine;
 using JaltaVan;
 

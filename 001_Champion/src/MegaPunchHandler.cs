@@ -1,3 +1,4 @@
+using Evdebex.InGame;
 using Champion.NewReplay;
 using Champion.UI;
 using System;

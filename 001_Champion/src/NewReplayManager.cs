@@ -1,3 +1,4 @@
+using MatchBot = Evdebex.MatchBot;
 using Evdebex;
 using Evdebex.NewReplay;
 using Evdebex.StringTable;

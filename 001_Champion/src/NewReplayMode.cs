@@ -6,7 +6,6 @@ using Champion;
 using Champion.Game;
 using Champion.NewReplay;
 using Champion.SceneManagement;
-using Pelvedex.Utility;
 using Evdebex.MatchRound;
 using Evdebex.NewReplay;
 using UnityEngine;

@@ -5,11 +5,10 @@ using JaltaVan;
 using Evdebex.Npc;
 using Evdebex.Xml;
 using Evdebex.GameItem;
-using CommonRes;
 using Evdebex.NpcMission;
 using Evdebex.AI;
 using Evdebex.CostumeSet;
-using static Evdebex.Xml.XmlUtil;
+using static XmlUtil;
 using Evdebex.Security;
 
 [System.Serializable]

@@ -1,3 +1,4 @@
+using MatchRound = Evdebex.MatchRound;
 using UnityEngine;
 using Evdebex;
 using Evdebex.StringTable;

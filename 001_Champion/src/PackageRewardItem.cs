@@ -1,3 +1,4 @@
+using MatchRound = Evdebex.MatchRound;
 using Champion.UI;
 using Evdebex;
 using Evdebex.Achievement;

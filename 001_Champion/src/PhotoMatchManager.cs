@@ -349,7 +349,7 @@ public class PhotoMatchManager : MonoSingleton<PhotoMatchManager>
 
         character.stats.SetData(matchProfile.StatData);
         character.stats.SetCharData(matchProfile.CharacterStatData);
-        character.skillSystem.SetSkills(Skill.SkillGroup.Default, charData.skills);
+        character.skillSystem.SetSkills(Champion.Skill.SkillGroup.Default, charData.skills);
         charData.RefreshEquipData(character, applyCostume);
 
         // Only the non-player side is registered as the selected NPC, which GetWinnerDesc later

@@ -1,3 +1,4 @@
+using SceneManagement = Champion.SceneManagement;
 using UnityEngine;
 using System.Collections; //<- IEnumerator 써야지
 using System.Collections.Generic;
@@ -9,10 +10,8 @@ using Evdebex.MatchRound;
 
 using Evdebex.Xml;
 using Champion.Game;
-using Champion.Equip;
 using Champion.Skill;
 using Champion.UI;
-using Champion.Animation;
 using Evdebex.MatchBot;
 
 /// <summary>

@@ -1,6 +1,6 @@
+using Evdebex.InGame;
 using UnityEngine;
 
-using Champion.GameItem.Util;
 using Evdebex.Security;
 using Evdebex.Skill;
 using Evdebex.GameItem;

@@ -1,3 +1,4 @@
+using SceneManagement = Champion.SceneManagement;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using System.Collections;

@@ -1,3 +1,4 @@
+using MatchType = Evdebex.MatchRound.MatchType;
 using UnityEngine;
 using Evdebex;
 using Evdebex.MatchRound;

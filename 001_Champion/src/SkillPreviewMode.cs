@@ -97,7 +97,7 @@ public class SkillPreviewMode : GameMode
 		SideType[] sides = EnumUtil<SideType>.Instance.EnumValues;
 		foreach(SideType side in sides)
 		{
-			if(SideType.None == side)
+			if(SideType.Invalid == side)
 				continue;
 
 			AttackAttribute attribute = GetAttack(side);

@@ -6,7 +6,6 @@ using Evdebex;
 using Evdebex.Skill;
 using Evdebex.Xml;
 
-using Champion.Sound;
 using Champion.SceneManagement;
 
 /// <summary>

@@ -2,7 +2,6 @@ using UnityEngine;
 
 using JaltaVan;
 using Evdebex.Skill;
-using Champion.HTTP;
 
 
 /// <summary>

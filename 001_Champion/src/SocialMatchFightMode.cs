@@ -2,7 +2,6 @@ using TelteRex;
 using Evdebex;
 using Evdebex.MatchRound;
 using Evdebex.Xml;
-using marlboro_type;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

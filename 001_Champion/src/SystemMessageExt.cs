@@ -73,7 +73,7 @@ public static class SystemMessageExt
                     var optionType = (GearOptionType)Enum.Parse(typeof(GearOptionType), txtParts[3]);
                     var optionKey = txtParts[4];
                     var getCharaKey = txtParts[5];
-                    var optionStr = BaseTable<int, GearOption, GearOptionContainer, GearOptionTable>.Instance.GetOptionName(optionType, optionKey);
+                    var optionStr = GearOptionTable.GetOptionName(optionType, optionKey);
 
                     var findGearMsgData = BaseTable<eSystemMessageType, SystemMessageData, SystemMessageContainer, SystemMessageTable>.Instance.GetMessageData(systemMsgType, gaerNpcId);
                     if (null == findGearMsgData || string.IsNullOrEmpty(optionStr))

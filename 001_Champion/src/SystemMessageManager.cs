@@ -1,4 +1,3 @@
-using TelteRex.Command;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,3 +1,4 @@
+using MatchRound = Evdebex.MatchRound;
 using System;
 using System.Collections;
 using System.Collections.Generic;

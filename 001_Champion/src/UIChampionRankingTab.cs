@@ -1,4 +1,3 @@
-using Champion.Data;
 using Champion.UI;
 using System;
 using System.Collections.Generic;

@@ -5,7 +5,6 @@ using Evdebex.Xml;
 using Evdebex.Clan;
 using Evdebex.StringTable;
 using Champion.UI;
-using TelteRex.GUI;
 
 /// <summary>
 /// 클랜출석 팝업 Item

@@ -6,7 +6,6 @@ using Evdebex.Rewards;
 using Evdebex.Xml;
 using Evdebex.Clan;
 using Evdebex.StringTable;
-using TelteRex.GUI;
 
 /// <summary>
 /// 클랜 출석 Popup

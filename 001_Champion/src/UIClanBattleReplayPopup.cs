@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Evdebex.Clan;
-using PH.Services;
 
 public class UIClanBattleReplayPopup : UIPopupActivity
 {

@@ -6,7 +6,6 @@ using Evdebex;
 using Evdebex.Clan;
 using Evdebex.Xml;
 using Evdebex.Constants;
-using Maldives_PH2;
 using TelteRex;
 
 /// <summary>

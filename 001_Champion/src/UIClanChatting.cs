@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Assets.Scripts.Maldives_PH2.ClanService;
+using static Assets.Scripts.Maldives_PH2.ClanService;
 using TelteRex;
 using TelteRex.Util;
 using Evdebex;

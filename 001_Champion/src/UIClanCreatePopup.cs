@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Assets.Scripts.Maldives_PH2.ByPolicy;
 using Champion.UI;
-using Champion.UI.Alram;
 using Evdebex.GameCustomData;
 using Evdebex.Shop;
 using Evdebex.StringTable;

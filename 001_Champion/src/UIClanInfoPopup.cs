@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using Assets.Scripts.Maldives_PH2.UI.Common.Popup;
 using Champion.UI;
-using Champion.UI.Alram;
 using Evdebex.Clan;
 using Evdebex.GameCustomData;
 using Evdebex.StringTable;

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Champion.UI.Adapter;
-using Champion.UI.Alram;
 using Evdebex.Clan;
 using Evdebex.GameCustomData;
 using Evdebex.Constants;

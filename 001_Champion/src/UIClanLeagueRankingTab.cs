@@ -1,4 +1,3 @@
-using Assets.Scripts.MICPN.UI.PopUp.Clan;
 using Champion.UI;
 using Evdebex;
 using Evdebex.Clan;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Assets.Scripts.Maldives_PH2.ClanService;
+using static Assets.Scripts.Maldives_PH2.ClanService;
 using Champion.Currency;
 using Evdebex.Box;
 using Evdebex.Clan;

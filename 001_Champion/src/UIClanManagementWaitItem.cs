@@ -1,4 +1,4 @@
-using Assets.Scripts.Maldives_PH2.ClanService;
+using static Assets.Scripts.Maldives_PH2.ClanService;
 using Champion;
 using Evdebex;
 using Evdebex.Clan;

@@ -1,8 +1,5 @@
 using System.Collections.Generic;
-using Assets.Scripts.Maldives_PH2.ByPolicy;
 using Champion.UI;
-using Champion.UI.Adapter;
-using Champion.UI.Alram;
 using Evdebex.Clan;
 using Evdebex.GameCustomData;
 using Evdebex.StringTable;

@@ -1,4 +1,3 @@
-using Assets.Scripts.Maldives_PH2.ByPolicy;
 using Champion.UI;
 using Evdebex.Clan;
 using Evdebex.GameCustomData;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Evdebex;
 using Evdebex.Clan;
-using Maldives_PH2;
 
 /// <summary>
 /// 클랜마크 완성된 아이템

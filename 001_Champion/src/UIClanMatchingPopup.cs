@@ -1,7 +1,6 @@
 #region Header
 
-using Assets.Scripts.Maldives_PH2.ClanService;
-using Maldives.Extensions;
+using static Assets.Scripts.Maldives_PH2.ClanService;
 using Evdebex;
 using Evdebex.GameCustomData;
 using Evdebex.Xml;

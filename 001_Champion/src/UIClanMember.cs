@@ -9,7 +9,7 @@ using Evdebex.UserData;
 using Evdebex.Xml;
 using Evdebex.Rewards;
 using Evdebex.GameCustomData;
-using Assets.Scripts.Brinovel_PH2.ClanService;
+using static Assets.Scripts.Maldives_PH2.ClanService;
 using TelteRex;
 using TelteRex.Util;
 

@@ -6,7 +6,6 @@ using Evdebex.ExtraIncome;
 using Assets.Scripts.Maldives_PH2;
 using TelteRex;
 
-using Intent = SharedRuntime.Intent;
 
 /// <summary>
 /// Clan screen root; shows the non-member view or the member view depending on whether the player's

@@ -4,7 +4,6 @@ using Evdebex.Clan;
 using Evdebex.GameItem;
 using Assets.Scripts.Maldives_PH2;
 
-using Intent = SharedRuntime.Intent;
 
 /// <summary>
 /// View for players without a clan: recommended clans, search, pending join requests and clan

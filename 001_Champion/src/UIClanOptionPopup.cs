@@ -2,8 +2,7 @@
 
 using Evdebex.StringTable;
 using Evdebex.Xml;
-using Assets.Scripts.Maldives_PH2.ClanService;
-using Assets.Scripts.Maldives_PH2.Manager;
+using static Assets.Scripts.Maldives_PH2.ClanService;
 using UnityEngine;
 
 #endregion

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Assets.Scripts.Maldives_PH2.ClanService;
-using Assets.Scripts.Maldives_PH2.Manager;
-using Assets.Scripts.Maldives_PH2.UI.Activity.Param;
-using LobbyPacket;
+using static Assets.Scripts.Maldives_PH2.ClanService;
 using Evdebex;
 using Evdebex.Clan;
 using Evdebex.Rewards;

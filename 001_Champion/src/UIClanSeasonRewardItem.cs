@@ -1,7 +1,6 @@
 using Champion.UI;
 using Evdebex.Clan;
 using TelteRex.Util;
-using Evdebex.ItemData;
 using Evdebex.Xml;
 using UnityEngine;
 using Evdebex;

@@ -1,5 +1,4 @@
-using Assets.Scripts.Maldives_PH2.ClanService;
-using Champion.Asset;
+using static Assets.Scripts.Maldives_PH2.ClanService;
 using Champion.UI;
 using Evdebex;
 using Evdebex.Clan;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Evdebex;
-using Champion.DivisionLeague;
 
 public class UIClassLeagueRank : UITabPopup
 {

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Assets.Scripts.Maldives_PH2.ClanService;
+using static Assets.Scripts.Maldives_PH2.ClanService;
 using Evdebex.Clan;
 using Evdebex.GameItem;
 using Evdebex.Xml;

@@ -1,5 +1,4 @@
 using TelteRex;
-using NGUIExtension;
 using System.Collections.Generic;
 using UnityEngine;
 

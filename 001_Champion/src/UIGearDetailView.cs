@@ -8,7 +8,6 @@ using TelteRex;
 using UnityEngine;
 using System.Collections.Generic;
 using Evdebex.Constants;
-using GameNet;
 using GloveDataExtension;
 
 /// <summary>
@@ -202,7 +201,7 @@ public class UIGearDetailView : MonoBehaviour
         // groups are dropped. Only the first entry is checked, so a group is assumed to hold a
         // single group type.
         List<int> subOptionGroupids = this.gearData.OptionGroupIDs.FindAll(oid => {
-            Dictionary<int, GearOption> items = GearOptionTable.Items[oid];
+            Dictionary<int, GearOption> items = Evdebex.GameItem.GearOptionTable.Instance.GetOptionGroup(oid);
             if (items != null && items.Count > 0)
             {
                 using (var enumerator = items.GetEnumerator())
@@ -255,7 +254,7 @@ public class UIGearDetailView : MonoBehaviour
     {
         level_idx = 0;
 
-        var optionItems = BaseTable< int, GearOption, GearOptionContainer, GearOptionTable>.Instance.GetOptionGroup(groupId);
+        var optionItems = BaseTable< int, GearOption, GearOptionContainer, Evdebex.GameItem.GearOptionTable>.Instance.GetOptionGroup(groupId);
 
         List<GearOption> targetGroups = new List<GearOption>();
 

@@ -10,10 +10,8 @@ using Evdebex.StringTable;
 using Champion;
 using Champion.Game;
 using Champion.UI;
-using Champion.Log;
 using Champion.SceneManagement;
 using UnityEngine;
-using GearManagement;
 
 /// <summary>
 /// Gear menu entry panel: omega fusion unlock, its one-time tutorial, the season set story cutscene

@@ -33,7 +33,7 @@ public class UIGearOptionReferenceItem : MonoBehaviour
             _rariry[i].spriteName = "None"; //default
         }
 
-        var options = BaseTable<int, GearOption, GearOptionContainer, GearOptionTable>.Instance.GetOptionGroup(optionGroupID);
+        var options = BaseTable<int, GearOption, GearOptionContainer, Evdebex.GameItem.GearOptionTable>.Instance.GetOptionGroup(optionGroupID);
         var rarities = new List<int>();
         foreach (var option in options.Values)
         {

@@ -7,7 +7,6 @@ using Evdebex.Xml;
 using Evdebex.Common;
 
 
-using TelteRex.Json;
 using TelteRex;
 using Champion.UI.Gear;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using TelteRex.Json;
 using Evdebex.GameItem;
 using Evdebex.Xml;
 using Evdebex.StringTable;
@@ -133,7 +132,7 @@ public class UIGloveDetailPopup : UIPopupActivity
 		// option. There must be at least Count - 1 sub-option slots.
 		for (int i = 1; i < gearData.OptionGroupIDs.Count; ++i)
 		{
-			Dictionary<int, GearOption> gearOptionDic = GearOptionTable.Instance.GetOptionGroup(gearData.OptionGroupIDs[i]);
+			Dictionary<int, GearOption> gearOptionDic = Evdebex.GameItem.GearOptionTable.Instance.GetOptionGroup(gearData.OptionGroupIDs[i]);
 			foreach (var option in gearOptionDic.Values)
 			{
 				_SubOptions[index++].Set(option);

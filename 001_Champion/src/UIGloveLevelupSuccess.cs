@@ -3,7 +3,6 @@ using Evdebex.GameItem;
 using Evdebex.Xml;
 using System.Collections;
 using UnityEngine;
-using Constants = Evdebex.Constants;
 using StringTable = Evdebex.StringTable;
 
 /// <summary>
@@ -121,7 +120,7 @@ public class UIGloveLevelupSuccess : MonoBehaviour
 
         // expgauge
         if (scoring != null)
-            scoring.Init(curGlove.Exp, 0, (int)xConstantsTable.Get(Constants.ConstantsType.CONSTANT_TYPE_GEAR_EXP_MAX));
+            scoring.Init(curGlove.Exp, 0, (int)xConstantsTable.Get(Evdebex.Constants.ConstantsType.CONSTANT_TYPE_GEAR_EXP_MAX));
 
         // gear type
         if (gloveType != null)

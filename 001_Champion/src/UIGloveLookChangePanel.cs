@@ -2,7 +2,6 @@ using UnityEngine;
 
 using TelteRex;
 
-using TelteRex.Item;
 
 using Firebase.Analytics;
 

@@ -8,7 +8,6 @@ using Evdebex.Xml;
 using TelteRex;
 using System;
 using System.Collections.Generic;
-using TCAPICommon.NetworkData;
 using UnityEngine;
 
 /// <summary>

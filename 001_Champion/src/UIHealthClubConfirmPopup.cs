@@ -1,20 +1,14 @@
 using UnityEngine;
 
-using TelteRex.Table;
 
 using Evdebex;
-using TelteRex.UnitySystem;
 using TelteRex.LitJson;
 using Evdebex.Gym;
 
-using Champion.UI.WebView;
 
 
 
 using TelteRex;
-using TelteRex.Utils;
-using Champion.Misc;
-using Champion.Instructors.Enums;
 using Evdebex.Xml;
 
 using Evdebex.StringTable;

@@ -9,9 +9,6 @@ using Evdebex.StringTable;
 using Evdebex.Constants;
 using UnityEngine;
 using TelteRex.Util;
-using Champion.UI.Table;
-using TelteRex.Handler;
-using TelteRex.Net.PlayerInfo;
 
 
 /// <summary>

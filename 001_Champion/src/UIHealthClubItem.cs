@@ -8,7 +8,6 @@ using Champion.UI;
 using Evdebex.Constants;
 using TelteRex.Util;
 using Evdebex.Common;
-using TelteRex.Net.PlayerInfo;
 
 /// <summary>
 /// Threshold entry: labels whose percent is at or above this value use colorString as their string

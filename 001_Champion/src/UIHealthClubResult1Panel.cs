@@ -6,7 +6,6 @@ using Evdebex.Gym;
 using System.Linq;
 using DG.Tweening;
 using Champion.SceneManagement;
-using Tutorial;
 using Champion.UI;
 using Evdebex.Common;
 using Evdebex.Stat;

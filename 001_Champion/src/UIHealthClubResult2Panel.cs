@@ -11,8 +11,6 @@ using Champion.Advertisement;
 using Evdebex.Common;
 using Champion.UI;
 using System;
-using SellingCost;
-using Tutorial;
 using DG.Tweening;
 using TelteRex.Util;
 

@@ -4,7 +4,6 @@ using Evdebex.Gacha;
 using System.Collections;
 using Champion.UI;
 using Evdebex.Tutorial;
-using NGUIExtension;
 using TelteRex;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using Evdebex.Database;
 using Evdebex.GameItem;
 using Evdebex.Xml;
-using NGUIExtension;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

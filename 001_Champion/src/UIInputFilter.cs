@@ -1,3 +1,4 @@
+using Evdebex;
 using UnityEngine;
 
 /// <summary>

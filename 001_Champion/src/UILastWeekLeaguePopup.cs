@@ -13,7 +13,6 @@ using Evdebex.Achievement;
 using Evdebex.Xml;
 using Evdebex.DivisionLeague;
 using Evdebex.Rewards;
-using Champion.Packets;
 
 using LocalizedStrings = Evdebex.Xml.BaseTable<Evdebex.StringTable.LangId, System.Collections.Generic.Dictionary<string, string>, Evdebex.StringTable.StringContainer, Evdebex.StringTable.StringTable>;
 

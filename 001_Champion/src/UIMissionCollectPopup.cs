@@ -4,7 +4,6 @@ using Evdebex.Xml;
 using System.Collections.Generic;
 using UnityEngine;
 using Evdebex.StringTable;
-using Evdebex.GameItem.CategoryItemEffect;
 
 /// <summary>
 /// Popup that shows a glove or costume collection and the details of the selected entry.

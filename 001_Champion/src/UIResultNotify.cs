@@ -1,5 +1,4 @@
 using UnityEngine;
-using EvdebexRED;
 
 public class UIResultNotify : MonoBehaviour
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using DG.Tweening;
 using NorveVan;
-using GameTable;
 using Evdebex.Constants;
 using Evdebex.GameCustomData;
 using Evdebex.PromoterMatch;

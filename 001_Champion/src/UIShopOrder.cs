@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Champion.Advertisement;
 using Champion.UI.Advertisement;
 using Champion.Util;
-using MaldiveLog;
 using Evdebex;
 using Evdebex.Shop;
 using Evdebex.StringTable;

@@ -5,7 +5,6 @@ using Evdebex.Skill;
 using Evdebex.StringTable;
 using Evdebex.Common;
 using Champion.UI;
-using Champion.NGUI;
 
 
 /// <summary>

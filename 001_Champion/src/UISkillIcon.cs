@@ -6,8 +6,6 @@ using UnityEngine;
 using TelteRex.Util;
 
 using Evdebex.StringTable;
-using Evdebex.StringTable.Def;
-using Evdebex.StringTable.Keys;
 
 using Champion;
 using Champion.Game;

@@ -5,8 +5,6 @@ using Champion.UI;
 using Evdebex.Skill;
 using Evdebex.Clan;
 using Evdebex.StringTable;
-using Evdebex.StringTable.Def;
-using Evdebex.StringTable.Keys;
 using Evdebex.Xml;
 
 

@@ -1,4 +1,3 @@
-using Maldives.Promotion.Combo;
 using UnityEngine;
 
 public class UISkillTreeNoticeState : UINoticeState 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Champion.UI;
-using Champion.MaldivesExtensions;
 using Evdebex.UserData;
 using Evdebex.Social;
 using Evdebex.Xml;

@@ -12,7 +12,6 @@ using Evdebex.Xml;
 
 using NorveVan;
 
-using Mana;
 
 public class UITermsPopup : UIPopupActivity
 {

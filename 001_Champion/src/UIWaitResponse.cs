@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Evdebex.Constants;
-using Florence;
 
 public class UIWaitResponse : MonoBehaviour 
 {

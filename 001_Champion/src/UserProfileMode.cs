@@ -1,4 +1,3 @@
-using Evdebex.IxbenixTV;
 using Evdebex.Xml;
 using System;
 

@@ -1,3 +1,4 @@
+using Evdebex.InGame;
 using UnityEngine;
 using Evdebex.Vip;
 using Evdebex.Skill;

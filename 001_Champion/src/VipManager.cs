@@ -1,6 +1,4 @@
-using ChampionNetwork;
 using DG.Tweening;
-using MacawEngine;
 using TelteRex;
 using Evdebex;
 using Evdebex.Achievement;

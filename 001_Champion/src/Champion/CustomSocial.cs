@@ -3,7 +3,6 @@ using Champion.SocialPlatforms;
 using System.Collections.Generic;
 using System;
 using Evdebex.GameAuth;
-using Champion.GameCommon;
 
 namespace Champion {
 
@@ -57,8 +56,8 @@ namespace Champion {
 		{
 			switch (type) {
 				case PlatformType.GooglePlay:	return new GooglePlay();
-				case PlatformType.GameCenter:	return new GameCenter();
-				case PlatformType.Facebook:	return new Facebook();
+				case PlatformType.GameCenter:	return new SocialPlatforms.GameCenter();
+				case PlatformType.Facebook:	return new SocialPlatforms.Facebook();
 				case PlatformType.Guest:	return new Guest();
 				default:
 					throw new NotSupportedException("unsupported platform: " + type);

@@ -5,12 +5,6 @@ using Evdebex.StringTable;
 
 namespace Evdebex
 {
-    public enum FilterType
-    {
-		Common = 0,
-		Username
-    }
-
     public static class FilterExtension
     {
         static LangId _selectedLanguage;
@@ -24,25 +18,25 @@ namespace Evdebex
 			if (_filterContainer == null) {
 				_filterContainer = new Dictionary<LangId, LangDelegate> ();
 				// Add throws on a duplicate key, so each LangId may appear only once.
-				_filterContainer.Add ((LangId)LangId.ENGLISH_USA, Permission_en_US);
-				_filterContainer.Add ((LangId)LangId.KOREAN, Permission_ko_KR);
-				_filterContainer.Add ((LangId)LangId.JAPANESE, Permission_ja_JP);
-				_filterContainer.Add ((LangId)LangId.CHINESE_CN, Permission_zh_CN);
-				_filterContainer.Add ((LangId)LangId.CHINESE_TW, Permission_zh_TW);
-				_filterContainer.Add ((LangId)LangId.THAI, Permission_th_TH);
-				_filterContainer.Add ((LangId)LangId.GERMAN, Permission_de_DE);
-				_filterContainer.Add ((LangId)LangId.FRENCH, Permission_fr_FR);
-				_filterContainer.Add ((LangId)LangId.ITALIAN, Permission_it_IT);
-				_filterContainer.Add ((LangId)LangId.PORTUGUESE, Permission_pt_PT);
-				_filterContainer.Add ((LangId)LangId.SPANISH, Permission_es_ES);
-				_filterContainer.Add ((LangId)LangId.RUSSIAN, Permission_ru_RU);
-				_filterContainer.Add ((LangId)LangId.ARABIC, Permission_ar_AR);
+				_filterContainer.Add ((LangId)LangId.en_US, Permission_en_US);
+				_filterContainer.Add ((LangId)LangId.ko_KR, Permission_ko_KR);
+				_filterContainer.Add ((LangId)LangId.ja_JP, Permission_ja_JP);
+				_filterContainer.Add ((LangId)LangId.zh_CN, Permission_zh_CN);
+				_filterContainer.Add ((LangId)LangId.zh_TW, Permission_zh_TW);
+				_filterContainer.Add ((LangId)LangId.th_TH, Permission_th_TH);
+				_filterContainer.Add ((LangId)LangId.de_DE, Permission_de_DE);
+				_filterContainer.Add ((LangId)LangId.fr_FR, Permission_fr_FR);
+				_filterContainer.Add ((LangId)LangId.it_IT, Permission_it_IT);
+				_filterContainer.Add ((LangId)LangId.pt_PT, Permission_pt_PT);
+				_filterContainer.Add ((LangId)LangId.es_ES, Permission_es_ES);
+				_filterContainer.Add ((LangId)LangId.ru_RU, Permission_ru_RU);
+				_filterContainer.Add ((LangId)LangId.ar_AR, Permission_ar_AR);
 			}
             // The language is read only here, so it is fixed at the first call, as Init runs only
             // while the table is null.
             _selectedLanguage = MaldivesLocale.GetSelectedLanguage();
         }
-        public static bool CheckPermission (char ch, FilterType filter)
+        public static bool CheckPermission (this char ch, FilterType filter)
         {
             if (_filterContainer == null) {
                 Init ();

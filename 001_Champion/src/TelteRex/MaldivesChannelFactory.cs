@@ -4,7 +4,6 @@ using TelteRex.Util;
 using TelteRex.Core;
 using TelteRex.LitJson;
 using TelteRex.Channel;
-using TelteRex.Retention;
 
 namespace TelteRex
 {

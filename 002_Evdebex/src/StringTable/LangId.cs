@@ -22,6 +22,7 @@ namespace Evdebex.StringTable
         pt_PT = 0x200,
         es_ES = 0x400,
         ru_RU = 0x800,
+        ar_AR = 0x1000, // Arabic: only FilterExtension names it; outside All
         All = 0xfff,
     }
 }

@@ -6,32 +6,6 @@ using System.Reflection;
 
 using Evdebex.Xml;
 
-/// <summary>
-/// Values are single bits, so languages can be combined as flags, as supportLanguages does.
-/// </summary>
-public enum LangId
-{
-    None = 0,
-    ko_KR = 1,  // 한국어
-    en_US = 2,  // 영어
-    ja_JP = 4,  // 일본어
-    zh_CN = 8,  // 중국어 간체
-    zh_TW = 16, // 중국어 번체
-    th_TH = 32, // 태국어
-    de_DE = 64, // 독일어
-    fr_FR = 128,    // 프랑스어
-    it_IT = 256,    // 이탈리아어
-    pt_PT = 512,    // 포르투갈어
-    es_ES = 1024,   // 스페인어
-    ru_RU = 2048,   // 러시아어
-
-    /// <summary>
-    /// Not a single bit; CheckSupportLanguage is false for it because its bits are not all inside
-    /// the supported mask.
-    /// </summary>
-    Invalid_LangId = 0xFFFFFF
-}
-
 namespace Evdebex.StringTable
 {
     /// <summary>

@@ -1,7 +1,6 @@
 using TelteRex;
 using Evdebex;
 using Evdebex.AI;
-using Evdebex.Game;
 using Evdebex.Shop;
 using Evdebex.UserData;
 using Evdebex.Xml;

@@ -1,5 +1,5 @@
+using Evdebex.InGame;
 using UnityEngine;
-using Champion.Input;
 using Evdebex.UserData;
 using System.Collections.Generic;
 using Evdebex.Skill;

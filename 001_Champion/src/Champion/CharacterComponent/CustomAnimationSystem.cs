@@ -1,3 +1,4 @@
+using Evdebex.InGame;
 using System.Collections.Generic;
 
 namespace Champion.CharacterComponent

@@ -13,9 +13,7 @@ using Champion.Network;
 using Champion.UI;
 using UnityEngine;
 
-using Evdebex.Tournament.Data;
 
-using UnCommonBase;
 
 namespace Champion.Game
 {

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using TelteRex;
 using TelteRex.LitJson;
-using TelteRex.Core.Extension;
 
 namespace Champion.Network
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Evdebex;
 using Evdebex.Skill;
-using Tidy.Core.Extension;
 using Evdebex.Xml;
 using _Object = UnityEngine.Object;
 

@@ -1,5 +1,5 @@
 using TelteRex;
-using IxbenixsNative;
+using static MaldivesNative;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;

@@ -5,7 +5,7 @@ using UnityEngine.SocialPlatforms;
 using System.Security.Cryptography;
 using System;
 using TelteRex.LitJson;
-using IxbenixsNative;
+using static MaldivesNative;
 using Champion.SocialPlatforms;
 using Evdebex.GameAuth;
 

@@ -3,7 +3,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.SocialPlatforms;
 using GooglePlayGames;
-using IxbenixsNative;
+using static MaldivesNative;
 using GooglePlayGames.BasicApi;
 using Champion.SocialPlatforms;
 using Evdebex.GameAuth;

@@ -1,3 +1,4 @@
+using Evdebex.Xml;
 using System;
 using System.Xml.Serialization;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using Evdebex.UserData;
 using UnityEngine;
-using Champion.Net;
 
 namespace Champion.UI
 {

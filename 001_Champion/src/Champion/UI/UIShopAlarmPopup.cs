@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Champion.Game;
 using NorveVan;
-using GameTable;
 using TelteRex;
 using Evdebex.Shop;
 using UnityEngine;

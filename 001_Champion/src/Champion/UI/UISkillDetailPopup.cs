@@ -3,14 +3,11 @@ using System.Collections.Generic;
 using Evdebex.Xml;
 using Evdebex;
 using Evdebex.GameItem;
-using Champion.Data;
 using Champion.UI.Skill;
 using TelteRex;
 using Evdebex.GameEvent;
 using Evdebex.Skill;
 using Evdebex.StringTable;
-using Defines;
-using Champion.View;
 
 namespace Champion.UI
 {

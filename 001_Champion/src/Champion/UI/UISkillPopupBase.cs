@@ -1,7 +1,6 @@
 using UnityEngine;
 using Evdebex.Xml;
 using Evdebex;
-using TelteRex.UI;
 using Evdebex.GameItem;
 using Evdebex.Skill;
 

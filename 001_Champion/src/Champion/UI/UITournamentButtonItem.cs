@@ -1,5 +1,4 @@
 using Champion.Game;
-using Champion.Resource;
 using Evdebex;
 using Evdebex.StringTable;
 using Evdebex.Tournament;

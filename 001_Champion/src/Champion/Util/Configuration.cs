@@ -1,5 +1,6 @@
 using Champion.Advertisement;
 using Evdebex.GameAuth;
+using Evdebex.StringTable;
 using NorveVan;
 using TelteRex.Consts;
 using UnityEngine;

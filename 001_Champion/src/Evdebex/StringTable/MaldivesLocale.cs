@@ -4,42 +4,41 @@ using UnityEngine;
 namespace Evdebex.StringTable
 {
 	/// <summary>
-	/// The player's chosen language (kept in PlayerPrefs), English until one is chosen. Its callers
-	/// use the global LangId.
+	/// The player's chosen language (kept in PlayerPrefs), English until one is chosen.
 	/// </summary>
 	public static class MaldivesLocale
 	{
 		private const string PrefsKey = "Locale/Language";
 
-		public static global::LangId userLanguage
+		public static LangId userLanguage
 		{
 			get
 			{
-				global::LangId selected = GetSelectedLanguage();
-				return selected == global::LangId.None ? GetDefaultLanguage() : selected;
+				LangId selected = GetSelectedLanguage();
+				return selected == LangId.None ? GetDefaultLanguage() : selected;
 			}
 		}
 
-		public static global::LangId GetDefaultLanguage()
+		public static LangId GetDefaultLanguage()
 		{
-			return global::LangId.en_US;
+			return LangId.en_US;
 		}
 
 		/// <summary>The language the player chose, or None.</summary>
-		public static global::LangId GetSelectedLanguage()
+		public static LangId GetSelectedLanguage()
 		{
-			global::LangId lang;
-			return Enum.TryParse(PlayerPrefs.GetString(PrefsKey, string.Empty), out lang) ? lang : global::LangId.None;
+			LangId lang;
+			return Enum.TryParse(PlayerPrefs.GetString(PrefsKey, string.Empty), out lang) ? lang : LangId.None;
 		}
 
-		public static void SelectLanguage(global::LangId lang)
+		public static void SelectLanguage(LangId lang)
 		{
 			PlayerPrefs.SetString(PrefsKey, lang.ToString());
 			PlayerPrefs.Save();
 		}
 
 		/// <summary>The notice/terms service's code of a language: zh_CN is zh_cn, ko_KR is ko; English otherwise.</summary>
-		public static NorveVan.Lang ConvertToLang(global::LangId lang)
+		public static NorveVan.Lang ConvertToLang(LangId lang)
 		{
 			string name = lang.ToString().ToLowerInvariant();
 			NorveVan.Lang result;

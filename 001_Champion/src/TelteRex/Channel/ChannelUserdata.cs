@@ -125,7 +125,7 @@ namespace TelteRex.Channel
         /// </summary>
         private static char CanShowCharacter(char ch)
         {
-			bool isUnsupported = FilterExtension.CheckPermission(ch, FilterType.Common);
+			bool isUnsupported = Evdebex.FilterExtension.CheckPermission(ch, FilterType.Common);
 
             if (isUnsupported == false)
             {

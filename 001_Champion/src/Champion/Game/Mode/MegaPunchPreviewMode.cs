@@ -221,7 +221,7 @@ namespace Champion.Game.Mode
 						{
 							foreach(SideType side in sides)
 							{
-								if(SideType.None == side)
+								if(SideType.Invalid == side)
 									continue;
 								// Random actions are keyed per side, for example "Name_" followed
 								// by the side name. Every side except None is preloaded, because

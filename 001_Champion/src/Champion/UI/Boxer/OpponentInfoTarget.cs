@@ -1,3 +1,4 @@
+using MatchRound = Evdebex.MatchRound;
 using Evdebex;
 using Evdebex.MatchBot;
 using Evdebex.Skill;

@@ -10,8 +10,6 @@ using Champion;
 using Champion.SceneManagement;
 using Champion.UI;
 using Champion.UI.Gear;
-using Champion.UI.Skin;
-using Champion.Log;
 using GloveDataExtension;
 using UnityEngine;
 
@@ -220,7 +218,7 @@ namespace Champion.UI.Gear
                     // unknown ids are skipped.
                     foreach (int optionId in options)
                     {
-                        GearOption go = GearOptionTable.Instance.Get(optionId);
+                        GearOption go = Evdebex.GameItem.GearOptionTable.Instance.Get(optionId);
                         if (go != null)
                         {
                             this.representOption = go;

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using Champion;
-using Champion.Page;
 using Champion.UI;
 using Evdebex;
 using Evdebex.Constants;

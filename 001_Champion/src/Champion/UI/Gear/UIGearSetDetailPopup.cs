@@ -237,7 +237,7 @@ namespace Champion.UI.Gear
 				// don't resolve are skipped.
 				foreach(int o in options)
 				{
-					GearOption option = ((BaseTable<int, GearOption, GearOptionContainer, GearOptionTable>)GearOptionTable.Instance).Get(o);
+					GearOption option = ((BaseTable<int, GearOption, GearOptionContainer, Evdebex.GameItem.GearOptionTable>)Evdebex.GameItem.GearOptionTable.Instance).Get(o);
 					if(option != null)
 					{
 						optionRepresent = option;

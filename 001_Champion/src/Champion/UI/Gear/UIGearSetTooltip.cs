@@ -229,7 +229,7 @@ namespace Champion.UI.Gear
             int[] options = gearSet.GetOptions(1);
             if (options!=null){
                 foreach (int optionId in options){
-                    GearOption o = GearOptionTable.Instance.Get(optionId);
+                    GearOption o = Evdebex.GameItem.GearOptionTable.Instance.Get(optionId);
                     if (o !=null){
                         option = o;
                         break;

@@ -1,5 +1,4 @@
 using System;
-using Champion.UI.Facility;
 using Champion.UI.Gear;
 using DG.Tweening;
 using Evdebex.GameItem;

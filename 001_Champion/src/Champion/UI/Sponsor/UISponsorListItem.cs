@@ -1,7 +1,6 @@
 using Evdebex.StringTable;
 using Evdebex.Vip;
 using Evdebex.Xml;
-using Evdebex.Xml.Option;
 using TelteRex;
 using UnityEngine;
 using DG.Tweening;

@@ -254,7 +254,7 @@ namespace UI.Popup.GearSelectCataloguePopup
 			for (int i = 0; i < 5; i++)
 			{
 				int optionGroupId = gearData.GetOptionGroupId(i);
-				List<GearOption> options = BaseTable<int, GearOption, GearOptionContainer, GearOptionTable>.Instance.GetOptions(optionGroupId);
+				List<GearOption> options = BaseTable<int, GearOption, GearOptionContainer, Evdebex.GameItem.GearOptionTable>.Instance.GetOptions(optionGroupId);
 				bool show = options != null && options.Any((GearOption p) => p.GroupType == GearOptionGroupType.ACTIVE);
 				ShowOptionGuide(i, show);
 			}
