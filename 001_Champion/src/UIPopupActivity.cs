@@ -70,19 +70,20 @@ public class UIPopupActivity : MonoBehaviour
 			_onCancel = it[UIPopupUtil.ON_CANCEL] as OnClickAction;
 	}
 
+	/// <summary>Runs the OK action, then closes this popup (the action may have closed it already).</summary>
 	public virtual void OnOK()
 	{
-		if (!_keepWindowAfterOnOk)
-			Close();
 		if (_onOK != null)
 			_onOK();
+		if (!_keepWindowAfterOnOk)
+			Close();
 	}
 
 	public virtual void OnCancel()
 	{
-		Close();
 		if (_onCancel != null)
 			_onCancel();
+		Close();
 	}
 
 	protected void Close()
