@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using System;
 using HutongGames.PlayMaker;
-using CharOp = Evdebex.Skill.Operand.Character;
 using SkillAbilityType = Evdebex.Skill.SkillAbilityType;
 using Evdebex;
 using MIsc = Evdebex.Misc;

@@ -2,7 +2,6 @@ using Evdebex.InGame;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Evdebex;
-using CharOp = Evdebex.Skill.Operand.Character;
 using Evdebex.Constants;
 using Evdebex.MatchRound;
 using Evdebex.Security;

@@ -9,7 +9,6 @@ using Evdebex.Common;
 using Evdebex.StringTable;
 using Evdebex.Shop;
 using Facebook.Unity;
-using Debug = TelteRex.Util.Logger;
 using TelteRex.LitJson;
 using Evdebex.GearSet;
 using Evdebex.Level;

@@ -10,7 +10,6 @@ using Evdebex.StringTable;
 using Evdebex.GameItem;
 using Evdebex.Common;
 
-using Logger = TelteRex.Logger;
 
 
 /// <summary>

@@ -6,7 +6,6 @@ using TelteRex.Channel;
 using Champion.UI;
 using Evdebex.StringTable;
 using Evdebex.Xml;
-using GameExtensions = Evdebex.Xml.Extensions;
 using Evdebex.Friend;
 
 /// <summary>

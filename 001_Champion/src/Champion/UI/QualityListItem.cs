@@ -5,7 +5,6 @@ using UnityEngine;
 using Evdebex.StringTable;
 using Evdebex.Xml;
 
-using Debug = Champion.DebugUtils.Logger;
 
 namespace Champion.UI
 {

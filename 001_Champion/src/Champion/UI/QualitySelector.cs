@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Debug = Champion.DebugUtils.Logger;
 
 namespace Champion.UI
 {

@@ -81,8 +81,8 @@ namespace Champion.Game.Mode
             MonoSingleton<NewReplayManager>.instance.playerProfile = matchDetail.playerProfile;
             MonoSingleton<NewReplayManager>.instance.enemyProfile = matchDetail.enemyProfile;
 
-            Evdebex.ReplayService.InitCharacter(GameManager.player, MonoSingleton<NewReplayManager>.instance.playerProfile);
-            Evdebex.ReplayService.InitCharacter(GameManager.enemy, MonoSingleton<NewReplayManager>.instance.enemyProfile);
+            ReplayService.InitCharacter(GameManager.player, MonoSingleton<NewReplayManager>.instance.playerProfile);
+            ReplayService.InitCharacter(GameManager.enemy, MonoSingleton<NewReplayManager>.instance.enemyProfile);
 
             // Panels are notified only after both characters have been built from the replay
             // profiles.

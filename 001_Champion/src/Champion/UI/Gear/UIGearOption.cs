@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Evdebex.Xml;
 
-using Debug = Champion.FeedbackEvent.FeedbackDebug;
 using LanguageTable = Evdebex.Xml.BaseTable<Evdebex.StringTable.LangId, System.Collections.Generic.Dictionary<string,string>, Evdebex.StringTable.StringContainer, Evdebex.StringTable.StringTable>;
 
 namespace Champion.UI.Gear

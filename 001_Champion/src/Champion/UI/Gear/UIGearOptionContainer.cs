@@ -5,7 +5,6 @@ using Evdebex.GameItem;
 
 namespace Champion.UI.Gear
 {
-	using Debug = Champion.FeedbackEvent.FeedbackDebug;
 
     //기어 옵션 리스트
 	public class UIGearOptionContainer : MonoBehaviour
