@@ -11,7 +11,23 @@ namespace Evdebex.GameItem
 		[XmlEnum] CONSUME,
 		[XmlEnum] COSTUME,
 		[XmlEnum] GEAR,
-		[XmlEnum] MATERIAL
+		[XmlEnum] MATERIAL,
+		[XmlEnum] GLOVE,
+		[XmlEnum] Armor,
+		[XmlEnum] Warehouse,
+		[XmlEnum] Consumable,
+		[XmlEnum] EXP,
+		[XmlEnum] GEAR_ITEM,
+		[XmlEnum] COIN,
+		[XmlEnum] COSTUME_ITEM,
+		[XmlEnum] Equipment,
+		[XmlEnum] GEAR_CATEGORY,
+		[XmlEnum] GEAR_MATERIAL,
+		[XmlEnum] Gloves,
+		[XmlEnum] Item,
+		[XmlEnum] MainOptionItem,
+		[XmlEnum] PARTS,
+		[XmlEnum] ProfileItem,
 	}
 
 	public enum ConsumeType
@@ -164,7 +180,24 @@ namespace Evdebex.GameItem
 		/// Named ANY so it does not clash with the DisableAll-style names in the flag enums that
 		/// share XML data.
 		/// </summary>
-		ANY	// ALL 로 하게 되면 DisableUpgrade 과 DIsableMaterials 에서 충돌이 난다. 그래서 any 로 고침. 19.01.26
+		ANY,	// ALL 로 하게 되면 DisableUpgrade 과 DIsableMaterials 에서 충돌이 난다. 그래서 any 로 고침. 19.01.26
+		GLOVE_STRIKE,
+		ARMOR_DODGE,
+		ARMOR_GUARD,
+		GLOVE_DIVERSITY,
+		GLOVE_KICK,
+		GLOVE_PUNCH,
+		ABILITY_LEVEL_HP,
+		ABILITY_LEVEL_TRUSS,
+		ATTACK,
+		ATTACK_COUNT,
+		HAND,
+		HOOK,
+		Honor,
+		JAB,
+		NONE,
+		RPower,
+		UPPERCUT,
 	}
 
     public enum GearItemType
@@ -212,6 +245,21 @@ namespace Evdebex.GameItem
 		MAIN = 0,
 		FIXED,
 		SUB,
+		MainOption,
+		NONE,
+		Custom,
+		MASTER_KEY,
+		Normal,
+		OPTION_GROUP_FIX,
+		SubOption,
+		Swing,
+		ACTIVE,
+		BonusAttr,
+		Default,
+		Gear,
+		Hand,
+		OpenGroup,
+		SoloMax,
 	}
 
 	public enum GearOptionType
@@ -555,5 +603,23 @@ namespace Evdebex.GameItem
         GLOVE_CHOICE,               // 보급추첨권
         CLAN_MONEY,                 // 클랜 머니
         BILL,
+        NULL,
+        DEFENCES_RECOVERY_DRINK,
+        DEFENCES_RAGE,
+        DEFENCES_CHOCOBAR,
+        Stamina,
+        Item,
+        Staminer,
+        WEEKLY_SUBSCRIPTION,
+        star,
+        BLACK_GOLD,
+        CLAN_OFFENCE_DRINK,
+        CRYSTAL,
+        Chocobar,
+        Drink,
+        INVALID,
+        SCoin,
+        SHIELD,
+        gold_protect,
     }
 }

@@ -18,6 +18,20 @@ namespace Evdebex.Shop
         COSTUMEBOX,
         STAFF,
         NONSHOP,
+        GYMPOINT,
+        EVENT,
+        Item,
+        Jjyang,
+        Costume,
+        Equipment,
+        FirstPurchase,
+        FreeCash,
+        HardCurrency,
+        MarlboroPack,
+        None,
+        SALE,
+        SPEND_MONEY,
+        SoftCurrency,
 	}
 
 	public enum StaffOptionType
