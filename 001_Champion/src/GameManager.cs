@@ -148,14 +148,17 @@ public class GameManager : MonoSingleton<GameManager>
 			MonoSingleton<IntroTutorialManager>.instance.Init,
 			MonoSingleton<EventManager>.instance.Init,
 		};
-		// One manager failing on its section must not keep the others from their data.
 		foreach (Action<Intent> init in inits)
-		{
-			try { init(it); }
-			catch (Exception e) { Debug.LogException(e); }
-		}
-		foreach (GameManagerComponent component in GetComponents<GameManagerComponent>())
-			component.Init(it);
+			Hand(init, it);
+		foreach (GameManagerComponent component in FindObjectsOfType<GameManagerComponent>())
+			Hand(component.Init, it);
+	}
+
+	/// <summary>One manager failing on its section must not keep the others from their data.</summary>
+	static void Hand(Action<Intent> init, Intent it)
+	{
+		try { init(it); }
+		catch (Exception e) { Debug.LogException(e); }
 	}
 
 	/// <summary>The panel's object, loaded now and left hidden (null if it was already loaded).</summary>
