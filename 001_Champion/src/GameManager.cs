@@ -52,6 +52,22 @@ public class GameManager : MonoSingleton<GameManager>
 			yield return StartCoroutine(Boot());
 	}
 
+	/// <summary>TelteRexController.Restart: the scene history and player data go; a booting GameManager boots again once the first scene is built anew.</summary>
+	public override void OnReset()
+	{
+		StopAllCoroutines();
+		sceneManager.Clear();
+		cachedInitGameData = null;
+		if (bootOnStart)
+			StartCoroutine(Reboot());
+	}
+
+	IEnumerator Reboot()
+	{
+		yield return null;
+		yield return StartCoroutine(Boot());
+	}
+
 	/// <summary>
 	/// Without a stored account the login panel is shown and its choice awaited; then the
 	/// resource/table/guest-login batch runs, the player's data is loaded and the menu shown.

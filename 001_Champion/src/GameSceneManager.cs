@@ -53,6 +53,14 @@ public class GameSceneManager
 		}
 	}
 
+	/// <summary>Forgets the scenes visited (on a restart of the game).</summary>
+	public void Clear()
+	{
+		history.Clear();
+		sceneData = null;
+		isDone = true;
+	}
+
 	public Intent GetContext()
 	{
 		return history.Count > 0 ? history[history.Count - 1].context : null;
