@@ -141,28 +141,29 @@ public class GameManager : MonoSingleton<GameManager>
 		cachedInitGameData = it;
 		GearModifyDisabled = it.Contains("DISABLE_GEAR_MODIFY") && (bool)it["DISABLE_GEAR_MODIFY"];
 
+		// Each manager is reached only when its turn comes, so one that fails to start does not stop the rest.
 		Action<Intent>[] inits =
 		{
-			MonoSingleton<PCDataManager>.instance.Init,
-			MonoSingleton<GameItemManager>.instance.Init,
-			MaldivesInventory.Instance.Init,
-			MaldivesLevelTable.Instance.Init,
-			MaldivesEvent.Instance.Init,
-			CommonResource.Instance.Init,
-			TimeBoxService.Init,
-			UnexpectedPopupService.Init,
-			MonoSingleton<PlayLogManager>.instance.Init,
-			MonoSingleton<DivisionLeagueManager>.instance.Init,
-			MonoSingleton<VipManager>.instance.Init,
-			MonoSingleton<KnockoutManager>.instance.Init,
-			MonoSingleton<GroupMatchManager>.instance.Init,
-			MonoSingleton<StaffManager>.instance.Init,
-			MonoSingleton<MessageManager>.instance.Init,
-			MonoSingleton<Champion.Advertisement.AdManager>.instance.Init,
-			MonoSingleton<HealthClubManager>.instance.Init,
-			MonoSingleton<RevengeMatchManager>.instance.Init,
-			MonoSingleton<IntroTutorialManager>.instance.Init,
-			MonoSingleton<EventManager>.instance.Init,
+			i => MonoSingleton<PCDataManager>.instance.Init(i),
+			i => MonoSingleton<GameItemManager>.instance.Init(i),
+			i => MaldivesInventory.Instance.Init(i),
+			i => MaldivesLevelTable.Instance.Init(i),
+			i => MaldivesEvent.Instance.Init(i),
+			i => CommonResource.Instance.Init(i),
+			i => TimeBoxService.Init(i),
+			i => UnexpectedPopupService.Init(i),
+			i => MonoSingleton<PlayLogManager>.instance.Init(i),
+			i => MonoSingleton<DivisionLeagueManager>.instance.Init(i),
+			i => MonoSingleton<VipManager>.instance.Init(i),
+			i => MonoSingleton<KnockoutManager>.instance.Init(i),
+			i => MonoSingleton<GroupMatchManager>.instance.Init(i),
+			i => MonoSingleton<StaffManager>.instance.Init(i),
+			i => MonoSingleton<MessageManager>.instance.Init(i),
+			i => MonoSingleton<Champion.Advertisement.AdManager>.instance.Init(i),
+			i => MonoSingleton<HealthClubManager>.instance.Init(i),
+			i => MonoSingleton<RevengeMatchManager>.instance.Init(i),
+			i => MonoSingleton<IntroTutorialManager>.instance.Init(i),
+			i => MonoSingleton<EventManager>.instance.Init(i),
 		};
 		foreach (Action<Intent> init in inits)
 			Hand(init, it);
