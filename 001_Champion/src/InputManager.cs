@@ -339,7 +339,7 @@ public class InputManager : MonoSingleton<InputManager>
                     {
                         // A short slide is a jab, and the side depends on which half of the screen
                         // the finger lifted on.
-                        command = t.position.x < _verticalCenter ? CommandID.JabL : CommandID.JabR;
+                        command = t.position.x < _verticalCenter ? CommandID.Jab_L : CommandID.Jab_R;
                     }
                     else
                     {
@@ -348,9 +348,9 @@ public class InputManager : MonoSingleton<InputManager>
                         // horizontal.
                         slide.Normalize();
                         if (IsUppercut(slide))
-                            command = slide.x > 0f ? CommandID.UppercutL : CommandID.UppercutR;
+                            command = slide.x > 0f ? CommandID.Uppercut_L : CommandID.Uppercut_R;
                         else
-                            command = slide.x > 0f ? CommandID.HookL : CommandID.HookR;
+                            command = slide.x > 0f ? CommandID.Hook_L : CommandID.Hook_R;
                     }
 
                     _touchPositions.Remove(t.fingerId);
@@ -408,7 +408,7 @@ public class InputManager : MonoSingleton<InputManager>
         if ( GameManager.player.isGroggy )
             GameManager.player.RecoveryGroggy();
         else
-            DoCommand( left ? CommandID.EvadeL : CommandID.EvadeR );
+            DoCommand( left ? CommandID.Evade_L : CommandID.Evade_R );
     }
 
     public static bool OnClinchButtonPressed()

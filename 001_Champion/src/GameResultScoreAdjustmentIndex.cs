@@ -1,0 +1,8 @@
+/// <summary>Index into Constants.gameResultScoreAdjustmentHandler (its four entries, handler 1 to 4).</summary>
+public enum GameResultScoreAdjustmentIndex
+{
+    PlayerWinByKnockDown,
+    PlayerWinByTechnicalKnockout,
+    PlayerLoseRoundByTimeout,
+    PlayerLoseMatchByTimeout,
+}
