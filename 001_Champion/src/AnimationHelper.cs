@@ -7,7 +7,7 @@ using UnityEngine;
 /// loops or ends. The time advances each frame by the clip's speed (SetSpeed); a clip the
 /// component does not hold lasts one second. Restore goes back to the last looping clip.
 /// </summary>
-public class AnimationHelper : MonoBehaviour
+public class AnimationHelper : MonoBehaviour, Champion.IPreload
 {
 	const float DefaultLength = 1f;
 
@@ -45,6 +45,17 @@ public class AnimationHelper : MonoBehaviour
 	public void SetHelperId(string id)
 	{
 		helperId = id;
+	}
+
+	/// <summary>The clips are on the Animation component: nothing is left to load.</summary>
+	public bool isDone { get { return true; } }
+
+	/// <summary>Notes the fight's clips that this character lacks.</summary>
+	public void Preload(PreloadData data)
+	{
+		foreach (string animName in data.animations)
+			if (!IsExist(animName))
+				Debug.Log(string.Format("AnimationHelper {0}: no clip {1}", name, animName));
 	}
 
 	public bool IsExist(string animName)

@@ -368,6 +368,9 @@ public class GameManager : MonoSingleton<GameManager>
 	public static bool roundEnd { get { return available && instance.CheckRoundState(RoundState.RoundEnd); } }
 	public static bool practiceMode { get; private set; }
 	public static bool useAutoMode { get; private set; }
+
+	/// <summary>The only command the player may give now (Invalid: any), for tutorials.</summary>
+	public static CommandID keyRestrictions { get; set; }
 	public static bool autoMode { get { return useAutoMode && available && instance.CanAutoMode(); } }
 
 	public RoundSystem roundSystem { get; set; }
@@ -495,6 +498,7 @@ public class GameManager : MonoSingleton<GameManager>
 	public void ProcMegaPunchDamage(float value, bool lastProduction) { }
 	public static void ActivateBlurEffect(bool active) { }
 	public static void OnPlayerInput() { }
+	public static void OnPlayerCommand(Character target, CommandID command) { }
 	public static void OnAttackBegin(Character target) { }
 	public static void OnAttackEnd(Character target) { }
 	public static void OnClinchBegin(Character target) { }
