@@ -370,7 +370,7 @@ public class GameManager : MonoSingleton<GameManager>
 	public static bool useAutoMode { get; private set; }
 
 	/// <summary>The only command the player may give now (Invalid: any), for tutorials.</summary>
-	public static CommandID keyRestrictions { get; set; }
+	public static CommandID keyRestrictions = CommandID.Invalid;
 	public static bool autoMode { get { return useAutoMode && available && instance.CanAutoMode(); } }
 
 	public RoundSystem roundSystem { get; set; }
