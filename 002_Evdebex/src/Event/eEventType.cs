@@ -34,6 +34,17 @@ namespace Evdebex.Event
 		/// <summary>
 		/// Add new event kinds after this member so that existing kinds keep their numbers.
 		/// </summary>
-		SKILL_UPGRADE_TIME_RATE
+		SKILL_UPGRADE_TIME_RATE,
+		DOUBLE_AP_AP,
+		FEVER_TIME,
+		FORTUNE_COOKIE,
+		FRIEND_CHALLENGER,
+		LUCKY_MODE,
+		NONE,
+		PLAY_100,
+		PLAY_300,
+		TRIPLE_AP_AP,
+		WANTED,
+		WANTED_NPC_SCORE,
 	}
 }

@@ -911,5 +911,19 @@ namespace Evdebex.ExceptionCode {
         /// 99999 is the highest code here. Every grouped range stays below it.
         /// </summary>
         ETC_LOGIC_ERROR = 99999,
+        ALREADY_FIGHT = 100000,
+        HIGH_SHIELD_SCORE = 100001,
+        League_FallAsleepCheck = 100002,
+        League_NotFoundMatchingRank = 100003,
+        League_NotMyScoreUpdate = 100004,
+        League_WeekChangeCheck = 100005,
+        Mission_HitTooManyTimes = 100006,
+        NEED_LOGIN = 100007,
+        NOT_ENOUGH_RANK_MATCH_START_COUNT = 100008,
+        RANK_MATCH_START_COOL_DOWN = 100009,
+        Search_Wait = 100010,
+        Server_Mode_LockTime = 100011,
+        Server_Search_No_User = 100012,
+        TARGET_NOT_ENOUGH_LEADER_SCORE = 100013,
     }
 }

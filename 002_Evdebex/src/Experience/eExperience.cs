@@ -13,5 +13,6 @@ namespace Evdebex.Experience
         GEAR_LEVELUP = 2, // 강화
         PURCHASE_GEARS = 3, // 장비 구매
         PURCHASE_COSTUMES = 4, // 코스튬 구매
+        GEAR = 5,
     }
 }

@@ -9,7 +9,8 @@ namespace Evdebex.GameAuth
 	public enum OSType
 	{
 		ANDROID,
-		IOS
+		IOS,
+		UNKNOWN,
 	}
 
     /// <summary>
@@ -20,7 +21,9 @@ namespace Evdebex.GameAuth
     {
         APP_STORE,
         GOOGLE_PLAY,
-        ONE_STORE
+        ONE_STORE,
+        Google,
+        APPLE,
     }
 
     /// <summary>
@@ -30,7 +33,8 @@ namespace Evdebex.GameAuth
     {
         REST_USER = 1,
         NEWBIE_USER = 2,
-        NORMAL_USER = 3
+        NORMAL_USER = 3,
+        UNKNOWN = 4,
     }
 
     /// <summary>
@@ -48,6 +52,11 @@ namespace Evdebex.GameAuth
         GooglePlay = 7,
 
         GUEST = 99,
+        UNKNOWN = 100,
+        FacebookAndroid = 101,
+        PlatformNone = 102,
+        GAME_CENTER = 103,
+        GOOGLE_PLAY_GAMES = 104,
     }
 
 
@@ -98,6 +107,11 @@ namespace Evdebex.GameAuth
         /// </summary>
         LINK_SUCCESS = 0,
         EXIST_PLATFORM_LINK, //이미 등록된 계정입니다. 복구를 진행하시겠습니까?
+        NEW,
+        ALREADY,
+        ALREADY_EXIST,
+        LINKED,
+        NEW_LINKED,
     }
 
 

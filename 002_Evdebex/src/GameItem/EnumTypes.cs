@@ -55,6 +55,18 @@ namespace Evdebex.GameItem
 		IMMEDIATELY_RECOVERY_HP,
 		ADD_OPTIONCOIN,
 		ADD_GIFTRECEIPT,
+		Chocobar,
+		BreakTimeRage,
+		Energy,
+		RankerTicket,
+		EVENT_PASS_HOURGLASS,
+		GOLD,
+		KO_CURE,
+		MINUTE_ITEM,
+		Rage_UP,
+		RankerMatchCharge,
+		RankerOptionChange,
+		RankerPlayerDress,
 	}
 
 	[Flags]
@@ -72,7 +84,9 @@ namespace Evdebex.GameItem
 		MUSTACHE	= 0x1 << 4,
 		HAIR		= 0x1 << 5,
 		HEAD		= 0x1 << 6,
-		ACC			= 0x1 << 7
+		ACC			= 0x1 << 7,
+		Body = 0x1 << 8,
+		Not = 0x1 << 9,
 	}
 
 	public enum CostumeType
@@ -162,6 +176,15 @@ namespace Evdebex.GameItem
 		INCREASE_DAMAGE, //데미지
 		INCREASE_SPEED, //스피드
 		CONSUME_STAMINA, //스테미너
+		DMG,
+		InstantIncreaseAttackRate,
+		MOVE_SPEED,
+		NONE,
+		OPEN_ATTACKSPEED_UP,
+		SPEED,
+		STAMINA,
+		STM,
+		StaminaConsumpOption,
 	}
 
 	public enum MainOptionType
@@ -207,7 +230,10 @@ namespace Evdebex.GameItem
         /// </summary>
         [XmlEnum]
         GLOVE = 0,
-        ARMOR
+        ARMOR,
+        Body,
+        Bracelet,
+        HAND,
     }
 
 	public enum GearBrandType
@@ -220,7 +246,12 @@ namespace Evdebex.GameItem
 		MegapunchBrand = 0,
 		JabBrand,
 		HookBrand,
-		UppercutBrand
+		UppercutBrand,
+		Hook,
+		Jab,
+		MEGAPUNCH,
+		Mega,
+		Uppercut,
 	}
 
     public enum GearSlotType : byte
@@ -234,7 +265,16 @@ namespace Evdebex.GameItem
         GLOVE_SLOT3,
         ARMOR_SLOT1,
         ARMOR_SLOT2,
-        ALL
+        ALL,
+        GLOVE_1,
+        GLOVE_2,
+        GLOVE_3,
+        GLOVE_4,
+        ARMOR_1,
+        ARMOR_2,
+        ARMOR_3,
+        LM,
+        RU,
     }
 
 	public enum GearOptionGroupType
@@ -488,6 +528,7 @@ namespace Evdebex.GameItem
         /// Kept outside the ordered run at 100 so that loops up to Max skip it.
         /// </summary>
         OmegaFusion = 100,  // XLS 에서 보이는것만으로 재배치. 변경 시 클라만 수정하면 된다.
+        NONE = 101,
 	}
 
 	[Flags]
@@ -504,7 +545,11 @@ namespace Evdebex.GameItem
         DisableLevelupCombine   = (DisableLevelup | DisableCombine),
         DisableLevelupLimitbreak = (DisableLevelup | DisableLimitbreak),
         DisableCombineLimitbreak = (DisableCombine | DisableLimitbreak),
-        DisableAll              = (DisableLevelup | DisableCombine | DisableLimitbreak)
+        DisableAll              = (DisableLevelup | DisableCombine | DisableLimitbreak),
+        Combine = (1 << 5),
+        LevelUp = (1 << 6),
+        IN_PROGRESS = (1 << 7),
+        NOT_NEXT_GLOVE = (1 << 8),
 	}
 
 	[Flags]
@@ -522,7 +567,12 @@ namespace Evdebex.GameItem
         DisableLevelupCombine   = (DisableLevelup | DisableCombine),
         DisableLevelupLimitbreak = (DisableLevelup | DisableLimitbreak),
         DisableCombineLimitbreak = (DisableCombine | DisableLimitbreak),
-        DisableAll              = (DisableLevelup | DisableCombine | DisableLimitbreak)
+        DisableAll              = (DisableLevelup | DisableCombine | DisableLimitbreak),
+        DisableExchange = (1 << 5),
+        GEAR_UPGRADE = (1 << 6),
+        Combine = (1 << 7),
+        Donation = (1 << 8),
+        LevelUp = (1 << 9),
     }
 
     [Flags]
@@ -546,6 +596,9 @@ namespace Evdebex.GameItem
         NO_RESET = 0,
         MONTH_BEGINNING_RESET = 1,  // 매월 1일 리셋
         LAST_WEEK_THURSDAY_RESET = 2, // 첫째 주 목요일 리셋
+        ONCE_A_MONTH = 3,
+        ONCE_A_WEEK = 4,
+        ONLY_ONCE = 5,
     }
 
     public enum PremiumGearType
@@ -556,6 +609,10 @@ namespace Evdebex.GameItem
         Normal = 0,         // 일반
         Premium,            // 프리미엄
         Omega,              // 오메가
+        None,
+        BRAND,
+        Exclusive,
+        PROM_GEAR,
     }
 
     public enum SalesType
@@ -566,6 +623,14 @@ namespace Evdebex.GameItem
         DEFAULT = 0,
         SPECIAL,
         FIRST,
+        NORMAL,
+        BEST,
+        EVENT,
+        HOT,
+        NONE,
+        RESERVED,
+        SECRET,
+        SUBSCRIPTION,
     }
 
     public enum eIAPGoodsType : byte

@@ -8,6 +8,7 @@ namespace Evdebex.GearSet
 		Invalid = 0,
 		Jab		= 1,
 		Hook	= 2,
-		Uppercut = 3
+		Uppercut = 3,
+		NONE = 4,
 	}
 }

@@ -20,7 +20,8 @@ namespace Evdebex.InGame
 		Recovery,
 		Clinch,
 		WeavingSuccess,
-		Count
+		Count,
+		AvoidIdle,
 	}
 
 	/// <summary>

@@ -18,6 +18,8 @@ namespace Evdebex.MatchRound
 		CLINCH,		
 		BLOCK,		
 		MEGAPUNCH,	
+		CLINCH_TRY,
+		EVADE,
     }
 
 	/// <summary>
@@ -33,6 +35,15 @@ namespace Evdebex.MatchRound
 		FirstAttackSuccess,		// 공격자 공격 성공
 		BothFail,				// 수비자, 공격자 모두 실패
 		BothSuccess,			// 수비자, 공격자 모두 성공
+		AF,
+		Failed,
+		H,
+		NG,
+		NeckTieHold,
+		None,
+		SameTime,
+		Success,
+		V,
 	}
 
 	/// <summary>
@@ -47,6 +58,9 @@ namespace Evdebex.MatchRound
 		DefenseGroggy = 1,
 		SuccessGroggy = 2,
 		BothSuccess = 3,
+		DoubleBlockBreakSuccess = 4,
+		MegaPunchBlockBreakSuccess = 5,
+		MegaPunchDownSuccess = 6,
 	}
 
     public enum MatchResultGrade
@@ -60,6 +74,12 @@ namespace Evdebex.MatchRound
         B,
         A,
         S,
+        SSR,
+        Fail,
+        Grade_A,
+        Grade_B,
+        Grade_S,
+        None,
     }
 
     public enum MatchType
@@ -132,7 +152,11 @@ namespace Evdebex.MatchRound
 		Invalid = 0,
 		MegaPunchHit = 1,
 		MegaPunchDown = 2,
-		MegaPunchKo = 3
+		MegaPunchKo = 3,
+		ABJECTION = 4,
+		KnockOut = 5,
+		None = 6,
+		Normal = 7,
 	}
 
     public enum BreakTimeSelection
@@ -160,6 +184,11 @@ namespace Evdebex.MatchRound
         GROUP_MODE = 5,
         NORMAL_MODE = 6,
         SUPER_MODE = 7,
+        SOCIAL = 8,
+        LADDER = 9,
+        RANKER_MATCH = 10,
+        RM_CLANWAR = 11,
+        eMODE_DIVISION = 12,
     }
 
     // 유저를 벤치마킹하여 상태를 표현할 타입
@@ -170,6 +199,9 @@ namespace Evdebex.MatchRound
         /// </summary>
         ATTACK_MATCH = 0,   // 공격자로서 매치하여 결과를 전달해야 한다.
         DEFEND_MATCH = 1,   // 방어자로서 매치하여 결과를 전달해야 한다.
+        DEFENSE = 2,
+        Offense = 3,
+        WAR = 4,
     }
 
     /// <summary>
@@ -183,5 +215,14 @@ namespace Evdebex.MatchRound
         PLAYER = 0,     // 플레이어 승리
         ENEMY = 1,      // 상대 승리 (패패...)
         FORGIVE = 2,    // 무승부
+        LeftPlayer = 3,
+        Opponent = 4,
+        Surrender = 5,
+        DRAW = 6,
+        ENEMY_WIN = 7,
+        LOSE = 8,
+        PLAYER_WIN = 9,
+        RightPlayer = 10,
+        WIN = 11,
     }
 }

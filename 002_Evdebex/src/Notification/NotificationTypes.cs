@@ -29,5 +29,16 @@ namespace Evdebex.Notification
 
         //2023-11-23 프렌즈 S코인이랑 SOCAP 부활
         FRIEND_SCOIN,
+        PUSH,
+        ALL,
+        SKILL_TRAINING_OVER,
+        SUPER_PROTECT_TERMINATE,
+        BOX_OPEN_AVAILABLE,
+        CHAMPIONLEAGUE_SHIELD,
+        CHAMPION_SPECIALBOX,
+        DEFENCE_RESULT,
+        SKILL_TRAINING_0_MINUTE,
+        SKILL_TRAINING_5_MINUTE,
+        SKILL_TRAIN_DONE,
 	}
 }

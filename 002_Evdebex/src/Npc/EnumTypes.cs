@@ -49,5 +49,11 @@ namespace Evdebex.Npc
         LastHook,                                 // 마지막 훅으로 KO
         LastUppercut,                         // 마지막 어퍼컷으로 KO
         HealthMaintainWin,               // NPC HP 설정% 이상으로 승리
+        B,
+        F,
+        MISSION_HOOK,
+        MISSION_JAB,
+        MISSION_UPPERCUT,
+        MotionCoverTotalCount,
     }
 }

@@ -8,6 +8,9 @@ namespace Evdebex.Scheduler
         None,                       // 미지정 스케줄
         ClanDonation,               // 클랜기부스케줄
         ClanSeason,                 // 클랜시즌스케줄
+        Open,
+        ClanCollect,
+        SL_CLAN,
     }
 
     public enum eScheduleState
@@ -26,5 +29,6 @@ namespace Evdebex.Scheduler
         ClanSeason1 = 1,             // 클랜 시즌 스케줄 1번 상태 - 관심도 7.1 부터 7.7 종료
         ClanSeason2 = 2,             // 클랜 시즌 스케줄 2번 상태 - 관심도 7.7 부터 7.16 (실질적 한주)
         ClanSeason3 = 3,             // 클랜 시즌 스케줄 3번 상태 - 6.30 부터 7.1 (실질적 휴식주)
+        Open = 4,
     }
 }

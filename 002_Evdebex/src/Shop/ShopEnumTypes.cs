@@ -46,6 +46,15 @@ namespace Evdebex.Shop
 		SponsorActiveEasy = 4,
 		IncreaseTireEffect = 5,
 		IncreaseUpgradeEffect = 6,
+		energybar = 7,
+		hyperboost = 8,
+		EnforceExpUP = 9,
+		MATCH_SEARCH_COST_0 = 10,
+		VipEasy = 11,
+		timer = 12,
+		DEFENSE_EVASION = 13,
+		LOBBY_VIP_CHANCE_AID = 14,
+		WEIGHT_GLOVE = 15,
 	}
 
 	public enum StaffPurchaseCategory
@@ -56,6 +65,7 @@ namespace Evdebex.Shop
 		Hire = 0,
 		Unlock = 1,
 		BonusHire = 2,
+		Bonus = 3,
 	}
 
 	/// <summary>
@@ -77,6 +87,9 @@ namespace Evdebex.Shop
 		SelectType = 1,
 		EventType = 2,
 		NormalizationType = 3,
+		Event = 4,
+		Select = 5,
+		SubItem = 6,
 	}
 
 	public enum CRMConditionCategory

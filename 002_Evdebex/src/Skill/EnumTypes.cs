@@ -13,6 +13,8 @@ namespace Evdebex.Skill
         SELF = 0,
         OPPONENT = 1,      // 사용되지 않는
         BOTH = 2,
+        ME = 3,
+        TARGET = 4,
     }
 
 	/// <summary>
@@ -22,6 +24,10 @@ namespace Evdebex.Skill
     {
         Buff = 0,
         Debuff,
+        HpUp,
+        BAD_CONDITION_TYPE1,
+        HitDown,
+        Stun,
     }
 
 	/// <summary>
@@ -328,6 +334,8 @@ namespace Evdebex.Skill
 		SPECIAL = 3,
 		STANCE = 4,
 		INVALID = 5,
+		UPPER = 6,
+		NONE = 7,
 	}
 
 
@@ -354,7 +362,12 @@ namespace Evdebex.Skill
 		JAB = 0,
 		HOOK = 1,
 		UPPERCUT = 2,
-		INVALID = 3
+		INVALID = 3,
+		Attack = 4,
+		AppearProbUp = 5,
+		CONCUSSION = 6,
+		Defence = 7,
+		Dodge = 8,
 	}
 
 	public enum SkillPresetType
@@ -366,6 +379,7 @@ namespace Evdebex.Skill
 		ALL,
 		NORMAL,
 		ABSENCE,
+		DefenceSkill,
 	}
 
 	public enum SkillType
@@ -380,7 +394,18 @@ namespace Evdebex.Skill
 		MEGAPUNCH,
 		BUFF,
 		STANCE,
-		CLAN_PASSIVE
+		CLAN_PASSIVE,
+		HACK_AFTER,
+		AVAILABLE,
+		EXTRA,
+		Offence,
+		PRODUCE,
+		PowerPunch,
+		SKILL_TYPE_BERSERK,
+		SKILL_TYPE_CRITICAL,
+		SKILL_TYPE_CRITICAL_DMG,
+		SKILL_TYPE_INCREASE_CRITICAL_DMG,
+		Stance_Default,
 	}
 
 	public enum SkillUpgradeStatus
@@ -390,7 +415,8 @@ namespace Evdebex.Skill
 		/// </summary>
 		Idle = 0,
 		Upgrading,
-		Complete
+		Complete,
+		Upgraded,
 	}
 
 	/// <summary>
@@ -405,5 +431,7 @@ namespace Evdebex.Skill
 		/// </summary>
 		ALL = 0,
 		CLAN_ONLY,
+		ALWAYS,
+		ONLY_CLAN_MANAGE,
 	}
 }

@@ -8,6 +8,11 @@ namespace Evdebex.Storytelling
 		LEFT,
 		RIGHT,
 		LEFTOUT,
-		RIGHTOUT
+		RIGHTOUT,
+		eINSERT_ILLUST_LEFT,
+		Exit,
+		FadeOutThenMove,
+		eINSERT_ILLUST_RIGHT,
+		eSHOW_NPC_LEFT,
 	}
 }

@@ -9,6 +9,7 @@ namespace Evdebex.StringTable
         System,
         Common,
         Audio,
-        GameItem
+        GameItem,
+        bgmTitle,
     }
 }

@@ -25,6 +25,10 @@ namespace Evdebex.SuperRich
         /// <summary>
         /// MAX is a count of the real types (3), not a type itself.
         /// </summary>
-        MAX
+        MAX,
+        SUPERRICH_PARTNER_STAFF,
+        LEVELUP_TUNNING,
+        PALLETE,
+        WheelCount,
     }
 }

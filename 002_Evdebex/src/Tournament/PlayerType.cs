@@ -7,6 +7,14 @@ namespace Evdebex.Tournament
         /// </summary>
         Invalid,
         Player1,
-        Player2
+        Player2,
+        Lefter,
+        Righter,
+        Left,
+        PLAYER_1,
+        PLAYER_2,
+        None,
+        PlayerA,
+        Right,
     }
 }

@@ -22,7 +22,21 @@ namespace Evdebex.Tutorial
         BUTTON_REWARDPOPUP_EXIT,
         BUTTON_WHEELS,
         BUTTON_ENTOURAGE,
-        EVENT_BUTTON_OMEGA_FUSION_UNLOCK
+        EVENT_BUTTON_OMEGA_FUSION_UNLOCK,
+        FTUploadTutorial,
+        END_TRY_SKILLTRAINING,
+        FirstTimeBox,
+        SKILLTRAIN,
+        FourthTimeBox,
+        GEAR_OMEGA_OPEN,
+        CLICK_SKILL_TRAINING_TIMER,
+        ENTER_SKILLTRAINING_SCENE,
+        FifthTimeBox,
+        MENU_RETURN,
+        SecondTimeBox,
+        SuperRichSecondTabGuide,
+        SuperRichThirdTabGuide,
+        TID37_ARCADE_Main_FIGHT_START_BTN_ST,
     }
 
     public enum FlowKindType
@@ -88,7 +102,14 @@ namespace Evdebex.Tutorial
         RELAY_MATCH_AUTO_BUTTON,
         PROFILE,
         RELAY_MATCH_END,
-        REVIEW
+        REVIEW,
+        ID_2,
+        ID_10,
+        FUNCTION_BREAKTIME,
+        Gacha_Select_Rare_Tab_03,
+        ID_7,
+        InGameMaximumLv,
+        OpenBox_Tutorial,
     }
 
     /// <summary>

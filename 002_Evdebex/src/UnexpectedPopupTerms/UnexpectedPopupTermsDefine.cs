@@ -3,7 +3,9 @@ namespace Evdebex.UnexpectedPopupTerms
     public enum CRMButtonType
     {
         BUY,
-        MOVE_PREMIUM_SHOP
+        MOVE_PREMIUM_SHOP,
+        IN_APP,
+        EVENT_MOVE,
     }
 
     /// <summary>
@@ -27,6 +29,9 @@ namespace Evdebex.UnexpectedPopupTerms
         ARCADE_TOTAL_LOSE,
         STAMINA,
         ENTER_GLOVE,
-        BELOW_BY_KRW
+        BELOW_BY_KRW,
+        CSTORE_INFO,
+        CLOUVE_SHOP_POPUP,
+        CAUTION_INFO,
     }
 }

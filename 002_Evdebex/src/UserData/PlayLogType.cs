@@ -115,6 +115,9 @@ namespace Evdebex.UserData
         GroupMatchWinCount = 0x89,
         GroupMatchLoseCount = 0x8a,
         GroupMatch_DefenseWinCount = 0x8b,
-        GroupMatch_DefenseLoseCount = 140
+        GroupMatch_DefenseLoseCount = 140,
+        KOUT_MAX_POINT = 141,
+        KOUT_MAX_RANK = 142,
+        SUCCESS_GRADE = 143,
     }
 }

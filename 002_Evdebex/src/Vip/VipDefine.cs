@@ -5,7 +5,8 @@ namespace Evdebex.Vip
         HP_Recovery,
         Power_Up,
         Mega_Punch,
-        Hit_Down
+        Hit_Down,
+        recover_hp,
     }
 
     /// <summary>
@@ -18,6 +19,14 @@ namespace Evdebex.Vip
         GRADE2,
         GRADE3,
         PREMIUM,
-        COUNT
+        COUNT,
+        None,
+        Bronze,
+        Gold,
+        Silver,
+        Item,
+        Jab,
+        Normal,
+        Platinum,
     }
 }
