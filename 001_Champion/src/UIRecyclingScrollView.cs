@@ -111,7 +111,7 @@ public class UIRecyclingScrollView : UIScrollView
 	}
 
 	/// <summary>Moves to the row (at once here) and then calls onFinished.</summary>
-	public void AutoScroll(int index, float speed, Action onFinished)
+	public void AutoScroll(int index, float speed = float.MaxValue, Action onFinished = null)
 	{
 		MoveTo(index);
 		currentMomentum = Vector3.zero;
