@@ -54,7 +54,7 @@ public class KnockoutMatchPreview : MonoBehaviour, IMatchPreview
 	{
 		// The player character is set up from the knockout profile before the info widgets read
 		// GameManager.player.
-		Evdebex.ReplayService.InitCharacter(GameManager.player, MonoSingleton<KnockoutManager>.instance.playerProfile);
+		ReplayService.InitCharacter(GameManager.player, MonoSingleton<KnockoutManager>.instance.playerProfile);
 
 		playerInfo.SetCharacterInfo(MonoSingleton<KnockoutManager>.instance.CurrentCharacterInfo, GameManager.player);
 
