@@ -19,6 +19,8 @@ public class UIPopupManager : MonoSingleton<UIPopupManager>, IPopupController, I
 	public event PopupVoidEvent onClose;
 
 	readonly List<UIPopupActivity> popups = new List<UIPopupActivity>();
+	/// <summary>The object built from each popup's prefab (the popup may sit on a child of it).</summary>
+	readonly Dictionary<UIPopupActivity, GameObject> built = new Dictionary<UIPopupActivity, GameObject>();
 	int loading;
 	Transform root;
 
@@ -110,6 +112,7 @@ public class UIPopupManager : MonoSingleton<UIPopupManager>, IPopupController, I
 		popup.SetPopupDepth(BaseDepth + popups.Count * DepthStep);
 		go.SetActive(true);
 		popups.Add(popup);
+		built[popup] = go;
 
 		popup.OnCreate(info.intent ?? new Intent());
 		if (onOpen != null)
@@ -128,18 +131,14 @@ public class UIPopupManager : MonoSingleton<UIPopupManager>, IPopupController, I
 	{
 		if (popup == null || !popups.Remove(popup))
 			return;
+		GameObject go;
+		if (!built.TryGetValue(popup, out go))
+			go = popup.gameObject;
+		built.Remove(popup);
 		popup.OnClose();
-		GameObjectUtils.SafeDestroy(RootObject(popup.transform));
+		GameObjectUtils.SafeDestroy(go);
 		if (onClose != null)
 			onClose();
-	}
-
-	/// <summary>The object built from the prefab (the popup's ancestor right under Root).</summary>
-	GameObject RootObject(Transform t)
-	{
-		while (t.parent != null && t.parent != Root)
-			t = t.parent;
-		return t.gameObject;
 	}
 
 	public bool Back()
