@@ -157,4 +157,6 @@ public enum GameType
     KnockoutInfoMode = 1060,
     KnockoutWaitMode = 1061,
     KnockoutFightMode = 1062,
+    MyProfileMode = 1063,
+    None = 1064,
 }

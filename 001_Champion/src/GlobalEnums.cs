@@ -7,6 +7,14 @@ public enum eAdvanceRatio
 	Equal,
 	Sink,
 	Slump,
+	Advance,
+	Down,
+	Down_Down,
+	Fallen,
+	LowerLimitFallen,
+	Up,
+	Up_Down,
+	UpperLimitAdvance,
 }
 
 public enum eAndroidKeyCode
@@ -113,6 +121,11 @@ public enum eMoneyType
 	TrainingPoint,
 	BlackGold,
 	Spirit,
+	Cash,
+	DIAMOND,
+	Evdebex,
+	FREE,
+	PUFF,
 }
 
 public enum eProfileType
@@ -159,6 +172,8 @@ public enum eResourceType
 	Gold,
 	Chilli,
 	Drink,
+	BlackGold,
+	Cash,
 }
 
 /// <summary>

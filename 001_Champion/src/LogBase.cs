@@ -272,6 +272,19 @@ public class LogBase
         COMMUNITY_BTN02_CLICK = 153, //마지막경기보러가기 버튼 클릭 시
         INVITE_POPUP_OPEN = 154, //친구초대 팝업오픈 시 로그 발생
         INVITE_LINK_SEND = 155, //친구초대 링크를 전송 완료하였을 때 로그 발생
+        ENTER_TEAM_SPONSOR = 156,
+        ENTER_TEAM_SPONSOR_NEW = 157,
+        GearOption = 158,
+        GearOptionValue = 159,
+        MATCH_RESULT_RETRY = 160,
+        SHOP_ALARM_POPUP_CLOSE_BASE = 161,
+        SHOP_ALARM_POPUP_CLOSE_FIRST = 162,
+        SHOP_ALARM_POPUP_OPEN_BASE = 163,
+        SHOP_ALARM_POPUP_OPEN_FIRST = 164,
+        SHOP_PURCHASE_COMPLETE_PRODUCT_BASE = 165,
+        SHOP_PURCHASE_COMPLETE_PRODUCT_FIRST = 166,
+        SPONSOR_ICON_LIST = 167,
+        SPONSOR_ICON_LIST_NEW = 168,
     }
 
     /// <summary>

@@ -7,4 +7,5 @@ public enum MegaPunchType
 	NonControl	= 1,	// 도중에 조종되지 않는 메가펀치
 	Buff		= 2,	// 버프
 	NonControlCombo = 3,	// 도중에 조종되지 않는 콤보 메가펀치
+	NONCONTROL_COMBO = 4,
 }

@@ -8,5 +8,6 @@ public enum OpponentType {
     /// Player is 0 and therefore the default. Target is implicitly 1.
     /// </summary>
     Player = 0,
-    Target
+    Target,
+    MySelf,
 }

@@ -4,4 +4,5 @@
 	public enum RankingType {
 		SOCIAL_LEAGUE = 0,
 		DIVISION_LEAGUE,
+		LOOTER_LEAGUE,
 	}

@@ -15,4 +15,5 @@
         DefenseRecordPopup = 7,
         IAPLoginRestorePopup = 8,
         EventNotice = 9,
+        StampPopup = 10,
     }

@@ -11,4 +11,5 @@
         /// All is its own value, 4, not a bit-or of the three punches.
         /// </summary>
         All,            // 모든 공격 타입에 대하여 적용    
+        god_hand,
     }

@@ -6,5 +6,8 @@
 		Grayscale = 1,
 		Overlay = 2,
 		Screen = 3,
-		Additive = 4
+		Additive = 4,
+		Default = 5,
+		Gray = 6,
+		Monochrome = 7,
 	}

@@ -23,7 +23,7 @@ public class UITimeBoxRewardColumn : MonoBehaviour
 	/// </summary>
 	public enum WidthPreset
 	{
-		Single, Double
+		Single, Double, DEFAULT, DEFAULT_WIDTH, MAX, MIN, ONLY_ONE, SMALL_WIDTH
 	}
 
 	public void SetLabelValWidth(WidthPreset preset)

@@ -14,6 +14,8 @@ namespace Champion.NewReplay
             Increase,
             Decrease,
             Deduction,
+            RecoveryDecrease,
+            RecoveryIncrease,
         }
 
         string sequenceName;

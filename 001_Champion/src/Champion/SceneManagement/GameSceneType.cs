@@ -172,5 +172,7 @@ namespace Champion.SceneManagement
 		/// Append new scenes after HealthClubMode to keep existing numbers.
 		/// </summary>
 		HealthClubMode,
+		MatchResultOfRegenPopup,
+		RegenPopup,
     }
 }
