@@ -173,10 +173,7 @@ public static class UIPopupUtil
 
 	public static void ShowRewardPopup(RewardItem reward, bool isAsync, string title = null, string contents = null, bool showClose = false)
 	{
-		Intent it = new Intent();
-		it["REWARD"] = reward;
-		it[TITLE] = title;
-		it[CONTENTS] = contents;
+		Intent it = RewardIntent(reward, title, contents);
 		it[SHOW_CLOSE_BUTTON] = showClose;
 		ShowPopup("CommonRewardPopup", it, isAsync);
 	}
@@ -184,13 +181,22 @@ public static class UIPopupUtil
 	/// <summary>Queues a reward popup behind the popups already waiting.</summary>
 	public static void InsertRewardPopup(RewardItem reward, string title, string contents, OnClickAction onConfirm = null, bool isAsync = false)
 	{
-		Intent it = new Intent();
-		it["REWARD"] = reward;
-		it[TITLE] = title;
-		it[CONTENTS] = contents;
+		Intent it = RewardIntent(reward, title, contents);
 		it[ON_OK] = onConfirm;
 		MonoSingleton<SerialTaskManager>.instance.AddSerialTask(new PopupTask(new ImmediateTrigger(), SerialTaskPriority.Default,
 			new PopupInfo("CommonRewardPopup", it, isAsync)));
+	}
+
+	/// <summary>The reward popup's keys: TITLE, DESC, NAME (the reward's goods) and REWARD (a CommonReward).</summary>
+	static Intent RewardIntent(RewardItem reward, string title, string contents)
+	{
+		CommonReward common = new CommonReward(reward);
+		Intent it = new Intent();
+		it[TITLE] = title;
+		it["DESC"] = contents;
+		it["NAME"] = common.GetRewardGoodsName();
+		it["REWARD"] = common;
+		return it;
 	}
 
 	public static void ShowBoxOpenPopup(int boxItemId, List<GameItemReward> rewards, int boxIndex = -1, OnClickAction onClose = null)
