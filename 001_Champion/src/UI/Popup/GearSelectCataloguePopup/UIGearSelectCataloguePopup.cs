@@ -5,6 +5,7 @@ using System.Linq;
 using Evdebex;
 using Evdebex.GameItem;
 using Evdebex.GearSelect;
+using GearSelectData = Evdebex.GearSelect.GearSelectData;
 using Evdebex.Xml;
 using UI.Popup.GearSelectCataloguePopup;
 using UnityEngine;
