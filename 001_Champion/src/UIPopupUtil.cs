@@ -269,9 +269,10 @@ public static class UIPopupUtil
 		ShowPopup("UIRestFriendSendPopup", it);
 	}
 
-	public static void ShowSkillSlotPurchasePopup(object slotData, OnClickAction onPurchase)
+	public static void ShowSkillSlotPurchasePopup(Evdebex.Skill.SkillSlotItemData slotData, OnClickAction onPurchase)
 	{
 		Intent it = new Intent();
+		it["PURCHASE_TYPE"] = PurchasePopupType.SkillSlot;
 		it["SLOT_DATA"] = slotData;
 		it[ON_OK] = onPurchase;
 		ShowPopup("SkillSlotPurchasePopup", it);
@@ -280,6 +281,7 @@ public static class UIPopupUtil
 	public static void ShowGoodsSlotPurchasePopup(int price, OnClickAction onPurchase)
 	{
 		Intent it = new Intent();
+		it["PURCHASE_TYPE"] = PurchasePopupType.GoodsSlot;
 		it["GOODS_SLOT_PRICE"] = price;
 		it[ON_OK] = onPurchase;
 		ShowPopup("SkillSlotPurchasePopup", it);
