@@ -242,7 +242,7 @@ public struct AttackResult
     /// <summary>
     /// hitter and target must be non-null, since their states are read right away.
     /// </summary>
-    public AttackResult(Character hitter, Character target, AttackResultType t, float hp, float dp, float sp, AttackFlag flags, SkillAbilityType skill = SkillAbilityType.none)
+    public AttackResult(Character hitter, Character target, AttackResultType t, float hp, float dp, float sp, AttackFlag flags, SkillAbilityType skill = SkillAbilityType.NONE)
     {
         this._hitter = hitter;
         this._target = target;

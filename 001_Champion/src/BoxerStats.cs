@@ -737,7 +737,7 @@ public class BoxerStats
         {
 			// HP is only derived when SetData did not take a fixed NPC HP; otherwise the stored HP
 			// survives every revalidation.
-			this.HP = GameLogicFunc.CalcHealth(_GetStatLevel(ST.StatType.Health), GetTotalMaxStatLevel(ST.StatType.Health));
+			this.HP = GameLogicFunc.CalcHealth(_GetStatLevel(ST.StatType.HEALTH), GetTotalMaxStatLevel(ST.StatType.HEALTH));
         }
 		UpdateAttackDamages();
         // Cleared last so a getter called during Validate (HP, sums) would re-enter Validate
@@ -948,7 +948,7 @@ public class BoxerStats
 		long resist = GetStatSum( ST.StatType.S_Punch_Defence, ST.StatType.H_Punch_Defence, ST.StatType.B_Punch_Defence );
 
 		// 체력
-		long health = GetStatSum( ST.StatType.Health, ST.StatType.Stamina );
+		long health = GetStatSum( ST.StatType.HEALTH, ST.StatType.STAMINA );
 
 		// 스피드 다운
 		long speedDown = GetStatSum( ST.StatType.S_Punch_Speed_Down, ST.StatType.H_Punch_Speed_Down, ST.StatType.B_Punch_Speed_Down );

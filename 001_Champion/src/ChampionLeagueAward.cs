@@ -180,7 +180,7 @@ public class ChampionLeagueAward : BasicAwardAction
 				if( reward.TYPE != "I" ) continue;
 
 				var costume = GameItemTable.Instance.GetItemData(reward.ID) as CostumeItemData;
-				if( costume == null || costume.costumeType != CostumeType.Belt ) continue;
+				if( costume == null || costume.costumeType != CostumeType.BELT ) continue;
 
 				// This is display-only: a serial number of 0 and a value of 0 mean it is not an
 				// owned item.
@@ -248,7 +248,7 @@ public class ChampionLeagueAward : BasicAwardAction
 			if( reward.TYPE != "I" ) continue;
 
 			var costume = GameItemTable.Instance.GetItemData(reward.ID) as CostumeItemData;
-			if( costume == null || costume.costumeType != CostumeType.Belt ) continue;
+			if( costume == null || costume.costumeType != CostumeType.BELT ) continue;
 
 			// Prefab names in _beltEffectObjests must equal the belt's partsName followed by
 			// "effect".

@@ -74,12 +74,12 @@ public class Character : MonoBehaviour, Champion.IPreload, Champion.IPreloadable
 
     private static Dictionary<CommandID, SkillControlType> CommandSkillControllTable = new Dictionary<CommandID, SkillControlType>()
     {
-        { CommandID.Jab_L, SkillControlType.Jab },
-        { CommandID.Jab_R, SkillControlType.Jab },
-        { CommandID.Hook_L, SkillControlType.Hook },
-        { CommandID.Hook_R, SkillControlType.Hook },
-        { CommandID.Uppercut_L, SkillControlType.Uppercut },
-        { CommandID.Uppercut_R, SkillControlType.Uppercut },
+        { CommandID.Jab_L, SkillControlType.JAB },
+        { CommandID.Jab_R, SkillControlType.JAB },
+        { CommandID.Hook_L, SkillControlType.HOOK },
+        { CommandID.Hook_R, SkillControlType.HOOK },
+        { CommandID.Uppercut_L, SkillControlType.UPPERCUT },
+        { CommandID.Uppercut_R, SkillControlType.UPPERCUT },
     };
 
     public Character()
@@ -1727,7 +1727,7 @@ public class Character : MonoBehaviour, Champion.IPreload, Champion.IPreloadable
     public void ChangeFaceTexture(Texture2D newTexture)
     {
 
-        Material[] mat = PartsAsset.instance.GetPartsMaterials(this.gameObject, CostumeType.Face);
+        Material[] mat = PartsAsset.instance.GetPartsMaterials(this.gameObject, CostumeType.FACE);
 
         // The face texture goes to the second material slot.
         mat[1].mainTexture = newTexture;

@@ -677,7 +677,7 @@ public class ClanExhibitionPanel : UIPanelActivity
 
     public void OnInAppRageClick()
     {
-        UIInAppPanel.selectIAPGoodsType = eIAPGoodsType.Rage;
+        UIInAppPanel.selectIAPGoodsType = eIAPGoodsType.RAGE;
         UIPanelManager.ShowInAppPurchase(5);
     }
 

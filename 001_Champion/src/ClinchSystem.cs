@@ -210,7 +210,7 @@ public class ClinchSystem : CharacterComponent, RoundEventHandler, MatchEventHan
 
         bool atLeastOne = target.RemoveBuffFromType(
             MSkill.BuffType.BAD_CONDITION_TYPE1,
-            MSkill.BuffTarget.Self);
+            MSkill.BuffTarget.SELF);
 
         if (false == atLeastOne) {
             return;

@@ -104,7 +104,7 @@ public class CommonReward
 				{
 					strRewardDescription = string.Format("{0}{1}", strRewardDescription, "Gloves");
 				}
-				else if (gameItem.category == Evdebex.GameItem.GameItemCategory.Costume)
+				else if (gameItem.category == Evdebex.GameItem.GameItemCategory.COSTUME)
 				{
 					strRewardDescription = string.Format("{0}{1}", strRewardDescription, "Costume");
 				}

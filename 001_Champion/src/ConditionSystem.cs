@@ -55,7 +55,7 @@ public class ConditionSystem : GameComponent
         // requirement is enough.
         switch (type)
         {
-            case Evdebex.MatchRound.MatchType.League:
+            case Evdebex.MatchRound.MatchType.LEAGUE:
 				// League reads the requirement from the selected NPC, so with no Npc instance, no
 				// selection or no table entry the check fails.
 				Evdebex.Npc.ArcadeNpcData npcData = null;
@@ -64,16 +64,16 @@ public class ConditionSystem : GameComponent
 				if (npcData == null)
 					return false;
                 return currentConditionValue >= npcData.RequireAP;
-            case Evdebex.MatchRound.MatchType.Challenge:
+            case Evdebex.MatchRound.MatchType.CHALLENGE:
                 return currentConditionValue >= Constants.instance.ChallengMatchRequireAp;
-            case Evdebex.MatchRound.MatchType.Revenge:
+            case Evdebex.MatchRound.MatchType.REVENGE:
                 return currentConditionValue >= Constants.instance.RevengeMatchRequireAp;
             case Evdebex.MatchRound.MatchType.Rank:
                 return currentConditionValue >= Constants.instance.RankerMatchRequireAp;
             // Story mode never requires stamina.
             case Evdebex.MatchRound.MatchType.StoryMode:
                 return true;
-            case Evdebex.MatchRound.MatchType.Social:
+            case Evdebex.MatchRound.MatchType.SOCIAL:
                 return currentConditionValue >= Constants.instance.SocialMatchRequireAp;
 
         }

@@ -1599,7 +1599,7 @@ public class Constants : MonoSingleton<Constants>
     }
 
     public int MaxCostumeTicket {
-        get { return (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.maxCostumeTicket]; }
+        get { return (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.MaxCostumeTicket]; }
     }
 
     public int GymPointMaxValue {

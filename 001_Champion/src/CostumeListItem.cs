@@ -97,7 +97,7 @@ public class CostumeListItem : MonoBehaviour
     {
         int defaultId = GameItemManager.GetDefaultCostumeID(item.costumeType);
         // Gloves are never matched against the default id; -1 means no default.
-        if (item.costumeType != CostumeType.Gloves && defaultId != -1 && item.itemID == defaultId)
+        if (item.costumeType != CostumeType.GLOVES && defaultId != -1 && item.itemID == defaultId)
             return true;
 
         FaceDependencyData info = Evdebex.Xml.BaseTable<int, CostumeItemData, CostumeItemContainer, CostumeItemTable>.Instance.GetFaceDependencyInfo(item.dependencyID);

@@ -60,15 +60,15 @@ public class EquippedSkillFlow : TutorialBase
 		// current state.
 		switch(selectedSkillItemData.Control)
 		{
-		case SkillControlType.Jab:
+		case SkillControlType.JAB:
 			SendEvent("JAB SKILL");
 			break;
 
-		case SkillControlType.Hook:
+		case SkillControlType.HOOK:
 			SendEvent("HOOK SKILL");
 			break;
 
-		case SkillControlType.Uppercut:
+		case SkillControlType.UPPERCUT:
 			SendEvent("UPPERCUT SKILL");
 			break;
 		}

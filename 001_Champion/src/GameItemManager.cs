@@ -192,8 +192,8 @@ public class GameItemManager : MonoSingleton<GameItemManager>
 
         switch( gameItemData.category )
         {
-            case GameItemCategory.Consume: break;
-            case GameItemCategory.Costume:
+            case GameItemCategory.CONSUME: break;
+            case GameItemCategory.COSTUME:
                 for ( int i = 0; i < _myEquipCostumeList.Count; i++)
                 {
                     if ( _myEquipCostumeList[i].sn == changedItem.sn )
@@ -203,7 +203,7 @@ public class GameItemManager : MonoSingleton<GameItemManager>
                     }
                 }
             break;
-            case GameItemCategory.Gear: 
+            case GameItemCategory.GEAR: 
                 if( _myEquipGloveItem.id == changedItem.id && _myEquipGloveItem.sn == changedItem.sn )
                 {
                     _myEquipGloveItem = changedItem as GearItem;
@@ -292,8 +292,8 @@ public class GameItemManager : MonoSingleton<GameItemManager>
             return false;
         }
 
-        if (data.category == GameItemCategory.Consume 
-            && (data as ConsumeItemData).consumeType == ConsumeType.Stamina 
+        if (data.category == GameItemCategory.CONSUME 
+            && (data as ConsumeItemData).consumeType == ConsumeType.STAMINA 
             && MonoSingleton<PCDataManager>.instance.isFullStamina
             && MonoSingleton<PCDataManager>.instance.isStaminaLimited)
         {
@@ -428,7 +428,7 @@ public class GameItemManager : MonoSingleton<GameItemManager>
 
         switch (itemData.category)
         {
-            case GameItemCategory.Consume:
+            case GameItemCategory.CONSUME:
                 SendBuyItem(productId, itemData as ConsumeItemData);
                 break;
 
@@ -794,7 +794,7 @@ public class GameItemManager : MonoSingleton<GameItemManager>
                     continue;
                 }
 
-                if (item.salesType != SalesType.None)
+                if (item.salesType != SalesType.NONE)
                 {
                     return true;
                 }
@@ -1050,7 +1050,7 @@ public class GameItemManager : MonoSingleton<GameItemManager>
         }
         else
         {
-            InventoryItem costume = MaldivesInventory.GetItem(GameItemCategory.Costume, item.sn) as InventoryItem;
+            InventoryItem costume = MaldivesInventory.GetItem(GameItemCategory.COSTUME, item.sn) as InventoryItem;
             CostumeItemData costumeData = GameItemTable.Instance.GetItemData(item.id) as CostumeItemData;
 
             if (costume == null)
@@ -1172,13 +1172,13 @@ public class GameItemManager : MonoSingleton<GameItemManager>
     {
         switch (type)
         {
-            case CostumeType.Hair:
+            case CostumeType.HAIR:
                 return (int)ConstantTable.Items[ConstantsType.DEFAULT_HAIR_ITEM];
             case CostumeType.FaceItem:
                 return (int)ConstantTable.Items[ConstantsType.DEFAULT_FACE_ITEM];
             case CostumeType.Glove:
                 return (int)ConstantTable.Items[ConstantsType.START_GLOVE];
-            case CostumeType.Belt:
+            case CostumeType.BELT:
                 return (int)ConstantTable.Items[ConstantsType.DEFAULT_BELT_ITEM];
             case CostumeType.Shirt:
                 return (int)ConstantTable.Items[ConstantsType.DEFAULT_SHIRT_ITEM];
@@ -1188,7 +1188,7 @@ public class GameItemManager : MonoSingleton<GameItemManager>
                 return (int)ConstantTable.Items[ConstantsType.DEFAULT_TRUNKS_ITEM];
             case CostumeType.BodyPaint:
                 return (int)ConstantTable.Items[ConstantsType.DEFAULT_BODYPAINT_ITEM];
-            case CostumeType.Mustache:
+            case CostumeType.MUSTACHE:
                 return (int)ConstantTable.Items[ConstantsType.DEFAULT_MUSTACHE_ITEM];
             case CostumeType.Accessories:
                 return (int)ConstantTable.Items[ConstantsType.DEFAULT_ACC_ITEM];
@@ -1494,7 +1494,7 @@ public class GameItemManager : MonoSingleton<GameItemManager>
         string bodyShapeName = GetBodyShapeName(costumeList);
 
         PartsAsset.ResetPartsName(ref parts, CostumeType.Accessories);
-        PartsAsset.ResetPartsName(ref parts, CostumeType.Mustache);
+        PartsAsset.ResetPartsName(ref parts, CostumeType.MUSTACHE);
         PartsAsset.ResetPartsName(ref parts, CostumeType.BodyPaint);
         PartsAsset.ResetPartsName(ref parts, CostumeType.Tatto);
 
@@ -1525,7 +1525,7 @@ public class GameItemManager : MonoSingleton<GameItemManager>
 
     private bool isDependencyItemType( CostumeType type )
     {
-        return ( type == CostumeType.Mustache || type == CostumeType.Accessories || type == CostumeType.Hair);
+        return ( type == CostumeType.MUSTACHE || type == CostumeType.Accessories || type == CostumeType.HAIR);
     }
 
     /// <summary>
@@ -1601,7 +1601,7 @@ public class GameItemManager : MonoSingleton<GameItemManager>
 
                 switch (costumeItemData.costumeType)
                 {
-                    case CostumeType.Mustache:
+                    case CostumeType.MUSTACHE:
                         determineFaceDependencyInfo.defaultMustacheID = item.id;
                         sendData["MUSTACHE_ITEM_ID"] = item.id;
                         break;
@@ -1611,7 +1611,7 @@ public class GameItemManager : MonoSingleton<GameItemManager>
                         sendData["ACC_ITEM_ID"] = item.id;
                         break;
 
-                    case CostumeType.Hair:
+                    case CostumeType.HAIR:
                         determineFaceDependencyInfo.defaultHairID = item.id;
                         sendData["HAIR_ITEM_ID"] = item.id;
                         break;
@@ -2093,7 +2093,7 @@ public class GameItemManager : MonoSingleton<GameItemManager>
             return;
         }
 
-        List<GameItem> glove_list = MaldivesInventory.GetItems(Evdebex.GameItem.GameItemCategory.Gear);
+        List<GameItem> glove_list = MaldivesInventory.GetItems(Evdebex.GameItem.GameItemCategory.GEAR);
 
         if (glove_list == null)
         {
@@ -2144,7 +2144,7 @@ public class GameItemManager : MonoSingleton<GameItemManager>
 
     public GearItem GetGearItemFromSn(long sn)
     {
-        return MaldivesInventory.GetItem(GameItemCategory.Gear, sn) as GearItem;
+        return MaldivesInventory.GetItem(GameItemCategory.GEAR, sn) as GearItem;
     }
 
     public bool CanEquip( GearItem gear )
@@ -2370,7 +2370,7 @@ public class GameItemManager : MonoSingleton<GameItemManager>
         // 착용중인 글러브일 경우
         if (_myEquipGloveItem != null && _myEquipGloveItem.sn == from)
         {
-            var itemToChange = MaldivesInventory.GetItem(GameItemCategory.Gear, to) as GearItem;
+            var itemToChange = MaldivesInventory.GetItem(GameItemCategory.GEAR, to) as GearItem;
             _myEquipGloveItem = itemToChange;
             ApplyGlove(GameManager.player, itemToChange);
         }
@@ -3278,7 +3278,7 @@ public class GameItemManager : MonoSingleton<GameItemManager>
     {
         List<long> resultList = new List<long>();
 
-        var myGears = MaldivesInventory.GetItems(Evdebex.GameItem.GameItemCategory.Gear);
+        var myGears = MaldivesInventory.GetItems(Evdebex.GameItem.GameItemCategory.GEAR);
 
         int startGlove = (int)ConstantTable.Items[ConstantsType.START_GLOVE];
 

@@ -270,7 +270,7 @@ public class GameItemService
 					// added again.
 					for(int i=0 ; i<materialItemSn.Count ; ++i)
 					{
-						MaldivesInventory.Instance.Remove(GameItemCategory.Gear, materialItemSn[i]);
+						MaldivesInventory.Instance.Remove(GameItemCategory.GEAR, materialItemSn[i]);
 					}
 					MaldivesInventory.Instance.Refresh(resultGlove);
 				}
@@ -308,8 +308,8 @@ public class GameItemService
 				{
 					// A combine consumes both source gloves and produces a new one. Both serial
 					// numbers are removed first, then the result glove is added.
-					MaldivesInventory.Instance.Remove(GameItemCategory.Gear, targetItemSn);
-					MaldivesInventory.Instance.Remove(GameItemCategory.Gear, materialItemSn);
+					MaldivesInventory.Instance.Remove(GameItemCategory.GEAR, targetItemSn);
+					MaldivesInventory.Instance.Remove(GameItemCategory.GEAR, materialItemSn);
 					MaldivesInventory.Instance.Add(combine.resultGlove);
 				}
 				GameItemManager.instance.needRefreshGloves = true;
@@ -350,7 +350,7 @@ public class GameItemService
                     {
                         // Grade-up replaces the target glove with the returned gear, so the old
                         // serial number is removed before the result is added.
-                        MaldivesInventory.Instance.Remove(GameItemCategory.Gear, targetItemSn);
+                        MaldivesInventory.Instance.Remove(GameItemCategory.GEAR, targetItemSn);
                         MaldivesInventory.Instance.Add(combine.resultGear);
                         List<GearGradeUpResultMaterial> mat = combine.materialList;
                         if (mat != null)
@@ -422,7 +422,7 @@ public class GameItemService
 					{
 						// Sold gloves are removed by serial number only after the server confirms
 						// the sale.
-						MaldivesInventory.Instance.Remove(GameItemCategory.Gear, gloveSnList[i]);
+						MaldivesInventory.Instance.Remove(GameItemCategory.GEAR, gloveSnList[i]);
 					}
 				}
 			}
@@ -456,7 +456,7 @@ public class GameItemService
 					{
 						// Dismantled gloves are removed only after success, once the gained
 						// material and the profile have been refreshed.
-						MaldivesInventory.Instance.Remove(GameItemCategory.Gear, gloveSnList[i]);
+						MaldivesInventory.Instance.Remove(GameItemCategory.GEAR, gloveSnList[i]);
 					}
 				}
 			}
@@ -682,7 +682,7 @@ public class GameItemService
 				{
 					for(int i=0 ; i<gloveSnList.Count ; ++i)
 					{
-						MaldivesInventory.Instance.Remove(GameItemCategory.Gear, gloveSnList[i]);
+						MaldivesInventory.Instance.Remove(GameItemCategory.GEAR, gloveSnList[i]);
 					}
 				}
 			}

@@ -46,7 +46,7 @@ public static class GameLogicFunc
 
     private static SkillAbilityType GetShockResistValueAbility(AttackType attackType)
     {
-        var ability = SkillAbilityType.None;
+        var ability = SkillAbilityType.NONE;
         ShockResistValues.TryGetValue(attackType, out ability);
         return ability;
     }
@@ -60,7 +60,7 @@ public static class GameLogicFunc
 
     private static SkillAbilityType GetShockResistRateAbility(AttackType attackType)
     {
-        var ability = SkillAbilityType.None;
+        var ability = SkillAbilityType.NONE;
         ShockResistRates.TryGetValue(attackType, out ability);
         return ability;
     }
@@ -74,7 +74,7 @@ public static class GameLogicFunc
 
     private static SkillAbilityType GetAttackSpeedDownResistAbility(AttackType attackType)
     {
-        var ability = SkillAbilityType.None;
+        var ability = SkillAbilityType.NONE;
         AttackSpeedDownResists.TryGetValue(attackType, out ability);
         return ability;
     }
@@ -88,7 +88,7 @@ public static class GameLogicFunc
 
     private static SkillAbilityType GetWeavingBlockResistAbility(AttackType attackType)
     {
-        var ability = SkillAbilityType.None;
+        var ability = SkillAbilityType.NONE;
         WeavingBlockResists.TryGetValue(attackType, out ability);
         return ability;
     }
@@ -109,7 +109,7 @@ public static class GameLogicFunc
 
     private static SkillAbilityType GetVampireResistAbility(AttackType attackType)
     {
-        var ability = SkillAbilityType.None;
+        var ability = SkillAbilityType.NONE;
         VampireResistsAbilities.TryGetValue(attackType, out ability);
         return ability;
     }
@@ -201,7 +201,7 @@ public static class GameLogicFunc
         float shockValue = invokeAbility.AbilityValue;
 
         var ability = GetShockResistRateAbility(hitter.curAttack.type);
-        if (ability != SkillAbilityType.None)
+        if (ability != SkillAbilityType.NONE)
         {
             controlRate = target.GetPassiveSkillExecuteAbility(ability);
             if (controlRate > 0f)
@@ -212,7 +212,7 @@ public static class GameLogicFunc
         }
 
         ability = GetShockResistValueAbility(hitter.curAttack.type);
-        if (ability != SkillAbilityType.None)
+        if (ability != SkillAbilityType.NONE)
         {
             originControlValue = target.GetPassiveSkillExecuteAbility(ability);
         }
@@ -282,7 +282,7 @@ public static class GameLogicFunc
         float attackValue = invokeAbility.AbilityValue;
 
         var ability = GetAttackSpeedDownResistAbility(hitter.curAttack.type);
-        if (ability != SkillAbilityType.None)
+        if (ability != SkillAbilityType.NONE)
         {
             originControlValue = target.GetPassiveSkillExecuteAbility(ability);
         }
@@ -299,7 +299,7 @@ public static class GameLogicFunc
         float attackValue = invokeAbility.AbilityValue;
 
         var ability = GetWeavingBlockResistAbility(hitter.curAttack.type);
-        if (ability != SkillAbilityType.None)
+        if (ability != SkillAbilityType.NONE)
         {
             originControlValue = target.GetPassiveSkillExecuteAbility(ability);
         }
@@ -322,7 +322,7 @@ public static class GameLogicFunc
         //공격방식에 따른 흡혈 능력치 파악 ( 스킬에 해당하는 능력치만 가지고 옴 )
         SkillAbilityType ability = 0;
         VampireAbilities.TryGetValue(hitter.curAttack.type, out ability);
-        if (ability != SkillAbilityType.None)
+        if (ability != SkillAbilityType.NONE)
         {
             vampireValue = hitter.GetPassiveSkillExecuteAbility(ability);
         }
@@ -334,7 +334,7 @@ public static class GameLogicFunc
         //상대방을 흡혈에 저항하는 Ability값을 가져옴
         float originControlValue = 0f;
         ability = GetVampireResistAbility(hitter.curAttack.type);
-        if (ability != SkillAbilityType.None)
+        if (ability != SkillAbilityType.NONE)
         {
             originControlValue = target.GetPassiveSkillExecuteAbility(ability);
         }
@@ -433,7 +433,7 @@ public static class GameLogicFunc
             case AttackType.Uppercut:
                 return SkillAbilityType.BlockBreakResistUpper;
             default:
-                return SkillAbilityType.None;
+                return SkillAbilityType.NONE;
         }
     }
 
@@ -539,7 +539,7 @@ public static class GameLogicFunc
             type = AttackResultType.Clinch;
         }
 
-        return new AttackResult(hitter, target, type, 0f, 0f, 0f, AttackFlag.None, SkillAbilityType.None);
+        return new AttackResult(hitter, target, type, 0f, 0f, 0f, AttackFlag.None, SkillAbilityType.NONE);
     }
 
     #endregion
@@ -1614,7 +1614,7 @@ public static class GameLogicFunc
             public DamageData(float value)
             {
                 dp = hp = sp = value;
-                ability = SkillAbilityType.None;
+                ability = SkillAbilityType.NONE;
             }
 
             /// <summary>
@@ -1626,7 +1626,7 @@ public static class GameLogicFunc
                 this.dp = dp;
                 this.hp = hp;
                 this.sp = dp;
-                ability = SkillAbilityType.None;
+                ability = SkillAbilityType.NONE;
             }
 
             public DamageData(float dp, float hp, SkillAbilityType ability)
@@ -1765,7 +1765,7 @@ public static class GameLogicFunc
 
                 // Any skill ability recorded by CalcSkillDamage marks the result as a skill hit,
                 // even if the final damage came out as 0.
-                if (ret.ability != SkillAbilityType.None)
+                if (ret.ability != SkillAbilityType.NONE)
                 {
                     flag = flag.AddFlag(AttackFlag.Skill);
                 }
@@ -1931,7 +1931,7 @@ public static class GameLogicFunc
 
         private static float CalcSkillDamage(Character hitter, Character target, out SkillAbilityType ability)
         {
-            ability = SkillAbilityType.None;
+            ability = SkillAbilityType.NONE;
 
             if (hitter.skillExecuteItem == null)
             {
@@ -1981,7 +1981,7 @@ public static class GameLogicFunc
         {
             var damage = 0f;
 
-            ability = SkillAbilityType.None;
+            ability = SkillAbilityType.NONE;
 
             if (CheckCounter(hitter, target))
             {

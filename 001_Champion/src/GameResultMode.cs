@@ -108,7 +108,7 @@ public class GameResultMode : GameMode
                 MonoSingleton<GameManager>.instance.Back("ArcadeWorldMap");
                 return;
 
-            case MatchType.Revenge:
+            case MatchType.REVENGE:
                 MonoSingleton<GameManager>.instance.Back("DefenseRecordMode");
                 return;
 
@@ -123,7 +123,7 @@ public class GameResultMode : GameMode
 
             // A knockout refresh popup takes priority; otherwise match info is fetched first so
             // the wait mode has current data.
-            case MatchType.Knockout:
+            case MatchType.KNOCKOUT:
 
                 if (MonoSingleton<KnockoutManager>.instance.NeedRefresh == true)
                 {

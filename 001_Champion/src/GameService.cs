@@ -654,7 +654,7 @@ public static class GameService
 
                     // The Facebook request runs after callback has been invoked, whatever the
                     // login result.
-                    if (platformType == PlatformType.FACEBOOK)
+                    if (platformType == PlatformType.Facebook)
                         Champion.SocialPlatforms.Facebook.SendRequestLoginFacebook();
                 });
                 LogManager.instance.UserAction(LogBase.ActionName.SIGN_UP, platformType.ToString());
@@ -854,7 +854,7 @@ public static class GameService
             {
                 OnAutoSignInSilently();
 
-                if (type == PlatformType.FACEBOOK && success)
+                if (type == PlatformType.Facebook && success)
                     Champion.SocialPlatforms.Facebook.SendRequestLoginFacebook();
             });
         }
@@ -1077,7 +1077,7 @@ public static class GameService
                     OnRequestEnd();
                 });
 
-                if (linkPlatform == PlatformType.FACEBOOK)
+                if (linkPlatform == PlatformType.Facebook)
                     Champion.SocialPlatforms.Facebook.SendRequestLoginFacebook();
             }
             else

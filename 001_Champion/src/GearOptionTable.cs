@@ -196,7 +196,7 @@ public static class GearOptionTable
                     param = new object[] { data.Skill_ID.GetSkillAbilityDesc(0, value) };
                 }
                 break;
-            case GearOptionType.Stat:
+            case GearOptionType.STAT:
             case GearOptionType.NpcStatDown:
                 StatType stat;
                 if (TryParse(optionParam,out stat))
@@ -279,7 +279,7 @@ public static class GearOptionTable
                 }
                 break;
             // int.Parse throws here if the param is not an integer.
-            case GearOptionType.Stat:
+            case GearOptionType.STAT:
                 StatType stat = (StatType)int.Parse(optionParam);
                 value = GetIntervalStatValue(stat,value);
                 return value;
@@ -383,7 +383,7 @@ public static class GearOptionTable
                 statGroups = new Dictionary<StatType, StatType[]>()
                 {
                     {
-                        StatType.ATTACK,
+                        StatType.Attack,
                         new StatType[] {StatType.PunchOffense, StatType.KickOffense, StatType.DefenseOffense}
                     },
                     {
@@ -411,7 +411,7 @@ public static class GearOptionTable
                     values[i] = (StatType)i;
                 }
 
-                statGroups[StatType.All] = values;
+                statGroups[StatType.ALL] = values;
             }
 
             return statGroups;
@@ -466,7 +466,7 @@ public static class GearOptionTable
     private static void InitFuncTable()
     {
         funcTable = new Dictionary<GearOptionType, GearOption.GearOptionFunc>();
-        funcTable.Add(GearOptionType.Stat, ApplyStat);
+        funcTable.Add(GearOptionType.STAT, ApplyStat);
         funcTable.Add(GearOptionType.ChampionAttackUp, ApplySpecialExtraLevel);
         funcTable.Add(GearOptionType.PunchAttackUp, ApplySpecialExtraLevel);
         funcTable.Add(GearOptionType.DefenseAttackUp, ApplySpecialExtraLevel);
@@ -523,7 +523,7 @@ public static class GearOptionTable
         optionNameParamTable = new Dictionary<GearOptionType, OptionParamFunc>();
         optionNameParamTable[GearOptionType.SkillGroup] = GetOptionNameSkill;
         optionNameParamTable[GearOptionType.SkillDamage] = GetOptionNameSkill;
-        optionNameParamTable[GearOptionType.Stat] = GetOptionNameStat;
+        optionNameParamTable[GearOptionType.STAT] = GetOptionNameStat;
         optionNameParamTable[GearOptionType.NpcStatDown] = GetOptionNameStat;
         optionNameParamTable[GearOptionType.KnockBack] = GetOptionNameAttackType;
         optionNameParamTable[GearOptionType.TrueDamage] = GetOptionNameAttackType;
@@ -545,7 +545,7 @@ public static class GearOptionTable
             return;
         }
 
-        if (option.Type != GearOptionType.Stat)
+        if (option.Type != GearOptionType.STAT)
         {
             return;
         }

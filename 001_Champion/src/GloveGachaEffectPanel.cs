@@ -120,7 +120,7 @@ public class GloveGachaEffectPanel : UIPanelActivity
     private bool IsMainOptionType(int id)
     {
         GameItemData item = GameItemTable.Instance.GetItemData(id);
-        if (item == null || item.category != GameItemCategory.Gear)
+        if (item == null || item.category != GameItemCategory.GEAR)
             return false;
 
         return true;

@@ -18,7 +18,7 @@ public class GroggyStateWarning : GroggyStateBase
     buffItemData = new Evdebex.Skill.BuffItemData();
     buffItemData.hasIcon = true;
     buffItemData.IconName = "PH2_Buff_ico_000";
-    buffItemData.BuffType = Evdebex.Skill.BuffType.DEBUFF;
+    buffItemData.BuffType = Evdebex.Skill.BuffType.Debuff;
     
   }
 

@@ -83,8 +83,8 @@ public class GuideManager : MonoSingleton<GuideManager>
 
 		switch (GameManager.instance.matchType)
 		{
-		case MatchType.League:
-		case MatchType.Tutorial:
+		case MatchType.LEAGUE:
+		case MatchType.TUTORIAL:
 			return true;
 
 		default:

@@ -762,7 +762,7 @@ public class KnockoutManager : MonoSingleton<KnockoutManager>
 		foreach (InventoryItem costume in playerProfile.Costumes)
 		{
 			CostumeItemData costumeItemData = CostumeItemTable.Instance.Get(costume.id);
-			if (costumeItemData.costumeType == CostumeType.COSTUME)
+			if (costumeItemData.costumeType == CostumeType.Costume)
 			{
 				if (costume.id == CurrentCharacterInfo.character_id)
 				{
@@ -796,7 +796,7 @@ public class KnockoutManager : MonoSingleton<KnockoutManager>
 						id = faceDependencyInfo.defaultMustacheID
 					});
 					break;
-				case CostumeType.ACCESSORY:
+				case CostumeType.Accessory:
 					list.Add(new InventoryItem
 					{
 						id = faceDependencyInfo.defaultAccID

@@ -392,7 +392,7 @@ public static class MarlboroExtension
     {
         switch (itemData.consumeType)
         {
-            case ConsumeType.Gold:
+            case ConsumeType.GOLD:
                 return shopData.itemCount.ToString("n0");
             case ConsumeType.Chocobar:
                 return string.Format("{0} X {1}", StringTable.Instance.GetItem(itemData.nameID), shopData.itemCount);

@@ -123,8 +123,8 @@ public class PartsAsset : MonoBehaviour
 
 	static HashSet<CostumeType> noPrefabParts = new HashSet<CostumeType>()
 	{
-		CostumeType.bottom,
-		CostumeType.face,
+		CostumeType.Bottom,
+		CostumeType.FACE,
 	};
 
 	protected static void ReplaceNoPrefabParts(List<PartsData> parts)
@@ -648,7 +648,7 @@ public class PartsAsset : MonoBehaviour
 		smr.rootBone = rootBone;
 		smr.bones = FindBones(transforms, smr.bones);
 	
-		bool isFace = (partsType == CostumeType.face) || (partsType == CostumeType.faceDual);
+		bool isFace = (partsType == CostumeType.FACE) || (partsType == CostumeType.faceDual);
 		if (isFace) {
 			FacialExpressionTarget facialExpression = smr.gameObject.GetComponent<FacialExpressionTarget>();
 			if (null == facialExpression) {
@@ -786,7 +786,7 @@ public class PartsAsset : MonoBehaviour
 			{
 				foreach (Material m in materials)
 				{
-					CostumeType t = CostumeType.face;
+					CostumeType t = CostumeType.FACE;
 					if (PartsMaterial.GetPartsType(m, out t) == true)
 					{
 						if (t == type)

@@ -40,14 +40,14 @@ public class PhotoMatchService
 
         // Surrender takes precedence over the win flag, so a surrendering player is never reported
         // as the winner or loser.
-        eWinnerType winner = eWinnerType.Player;
+        eWinnerType winner = eWinnerType.PLAYER;
         if (game.gameResultAttribute.isSurrender == true)
         {
             winner = eWinnerType.Surrender;
         }
         else
         {
-            winner = (GameManager.instance.isPlayerWin == true) ? eWinnerType.Player : eWinnerType.Enemy;
+            winner = (GameManager.instance.isPlayerWin == true) ? eWinnerType.PLAYER : eWinnerType.ENEMY;
         }
 
         MatchAnalytics snapshot = new MatchAnalytics {

@@ -77,7 +77,7 @@ public class PlayerSearchMode : GameMode
 		Initialization();
 
 		MonoSingleton<UIPanelManager>.instance.RefreshCurPanel();
-		MonoSingleton<GameManager>.instance.SetMatchType(MatchType.League);
+		MonoSingleton<GameManager>.instance.SetMatchType(MatchType.LEAGUE);
 		// The asset-unload counter starts again on every entry into the mode.
 		nSearchCount = 0;
 		isRequestGameStart = false;

@@ -375,7 +375,7 @@ public class RageSystem : CharacterComponent, RoundEventHandler, MatchEventHandl
     /// </summary>
     public override void OnFakeFunctionCall()
     {
-        AttackResult result = new AttackResult(target, GameManager.GetOpponent(target), AttackResultType.Invalid, 0, 0, 0, AttackFlag.None, SkillAbilityType.None);
+        AttackResult result = new AttackResult(target, GameManager.GetOpponent(target), AttackResultType.Invalid, 0, 0, 0, AttackFlag.None, SkillAbilityType.NONE);
         float addValue = 0;
         ApplyRageDeductionBlow(result);
         AdditionalRageAdrenaline(result, ref addValue);

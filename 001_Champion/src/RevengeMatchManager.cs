@@ -110,7 +110,7 @@ public class RevengeMatchManager : MonoSingleton<RevengeMatchManager>
         switch (logItem.MATCH_TYPE)
         {
             case eMatchType.Offense: matchLog = offenseLog; break;
-            case eMatchType.Defense: matchLog = defenseLog; break;
+            case eMatchType.DEFENSE: matchLog = defenseLog; break;
         }
 
         // Runs before the type check so opponent details are copied even for a match type that has
@@ -173,7 +173,7 @@ public class RevengeMatchManager : MonoSingleton<RevengeMatchManager>
         {
             // Null entries are skipped; any type other than Defense lands in the offense list.
             if (log == null) continue;
-            bool isDefense = log.MATCH_TYPE == eMatchType.Defense;
+            bool isDefense = log.MATCH_TYPE == eMatchType.DEFENSE;
 
             if (isDefense)
             {

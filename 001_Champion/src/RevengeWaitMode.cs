@@ -19,7 +19,7 @@ public class RevengeFightMode : PvPFightMode
     }
 
     public override bool pausable { get { return true; } }
-    public override MatchType matchType { get { return MatchType.Revenge; } }
+    public override MatchType matchType { get { return MatchType.REVENGE; } }
 
     protected override void StartGame()
     {
@@ -71,7 +71,7 @@ public class RevengeFightMode : PvPFightMode
 
                 // Achievement checks run only after the play log is refreshed, so they see the
                 // updated log.
-                AchievementManager.OnMatchEnd(MatchType.Revenge);
+                AchievementManager.OnMatchEnd(MatchType.REVENGE);
                 AchievementManager.OnLootedGold();
                 AchievementManager.OnRefreshItem();
                 AchievementManager.OnAlarm();

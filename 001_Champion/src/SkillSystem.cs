@@ -220,7 +220,7 @@ public class SkillSystem : CharacterComponent, RoundEventHandler, Champion.IPrel
 
     // 클린치 공격 버프인가
     protected bool CheckActivateClinchDebuffType(BaseBuff newBuff) {
-        if (newBuff.buffItemData.BuffType == BuffType.DEBUFF && newBuff.buffItemData.BuffTarget == BuffTarget.TARGET && target.GetPassiveSkillExecuteAbility(SkillAbilityType.CLINCH_ATTACK_ON_DEBUFF_APPLIED) > 0.0f) {
+        if (newBuff.buffItemData.BuffType == BuffType.Debuff && newBuff.buffItemData.BuffTarget == BuffTarget.TARGET && target.GetPassiveSkillExecuteAbility(SkillAbilityType.CLINCH_ATTACK_ON_DEBUFF_APPLIED) > 0.0f) {
             if ((target.isGroggy || target.isDown  || target.isClinchEnabled)) {
                 return false;
             }
@@ -1625,13 +1625,13 @@ public class SkillSystem : CharacterComponent, RoundEventHandler, Champion.IPrel
 
     // 그로기가 풀렸을 경우 버프를 지운다.
     public void OnRemoveBuff() {
-        target.RemoveBuffFromType(BuffType.BUFF, BuffTarget.ME);
+        target.RemoveBuffFromType(BuffType.Buff, BuffTarget.ME);
     }
 
     protected void InitMegaPunchHandlers() {
-        megapunchHandlers[(int)MegaPunchType.BUFF] = new MegaPunchBuff(target);
-        megapunchHandlers[(int)MegaPunchType.CONTROL] = new MegaPunchControl(target);
-        megapunchHandlers[(int)MegaPunchType.NONCONTROL] = new MegaPunchNonControl(target);
+        megapunchHandlers[(int)MegaPunchType.Buff] = new MegaPunchBuff(target);
+        megapunchHandlers[(int)MegaPunchType.Control] = new MegaPunchControl(target);
+        megapunchHandlers[(int)MegaPunchType.NonControl] = new MegaPunchNonControl(target);
         megapunchHandlers[(int)MegaPunchType.NONCONTROL_COMBO] = new MegaPunchNonControlCombo(target);
     }
 

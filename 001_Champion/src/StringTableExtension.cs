@@ -80,7 +80,7 @@ public static class StringTableExtension
         // variants here. Any stat not listed returns an empty string.
         switch (type)
         {
-            case StatType.Power:
+            case StatType.POWER:
             case StatType.PowerUp:
             case StatType.PowerDown:
                 return StringTable.Instance.GetItem("Common_StatsCategory_POWER");
@@ -96,12 +96,12 @@ public static class StringTableExtension
             case StatType.CriticalUp:
             case StatType.CriticalDown:
                 return StringTable.Instance.GetItem("Common_StatsCategory_CRITICAL");
-            case StatType.Speed:
+            case StatType.SPEED:
             case StatType.SpeedUp:
             case StatType.SpeedDown:
                 return StringTable.Instance.GetItem("Common_StatsCategory_SPEED");
-            case StatType.Hp:
-            case StatType.MaxHp:
+            case StatType.HP:
+            case StatType.MaxHP:
                 return StringTable.Instance.GetItem("Common_StatsCategory_HEALTH");
         }
         return string.Empty;
@@ -253,11 +253,11 @@ public static class StringTableExtension
         // name.
         switch (type)
         {
-            case SkillControlType.Hook:
+            case SkillControlType.HOOK:
                 return StringTable.Instance.GetItem("Common_Hook_Name");
-            case SkillControlType.Jab:
+            case SkillControlType.JAB:
                 return StringTable.Instance.GetItem("Common_Jab_Name");
-            case SkillControlType.Uppercut:
+            case SkillControlType.UPPERCUT:
                 return StringTable.Instance.GetItem("Common_Uppercut_Name");
             default:
                 return "[ERROR]";
@@ -519,7 +519,7 @@ public static class StringTableExtension
     {
         // None maps to an empty string with no parentheses. Every other mode is wrapped as
         // "(name)".
-        if (MatchType.None.Equals(matchType)) return string.Empty;
+        if (MatchType.NONE.Equals(matchType)) return string.Empty;
 
         var stringId = string.Format("Common_GameModeName_{0}", matchType.ToString());
         return string.Format("({0})", StringTable.Instance.GetItem(stringId));

@@ -64,7 +64,7 @@ public class TutorialFightMode : FightMode
     {
         get
         {
-            return MatchType.Tutorial;
+            return MatchType.TUTORIAL;
         }
     }
 
@@ -133,7 +133,7 @@ public class TutorialFightMode : FightMode
     public override void OnEnterMode()
     {
         MonoSingleton<GameManager>.instance.roundSystem.Reset();
-        MonoSingleton<GameManager>.instance.SetMatchType(MatchType.Tutorial);
+        MonoSingleton<GameManager>.instance.SetMatchType(MatchType.TUTORIAL);
 
         // The boxer is set up before the FSM event and idle pose, and before HP is filled, so
         // maxHP reflects the preset stats.

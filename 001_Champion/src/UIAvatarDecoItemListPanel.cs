@@ -127,7 +127,7 @@ public class UIAvatarDecoItemListPanel : MonoBehaviour
 		}
 		// Owned items of this type that are missing from the category list are added, so owned
 		// items still appear. Items already in the list by itemID are skipped.
-		List<GameItem> costumes = MaldivesInventory.GetItems(GameItemCategory.Costume);
+		List<GameItem> costumes = MaldivesInventory.GetItems(GameItemCategory.COSTUME);
 		CostumeItemData itemData;
 		if (costumes != null)
 		{
@@ -155,7 +155,7 @@ public class UIAvatarDecoItemListPanel : MonoBehaviour
 		{
 			// Locked filtering applies only to these three types, the same ones for which
 			// RefreshShowToggle shows the toggle.
-			if (_type == CostumeType.Face || _type == CostumeType.Costuem || _type == CostumeType.Suits)
+			if (_type == CostumeType.FACE || _type == CostumeType.Costuem || _type == CostumeType.Suits)
 			{
 				int depenencyId = MonoSingleton<GameItemManager>.instance.depenencyId;
 				// Keeps items with no dependency (0) and items whose dependency equals the
@@ -328,7 +328,7 @@ public class UIAvatarDecoItemListPanel : MonoBehaviour
 		{
 		case CostumeType.Costuem:
 		case CostumeType.Suits:
-		case CostumeType.Face:
+		case CostumeType.FACE:
 			this.toggle.gameObject.SetActive(true);
 			return;
 		}
@@ -337,7 +337,7 @@ public class UIAvatarDecoItemListPanel : MonoBehaviour
 
 	private void ResettingBeltOutLine()
 	{
-		string partsName = GameManager.player.GetPartsName(CostumeType.Belt);
+		string partsName = GameManager.player.GetPartsName(CostumeType.BELT);
 	}
 
 	private void RefreshInfomations(CostumeListItem script, bool bShowDetail = false)

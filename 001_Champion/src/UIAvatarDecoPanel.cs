@@ -14,7 +14,7 @@ public class UIAvatarDecoPanel : UIPanelActivity
     /// </summary>
     public static CostumeType[,] costume_categories = new[,] {
         { CostumeType.AvatarBackGround, CostumeType.Emotion, CostumeType.DecoObject, CostumeType.Effect }, 
-        { CostumeType.Costume, CostumeType.Hair, CostumeType.Glove, CostumeType.GloveEffect }
+        { CostumeType.Costume, CostumeType.HAIR, CostumeType.Glove, CostumeType.GloveEffect }
     };
       
 

@@ -58,9 +58,9 @@ public class UIBoxingStarLanguageChangePopup : MonoBehaviour
 	{
 		// Stays NONE when the current language is not in the supported list, so the
 		// selected-language widget is then shown with NONE.
-		LangId	autoSelectionNation = LangId.NONE;
+		LangId	autoSelectionNation = LangId.None;
 		selectedLanguage = StringTable.Language;
-		if (selectedLanguage == LangId.NONE)
+		if (selectedLanguage == LangId.None)
 		{
 			selectedLanguage = _defaultNationForUnselectors;
 		}
@@ -71,10 +71,10 @@ public class UIBoxingStarLanguageChangePopup : MonoBehaviour
 			languageList = new SortedList<string, LangId>( StringComparer.InvariantCultureIgnoreCase );
 			for (int i = 0; i < EnumUtil<LangId>.Instance.EnumCount; i++) { 
 				LangId langId = EnumUtil<LangId>.Instance.EnumValues[ i ];
-				if (langId == LangId.KO_EN || langId == LangId.NONE || !StringTable.CheckSupportLanguage( langId ))
+				if (langId == LangId.KO_EN || langId == LangId.None || !StringTable.CheckSupportLanguage( langId ))
 					continue;
 
-				if (autoSelectionNation == LangId.NONE && langId == selectedLanguage)
+				if (autoSelectionNation == LangId.None && langId == selectedLanguage)
 					autoSelectionNation = langId;
 
 				string strID = string.Format ("Scene_OptionPopup_Language_{0}", langId);
@@ -161,11 +161,11 @@ public class UIBoxingStarLanguageChangePopup : MonoBehaviour
 			return;
 		}
 		
-		LangId	langId = LangId.NONE;
+		LangId	langId = LangId.None;
 		// Keys are in sorted order, so a row index maps straight to the matching key.
 		string key = languageList.Keys[ index ];
 		languageList.TryGetValue(key, out langId);
-		if (langId != LangId.NONE)
+		if (langId != LangId.None)
 			langItem.SetLanguage(langId, OnSelectLanguage);
 
 		UpdateSelectMark();
@@ -209,10 +209,10 @@ public class UIBoxingStarLanguageChangePopup : MonoBehaviour
 
 				string strID = string.Format ("Scene_OptionPopup_Language_{0}", selected.langId);
 				string localized = BaseTable<LangId>.Instance.GetItem( strID );
-				LangId langId = LangId.NONE;
+				LangId langId = LangId.None;
 				languageList.TryGetValue(localized, out langId);
 				
-				if (langId != LangId.NONE)
+				if (langId != LangId.None)
 					_selectedLanguage.SetLanguage(langId);
 				
 				// The string table is released before the new language is saved and the game

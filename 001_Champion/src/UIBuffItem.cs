@@ -105,7 +105,7 @@ public class UIBuffItem : MonoBehaviour
 			this.GetComponent<Animation>().clip.SampleAnimation(this.gameObject, 0f);
 		}
 
-		if (buffData.buffItemData.BuffType == BuffType.BUFF)
+		if (buffData.buffItemData.BuffType == BuffType.Buff)
 		{
 			blueBuff.SetActive(true);
 			redDebuff.SetActive(false);			

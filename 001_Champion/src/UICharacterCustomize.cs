@@ -221,7 +221,7 @@ public class UICharacterCustomize : MonoBehaviour
     private void OnRefreshFacePicker()
     {
         // 아이템 리스트 
-        List<CustomizeItemData> faceItems = BaseTable<int, CustomizeItemData, CharacterCustomizeContainer, CharacterCustomizeTable>.Instance.GetItem(CostumeType.Face);
+        List<CustomizeItemData> faceItems = BaseTable<int, CustomizeItemData, CharacterCustomizeContainer, CharacterCustomizeTable>.Instance.GetItem(CostumeType.FACE);
 
         List<int> faceItemIds = new List<int>();
         foreach (CustomizeItemData item in faceItems)
@@ -230,7 +230,7 @@ public class UICharacterCustomize : MonoBehaviour
         }
 
         _facePicker.MakePickerItem(faceItemIds.ToArray());
-        _facePicker.SelectItem(GameItemManager.GetDefaultCostumeID(CostumeType.Face));
+        _facePicker.SelectItem(GameItemManager.GetDefaultCostumeID(CostumeType.FACE));
         _facePicker.OnChangeCostume = (CostumeItemData changedItem) =>
         {
             CreateCharacter.instance.OnSelectFace(changedItem.itemID);

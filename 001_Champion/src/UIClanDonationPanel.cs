@@ -313,7 +313,7 @@ public class UIClanDonationPanel : UIPanelActivity
 		if(MonoSingleton<GameItemManager>.instance == null )
 			return;
 		
-		List<GameItem> originalItems = new List<GameItem>(MaldivesInventory.GetItems(GameItemCategory.Gear));
+		List<GameItem> originalItems = new List<GameItem>(MaldivesInventory.GetItems(GameItemCategory.GEAR));
         originalItems.Sort(GameItemManager.SortGlove);
        
         gearItems = new List<GearItem>();
@@ -330,7 +330,7 @@ public class UIClanDonationPanel : UIPanelActivity
 			
 			curGear = MonoSingleton<GameItemManager>.instance.GetGearItemDataFromSn(item.sn);
 			
-			if(curGear.gearItemType == GearItemType.Glove || curGear.gearItemType == GearItemType.Bracelet)
+			if(curGear.gearItemType == GearItemType.GLOVE || curGear.gearItemType == GearItemType.Bracelet)
 			{
 				gearItems.Add(item);
 			}

@@ -290,15 +290,15 @@ public class UICommonRewardIcon : MonoBehaviour
 
 		switch (data.category)
 		{
-		case GameItemCategory.Gear:
+		case GameItemCategory.GEAR:
 			this.SetGear(data);
 			break;
 
-		case GameItemCategory.Material:
+		case GameItemCategory.MATERIAL:
 			this.SetMaterial(data);
 			break;
 
-		case GameItemCategory.Costume:
+		case GameItemCategory.COSTUME:
 			this.SetCostume(data);
 
 			if (itemValue >= 0 && duplicateOverlay != null)

@@ -65,7 +65,7 @@ public class UICostumeItem : MonoBehaviour
 			return;
 		}
 
-		costumeIcon.SetActive(ItemData.IntrudeParts != IntrudePart.NONE);
+		costumeIcon.SetActive(ItemData.IntrudeParts != IntrudePart.None);
 		// Hidden costumes are drawn at half transparency.
 		texCostumeIcon.alpha = MonoSingleton<GameItemManager>.instance.IsHideCostume(ItemData.itemID) ? 0.5f : 1f;
 	}

@@ -33,7 +33,7 @@ public class UIFacebookConnectPopup : UIPopupActivity, IResponse
 		// The popup closes before linking; later results show their own popups.
 		OnCancel();
 
-		var pt = Evdebex.GameAuth.PlatformType.FACEBOOK;
+		var pt = Evdebex.GameAuth.PlatformType.Facebook;
 		if (GameService.IsLinked(pt)) return;
 
 		GameService.Link(pt, (result, linkInfo)=>{

@@ -105,7 +105,7 @@ public class UIFacebookSharePopup : UIPopupActivity, IResponse
 		// The timeout and the share callback race; whichever comes first calls OnShareFinish.
 		StartCoroutine(CheckTimeout());
 
-		ISocialPlatform socialPlatform = CustomSocial.Get(Evdebex.GameAuth.PlatformType.FACEBOOK);
+		ISocialPlatform socialPlatform = CustomSocial.Get(Evdebex.GameAuth.PlatformType.Facebook);
 		MonoSingleton<ScreenShotManager>.instance.SavetoFileSelf();			
 		var textTitle = BaseTable<Evdebex.StringTable.LangId, Dictionary<string, string>, Evdebex.StringTable.StringContainer, Evdebex.StringTable.StringTable>.Instance.GetItem("Facebook_Share_CampaignBoss_Title");
 		var textDesc = BaseTable<Evdebex.StringTable.LangId, Dictionary<string, string>, Evdebex.StringTable.StringContainer, Evdebex.StringTable.StringTable>.Instance.Format("Facebook_Share_CampaignBoss_Desc");

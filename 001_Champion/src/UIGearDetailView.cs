@@ -633,7 +633,7 @@ public class UIGearDetailView : MonoBehaviour
             return eUpgradeState.upgrade_disable;
 
         int upgradeable = 0;
-        List<GameItem> gearList = MaldivesInventory.GetItems(GameItemCategory.Gear);
+        List<GameItem> gearList = MaldivesInventory.GetItems(GameItemCategory.GEAR);
 
         if (gearList != null)
         {
@@ -675,7 +675,7 @@ public class UIGearDetailView : MonoBehaviour
             return eUpgradeState.combine_disable;
 
         int combinable = 0;
-        List<GameItem> gearList = MaldivesInventory.GetItems(GameItemCategory.Gear);
+        List<GameItem> gearList = MaldivesInventory.GetItems(GameItemCategory.GEAR);
 
         if (gearList != null)
         {

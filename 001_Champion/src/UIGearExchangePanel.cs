@@ -168,7 +168,7 @@ public class UIGearExchangePanel : UIPanelActivity
             _materialGears = new List<GearItem>();
         }
 
-        var gears = MaldivesInventory.GetItems(GameItemCategory.Gear);
+        var gears = MaldivesInventory.GetItems(GameItemCategory.GEAR);
 
         GearItemData GearData = null;
         // The cast assumes GearManagementMode is registered; otherwise parent.menuMode throws.
@@ -189,12 +189,12 @@ public class UIGearExchangePanel : UIPanelActivity
             // shown.
             if (parent.menuMode == Champion.UI.eMenuMode.ARMOR_MODE)
             {
-                if (GearData.gearItemType == GearItemType.Armor)
+                if (GearData.gearItemType == GearItemType.ARMOR)
                     _materialGears.Add(item);
             }
             else if (parent.menuMode == Champion.UI.eMenuMode.GLOVE_MODE)
             {
-                if (GearData.gearItemType == GearItemType.Glove)
+                if (GearData.gearItemType == GearItemType.GLOVE)
                     _materialGears.Add(item);
             }
         }

@@ -470,7 +470,7 @@ public class UIGearUpgradePanel : UIPanelActivity
 			return;
 		}
 
-		var inventoryItems = new List<GameItem>(MaldivesInventory.GetItems(GameItemCategory.Gear)); // 사용자의 인벤토리에 소지된 글러브 정보 정보를 가져온다.
+		var inventoryItems = new List<GameItem>(MaldivesInventory.GetItems(GameItemCategory.GEAR)); // 사용자의 인벤토리에 소지된 글러브 정보 정보를 가져온다.
 		
 		inventoryItems.Sort(GameItemManager.SortGlove);
 		
@@ -494,14 +494,14 @@ public class UIGearUpgradePanel : UIPanelActivity
 			// Only pieces of the menu's current type, armour or glove, are offered as materials.
 			if (mode.menuMode == global::eMenuMode.ARMOR_MODE)
 			{
-				if (data.gearItemType == GearItemType.Armor)
+				if (data.gearItemType == GearItemType.ARMOR)
 				{
 					gearItems.Add(item);
 				}
 			}
 			else if (mode.menuMode == eMenuMode.GLOVE_MODE)
 			{
-				if (data.gearItemType == GearItemType.Glove)
+				if (data.gearItemType == GearItemType.GLOVE)
 				{
 					gearItems.Add(item);
 				}
@@ -686,9 +686,9 @@ public class UIGearUpgradePanel : UIPanelActivity
 			// before premium ones for the same rarity.
 			var premiumGearTypeSortingList = new List<PremiumGearType>()
 			{
-				PremiumGearType.NONE,
-				PremiumGearType.EXCLUSIVE,
-				PremiumGearType.EXCLUSIVE,
+				PremiumGearType.None,
+				PremiumGearType.Exclusive,
+				PremiumGearType.Exclusive,
 			};
 			for (int i = 0; i < premiumGearTypeSortingList.Count; i++)
 			{

@@ -41,7 +41,7 @@ public class UIGloveChangePopup : UIPopupActivity
 		equipLabel.text = BaseTable<StringTable.LangId, Dictionary<string, string>, StringTable.StringContainer, StringTable.StringTable>.Instance.GetItem("Scene_GlovesSupervise_Button_Equip");
 		// Sized by slot index, so SlotIdx must stay below defaultSubGloveSlotCount + 1.
 		equipObjs = new GameObject[GameItemManager.defaultSubGloveSlotCount + 1];
-		List<GameItem> items = MaldivesInventory.GetItems(GameItemCategory.Gear);
+		List<GameItem> items = MaldivesInventory.GetItems(GameItemCategory.GEAR);
 		if (items != null)
 		{
 			items.Sort(GameItemManager.SortGlove);

@@ -150,7 +150,7 @@ public class UIGloveDetailPopup : UIPopupActivity
 			return;
 
 		GearOption mainOption = null;
-		GearOptionGroupType type = GearOptionGroupType.Main;
+		GearOptionGroupType type = GearOptionGroupType.MAIN;
 
 		int level = 0;
 		int value = 0;

@@ -59,7 +59,7 @@ public class UIGloveDictionaryPanel : UIPanelActivity
         _categoryMenu.Clear();
         // Adds every type from value 0 up to Hp. This assumes the enum values are contiguous and
         // start at 0.
-        for (int index = 0; index <= (int)MainOptionType.Hp; index++)
+        for (int index = 0; index <= (int)MainOptionType.HP; index++)
         {
             _categoryMenu.AddItem(BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem(GetCategoryTitle((MainOptionType)index)) , (MainOptionType)index  );
         }
@@ -208,7 +208,7 @@ public class UIGloveDictionaryPanel : UIPanelActivity
     /// </summary>
     private void SkillAnimation(GearItemData itemData)
     {
-        if (itemData.category != GameItemCategory.GEAR || itemData.mainOptionType != MainOptionType.MEGAPUNCH)
+        if (itemData.category != GameItemCategory.GEAR || itemData.mainOptionType != MainOptionType.Megapunch)
             return;
 
         GearOption gearOption = GearOptionTable.FindOption(itemData, GearOptionGroupType.OpenGroup);
@@ -255,9 +255,9 @@ public class UIGloveDictionaryPanel : UIPanelActivity
                 return "Scene_Gloves_GloveDictionary_GlovesTypeDesc_Power_Hook";
             case MainOptionType.UPPERCUT:
                 return "Scene_Gloves_GloveDictionary_GlovesTypeDesc_Power_Uppercut";
-            case MainOptionType.MEGAPUNCH:
+            case MainOptionType.Megapunch:
                 return "Scene_Gloves_GloveDictionary_GlovesTypeDesc_Megapunch";
-            case MainOptionType.Hp:
+            case MainOptionType.HP:
                 return "Scene_Gloves_GloveDictionary_GlovesTypeDesc_HP";
             default:
                 return string.Empty;

@@ -266,7 +266,7 @@ public class UIGloveManagePanel : UITabActivity
 
     private void RefreshGearItems()
     {
-        var glove_list = MaldivesInventory.GetItems(GameItemCategory.gear);
+        var glove_list = MaldivesInventory.GetItems(GameItemCategory.GEAR);
         var sortingList = new System.Collections.Generic.List<GearItem>();
         for (int i = 0; i < glove_list.Count; i++)
         {
@@ -308,7 +308,7 @@ public class UIGloveManagePanel : UITabActivity
 
     private void RefreshSellGearItems()
     {
-        var gemItemList = MaldivesInventory.GetItems(GameItemCategory.gear);
+        var gemItemList = MaldivesInventory.GetItems(GameItemCategory.GEAR);
         var sortingList = new System.Collections.Generic.List<GearItem>();
 
         for (int i = 0; i < gemItemList.Count; i++)

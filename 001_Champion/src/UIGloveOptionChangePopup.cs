@@ -222,13 +222,13 @@ public class UIGloveOptionChangePopup : UIPopupActivity
     private void UpdateFixedOption()
     {
         if (_lockOption1 != null)
-            _lockOption1.value = (optionFixed & GloveFixedOption.OPTION_1) == GloveFixedOption.OPTION_1;
+            _lockOption1.value = (optionFixed & GloveFixedOption.Option_1) == GloveFixedOption.Option_1;
         if (_lockOption2 != null)
-            _lockOption2.value = (optionFixed & GloveFixedOption.OPTION_2) == GloveFixedOption.OPTION_2;
+            _lockOption2.value = (optionFixed & GloveFixedOption.Option_2) == GloveFixedOption.Option_2;
         if (_lockOption3 != null)
-            _lockOption3.value = (optionFixed & GloveFixedOption.OPTION_3) == GloveFixedOption.OPTION_3;
+            _lockOption3.value = (optionFixed & GloveFixedOption.Option_3) == GloveFixedOption.Option_3;
         if (_lockOption4 != null)
-            _lockOption4.value = (optionFixed & GloveFixedOption.OPTION_4) == GloveFixedOption.OPTION_4;
+            _lockOption4.value = (optionFixed & GloveFixedOption.Option_4) == GloveFixedOption.Option_4;
     }
 
     protected void ShowButtons(bool isResult)
@@ -277,10 +277,10 @@ public class UIGloveOptionChangePopup : UIPopupActivity
     {
         // The FSM variables are numbered from 2 because the main option takes the first slot; lock
         // bit 1 maps to "2_FixedOption".
-        _FSM.FsmVariables.FindFsmBool("2_FixedOption").Value = (optionFixed & GloveFixedOption.OPTION_1) == GloveFixedOption.OPTION_1;
-        _FSM.FsmVariables.FindFsmBool("3_FixedOption").Value = (optionFixed & GloveFixedOption.OPTION_2) == GloveFixedOption.OPTION_2;
-        _FSM.FsmVariables.FindFsmBool("4_FixedOption").Value = (optionFixed & GloveFixedOption.OPTION_3) == GloveFixedOption.OPTION_3;
-        _FSM.FsmVariables.FindFsmBool("5_FixedOption").Value = (optionFixed & GloveFixedOption.OPTION_4) == GloveFixedOption.OPTION_4;
+        _FSM.FsmVariables.FindFsmBool("2_FixedOption").Value = (optionFixed & GloveFixedOption.Option_1) == GloveFixedOption.Option_1;
+        _FSM.FsmVariables.FindFsmBool("3_FixedOption").Value = (optionFixed & GloveFixedOption.Option_2) == GloveFixedOption.Option_2;
+        _FSM.FsmVariables.FindFsmBool("4_FixedOption").Value = (optionFixed & GloveFixedOption.Option_3) == GloveFixedOption.Option_3;
+        _FSM.FsmVariables.FindFsmBool("5_FixedOption").Value = (optionFixed & GloveFixedOption.Option_4) == GloveFixedOption.Option_4;
     }
 
     private void Play()
@@ -395,7 +395,7 @@ public class UIGloveOptionChangePopup : UIPopupActivity
             return;
         }
 
-        GloveFixedOption[] glovefixedList = {GloveFixedOption.OPTION_1, GloveFixedOption.OPTION_2, GloveFixedOption.OPTION_3, GloveFixedOption.OPTION_4 };
+        GloveFixedOption[] glovefixedList = {GloveFixedOption.Option_1, GloveFixedOption.Option_2, GloveFixedOption.Option_3, GloveFixedOption.Option_4 };
         
         //비포 옵션에 해당하는 그릇에 옵션 값 셋팅!
         for (int i = 0; i < changeOptFilter.Count; i++)

@@ -33,7 +33,7 @@ public class UIGymPointShopPopup : UIPopupActivity
 		{
 			if (result.isSuccess)
 			{
-				itemOrder = UIShopOrder.CreateCategory(grid, ShopCategory.GymPoint, data);
+				itemOrder = UIShopOrder.CreateCategory(grid, ShopCategory.GYMPOINT, data);
 				// Relocation must run after the grid is filled, since it measures the panel's
 				// widget bounds.
 				CategoryRelocation();

@@ -111,7 +111,7 @@ public class UIMissionCollectPopup : UIPopupActivity
             case Evdebex.GameItem.CostumeType.Military_make_up:
             case Evdebex.GameItem.CostumeType.SurfingWear:
                 return BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem("Common_Costume_CLOTHES");
-            case Evdebex.GameItem.CostumeType.Hair:
+            case Evdebex.GameItem.CostumeType.HAIR:
             case Evdebex.GameItem.CostumeType.Ex_Hair:
                 return BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem("Common_Costume_CHARACTER");
             case Evdebex.GameItem.CostumeType.BlueMark_Type:

@@ -635,7 +635,7 @@ public class UIPopupShortcut
   public static bool CheckGearInventory(int added = 0, bool skipPopup = false, System.Action onHCShort = null)
   {
     int maxValue = PCDataManager.instance.InventoryMaxCount;
-    int value = TelteRex.MaldivesInventory.GetItemCount(Evdebex.GameItem.GameItemCategory.Gear);
+    int value = TelteRex.MaldivesInventory.GetItemCount(Evdebex.GameItem.GameItemCategory.GEAR);
 
     // Passes only while the count is below the cap and adding the incoming amount would not exceed
     // it. For example, with a cap of 100, holding 98 and adding 2 passes (98 <= 98), but holding

@@ -58,8 +58,8 @@ public class UIProfileCostumeTabPanel : UITabActivity
 		// enter would throw on duplicate keys. If the constant table is missing, it stays empty
 		// and a later lookup for an accessory throws.
 		if (ConstantTable.Instance != null && defaultCostumeIds.Count == 0) {
-			defaultCostumeIds.Add(CostumeType.Head, ConstantTable.Instance.Get(ConstantsType.COSTUMESET_HEADDEFAULT));
-			defaultCostumeIds.Add(CostumeType.Face, ConstantTable.Instance.Get(ConstantsType.COSTUMESET_FACEDEFAULT));
+			defaultCostumeIds.Add(CostumeType.HEAD, ConstantTable.Instance.Get(ConstantsType.COSTUMESET_HEADDEFAULT));
+			defaultCostumeIds.Add(CostumeType.FACE, ConstantTable.Instance.Get(ConstantsType.COSTUMESET_FACEDEFAULT));
 			defaultCostumeIds.Add(CostumeType.Body, ConstantTable.Instance.Get(ConstantsType.COSTUMESET_BODYDEFAULT));
 			defaultCostumeIds.Add(CostumeType.Arms, ConstantTable.Instance.Get(ConstantsType.COSTUMESET_ARMDEFAULT));
 			defaultCostumeIds.Add(CostumeType.Rack, ConstantTable.Instance.Get(ConstantsType.COSTUMESET_RACKDEFAULT));
@@ -91,7 +91,7 @@ public class UIProfileCostumeTabPanel : UITabActivity
 
 			// The Head piece is selected as the initial one, so the name and description show the
 			// head costume on entry.
-			if (uiData.type == CostumeType.Head)
+			if (uiData.type == CostumeType.HEAD)
 			{
 				OnSelectedCostume(costumeItemData);
 			}

@@ -131,7 +131,7 @@ public class UIProfileGloveTabPanel : UITabActivity
 		if (_mainOption == null)	return;
 
 		GearOption mainOption = null;
-		GearOptionGroupType optionGroupType = GearOptionGroupType.Main;
+		GearOptionGroupType optionGroupType = GearOptionGroupType.MAIN;
 		int levelIdx = 0;
 		int value = 0;
 

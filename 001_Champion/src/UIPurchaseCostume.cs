@@ -69,7 +69,7 @@ public class UIPurchaseCostume : MonoBehaviour
     private GameObject target;
     private string exclusiveName;
 
-    private static HashSet<CostumeType> depenencyTypes = new HashSet<CostumeType> { CostumeType.Glasses, CostumeType.Hat, CostumeType.Hair };
+    private static HashSet<CostumeType> depenencyTypes = new HashSet<CostumeType> { CostumeType.Glasses, CostumeType.Hat, CostumeType.HAIR };
 
     public void OnEnable()
     {
@@ -609,18 +609,18 @@ public class UIPurchaseCostume : MonoBehaviour
         // animation and no handler added.
         switch (item.costumeType)
         {
-            case CostumeType.Hair:
+            case CostumeType.HAIR:
             case CostumeType.Hat:
             case CostumeType.Glasses:
                 animation = "idle_CosPreview_Head";
                 break;
-            case CostumeType.Top:
+            case CostumeType.TOP:
                 animation = "idle_CosPreview_Top";
                 break;
             case CostumeType.Bottom:
                 animation = "idle_CosPreview_Bottom";
                 break;
-            case CostumeType.Shoes:
+            case CostumeType.SHOES:
                 animation = "idle_CosPreview_Shoes";
                 break;
             case CostumeType.Accessory:

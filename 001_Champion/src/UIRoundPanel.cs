@@ -1455,7 +1455,7 @@ public class UIRoundPanel : UIPanelActivity {
 			long downRecoveryMoney = CommonLogicFunc.CalcImmediatelyRecoveryMoeny(MonoSingleton<GameManager>.instance.playerCurrentImmediatelyCount);
 	
 			recoveryMoneySprite.cachedGameObject.SetActive(true);
-			recoveryMoneySprite.spriteName = MarlboroExtension.GetPriceIconName(canCash ? eMoneyType.CASH : eMoneyType.DIAMOND);
+			recoveryMoneySprite.spriteName = MarlboroExtension.GetPriceIconName(canCash ? eMoneyType.Cash : eMoneyType.DIAMOND);
 			// The price is narrowed to int for display, so a value above int.MaxValue would wrap.
 			recoveryMoneyText.text = ((int)downRecoveryMoney).ToString("n0");
 		}
@@ -1867,7 +1867,7 @@ public class UIRoundPanel : UIPanelActivity {
 		// In clan matches with someone down, both labels are rewritten to show armor percent,
 		// overriding the HP percent set above. The example value 0.734 becomes "74%" through
 		// CeilToInt.
-		if ((MonoSingleton<GameManager>.instance.matchType == MatchType.Clan) &&
+		if ((MonoSingleton<GameManager>.instance.matchType == MatchType.CLAN) &&
 		    MonoSingleton<GameManager>.instance.isSomeoneDown) {
 			ui = GetUiSet(GameManager.player);
 			ui.hpLabel.text = string.Format("{0}%", Mathf.CeilToInt(GameManager.player.normalizeDP * 100f));

@@ -249,8 +249,8 @@ public class UISelectMatchPanel : UIPanelActivity
 
     private void OnGoldClick()
     {
-        UIInAppPanel.selectIAPGoodsType = Evdebex.GameItem.eIAPGoodsType.gold;
-        UIPanelManager.ShowInAppPurchase(Evdebex.GameItem.eIAPGoodsType.gold);
+        UIInAppPanel.selectIAPGoodsType = Evdebex.GameItem.eIAPGoodsType.GOLD;
+        UIPanelManager.ShowInAppPurchase(Evdebex.GameItem.eIAPGoodsType.GOLD);
     }
 
     private void OnStarClick()
@@ -274,8 +274,8 @@ public class UISelectMatchPanel : UIPanelActivity
     
     public void OnStaminaClick()
     {
-        UIInAppPanel.selectIAPGoodsType = Evdebex.GameItem.eIAPGoodsType.stamina;
-        UIPanelManager.ShowInAppPurchase(Evdebex.GameItem.eIAPGoodsType.stamina);
+        UIInAppPanel.selectIAPGoodsType = Evdebex.GameItem.eIAPGoodsType.Stamina;
+        UIPanelManager.ShowInAppPurchase(Evdebex.GameItem.eIAPGoodsType.Stamina);
     }
 
     public void OnNoteClick()
@@ -329,6 +329,6 @@ public class UISelectMatchPanel : UIPanelActivity
     {
         UIInAppPanel.selectIAPGoodsType = Evdebex.GameItem.eIAPGoodsType.gold_protect;
         // Selects gold_protect but opens the purchase screen with the stamina type.
-        UIPanelManager.ShowInAppPurchase(Evdebex.GameItem.eIAPGoodsType.stamina);
+        UIPanelManager.ShowInAppPurchase(Evdebex.GameItem.eIAPGoodsType.Stamina);
     }
 }

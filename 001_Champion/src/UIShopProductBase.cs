@@ -196,7 +196,7 @@ public class UIShopProductBase : MonoBehaviour {
 					// currency.
 					UIPopupShortcut.ShowNotEnoughResource(productInfo.IsCash(), () => {
 						if(productInfo.IsCash()) {
-							OnScrollToCategory(ShopCategory.Cash);
+							OnScrollToCategory(ShopCategory.CASH);
 						} else {
 							OnScrollToCategory(ShopCategory.Item);
 						}
@@ -210,7 +210,7 @@ public class UIShopProductBase : MonoBehaviour {
 			bool inventoryFailed = UIPopupShortcut.CheckGearInventory(buyCount, true, () => {
 				MonoSingleton<UIPopupManager>.instance.ClosePopup();
 				UIPopupShortcut.ShowNotEnoughResource(true, () => {
-					OnScrollToCategory(ShopCategory.Cash);
+					OnScrollToCategory(ShopCategory.CASH);
 				});
 			});
 
@@ -238,7 +238,7 @@ public class UIShopProductBase : MonoBehaviour {
 		if(result.isSuccess) {
 			// The first cash purchase clears the first-purchase flag, and every sibling cash slot
 			// is refreshed so its first-purchase notice updates.
-			if(type == ShopCategory.Cash && MonoSingleton<PCDataManager>.instance.IsFirstPurchase) {
+			if(type == ShopCategory.CASH && MonoSingleton<PCDataManager>.instance.IsFirstPurchase) {
 				MonoSingleton<PCDataManager>.instance.IsFirstPurchase = false;
 				Transform parent = transform.parent;
 				for(int i=0; i<parent.childCount; i++) {
@@ -272,7 +272,7 @@ public class UIShopProductBase : MonoBehaviour {
 		bool soldOut = false;
 		bool isCRM = false;
 
-		if(type == ShopCategory.CrmEvent) {
+		if(type == ShopCategory.CRMEVENT) {
 			int soldOutCount = 0;
 			var category = MonoSingleton<PCDataManager>.instance.crmEventData;
 			// A CrmEvent slot counts as sold out only when every CRM event product is sold out; an

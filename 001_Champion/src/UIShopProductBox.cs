@@ -92,7 +92,7 @@ public class UIShopProductBox : UIShopProductBase {
 				if(!canBuy) {
 					UIPopupShortcut.ShowNotEnoughResource(productInfo.IsCash(), () => {
 						if(productInfo.IsCash()) {
-							OnScrollToCategory(ShopCategory.Cash);
+							OnScrollToCategory(ShopCategory.CASH);
 						} else {
 							OnScrollToCategory(ShopCategory.Item);
 						}
@@ -105,7 +105,7 @@ public class UIShopProductBox : UIShopProductBase {
 				MonoSingleton<UIPopupManager>.instance.ClosePopup();
 				UIPopupShortcut.ShowNotEnoughResource(true, () => {
 					MonoSingleton<UIPopupManager>.instance.ClosePopup();
-					OnScrollToCategory(ShopCategory.Cash);
+					OnScrollToCategory(ShopCategory.CASH);
 				});
 			});
 

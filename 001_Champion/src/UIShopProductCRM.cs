@@ -83,7 +83,7 @@ public class UIShopProductCRM : UIShopProductBase {
 			productInfo.SetProductInfo(data);
 			expiredTime = info.expired_date;
 			
-			if(type == ShopCategory.Crm) {
+			if(type == ShopCategory.CRM) {
 				//서브아이템이 있는 경우.
 				if(crmType == CRMCategory.SubItem) {
 					SetCRMSubItem(data);
@@ -91,7 +91,7 @@ public class UIShopProductCRM : UIShopProductBase {
 				SetCRMUI(data);
 			} 
 
-			else if(type == ShopCategory.CrmEvent) {
+			else if(type == ShopCategory.CRMEVENT) {
 				SetCRMEventUI(data);
 			}
 		}

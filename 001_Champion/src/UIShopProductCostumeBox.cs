@@ -125,7 +125,7 @@ public class UIShopProductCostumeBox : UIShopProductBase
 						{
 							if(productInfo.IsCash())
 							{
-								OnScrollToCategory(ShopCategory.Cash);
+								OnScrollToCategory(ShopCategory.CASH);
 							}
 							else
 							{
@@ -147,7 +147,7 @@ public class UIShopProductCostumeBox : UIShopProductBase
 					UIPopupShortcut.ShowNotEnoughResource(true, ()=>
 					{
 						MonoSingleton<UIPopupManager>.instance.ClosePopup();
-						OnScrollToCategory(ShopCategory.Cash);
+						OnScrollToCategory(ShopCategory.CASH);
 					});
 					return;
 				}

@@ -123,7 +123,7 @@ public class UIShopProductGymPoint : UIShopProductBase
 				{
 					if(productInfo.IsCash())
 					{
-						OnScrollToCategory(ShopCategory.Cash);
+						OnScrollToCategory(ShopCategory.CASH);
 					}
 					else
 					{
@@ -143,7 +143,7 @@ public class UIShopProductGymPoint : UIShopProductBase
 	/// </summary>
 	void OnRequestBuyGymPoint(MaldivesResult result, DateTime expiredDateTime, List<RotationProductData> rotation = null)
 	{
-		List<ShopProductData> shopProductList = ShopService.GetShopProductList(ShopCategory.GymPoint);
+		List<ShopProductData> shopProductList = ShopService.GetShopProductList(ShopCategory.GYMPOINT);
 
 		for(int i = 0; i < shopProductList.Count; ++i)
 		{

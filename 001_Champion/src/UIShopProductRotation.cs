@@ -72,7 +72,7 @@ public class UIShopProductRotation : UIShopProductBase
 				productGrade = (Rarity)details.rarity;
 				gloveType = details.mainOptionType;
 			}
-			else if(gameItemData.category == GameItemCategory.Material)
+			else if(gameItemData.category == GameItemCategory.MATERIAL)
 			{
 				GearMaterialData details = gameItemData as GearMaterialData;
 				productTypeName = BaseTable<LangId, System.Collections.Generic.Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem(details.MaterialTypeDesc);
@@ -184,7 +184,7 @@ public class UIShopProductRotation : UIShopProductBase
 			SetLabel(itemTextGrade, gearItemData.mainOptionTypeString);
 			rarity = (Rarity)gearItemData.rarity;
 		}
-		else if(gameItemData.category == GameItemCategory.Material)
+		else if(gameItemData.category == GameItemCategory.MATERIAL)
 		{
 			GearMaterialData gearItemData = gameItemData as GearMaterialData;
 			NGUITools.SetActive(itemLv.gameObject, false);

@@ -213,7 +213,7 @@ public class UISocialPanel : UIPanelActivity
 	{
 		// Only a Facebook user who logged in before and is now signed out is logged in again
 		// before the friend request is sent.
-		Champion.SocialPlatforms.ISocialPlatform platform = Champion.CustomSocial.Get(Evdebex.GameAuth.PlatformType.FACEBOOK);
+		Champion.SocialPlatforms.ISocialPlatform platform = Champion.CustomSocial.Get(Evdebex.GameAuth.PlatformType.Facebook);
 		//페이스북만 커스텀 기능을 포함하고 있다...
 		if (false == platform.authenticated && Champion.SocialPlatforms.Facebook.HasLoginHistory())
 		{

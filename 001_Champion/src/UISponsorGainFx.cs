@@ -41,11 +41,11 @@ public class UISponsorGainFx : MonoBehaviour
     {
         switch (brand)
         {
-            case GearBrandType.JAB:
+            case GearBrandType.Jab:
                 return JAB_BRAND_SPRITE_NAME;
-            case GearBrandType.HOOK:
+            case GearBrandType.Hook:
                 return HOOK_BRAND_SPRITE_NAME;
-            case GearBrandType.UPPERCUT:
+            case GearBrandType.Uppercut:
                 return UPPERCUT_BRAND_SPRITE_NAME;
             case GearBrandType.MEGAPUNCH:
                 return MEGAPUNCH_BRAND_SPRITE_NAME;

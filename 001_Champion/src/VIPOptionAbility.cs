@@ -215,10 +215,10 @@ public class BaseAbility : BuffObject
             Character targetObject = null;
             switch (option.data.buffTarget)
             {
-                case BuffTarget.Self:
+                case BuffTarget.SELF:
                     targetObject = target;
                     break;
-                case BuffTarget.Opponent:
+                case BuffTarget.OPPONENT:
                     targetObject = GameManager.GetOpponent(target);
                     break;
             }

@@ -501,10 +501,10 @@ public sealed class VipManager : MonoSingleton<VipManager>, Champion.IPreloadabl
                 bool isSameGradeOrLowerGrade = false;
                 switch (type)
                 {
-                    case VipGradeType.Bronze:   isSameGradeOrLowerGrade = grade == VipGradeType.Premium || grade == VipGradeType.Gold || grade == VipGradeType.Silver || grade == VipGradeType.Bronze; break;
-                    case VipGradeType.Silver:   isSameGradeOrLowerGrade = grade == VipGradeType.Premium || grade == VipGradeType.Gold || grade == VipGradeType.Silver;                             break;
-                    case VipGradeType.Gold:     isSameGradeOrLowerGrade = grade == VipGradeType.Premium || grade == VipGradeType.Gold;                                                           break;
-                    case VipGradeType.Premium:  isSameGradeOrLowerGrade = grade == VipGradeType.Premium;                                                                                        break;
+                    case VipGradeType.Bronze:   isSameGradeOrLowerGrade = grade == VipGradeType.PREMIUM || grade == VipGradeType.Gold || grade == VipGradeType.Silver || grade == VipGradeType.Bronze; break;
+                    case VipGradeType.Silver:   isSameGradeOrLowerGrade = grade == VipGradeType.PREMIUM || grade == VipGradeType.Gold || grade == VipGradeType.Silver;                             break;
+                    case VipGradeType.Gold:     isSameGradeOrLowerGrade = grade == VipGradeType.PREMIUM || grade == VipGradeType.Gold;                                                           break;
+                    case VipGradeType.PREMIUM:  isSameGradeOrLowerGrade = grade == VipGradeType.PREMIUM;                                                                                        break;
                     default:                                                                                                                                                                    break;
                 }
                 if (!isSameGradeOrLowerGrade)

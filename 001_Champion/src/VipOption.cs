@@ -56,18 +56,18 @@ public class VipOption
         // stores no value.
         switch ((eVipOptionType)newData.VipOption)
         {
-            case eVipOptionType.hit_down://넉다운 퍼센티지 증가
+            case eVipOptionType.Hit_Down://넉다운 퍼센티지 증가
                 optionType = VIPOptionSystem.abilityType.hitDown;
                 break;
             case eVipOptionType.recover_hp://HP회복
                 optionType = VIPOptionSystem.abilityType.hpRecovery;
                 hpRecovery = newData.VipValue;
                 break;
-            case eVipOptionType.mega_punch:
+            case eVipOptionType.Mega_Punch:
                 optionType = VIPOptionSystem.abilityType.megaPunch;
                 megapunch = newData.VipValue;
                 break;
-            case eVipOptionType.power_up:
+            case eVipOptionType.Power_Up:
                 optionType = VIPOptionSystem.abilityType.powerUp;
                 addAttack = newData.VipValue;
                 break;

@@ -15,7 +15,7 @@ namespace Champion {
 		public static PlatformType[] PlatformTypes = new PlatformType[]{
 			DefaultPlatform,
 			ExtraPlatform,
-			PlatformType.Guest,
+			PlatformType.GUEST,
 		};
 
 		public static PlatformType DefaultPlatform {
@@ -58,7 +58,7 @@ namespace Champion {
 				case PlatformType.GooglePlay:	return new GooglePlay();
 				case PlatformType.GameCenter:	return new SocialPlatforms.GameCenter();
 				case PlatformType.Facebook:	return new SocialPlatforms.Facebook();
-				case PlatformType.Guest:	return new Guest();
+				case PlatformType.GUEST:	return new Guest();
 				default:
 					throw new NotSupportedException("unsupported platform: " + type);
 			}

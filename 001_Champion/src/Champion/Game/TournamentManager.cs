@@ -527,7 +527,7 @@ namespace Champion.Game
             if (betting == null)
                 return true;
             var bettingFlag = betting.bettingDone;
-            if (bettingFlag == BettingFlag.NONE)
+            if (bettingFlag == BettingFlag.None)
                 return true;
 
             // 선택한 플레이어가 맞는지 체크
@@ -584,7 +584,7 @@ namespace Champion.Game
             if (flag.HasFlag(BettingFlag.SECOND))
                 return BettingFlag.SECOND;
 
-            return BettingFlag.NONE;
+            return BettingFlag.None;
         }
 
         public static int GetRoundNumber(BettingFlag betting)
@@ -616,7 +616,7 @@ namespace Champion.Game
 
             // A draw or an unset result is never a success, and neither is a bet on the losing
             // player.
-            if (winnerFlag == BettingFlag.NONE || !activeFlag.HasFlag(winnerFlag))
+            if (winnerFlag == BettingFlag.None || !activeFlag.HasFlag(winnerFlag))
                 return false;
 
             // With the player bit removed, the remaining bet bits (round, cash) must all be

@@ -20,7 +20,7 @@ namespace Champion.SocialPlatforms
 
         public Evdebex.GameAuth.PlatformType platformType {
     		get {
-    			return Evdebex.GameAuth.PlatformType.Guest;
+    			return Evdebex.GameAuth.PlatformType.GUEST;
     		}
     	}
     

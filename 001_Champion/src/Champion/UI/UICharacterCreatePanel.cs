@@ -117,8 +117,8 @@ namespace Champion.UI
         {
             // Starts with the default face, so submitting without touching the picker still sends
             // a valid id.
-            FaceId = GameItemManager.GetDefaultCostumeID(CostumeType.Face);
-            var items = CharacterCustomizeTable.Instance.GetItem(CostumeType.Face);
+            FaceId = GameItemManager.GetDefaultCostumeID(CostumeType.FACE);
+            var items = CharacterCustomizeTable.Instance.GetItem(CostumeType.FACE);
             var idPool = items.Select((CustomizeItemData p) => { return p.itemId; });
 
             _facePicker.SetTarget(GameManager.player);

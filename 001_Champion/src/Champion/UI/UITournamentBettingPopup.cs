@@ -126,7 +126,7 @@ namespace Champion.UI
 			{
 				// NONE has no render texture; every other type's texture is active only when it is
 				// the betting target.
-				if (playerType == PlayerType.NONE)
+				if (playerType == PlayerType.None)
 				{
 					continue;
 				}

@@ -86,7 +86,7 @@ namespace Champion.Game.Mode
 					string partsName = intent.GetValue<string>("GLOVE_PARTS_NAME");
 					// Saves the current glove before equipping the preview glove, so OnLeaveMode
 					// can put it back.
-					backupPartsName = GameManager.player.GetPartsName(Evdebex.GameItem.CostumeType.GLOVE);
+					backupPartsName = GameManager.player.GetPartsName(Evdebex.GameItem.CostumeType.Glove);
 					Equip(partsName);
 				}
 
@@ -122,7 +122,7 @@ namespace Champion.Game.Mode
 				return;
 			var boxer = GameManager.player;
 			var partsNames = boxer.GetPartsNames();
-			PartsAsset.SetPartsName(ref partsNames, Evdebex.GameItem.CostumeType.GLOVE, partsName);
+			PartsAsset.SetPartsName(ref partsNames, Evdebex.GameItem.CostumeType.Glove, partsName);
 			boxer.Equip(partsNames);
 		}
 

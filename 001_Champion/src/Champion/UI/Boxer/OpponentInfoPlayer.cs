@@ -55,7 +55,7 @@ namespace Champion.UI.Boxer
 		{
 			switch (matchType)
 			{
-			case MatchType.Replay:
+			case MatchType.REPLAY:
 			{
 				MatchUserProfile playerProfile = MonoSingleton<NewReplayManager>.instance.playerProfile;
 				this._opponentData.character = GameManager.player;
@@ -85,7 +85,7 @@ namespace Champion.UI.Boxer
 				OpponentActive(true);
 				break;
 			}
-			case MatchType.Knockout:
+			case MatchType.KNOCKOUT:
 			{
 				MatchUserProfile playerProfile2 = MonoSingleton<KnockoutManager>.instance.playerProfile;
 				// Without a knockout profile the fields are left as they were and the previews are

@@ -219,7 +219,7 @@ public class UIGearModifyPanel : UIPanelActivity
         if(context != null && context.Contains("ItemSn"))
         {
             long sn = context.GetValue<long>("ItemSn");
-            selected_item = MaldivesInventory.GetItem(GameItemCategory.Gear, sn) as GearItem;
+            selected_item = MaldivesInventory.GetItem(GameItemCategory.GEAR, sn) as GearItem;
             if(selected_item != null)
             {
                 switch (selected_item.GearType)
@@ -374,7 +374,7 @@ public class UIGearModifyPanel : UIPanelActivity
     {
         List<GearItem> gears = new List<GearItem>();
 
-        List<GameItem> myGears = MaldivesInventory.GetItems(GameItemCategory.Gear);
+        List<GameItem> myGears = MaldivesInventory.GetItems(GameItemCategory.GEAR);
         for (int i = 0; i < myGears.Count; i++)
         {
             if (myGears[i] == null)
@@ -583,14 +583,14 @@ public class UIGearModifyPanel : UIPanelActivity
             if (_gear.menuMode == eMenuMode.GLOVE_MODE)
             {
                 _sortOrderGloveLabel.text = this._sortGloveOrder.value;
-                _inventoryCount.text = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.Format("Scene_EquipManage_Equip_Rate", MaldivesInventory.GetItemCount(GameItemCategory.Gear), MonoSingleton<PCDataManager>.instance.InventoryMaxCount);
+                _inventoryCount.text = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.Format("Scene_EquipManage_Equip_Rate", MaldivesInventory.GetItemCount(GameItemCategory.GEAR), MonoSingleton<PCDataManager>.instance.InventoryMaxCount);
                 if (_sortGloveOrder.data != null)
                     currentSortOrder = (eSortOrder)_sortGloveOrder.data;
             }
             else if (_gear.menuMode == eMenuMode.ARMOR_MODE)
             {
                 _sortOrderArmorLabel.text = this._sortArmorOrder.value;
-                _inventoryCount.text = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.Format("Scene_EquipManage_Equip_Rate", MaldivesInventory.GetItemCount(GameItemCategory.Gear), MonoSingleton<PCDataManager>.instance.InventoryMaxCount);
+                _inventoryCount.text = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.Format("Scene_EquipManage_Equip_Rate", MaldivesInventory.GetItemCount(GameItemCategory.GEAR), MonoSingleton<PCDataManager>.instance.InventoryMaxCount);
                 if (_sortArmorOrder.data != null)
                     currentSortOrder = (eSortOrder)_sortArmorOrder.data;
             }            

@@ -107,7 +107,7 @@ namespace Champion.UI.Gear
 				// 강화 옵션이 없는 잠재 옵션의 경우
 				if (normalOption.Type != GearOptionType.Potential)
 				{
-					GearOption fixedOption = GearOptionTable.FindOption(gearData, GearOptionGroupType.Fixed);
+					GearOption fixedOption = GearOptionTable.FindOption(gearData, GearOptionGroupType.FIXED);
 					if (fixedOption != null)
 					{
 						list.Add(fixedOption);

@@ -31,7 +31,7 @@ namespace Champion.UI.Gear
 			{
 				if( null != gear.FixedOption)
 				{
-					type = GearOptionGroupType.Fixed;
+					type = GearOptionGroupType.FIXED;
 				}
 			}
 			return type;
@@ -40,10 +40,10 @@ namespace Champion.UI.Gear
 		private GearOptionGroupType GetGroupType(GearItemData gearData)
 		{
 			var type = GearOptionGroupType.Custom;
-			GearOption fixedOption = GearOptionTable.FindOption(gearData, GearOptionGroupType.Fixed);
+			GearOption fixedOption = GearOptionTable.FindOption(gearData, GearOptionGroupType.FIXED);
 			if( null != fixedOption)
 			{
-				type = GearOptionGroupType.Fixed;
+				type = GearOptionGroupType.FIXED;
 			}
 			return type;
 		}
@@ -73,7 +73,7 @@ namespace Champion.UI.Gear
             {
                 // The toggle reflects the chosen group, so Fixed stays in step with the container
                 // that was filled.
-                toggleFixed.value = (type == GearOptionGroupType.Fixed);
+                toggleFixed.value = (type == GearOptionGroupType.FIXED);
             }
         }
 

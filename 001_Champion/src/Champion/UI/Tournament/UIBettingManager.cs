@@ -109,7 +109,7 @@ namespace Champion.UI.Tournament
             }
 
             // 배팅 종류
-            var betType = BettingInfo != null ? BettingInfo.bettingDone : BettingFlag.NONE;
+            var betType = BettingInfo != null ? BettingInfo.bettingDone : BettingFlag.None;
             // 배팅 수행
             var bettedAny = TournamentManager.IsBettingDone(this.playerType, MatchInfo, BettingInfo);
             if (toggleBettingDone != null)
@@ -120,7 +120,7 @@ namespace Champion.UI.Tournament
             // 승리
             if (toggleBettingWin != null)
             {
-                var betWin = betType.HasFlag(BettingFlag.WIN);
+                var betWin = betType.HasFlag(BettingFlag.Win);
                 toggleBettingWin.value = bettedAny && betWin;
             }
             // 라운드
@@ -188,8 +188,8 @@ namespace Champion.UI.Tournament
                 {
                     // Removing WIN leaves only the round part of the bet, so the round estimate
                     // excludes the win bet.
-                    BettingFlag winBetting = betType.RemoveFlag(BettingFlag.WIN);
-                    win_reward = TournamentManager.instance.GetRewardableAmount(playerType, BettingFlag.WIN);
+                    BettingFlag winBetting = betType.RemoveFlag(BettingFlag.Win);
+                    win_reward = TournamentManager.instance.GetRewardableAmount(playerType, BettingFlag.Win);
                     round_reward = TournamentManager.instance.GetRewardableAmount(playerType, winBetting);
                 }
             }
@@ -309,7 +309,7 @@ namespace Champion.UI.Tournament
         TournamentBetData bettingStatus;
 
         bool mStarted;
-        BettingFlag bettingDone {get {return bettingInfo != null ? bettingInfo.bettingDone : BettingFlag.NONE;}}
+        BettingFlag bettingDone {get {return bettingInfo != null ? bettingInfo.bettingDone : BettingFlag.None;}}
 
 
         BettingFlag bettingApply;
@@ -383,7 +383,7 @@ namespace Champion.UI.Tournament
             if (inputToggleWin != null)
             {
                 // Colliders for a placed bet type are disabled, so that bet cannot be unchecked.
-                bool enable = bettingDone.HasFlag(BettingFlag.WIN);
+                bool enable = bettingDone.HasFlag(BettingFlag.Win);
                 foreach (var item in inputToggleWin) item.enabled = !enable;
             }
 
@@ -402,7 +402,7 @@ namespace Champion.UI.Tournament
             // 배팅 비용 초기화
             int totalCost = 0;
             // 배팅 플래그 추가
-            bettingApply = BettingFlag.NONE;
+            bettingApply = BettingFlag.None;
             foreach (var item in bettingList)
             {
                 if (item == null) continue;
@@ -426,7 +426,7 @@ namespace Champion.UI.Tournament
                 }
             }
 
-            bool anySelect = (bettingApply != BettingFlag.NONE);
+            bool anySelect = (bettingApply != BettingFlag.None);
             // The player side is added only when something is checked, so an empty selection stays
             // NONE.
             if (anySelect)
@@ -446,7 +446,7 @@ namespace Champion.UI.Tournament
             {
                 case PlayerType.Player1:    return BettingFlag.WIN_1P;
                 case PlayerType.Player2:    return BettingFlag.WIN_2P;
-                default:                    return BettingFlag.NONE;
+                default:                    return BettingFlag.None;
             }
         }
 
@@ -454,7 +454,7 @@ namespace Champion.UI.Tournament
         {
             // Same rule as the button: nothing new has been picked, so there is nothing to pay
             // for.
-            if(bettingApply == BettingFlag.NONE || bettingApply == bettingDone) 
+            if(bettingApply == BettingFlag.None || bettingApply == bettingDone) 
                 return;
 
             // Passes the total with one callback for coin payment and one for cash; they call

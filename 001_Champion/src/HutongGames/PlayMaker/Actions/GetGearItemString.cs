@@ -25,7 +25,7 @@ namespace HutongGames.PlayMaker.Actions
 		#region Overrides Method
 		public override void OnEnter()
 		{
-			var inven = MaldivesInventory.GetItems(GameItemCategory.Gear);
+			var inven = MaldivesInventory.GetItems(GameItemCategory.GEAR);
 			GearItemData sortItem = null;
 			// The serial number is kept with the item so the list-name form can look up that exact
 			// copy.
