@@ -209,12 +209,11 @@ public static class UIPopupUtil
 		ShowPopup("RewardBoxOpenPopup", it);
 	}
 
-	public static void ShowGloveResultPopup(object items, string title, object priceItem)
+	public static void ShowGloveResultPopup(List<GameItemReward> items, string title, Evdebex.Gacha.GachaPriceItem priceItem)
 	{
 		Intent it = new Intent();
 		it["ITEMS"] = items;
 		it[TITLE] = title;
-		it["PRICE_ITEM"] = priceItem;
 		ShowPopup("GloveResultPopup", it);
 	}
 
@@ -250,7 +249,7 @@ public static class UIPopupUtil
 		ShowPopup("SuperRichMissionPopup", it);
 	}
 
-	public static void ShowSendFriendPointPopup(object friend, OnClickAction onLeft, OnClickAction onRight, bool forceShow)
+	public static void ShowSendFriendPointPopup(Evdebex.Friend.FriendProfileData friend, OnClickAction onLeft, OnClickAction onRight, bool forceShow)
 	{
 		Intent it = new Intent();
 		it["FriendData"] = friend;
@@ -259,7 +258,7 @@ public static class UIPopupUtil
 		ShowPopup("UIRestFriendSendPopup", it);
 	}
 
-	public static void ShowSendSocialFriendPointPopup(object friend, string descId, OnClickAction onLeft, OnClickAction onRight, bool forceShow = false)
+	public static void ShowSendSocialFriendPointPopup(Evdebex.Friend.FriendProfileData friend, string descId, OnClickAction onLeft, OnClickAction onRight, bool forceShow = false)
 	{
 		Intent it = new Intent();
 		it["FriendData"] = friend;
@@ -307,7 +306,7 @@ public static class UIPopupUtil
 		ShowCommonPopup(Text("Popup_LinkFacebook_Title"), Text("Popup_LinkFacebook_Success_Desc"));
 	}
 
-	public static void ShowLinkErrorAlreadyExist(Evdebex.GameAuth.PlatformType platform, object linkInfo)
+	public static void ShowLinkErrorAlreadyExist(Evdebex.GameAuth.PlatformType platform, Evdebex.GameAuth.GetLinkResult linkInfo)
 	{
 		ShowCommonPopup(Text("Popup_LinkError_Title"), Text("Popup_LinkError_AlreadyExist_Desc"));
 	}
