@@ -1,3 +1,4 @@
+using Evdebex.GameItem;
 using System.Collections.Generic;
 
 using Evdebex.Clan;

@@ -1,3 +1,4 @@
+using Champion.SceneManagement;
 using Evdebex;
 using UnityEngine;
 

@@ -1,3 +1,4 @@
+using Evdebex.GameItem;
 using Evdebex.InGame;
 using UnityEngine;
 using Evdebex.Constants;

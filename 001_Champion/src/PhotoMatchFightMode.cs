@@ -1,3 +1,4 @@
+using Champion.SceneManagement;
 using Champion;
 using Champion.Game;
 using Evdebex.MatchRound;

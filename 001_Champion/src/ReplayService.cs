@@ -1,3 +1,4 @@
+using Evdebex.UserData;
 using System.Collections.Generic;
 using Champion;
 using Champion.Skill;

@@ -1,11 +1,10 @@
 using SceneManagement = Champion.SceneManagement;
+using Evdebex.MatchRound;
 using UnityEngine;
 using Evdebex.NewReplay;
 
 using Evdebex;
 using Evdebex.Xml;
-using Champion.Rendering;
-using Node;
 
 /// <summary>
 /// Waiting screen before a recorded fight; sets up both boxers from the replay profiles.

@@ -12,7 +12,6 @@ using Evdebex.Rewards;
 using Evdebex.StringTable;
 using Evdebex.MatchRound;
 
-using Champion.Audio;
 using Champion.SceneManagement;
 
 using TelteRex;

@@ -1,4 +1,3 @@
-using Champion.Game.Service;
 using Evdebex.MatchRound;
 using Evdebex.Xml;
 using System.Collections.Generic;

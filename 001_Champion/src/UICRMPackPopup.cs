@@ -1,4 +1,4 @@
-using Champion.Game.Service;
+using Evdebex.StringTable;
 using Evdebex.Shop;
 using Evdebex.Xml;
 using System.Collections.Generic;

@@ -1,3 +1,4 @@
+using Evdebex.Xml;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

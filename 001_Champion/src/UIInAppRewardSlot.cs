@@ -6,7 +6,6 @@ using Evdebex.Rewards;
 using Evdebex.Xml;
 using Evdebex.StringTable;
 using Champion;
-using Maldives;
 
 /// <summary>
 /// Has no members here.

@@ -1,3 +1,4 @@
+using TelteRex;
 using UnityEngine;
 using Champion.UI;
 using Evdebex;
@@ -125,7 +126,7 @@ public class UIShopProductCostumeBox : UIShopProductBase
 						{
 							if(productInfo.IsCash())
 							{
-								OnScrollToCategory(ShopCategory.CASH);
+								OnScrollToCategory(ShopCategory.Cash);
 							}
 							else
 							{
@@ -147,7 +148,7 @@ public class UIShopProductCostumeBox : UIShopProductBase
 					UIPopupShortcut.ShowNotEnoughResource(true, ()=>
 					{
 						MonoSingleton<UIPopupManager>.instance.ClosePopup();
-						OnScrollToCategory(ShopCategory.CASH);
+						OnScrollToCategory(ShopCategory.Cash);
 					});
 					return;
 				}

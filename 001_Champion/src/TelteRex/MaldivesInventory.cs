@@ -7,7 +7,6 @@ using Evdebex.Experience;
 using Evdebex.GameItem;
 using Evdebex.GearSet;
 using Evdebex.Xml;
-using TelteRex.Net;
 using TelteRex.Util;
 using UnityEngine;
 

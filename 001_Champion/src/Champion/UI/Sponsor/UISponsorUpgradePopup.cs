@@ -5,7 +5,6 @@ namespace Champion.UI.Sponsor
 	using TelteRex;
 	using UnityEngine;
 
-	using Champion.Vip;
 
 	/// <summary>
 	/// Popup shown after a successful upgrade, listing the option that the new grade unlocks.
