@@ -440,7 +440,7 @@ public class TrainingManager : MonoSingleton<TrainingManager>
 
         foreach( var status in _coachStatus.Values )
         {
-            if( status.TaskState == eTaskType.Working )
+            if( status.TaskState == eTaskType.WORKING )
             {
                 workingList.Add( status );
             }
@@ -459,7 +459,7 @@ public class TrainingManager : MonoSingleton<TrainingManager>
 
         foreach( var status in _coachStatus.Values )
         {
-            if( status.TaskState == eTaskType.Working )
+            if( status.TaskState == eTaskType.WORKING )
             {
                 workingList.Add( status.useEndTime, status );
             }
@@ -956,7 +956,7 @@ public class TrainingManager : MonoSingleton<TrainingManager>
         {
             case eWorkType.COACH_STAT_WORK:
                 {
-                    return eTaskType.Working;
+                    return eTaskType.WORKING;
                 }
         }
         return eTaskType.Standby;
@@ -998,7 +998,7 @@ public class TrainingManager : MonoSingleton<TrainingManager>
                     soundType = coach.DefaultSound;
                     break;
                 }
-            case eTaskType.Working:
+            case eTaskType.WORKING:
                 {
                     soundType = coach.WaitSound;
                     break;
@@ -1090,7 +1090,7 @@ public class TrainingManager : MonoSingleton<TrainingManager>
 
         var status = _coachStatus[coach_id].TaskState;
 
-        return status == eTaskType.Working;
+        return status == eTaskType.WORKING;
     }
 
     public bool isWorkComplete( int coach_id )
@@ -1119,7 +1119,7 @@ public class TrainingManager : MonoSingleton<TrainingManager>
         return coachStatus.TaskState != eTaskType.Standby && 
                coachStatus.useEndTime > DateTime.MinValue && 
                ( coachStatus.useEndTime - Constants.UTCNow ).TotalSeconds < 0f && 
-               coachStatus.TaskState == eTaskType.Working;
+               coachStatus.TaskState == eTaskType.WORKING;
     }
 
     /// <summary>
@@ -1195,7 +1195,7 @@ public class TrainingManager : MonoSingleton<TrainingManager>
         {
             scriptState = CoachScriptState.REST;
         }
-        else if( status.TaskState == eTaskType.Working )
+        else if( status.TaskState == eTaskType.WORKING )
         {
             scriptState = CoachScriptState.STAT_WORK;
         }
@@ -1332,7 +1332,7 @@ public class TrainingManager : MonoSingleton<TrainingManager>
                         canWork = ( curCoachStatus.currentTrainingID < data.MaxTrainingID );
                         break;
                     }
-                case eTaskType.Working:
+                case eTaskType.WORKING:
                     {
                         canWork = ( Constants.UTCNow >= curCoachStatus.useEndTime );
                         break;

@@ -6,5 +6,20 @@ namespace Evdebex.Coach
 	/// </summary>
 	public enum eTaskType
 	{
+		NONE,
+		FREE,
+		WORKING,
+		WORKDONE,
+		RESERVE,
+		LEVEL,
+		STAT,
+		ALL_FINISHED,
+		LABOR,
+		eTraining,
+		// other names the client uses for the same three states
+		Standby = FREE,
+		IDLE = FREE,
+		EXECUTE = WORKING,
+		Done = WORKDONE,
 	}
 }

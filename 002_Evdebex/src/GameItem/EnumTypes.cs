@@ -506,6 +506,7 @@ namespace Evdebex.GameItem
         skill_passive_percent_0 = 10113,
         speed_active_percent = 10114,
         start_energy_plus = 10115,
+        BlockBreakGroggy = 10116,
 	}
 
 	//--------------------------------------------------------

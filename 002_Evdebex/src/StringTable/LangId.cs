@@ -24,5 +24,11 @@ namespace Evdebex.StringTable
         ru_RU = 0x800,
         ar_AR = 0x1000, // Arabic: only FilterExtension names it; outside All
         All = 0xfff,
+        Common = 0x2000,
+        Dummy = 0x4000,
+        English = 0x8000,
+        KO = 0x10000,
+        KO_EN = 0x20000,
+        BitFlag_ALL = 0x40000,
     }
 }
