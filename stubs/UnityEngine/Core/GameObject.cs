@@ -53,6 +53,7 @@ namespace UnityEngine
                 if (r.m_Type0 != null && GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
             var c = (Component)Activator.CreateInstance(type, true);
             c.go = this;
+            Prefab.Blanks(c);
             components.Add(c);
             if (c is MonoBehaviour) EngineLoop.Attached((MonoBehaviour)c);
             return c;
