@@ -123,7 +123,7 @@ public static class MarlboroExtension
         return TelteRex.Util.CommonUtil.IsExpired(crm.expired_date);
     }
 
-    public static void SetUserName(UILabelHelper label, IProfileBase profile)
+    public static void SetUserName(this UILabelHelper label, IProfileBase profile)
     {
         if (label == null)
             return;
@@ -132,7 +132,7 @@ public static class MarlboroExtension
         label.DoRefresh(new object[] { userName });
     }
 
-    public static void SetUserLevel(UILabelHelper label, IProfileBase profile)
+    public static void SetUserLevel(this UILabelHelper label, IProfileBase profile)
     {
         if (label == null)
             return;
@@ -142,7 +142,7 @@ public static class MarlboroExtension
         label.DoRefresh(new object[] { userLevel });
     }
 
-    public static void SetLeagueScore(UILabelHelper label, IProfileLeague profile)
+    public static void SetLeagueScore(this UILabelHelper label, IProfileLeague profile)
     {
         if (label == null)
             return;
@@ -154,7 +154,7 @@ public static class MarlboroExtension
             label.DoRefresh(new object[] { string.Empty });
     }
 
-    public static void SetFlagImage(UISprite sprite, IProfileBase profile)
+    public static void SetFlagImage(this UISprite sprite, IProfileBase profile)
     {
         if (profile != null)
             SetFlagImage(sprite, profile.Country);
@@ -162,7 +162,7 @@ public static class MarlboroExtension
             SetFlagImage(sprite, string.Empty);
     }
 
-    public static void SetFlagImage(UISprite sprite, string countryCode)
+    public static void SetFlagImage(this UISprite sprite, string countryCode)
     {
         if (sprite == null)
             return;
@@ -180,7 +180,7 @@ public static class MarlboroExtension
         sprite.ResetAspectRatio(1.0f);
     }
 
-    public static string GetCountryDisplayName(string countryCode)
+    public static string GetCountryDisplayName(this string countryCode)
     {
         string displayNameTextId = null;
 
@@ -198,13 +198,13 @@ public static class MarlboroExtension
         return StringTable.Instance.GetItem(displayNameTextId);
     }
 
-    public static bool SetThumbnailImage(MonoBehaviour go, UITexture thumbnail, IProfileSocial profile)
+    public static bool SetThumbnailImage(this MonoBehaviour go, UITexture thumbnail, IProfileSocial profile)
     {
         string url = (profile != null) ? profile.ProfileImageUrl : string.Empty;
         return SetThumbnailImage(go, thumbnail, url);
     }
 
-    public static bool SetThumbnailImage(MonoBehaviour go, UITexture thumbnail, ProfileBase profile)
+    public static bool SetThumbnailImage(this MonoBehaviour go, UITexture thumbnail, ProfileBase profile)
     {
         string url = string.Empty;
 
@@ -227,7 +227,7 @@ public static class MarlboroExtension
     /// false and leaves everything unchanged. An empty URL sets the default texture and also
     /// returns false.
     /// </summary>
-    public static bool SetThumbnailImage(MonoBehaviour go, UITexture thumbnail, string url)
+    public static bool SetThumbnailImage(this MonoBehaviour go, UITexture thumbnail, string url)
     {
         if (thumbnail == null)
             return false;
@@ -286,7 +286,7 @@ public static class MarlboroExtension
     /// "C" maps to the Star icon and "G" to Gold. Any other type gives an empty name, and a null
     /// priceType throws.
     /// </summary>
-    public static string GetPriceIconName(string priceType)
+    public static string GetPriceIconName(this string priceType)
     {
         if (priceType.Equals("C"))
         {
@@ -300,7 +300,7 @@ public static class MarlboroExtension
         return string.Empty;
     }
 
-    public static string GetPriceIconName(eMoneyType type)
+    public static string GetPriceIconName(this eMoneyType type)
     {
         switch (type)
         {
@@ -320,7 +320,7 @@ public static class MarlboroExtension
     /// For unknown price types the method returns 0, and priceType must not be null unless
     /// priceItemId is set.
     /// </summary>
-    public static long GetMoney(string priceType, int priceItemId = 0)
+    public static long GetMoney(this string priceType, int priceItemId = 0)
     {
         if (priceItemId != 0)
         {
@@ -343,7 +343,7 @@ public static class MarlboroExtension
         return 0;
     }
 
-    public static long GetMoney(bool isCash)
+    public static long GetMoney(this bool isCash)
     {
         return isCash ? MonoSingleton<PCDataManager>.instance.totalCash : MonoSingleton<PCDataManager>.instance.money;
     }
@@ -449,7 +449,7 @@ public static class MarlboroExtension
         return GetRewardText(item.ID, item.TYPE, item.VALUE, null, commonstring);
     }
 
-    public static string GetBackSpriteName(int _rarity)
+    public static string GetBackSpriteName(this int _rarity)
     {
         return string.Format("TCH_InappGUI_frm_GloveSlot_{0}", _rarity);
     }
@@ -661,7 +661,7 @@ public static class MarlboroExtension
         return string.Format("TCH_CommonGUI_ico_GlovesStar_{0}", gearData.rarity);
     }
 
-    public static void SetStatSliderValue(UISlider slider, float value)
+    public static void SetStatSliderValue(this UISlider slider, float value)
     {
         if (slider == null)
             return;
@@ -672,7 +672,7 @@ public static class MarlboroExtension
             slider.foregroundWidget.gameObject.SetActive(value > 0);
     }
 
-    public static void SetMatchResultGrade(UISprite sprite, MatchResultGrade grade)
+    public static void SetMatchResultGrade(this UISprite sprite, MatchResultGrade grade)
     {
         if (sprite == null)
             return;
@@ -788,7 +788,7 @@ public static class MarlboroExtension
         return CommonLogicFunc.IsStatLimitBreak(stat, MonoSingleton<PCDataManager>.instance.level);
     }
 
-    public static string GetCategoryName(eSortOrder order)
+    public static string GetCategoryName(this eSortOrder order)
     {
         string id = string.Empty;
 

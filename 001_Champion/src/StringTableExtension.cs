@@ -425,7 +425,7 @@ public static class StringTableExtension
     /// <summary>
     /// 답글 없으면 빈칸 표시
     /// </summary>
-    public static string GetReplyString(string reply, string colorKey = null)
+    public static string GetReplyString(this string reply, string colorKey = null)
     {
         // An "[ERROR]" string is treated like a missing reply and replaced with the blank
         // placeholder text. A null colorKey returns that text without color formatting.
@@ -481,7 +481,7 @@ public static class StringTableExtension
         return StringTable.Instance.GetItem(data.StringID);
     }
 
-    public static string GetContentsUnlockStringFromNPCID(int npcID)
+    public static string GetContentsUnlockStringFromNPCID(this int npcID)
     {
         var data = ContentsUnlockTable.Instance.GetUnlockData(npcID);
         if (data == null) return string.Empty;

@@ -57,7 +57,7 @@ public class UIGloveLevelupMax : UIGloveLevelupSuccess
 			UIGearOptionContainer uIGearOptionContainer = GameObjectUtils.AttatchObject<UIGearOptionContainer>(optionTarget, optionPrefab);
 			int optionLevelIndex = item.GetOptionLevelIndex(gearOption);
 			int valueFromLevelIndex = gearOption.GetValueFromLevelIndex(optionLevelIndex);
-			if (gearOption.GroupType == OPTION_GROUP.GROUP1)
+			if (gearOption.GroupType == GearOptionGroupType.MAIN)
 			{
 				SetAnimTarget(uIGearOptionContainer.gameObject, _VarNameOptionAnimTarget);
 				// GROUP1 options also get the value one level index lower, so the container can

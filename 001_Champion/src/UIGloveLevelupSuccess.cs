@@ -178,7 +178,7 @@ public class UIGloveLevelupSuccess : MonoBehaviour
     /// </summary>
     protected Transform GetOptionTarget(GearOption option)
     {
-        if (option != null && option.GroupType == GearGroupType.MAIN)
+        if (option != null && option.GroupType == GearOptionGroupType.MAIN)
             return _MainOptionTarget;
 
         return _SubOptionTarget != null ? _SubOptionTarget.transform : null;
@@ -186,7 +186,7 @@ public class UIGloveLevelupSuccess : MonoBehaviour
 
     protected GameObject GetOptionPrefab(GearOption option)
     {
-        if (option != null && option.GroupType == GearGroupType.MAIN)
+        if (option != null && option.GroupType == GearOptionGroupType.MAIN)
             return _MainOptionPrefab;
 
         return _SubOptionPrefab;
@@ -225,7 +225,7 @@ public class UIGloveLevelupSuccess : MonoBehaviour
                 int index = item.GetOptionLevelIndex(option);
                 int value = option.GetValueFromLevelIndex(index);
 
-                if (option.GroupType == GearGroupType.MAIN)
+                if (option.GroupType == GearOptionGroupType.MAIN)
                 {
                     SetAnimTarget(container.gameObject, _VarNameOptionAnimTarget);
                     

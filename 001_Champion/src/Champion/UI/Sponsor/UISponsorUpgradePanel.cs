@@ -119,7 +119,7 @@ namespace Champion.UI.Sponsor
 
 			// SponsorInfo is dereferenced here without a null check, so entering with no valid
 			// SPONSOR_ID throws.
-			switch(MonoSingleton<VipManager>.instance.GetBrandType(SponsorInfo.Vip_ID))
+			switch((VipType)MonoSingleton<VipManager>.instance.GetBrandType(SponsorInfo.Vip_ID))
 			{
 				case VipType.None:
 					sponsorLevel.DoRefresh(string.Empty);
