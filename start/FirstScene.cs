@@ -1,0 +1,69 @@
+// The first scene, built as the engine would load it (the engine's scene files are not shipped): the root objects
+// described in Resources/FirstScene/*.prefab, the game modes that the scene holds on its GameModeManager, Config
+// pointed at the server stand-in on 127.0.0.1, and the tables read from the repo as a local build does.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+namespace Champion.Start
+{
+    public static class FirstScene
+    {
+        /// <summary>Root objects of the scene, in the order the scene creates them.</summary>
+        static readonly string[] Roots = { "SingletonManager", "Config", "UI Root", "GameModeManager", "Player", "GameManager" };
+
+        /// <summary>The folder that holds Champion.sln, found from the program's folder or the current one.</summary>
+        public static string RepoRoot
+        {
+            get
+            {
+                foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
+                    for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+                        if (File.Exists(Path.Combine(dir.FullName, "Champion.sln")))
+                            return dir.FullName;
+                throw new DirectoryNotFoundException("Champion.sln not found above " + AppContext.BaseDirectory);
+            }
+        }
+
+        /// <summary>Sets the engine up and builds the scene; the server stand-in's port comes from GAMESERVER_PORT.</summary>
+        public static void Build()
+        {
+            string repo = RepoRoot;
+            if (EngineLoop.resourceRoots.Count == 0)
+            {
+                EngineLoop.resourceRoots.Add(Path.Combine(repo, "start", "Resources"));
+                EngineLoop.resourceRoots.Add(Path.Combine(repo, "001_Champion", "Resources"));
+                EngineLoop.buildScenes.Add("main");
+                EngineLoop.sceneBuilder = name => { if (name == "main") Objects(); };
+            }
+            ContainerLoader.isLocalBuild = true;
+            ContainerLoader.localTablePath = Path.Combine(repo, "001_Champion", "Resources", "XML");
+            Objects();
+        }
+
+        static void Objects()
+        {
+            foreach (string name in Roots)
+            {
+                var prefab = Resources.Load<GameObject>("FirstScene/" + name);
+                var go = (GameObject)UnityEngine.Object.Instantiate(prefab);
+                go.name = name;
+                if (name == "GameModeManager")
+                    AddModes(go.GetComponent<GameModeManager>());
+            }
+            string port = Environment.GetEnvironmentVariable("GAMESERVER_PORT");
+            if (!string.IsNullOrEmpty(port))
+                typeof(TelteRex.Config).GetField("_accountServerPort", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .SetValue(UnityEngine.Object.FindObjectOfType<TelteRex.Config>(), int.Parse(port));
+        }
+
+        /// <summary>Every mode of the program, as the scene's GameModeManager holds them.</summary>
+        static void AddModes(GameModeManager manager)
+        {
+            manager._gameModes = typeof(GameMode).Assembly.GetTypes()
+                .Where(t => typeof(GameMode).IsAssignableFrom(t) && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null)
+                .Select(t => (GameMode)manager.gameObject.AddComponent(t)).ToArray();
+        }
+    }
+}

@@ -1,0 +1,95 @@
+// The start's view of the screen and the finger: what "show", "click" and "type" do, on the UI toolkit stand-in.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+namespace Champion.Start
+{
+    public static class Screen
+    {
+        /// <summary>The active panels and popups under the UI roots, with their labels' text and buttons.</summary>
+        public static void Show(TextWriter o)
+        {
+            foreach (UIRoot root in UIRoot.list.ToArray())
+                Walk(root.transform, 0, o);
+        }
+
+        static void Walk(Transform t, int depth, TextWriter o)
+        {
+            GameObject go = t.gameObject;
+            if (!go.activeInHierarchy)
+                return;
+            if (IsScreen(go))
+                o.WriteLine("{0}[{1}]", new string(' ', depth++ * 2), go.name);
+            UILabel label = go.GetComponent<UILabel>();
+            if (label != null && label.enabled && !string.IsNullOrEmpty(label.text))
+                o.WriteLine("{0}{1}: \"{2}\"", new string(' ', depth * 2), go.name, label.text.Replace("\n", "\\n"));
+            if (IsButton(go))
+                o.WriteLine("{0}<{1}>", new string(' ', depth * 2), go.name);
+            for (int i = 0; i < t.childCount; i++)
+                Walk(t.GetChild(i), depth, o);
+        }
+
+        static bool IsScreen(GameObject go)
+        {
+            return go.GetComponents<MonoBehaviour>().Any(c => c != null &&
+                (c is UIPanel || c.GetType().Name.EndsWith("Panel") || c.GetType().Name.EndsWith("Popup")));
+        }
+
+        static bool IsButton(GameObject go)
+        {
+            return go.GetComponent<UIButton>() != null || go.GetComponent<UIEventListener>() != null ||
+                go.GetComponent<UIToggle>() != null || go.GetComponent<UIEventTrigger>() != null ||
+                go.GetComponent<UIButtonMessage>() != null;
+        }
+
+        /// <summary>The first active object of that name under the UI roots (a path "A/B" narrows it).</summary>
+        public static GameObject Find(string name)
+        {
+            foreach (UIRoot root in UIRoot.list.ToArray())
+            {
+                GameObject go = Find(root.transform, name);
+                if (go != null)
+                    return go;
+            }
+            return null;
+        }
+
+        static GameObject Find(Transform t, string name)
+        {
+            if (!t.gameObject.activeInHierarchy)
+                return null;
+            if (t.name == name || (name.Contains("/") && (t.parent != null ? t.parent.name + "/" + t.name : t.name) == name))
+                return t.gameObject;
+            for (int i = 0; i < t.childCount; i++)
+            {
+                GameObject go = Find(t.GetChild(i), name);
+                if (go != null)
+                    return go;
+            }
+            return null;
+        }
+
+        public static bool Click(string name)
+        {
+            GameObject go = Find(name);
+            if (go == null)
+                return false;
+            UICamera.Click(go);
+            return true;
+        }
+
+        public static bool Type(string name, string text)
+        {
+            GameObject go = Find(name);
+            UIInput input = go != null ? go.GetComponentInChildren<UIInput>() : null;
+            if (input == null)
+                return false;
+            input.value = "";
+            input.Insert(text);
+            input.Submit();
+            return true;
+        }
+    }
+}
