@@ -10,5 +10,8 @@ namespace Evdebex.Achievement
 	{
 		[XmlArray("AchievementData"), XmlArrayItem("Data", typeof(AchievementData))]
 		public List<AchievementData> items { get; set; }
+
+		[XmlArray("AchievementCollect"), XmlArrayItem("Data", typeof(AchievementCollectData))]
+		public List<AchievementCollectData> collects { get; set; }
 	}
 }
