@@ -1144,6 +1144,14 @@ public class Constants : MonoSingleton<Constants>
         get { return (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Items[ConstantsType.GloveLimitBreakTerm]; }
     }
 
+    /// <summary>The constant table's values by their ConstantsType number (0 for a constant the table lacks).</summary>
+    public sealed class ConstantValues
+    {
+        public double this[int type] { get { return ConstantTable.Instance[(ConstantsType)type]; } }
+    }
+
+    public static readonly ConstantValues constants = new ConstantValues();
+
     public float[] gameResultScoreAdjustmentHandler
     {
         get

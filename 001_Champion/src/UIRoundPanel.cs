@@ -191,6 +191,20 @@ public class UIRoundPanel : UIPanelActivity {
 				stamina.SetTarget(target);
 			}
 		}
+
+		public void SetActiveSuperArmor(bool active) {
+			SuperArmorFlag = active;
+			if (_SuperArmor != null) _SuperArmor.SetActive(active);
+		}
+
+		public void SetActiveRageEffect(bool active) {
+			if (rageGaugeColorEffect != null) rageGaugeColorEffect.SetActive(active);
+			if (_SliderRage_In_Effect != null) _SliderRage_In_Effect.SetActive(active);
+		}
+
+		public void SetActiveWarnffect(bool active) {
+			if (_WarningGlowEffect != null) _WarningGlowEffect.SetActive(active);
+		}
 	}
 	#endregion
 
