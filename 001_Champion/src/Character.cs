@@ -12,7 +12,6 @@ using Evdebex.GearSet;
 using Evdebex.Skill;
 using Evdebex.MatchRound;
 using Evdebex.GameItem;
-using Evdebex.GameItem.Changer;
 using Evdebex.Stat;
 using Evdebex.Npc;
 using Evdebex.Security;

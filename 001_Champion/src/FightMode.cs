@@ -10,12 +10,9 @@ using Evdebex.StringTable;
 using Evdebex.Tutorial;
 using TelteRex;
 using Champion;
-using Champion.Blade;
-using Champion.Firebase;
 using Champion.NewReplay;
 using Champion.SceneManagement;
 using Champion.UI;
-using Champion.UI.Loading;
 
 using EasyFlow;
 

@@ -461,7 +461,7 @@ public class InAppListItem : UnityEngine.MonoBehaviour
             return;
 
         // Passes this handler as the retry callback so that the check can re-enter the flow.
-        if (Evdebex.GameItem.GameItemManager.instance.CheckBuyItem(productId, true, OnClickChangeName))
+        if (GameItemManager.instance.CheckBuyItem(productId, true, OnClickChangeName))
         {
             Intent popupData = new Intent();
             popupData.AddIntentData("InAppData", itemData);
@@ -487,7 +487,7 @@ public class InAppListItem : UnityEngine.MonoBehaviour
         if (itemData.isBill || !int.TryParse(itemData.productID, out productId))
             return;
 
-        if (Evdebex.GameItem.GameItemManager.instance.CheckBuyItem(productId, true, OnClickChangeNationality))
+        if (GameItemManager.instance.CheckBuyItem(productId, true, OnClickChangeNationality))
         {
             Intent popupData = new Intent();
             popupData.AddIntentData("InAppData", itemData);

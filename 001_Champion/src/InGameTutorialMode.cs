@@ -331,7 +331,7 @@ public class InGameTutorialMode : FightMode
 
     void ShowTutorial()
     {
-        Evdebex.Npc.NpcCharacterData npc = Npc.instance.selected;
+        NpcCharacterData npc = Npc.instance.selected;
         ArcadeNpcData data = BaseTable<int, ArcadeNpcData, ArcadeNpcContainer, ArcadeNpcTable>.Instance.GetNpcData(npc.npcID);
         if (data == null || data.isTutorial == false) return;
 

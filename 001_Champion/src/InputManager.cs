@@ -121,7 +121,7 @@ public class InputManager : MonoSingleton<InputManager>
 
         if(_storedTrail[t.fingerId] == null)
         {
-            _storedTrail[t.fingerId] = GameObjectUtils.AttatchObject(MonoSingleton<Champion.UI.UIPanelManager>.instance.PanelRoot, _gestureTrail);
+            _storedTrail[t.fingerId] = GameObjectUtils.AttatchObject(MonoSingleton<UIPanelManager>.instance.PanelRoot, _gestureTrail);
         }
 
         Vector3 newPos = new Vector3(t.position.x, t.position.y, 1.0f);
@@ -264,7 +264,7 @@ public class InputManager : MonoSingleton<InputManager>
         if (UIWaitResponse.waiting)
             return;
 
-        if (MonoSingleton<Champion.UI.UIPanelManager>.available && MonoSingleton<Champion.UI.UIPanelManager>.instance.isBringing)
+        if (MonoSingleton<UIPanelManager>.available && MonoSingleton<UIPanelManager>.instance.isBringing)
             return;
 
         if (GameManager.playing)

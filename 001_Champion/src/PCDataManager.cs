@@ -31,7 +31,6 @@ using Champion;
 using Champion.Game;
 using Champion.UI;
 using Champion.Advertisement;
-using Champion.Clan.Contents;
 using Champion.Skill;
 
 using TelteRex;

@@ -9,7 +9,6 @@ using Evdebex.MatchRound;
 using Evdebex.Xml;
 using Evdebex.ExceptionCode;
 using Evdebex.NewReplay;
-using Champion.Rendering;
 using Champion.Game;
 
 /// <summary>

@@ -7,7 +7,6 @@ using Evdebex.Constants;
 using Evdebex.Skill;
 using Champion.UI;
 using Champion.NewReplay;
-using Champion.NewMatch;
 using Champion.Util;
 
 /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using static Assets.Scripts.Maldives_PH2.ClanService;
-using Champion.Currency;
 using Evdebex.Box;
 using Evdebex.Clan;
 using Evdebex.Common;

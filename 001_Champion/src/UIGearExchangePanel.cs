@@ -187,12 +187,12 @@ public class UIGearExchangePanel : UIPanelActivity
 
             // In any other menu mode nothing is added, so the list ends up empty and the notice is
             // shown.
-            if (parent.menuMode == Champion.UI.eMenuMode.ARMOR_MODE)
+            if (parent.menuMode == eMenuMode.ARMOR_MODE)
             {
                 if (GearData.gearItemType == GearItemType.ARMOR)
                     _materialGears.Add(item);
             }
-            else if (parent.menuMode == Champion.UI.eMenuMode.GLOVE_MODE)
+            else if (parent.menuMode == eMenuMode.GLOVE_MODE)
             {
                 if (GearData.gearItemType == GearItemType.GLOVE)
                     _materialGears.Add(item);

@@ -4,7 +4,6 @@ using UnityEngine;
 
 using Champion.SceneManagement;
 
-using Champion.BlackMarket;
 
 using TelteRex.Util;
 

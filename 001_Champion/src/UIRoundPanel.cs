@@ -16,7 +16,6 @@ using Evdebex.Skill;
 using Evdebex.MatchRound;
 using Champion.NewReplay;
 using Champion.UI;
-using Champion.UI.InGame;
 using Champion.Advertisement;
 
 // 라운드 플레이패널

@@ -8,7 +8,6 @@ using Champion.UI;
 using Champion.Game;
 using TelteRex;
 using TelteRex.Util;
-using TelteRex.Util.Logger;
 using Pelvedex.Store.Logic;
 using System.Collections.Generic;
 

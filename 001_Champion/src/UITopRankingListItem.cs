@@ -202,7 +202,7 @@ public class UITopRankingListItem : MonoBehaviour
             return;
 
         _rankIcon.cachedGameObject.SetActive(active);
-        _rankIcon.spriteName = Evdebex.Constants.Constants.GetRankingIconName(ranking);
+        _rankIcon.spriteName = Constants.GetRankingIconName(ranking);
     }
 
     private void SetRankText(bool active, int ranking)

@@ -149,7 +149,7 @@ namespace Champion.Game
             {
                 _HasClaim = value;
                 // Every change, including a repeated false, is pushed to the notification badge.
-                Champion.NotificationExtension.Tournament.SetClaim(value);
+                NotificationExtension.Tournament.SetClaim(value);
             }
         }
 

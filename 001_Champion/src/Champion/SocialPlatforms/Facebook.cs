@@ -13,7 +13,6 @@ using System.Collections.Specialized;
 using System.Text.RegularExpressions;
 using Evdebex.Xml;
 using Evdebex.GameCustomData;
-using Evdebex.GameCommon;
 
 namespace Champion.SocialPlatforms
 {

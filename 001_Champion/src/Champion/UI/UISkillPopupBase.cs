@@ -64,7 +64,7 @@ namespace Champion.UI
             MonoSingleton<GameManager>.instance.Goto("SkillPreview", it);
             // Logs the preview together with the player's level, member index, leader score, total
             // and used skill points, and the skill id, in that order.
-            LogManager.instance.UserAction(Evdebex.NetworkLog.LogBase.ActionName.SKILL_PREVIEW, new string[] {
+            LogManager.instance.UserAction(LogBase.ActionName.SKILL_PREVIEW, new string[] {
             PCDataManager.instance.level.ToString(),
             PCDataManager.instance.MEMBER_IDX.ToString(),
             PCDataManager.instance.LeaderScore.ToString(),

@@ -4,8 +4,6 @@ namespace Champion.UI.Sponsor
 	using System.Collections.Generic;
 	using UnityEngine;
 	using Champion.SceneManagement;
-	using Champion.Achievement;
-	using Champion.Vip;
 	using Evdebex;
 	using Evdebex.Achievement;
 	using Evdebex.Rewards;
