@@ -72,7 +72,7 @@ namespace Champion.NewReplay
 
         public BuffObject CreateBuff(int buffId, float duration)
         {
-            var skillContainer = SkillContainer.Instance;
+            var skillContainer = SkillTable.Instance;
             var buffItemData = skillContainer.GetBuffItemData(buffId);
             var buff = new NewReplayBaseBuff(target, buffItemData, duration);
             // Dictionary.Add throws if buffId already exists, so a buff must be popped before it
