@@ -61,7 +61,7 @@ public class RageSystem : CharacterComponent, RoundEventHandler, MatchEventHandl
     /// Minimum seconds a fighter must stay in Block before guard filling starts; null until the
     /// first AddGaugeIncreaseOnGuard call.
     /// </summary>
-    long? activeTimeOnGuard;
+    float? activeTimeOnGuard;
     ev_float increaseValueOnGuard;
 
     ev_float increaseValueOnEvadeMegaPunch;
