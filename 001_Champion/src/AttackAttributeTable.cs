@@ -99,17 +99,28 @@ public class AttackAttributeTable
 
     private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-    /// <summary>Sets the object's fields named in a JSON object.</summary>
+    /// <summary>
+    /// Sets the object's fields named in a JSON object; serialized strings, arrays and lists left unnamed get
+    /// empty values, as the engine's serializer gives them.
+    /// </summary>
     private static void Fill(object target, JsonData data)
     {
-        if (data == null || !data.IsObject) return;
-        foreach (string key in data.Keys)
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
+        if (data != null && data.IsObject)
+            foreach (string key in data.Keys)
+                for (Type t = target.GetType(); t != null; t = t.BaseType)
+                {
+                    FieldInfo f = t.GetField(key, Fields);
+                    if (f == null) continue;
+                    f.SetValue(target, Value(data[key], f.FieldType));
+                    break;
+                }
+        for (Type t = target.GetType(); t != null; t = t.BaseType)
+            foreach (FieldInfo f in t.GetFields(Fields))
             {
-                FieldInfo f = t.GetField(key, Fields);
-                if (f == null) continue;
-                f.SetValue(target, Value(data[key], f.FieldType));
-                break;
+                if (f.GetValue(target) != null || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
+                if (f.FieldType == typeof(string)) f.SetValue(target, string.Empty);
+                else if (f.FieldType.IsArray) f.SetValue(target, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                else if (typeof(IList).IsAssignableFrom(f.FieldType) && f.FieldType.IsGenericType) f.SetValue(target, Activator.CreateInstance(f.FieldType));
             }
     }
 
