@@ -70,7 +70,7 @@ public class AiAgent
     {
         if (!enabled || target == null || opponent == null || !GameManager.rounding || GameManager.paused)
             return;
-        clock += GameTime.deltaTime;
+        clock += Time.deltaTime;
         penalty.Update();
 
         if (target.isDown || opponent.isDown || target.isClinching)
