@@ -150,7 +150,7 @@ public class FriendService
 	public static bool GetMessageBlocked( long memberIdx )
 	{
 		// An unknown member index is treated as not blocked rather than as an error.
-		FriendProfileData friend_profile_data = IxbenixsFriend.Find(memberIdx);
+		FriendProfileData friend_profile_data = MaldivesFriend.Find(memberIdx);
 		if( friend_profile_data == null )
 		{
 			return false;

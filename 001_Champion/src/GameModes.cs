@@ -43,7 +43,7 @@ public class SelectMatchMode : GameMode
 			return;
 		}
 
-		if( MaldivesStamp.Instance.IsStampPopup() == true )
+		if( IxbenixsStamp.Instance.IsStampPopup() == true )
 		{	
 			// The popup goes through the serial task queue with the StampPopup priority rather
 			// than opening directly, so it is ordered against other queued popups.

@@ -215,7 +215,7 @@ public static class MarlboroExtension
             // 서버 스펙 상 유저가 설정한 프로필 이미지는 정상적으로 내려오고, 유저가 정보공개를 설정한 경우는 공백이 내려온다고 함
             // 페이스북 연동등으로 자동으로 가져온 URL 값은 정보공개로 비공개여도 서버에서 계속해서 내려준다고 하지만,
             // 클라에서 추가로 검사를 진행
-            if (!BrinovelFriend.IsExist(profile.MemberIdx) && !profile.IsVisibleProfileImg)
+            if (!MaldivesFriend.IsExist(profile.MemberIdx) && !profile.IsVisibleProfileImg)
                 url = string.Empty;
         }
 

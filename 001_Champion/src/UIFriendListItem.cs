@@ -155,7 +155,7 @@ public class UIFriendListItem : MonoBehaviour
         {
             return;
         }
-        var item = IxbenixsFriend.GetGearItem(_friend.MemberIdx);
+        var item = MaldivesFriend.GetGearItem(_friend.MemberIdx);
         if (item == null)
             return;
 
@@ -335,7 +335,7 @@ public class UIFriendListItem : MonoBehaviour
 
     void SendFriendPoint(bool isRestUser, bool withMail)
     {
-        IxbenixsFriend.OnRequestSendPoint(_friend.MemberIdx, isRestUser, withMail,
+        MaldivesFriend.OnRequestSendPoint(_friend.MemberIdx, isRestUser, withMail,
             (MaldivesResult result, System.DateTime lastGameFriendGiftApTime, GameItemReward restFriendReward) =>
             {
                 // After a successful send, the row is refreshed first, so the button shows the
@@ -343,7 +343,7 @@ public class UIFriendListItem : MonoBehaviour
                 if (result.isSuccess == true)
                 {
                     RefreshUI();
-                    IxbenixsFriend.CheckUseInductionFriendPoint();
+                    MaldivesFriend.CheckUseInductionFriendPoint();
                     ShowRewardMessage(restFriendReward, withMail);
                     AchievementManager.OnEtcUpdate();
                     AchievementManager.OnAlways();
@@ -376,7 +376,7 @@ public class UIFriendListItem : MonoBehaviour
     /// </summary>
     public void OnShowDetailPopup()
     {
-        var item = IxbenixsFriend.GetGearItem(_friend.MemberIdx);
+        var item = MaldivesFriend.GetGearItem(_friend.MemberIdx);
         if (item == null)
             return;
 

@@ -253,10 +253,10 @@ public class UIGameEventPopup : UIPopupActivity
 
     public void OnAttendClick()
     {
-        if (MaldivesStamp.Available == false || 
-            MaldivesStamp.Instance.stampInfo == null ||
-            MaldivesStamp.Instance.stampItems == null ||
-            MaldivesStamp.Instance.stampItems.Count <= 0)
+        if (IxbenixsStamp.Available == false || 
+            IxbenixsStamp.Instance.stampInfo == null ||
+            IxbenixsStamp.Instance.stampItems == null ||
+            IxbenixsStamp.Instance.stampItems.Count <= 0)
         {
             UIPopupUtil.ShowCommonPopup(StringTable.Instance.GetItem("Popup_Event_NoneAttendGuide_Title"), 
                                         StringTable.Instance.GetItem("Popup_Event_NoneAttendGuide_Desc"),true,null);

@@ -70,14 +70,14 @@ public class UIStampListItem : MonoBehaviour
 	/// </summary>
 	private void InitImage(StampRewardItemInfo itemInfo, bool isConfirm)
 	{
-		if (MaldivesStamp.Available == false || itemInfo == null)
+		if (IxbenixsStamp.Available == false || itemInfo == null)
 		{
 			return;
 		}
 		// When isConfirm is false the newest check-in is not yet shown as done, so the last
 		// confirmed index is one less than userStampCount; with a count of 5, stamps 1 to 4 show
 		// complete and stamp 5 waits for OnResult.
-		int lastConfirmIdx = isConfirm ? MaldivesStamp.Instance.userStampCount : (MaldivesStamp.Instance.userStampCount - 1);
+		int lastConfirmIdx = isConfirm ? IxbenixsStamp.Instance.userStampCount : (IxbenixsStamp.Instance.userStampCount - 1);
 		int currentIdx = itemInfo.StampIndex;
 
 		if (_texture != null)
@@ -127,21 +127,21 @@ public class UIStampListItem : MonoBehaviour
 	{
 		// Stamp indexes count from 1, so the last stamp is the one whose index equals the number
 		// of stamp items.
-		return index == MaldivesStamp.Instance.stampItems.Count;
+		return index == IxbenixsStamp.Instance.stampItems.Count;
 	}
 
 	private bool IsEmphasis(int index)
 	{
 		// A line value equal to columnLimit means the last column, where index % columnLimit is 0
 		// rather than columnLimit; with 7 columns, indexes 7, 14 and 21 match.
-		if (Constants.instance.stampEmphasisLine == MaldivesStamp.columnLimit)
+		if (Constants.instance.stampEmphasisLine == IxbenixsStamp.columnLimit)
 		{
 			// Index 0 is excluded because 0 % columnLimit is also 0.
-			return index != 0 && index % MaldivesStamp.columnLimit == 0;
+			return index != 0 && index % IxbenixsStamp.columnLimit == 0;
 		}
 		else
 		{
-			return index != 0 && index % MaldivesStamp.columnLimit == Constants.instance.stampEmphasisLine;
+			return index != 0 && index % IxbenixsStamp.columnLimit == Constants.instance.stampEmphasisLine;
 		}
 	}
 
@@ -150,13 +150,13 @@ public class UIStampListItem : MonoBehaviour
 	/// </summary>
 	private bool IsSpecial(int index)
 	{
-		if (Constants.instance.stampSpecialLine == MaldivesStamp.columnLimit)
+		if (Constants.instance.stampSpecialLine == IxbenixsStamp.columnLimit)
 		{
-			return index != 0 && index % MaldivesStamp.columnLimit == 0;
+			return index != 0 && index % IxbenixsStamp.columnLimit == 0;
 		}
 		else
 		{
-			return index != 0 && index % MaldivesStamp.columnLimit == Constants.instance.stampSpecialLine;
+			return index != 0 && index % IxbenixsStamp.columnLimit == Constants.instance.stampSpecialLine;
 		}
 	}
 

@@ -71,7 +71,7 @@ public class UIStampPopup : UIPopupActivity
     {
         if( _title)
         {
-            _title.text = MaldivesStamp.Instance.stampInfo.StampTitle;
+            _title.text = IxbenixsStamp.Instance.stampInfo.StampTitle;
         }
 
         if(_isConfirm && _button)
@@ -85,7 +85,7 @@ public class UIStampPopup : UIPopupActivity
     /// </summary>
     private void InitListItem ()
     {
-        List<StampRewardItemInfo> stampItemList = MaldivesStamp.Instance.stampInfo.RewardInfo;
+        List<StampRewardItemInfo> stampItemList = IxbenixsStamp.Instance.stampInfo.RewardInfo;
         if(stampItemList.Count <= 0 || _table == null)
         {
             return;
@@ -153,7 +153,7 @@ public class UIStampPopup : UIPopupActivity
     {
         // The column position repeats every columnLimit slots. With columnLimit 7 and
         // stampSpecialLine 7, indices 6, 13 and 20 use the special prefab.
-        int nRemainder = index % MaldivesStamp.columnLimit;
+        int nRemainder = index % IxbenixsStamp.columnLimit;
         string prefabName = nRemainder == MonoSingleton<Constants>.instance.stampSpecialLine - 1 ? "UIStampSpecialListItem" : "UIStampNormalListItem";
         return MonoSingleton<Constants>.instance.GetPrefabPath(eUISourceType.LISTITEM, prefabName);
     }
@@ -162,13 +162,13 @@ public class UIStampPopup : UIPopupActivity
     {
         // Extra rows are the total rows minus one. With 10 stamps and columnLimit 7, there are 2
         // rows, so this returns 1. With 7 or fewer stamps it returns 0.
-        if(_stampList.Count <= MaldivesStamp.columnLimit)
+        if(_stampList.Count <= IxbenixsStamp.columnLimit)
         {
             return 0;
         }
 
-        int nLineCount = _stampList.Count / MaldivesStamp.columnLimit;
-        if(_stampList.Count % MaldivesStamp.columnLimit > 0)
+        int nLineCount = _stampList.Count / IxbenixsStamp.columnLimit;
+        if(_stampList.Count % IxbenixsStamp.columnLimit > 0)
         {
             ++nLineCount;
         }
@@ -182,7 +182,7 @@ public class UIStampPopup : UIPopupActivity
     private UIStampListItem CurStampItem()
     {
         // userStampCount is 1-based. A count of 3 maps to index 2, and a count of 0 gives null.
-        int nCurIndex = MaldivesStamp.Instance.userStampCount - 1;
+        int nCurIndex = IxbenixsStamp.Instance.userStampCount - 1;
         if((_stampList == null) || (nCurIndex < 0 || nCurIndex >= _stampList.Count))
         {
             return null;
@@ -216,12 +216,12 @@ public class UIStampPopup : UIPopupActivity
     }
 
     /// <summary>
-    /// MaldivesStamp 데이터가 존재하지 않을 때 팝업을 닫는 method
+    /// IxbenixsStamp 데이터가 존재하지 않을 때 팝업을 닫는 method
     /// </summary>
     /// <returns>true : 팝업을 닫는다. / false : 팝업 정상출현.</returns>
     private bool CheckClosePopup()
     {
-        return ( MaldivesStamp.Available == false ) ||
-            (MaldivesStamp.Instance.stampInfo == null) || (MaldivesStamp.Instance.stampItems == null || MaldivesStamp.Instance.stampItems.Count <= 0);
+        return ( IxbenixsStamp.Available == false ) ||
+            (IxbenixsStamp.Instance.stampInfo == null) || (IxbenixsStamp.Instance.stampItems == null || IxbenixsStamp.Instance.stampItems.Count <= 0);
     }
 }

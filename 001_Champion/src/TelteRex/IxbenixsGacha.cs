@@ -14,7 +14,7 @@ namespace TelteRex
     /// Client-side cache of the player's gacha shop, shop detail, discount and ticket data, filled
     /// from the init intent and replaced by server responses.
     /// </summary>
-    public class IxbenixsGacha : IxbenixsBase<IxbenixsGacha>
+    public class IxbenixsGacha : MaldivesBase<IxbenixsGacha>
     {
         private Dictionary<int, GachaTicketHoldingAmount> _gachaTicketHoldings;
         private Dictionary<int, List<GachaPriceItem>> _gachaShop;

@@ -10,7 +10,7 @@ namespace TelteRex
     /// <summary>
     /// Holds the daily attendance stamp state and decides whether the stamp popup should show.
     /// </summary>
-    public class IxbenixsStamp : IxbenixsBase<IxbenixsStamp>
+    public class IxbenixsStamp : MaldivesBase<IxbenixsStamp>
     {
         /// <summary>
         ///     출석 스탬프 전시장 한줄당 보여줄 숫자

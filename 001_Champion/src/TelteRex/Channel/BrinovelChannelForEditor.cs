@@ -98,7 +98,7 @@ namespace TelteRex.Channel
 		/// </summary>
 		public override void ApGiftChannelFriend(long toMemberIdx, OnActionResult result)
         {
-			FriendProfileData friendProfile = BrinovelFriend.Find(toMemberIdx);
+			FriendProfileData friendProfile = MaldivesFriend.Find(toMemberIdx);
 
 			if (friendProfile == null)
 			{
@@ -111,7 +111,7 @@ namespace TelteRex.Channel
 
 		public override void GiftRestChannelFriend(long toMemberIdx, OnActionResult result)
         {
-            FriendProfileData friendProfile = BrinovelFriend.Find(toMemberIdx);
+            FriendProfileData friendProfile = MaldivesFriend.Find(toMemberIdx);
 
             if (friendProfile == null)
             {
@@ -124,7 +124,7 @@ namespace TelteRex.Channel
 
 		public override void SocialMatchResultWin(long toMemberIdx, OnActionResult result)
         {
-            FriendProfileData friendProfile = BrinovelFriend.Find(toMemberIdx);
+            FriendProfileData friendProfile = MaldivesFriend.Find(toMemberIdx);
 
             if (friendProfile == null)
             {
@@ -137,7 +137,7 @@ namespace TelteRex.Channel
 
 		public override void SocialMatchResultLose(long toMemberIdx, OnActionResult result)
 		{
-            FriendProfileData friendProfile = BrinovelFriend.Find(toMemberIdx);
+            FriendProfileData friendProfile = MaldivesFriend.Find(toMemberIdx);
 
             if (friendProfile == null)
             {
