@@ -138,7 +138,7 @@ public class FriendService
 		
 		// Without a channel entry for this friend the result is false, the same as for a null
 		// profile.
-		ChannelUserData channelUserData = IxbenixsChannelManager.Find( profile.FriendUID );
+		ChannelUserData channelUserData = MaldivesChannelManager.Find( profile.FriendUID );
 		if( channelUserData != null )
 		{
 			return channelUserData.messageBlocked;
@@ -156,7 +156,7 @@ public class FriendService
 			return false;
 		}
 		
-		ChannelUserData channelUserData = IxbenixsChannelManager.Find( friend_profile_data.FriendUID );
+		ChannelUserData channelUserData = MaldivesChannelManager.Find( friend_profile_data.FriendUID );
 		if( channelUserData != null )
 		{
 			return channelUserData.messageBlocked;

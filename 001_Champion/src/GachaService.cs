@@ -120,7 +120,7 @@ public class GachaService
 					gearItems = JsonMapper.ToObject<List<GearItem>>(ack["GACHAGEARITEMLIST"].ToJson());
 					
 					// inventory 추가.
-					IxbenixsInventory.Instance.Add(gearItems);
+					MaldivesInventory.Instance.Add(gearItems);
 				}
 
 				//플레이로그

@@ -1,11 +1,9 @@
 using UnityEngine;
-using Maldives;
 using TelteRex;
 using Evdebex;
 using Evdebex.GameItem;
 using Evdebex.Stat;
 using System.Collections.Generic;
-using Maldives.Promotion;
 
 
 /// <summary>

@@ -171,7 +171,7 @@ public static class MarlboroExtension
         // always refers to a listed country or to the fallback.
         if (string.IsNullOrEmpty(countryCode) || !CountryTable.Instance.Exists(countryCode))
         {
-            countryCode = BrinovelNative.UnknownCountryCode;
+            countryCode = MaldivesNative.UnknownCountryCode;
         }
 
         sprite.spriteName = countryCode;
@@ -188,7 +188,7 @@ public static class MarlboroExtension
         {
             // The key is built from the same unknown code used for flags, so both fall back the
             // same way. Non-empty codes are not checked against CountryTable here.
-            displayNameTextId = string.Format("Common_CountryCode_{0}", BrinovelNative.UnknownCountryCode);
+            displayNameTextId = string.Format("Common_CountryCode_{0}", MaldivesNative.UnknownCountryCode);
         }
         else
         {
@@ -324,7 +324,7 @@ public static class MarlboroExtension
     {
         if (priceItemId != 0)
         {
-            return BrinovelInventory.GetItemCount(priceItemId);
+            return MaldivesInventory.GetItemCount(priceItemId);
         }
 
         if (priceType.Equals("C"))

@@ -8,7 +8,6 @@ using Evdebex;
 using Evdebex.Npc;
 using Evdebex.Xml;
 using Evdebex.GameItem;
-using IxbenixsUtility;
 
 /// <summary>
 /// Grid-style layout group.

@@ -114,7 +114,7 @@ public class UIExtraIncomeRewardPopup : UIPopupActivity
     public override void OnOK()
     {
         MonoSingleton<PCDataManager>.instance.RefreshProfile();
-        IxbenixsCore.Instance.CallRefreshAttribute();
+        MaldivesCore.Instance.CallRefreshAttribute();
 
         _curExtraIncome.OnIncomeClick();
 

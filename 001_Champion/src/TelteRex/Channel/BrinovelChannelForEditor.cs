@@ -210,7 +210,7 @@ namespace TelteRex.Channel
 
 			// In the editor, the editor login id is always stored as the channel authorization
 			// key.
-			CommonUtil.SetLocalPrefs(BrinovelChannelManager.CHANNEL_AUTHORIZE_KEY, Configuration.Editor.LoginId);
+			CommonUtil.SetLocalPrefs(MaldivesChannelManager.CHANNEL_AUTHORIZE_KEY, Configuration.Editor.LoginId);
 
 			if(json.ContainsKey("GUEST_TOKEN"))
 			{
