@@ -43,7 +43,7 @@ public static class ClanExtensions
     /// <summary>
     /// ImageButton 활성화 및 비활성화
     /// </summary>
-    public static void SetEnableImageButton(TCImageButton iamgeBtn, bool isEnabled)
+    public static void SetEnableImageButton(this TCImageButton iamgeBtn, bool isEnabled)
     {
         if (iamgeBtn == null)
             return;

@@ -10,7 +10,7 @@ using TelteRex.Util;
 
 namespace TelteRex.Channel
 {
-	public class BrinovelChannelForEditor : BrinovelChannelComponent
+	public class BrinovelChannelForEditor : MaldivesChannelComponent
 	{
 		public BrinovelChannelForEditor()
 		{
