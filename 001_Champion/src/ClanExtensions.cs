@@ -30,7 +30,7 @@ public static class ClanExtensions
     /// 레벨 별 최대인원 반환
     /// </summary>
     /// <param name="clanLv">현재 레벨</param>
-    public static int GetMaxMemberCount(short clanLv)
+    public static int GetMaxMemberCount(this short clanLv)
     {
         var clanLvInfo = MonoSingleton<ClanManager>.instance.GetClanLevelExpInfo(clanLv);
         // A level with no table entry reports a limit of 0 members.
