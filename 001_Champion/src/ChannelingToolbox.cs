@@ -1,5 +1,6 @@
 using UnityEngine;
 using TelteRex;
+using Consts = TelteRex.Consts;
 
 /// <summary>
 /// Shows the platform social buttons: each main toggle appears only while its platform is signed

@@ -292,7 +292,7 @@ public class GachaListItem : MonoBehaviour
         else
         {
             bool isNormalCurrencyType = cachedItem.PriceType == "C";
-            priceIconName = EvdebexExtension.GetPriceIconName(isNormalCurrencyType ? eMoneyType.Evdebex : eMoneyType.Star);
+            priceIconName = MarlboroExtension.GetPriceIconName(isNormalCurrencyType ? eMoneyType.Evdebex : eMoneyType.Star);
         }
 
         priceIcon.spriteName = priceIconName;

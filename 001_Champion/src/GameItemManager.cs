@@ -3237,7 +3237,7 @@ public class GameItemManager : MonoSingleton<GameItemManager>
 
         GearItemData gearData = GameItemTable.Instance.GetItemData(itemGear.id) as GearItemData;
 
-        if ((((int)gearData.disableUpgrade) & (int)DisableUpgradeFlag.LEVEL) == (int)DisableUpgradeFlag.LEVEL)
+        if ((((int)gearData.disableUpgrade) & (int)DisableUpgrade.LevelUp) == (int)DisableUpgrade.LevelUp)
         {
             return false;
         }
@@ -3253,7 +3253,7 @@ public class GameItemManager : MonoSingleton<GameItemManager>
         {
             var material = GameItemTable.Instance.GetGear(matList[i].id);
 
-            if ((((int)material.disableMaterial) & (int)DisableMaterialFlag.LEVEL) == (int)DisableMaterialFlag.LEVEL)
+            if ((((int)material.disableMaterial) & (int)DisableMaterial.LevelUp) == (int)DisableMaterial.LevelUp)
             {
                 UIPopupUtil.ShowCommonPopup(StringTable.Instance.GetItem("Popup_ProhibitedGlovesGuide_Title"), StringTable.Instance.GetItem("Popup_ProhibitedGlovesGuide_Des"), true
                                     , () =>

@@ -22,6 +22,12 @@ using Evdebex.UserData;
 
 public static class MarlboroExtension
 {
+    /// <summary>A table value is valid when it is neither empty nor the tables' invalid marker.</summary>
+    public static bool IsValidValue(this string value)
+    {
+        return XmlUtil.IsValidValue(value);
+    }
+
     delegate string GetStringFunc(RewardItem reward);
     static Dictionary<string, GetStringFunc> IconNameFuncs = new Dictionary<string, GetStringFunc>()
     {

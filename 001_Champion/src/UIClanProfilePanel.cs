@@ -158,7 +158,7 @@ public class UIClanProfilePanel : UIPanelActivity
                 num
             });
         }
-        EvdebexExtension.SetThumbnailImage(this, masterSocialTexture, curInfo.MasterMemberThumbnailUrl);
+        MarlboroExtension.SetThumbnailImage(this, masterSocialTexture, curInfo.MasterMemberThumbnailUrl);
         masterNationality.SetFlagImage(curInfo.MasterMemberCountry);
         // Mark items are created once and then reused, because the ref field keeps them across
         // OnEnter calls. Only the info mark is enlarged.

@@ -231,7 +231,7 @@ public class UIGloveCombinePanel : UITabActivity
             return false;
                
         //착용중인 기어
-        if ((data.disableMaterial & GearDisableMaterial.Wear) == GearDisableMaterial.Wear)
+        if ((data.disableMaterial & DisableMaterial.Wear) == DisableMaterial.Wear)
             return false;
 
         // A glove that is occupying a gear slot is excluded even if its data does not flag wear as

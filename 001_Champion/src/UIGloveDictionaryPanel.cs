@@ -19,7 +19,7 @@ public class UIGloveDictionaryPanel : UIPanelActivity
     [SerializeField] private UIPopupList _categoryMenu;
     [SerializeField] private UILabel _gloveCountText;
     [SerializeField] private UIRecyclingScrollView _scrollView;
-    [SerializeField] private UIGloveManageView _gloveDetailView;
+    [SerializeField] private UIGearDetailView _gloveDetailView;
 
     private MainOptionType _currentCategoryType;
     private Dictionary<MainOptionType, List<GearItemData>> _categoryList = new Dictionary<MainOptionType, List<GearItemData>>();

@@ -411,7 +411,7 @@ public class UIGloveManagePanel : UITabActivity
         }
         else
         {
-            _rootPanel.RightView.OnShow(clickObject.Item.sn);
+            _rootPanel.RightView.OnShow(clickObject.Item.sn, UIGearDetailView.eSelect.LIST_ITEM);
         }
         // Every click previews the clicked glove on the player, in either mode.
         MonoSingleton<GameItemManager>.instance.ApplyGlove(GameManager.player, currentItem);

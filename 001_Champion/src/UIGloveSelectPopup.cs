@@ -26,7 +26,7 @@ public class UIGloveSelectPopup : UIPopupActivity
 
     [SerializeField] protected UIRecyclingScrollView _scrollView;
 
-    [SerializeField] protected UIGloveManageView _gloveManageView;
+    [SerializeField] protected UIGearDetailView _gloveManageView;
 
     [SerializeField] protected UILabel _purchaseTitleLabel;
     [SerializeField] protected Transform _ringGirlDummy;

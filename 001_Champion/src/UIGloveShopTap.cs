@@ -25,8 +25,8 @@ public class UIGloveShopTap : UITabPanelActivity
     [SerializeField] private UIProfileStatsTabPanel _statListPanel;
     [SerializeField] private Vector3 _newMarkPosition;
 
-    [SerializeField] UIGloveManageView _leftView;
-    [SerializeField] UIGloveManageView _rightView;
+    [SerializeField] UIGearDetailView _leftView;
+    [SerializeField] UIGearDetailView _rightView;
     [SerializeField] private UISprite _statListArrow;
 
     [SerializeField] private GameObject _gloveShopBtn;
@@ -47,8 +47,8 @@ public class UIGloveShopTap : UITabPanelActivity
     public static int lastTab = 1;
 	private eGloveShopType _currentShopType = eGloveShopType.ALL;
 
-	public UIGloveManageView LeftView { get { return _leftView; } }
-	public UIGloveManageView RightView { get { return _rightView; } }
+	public UIGearDetailView LeftView { get { return _leftView; } }
+	public UIGearDetailView RightView { get { return _rightView; } }
 
 	public UIGloveSlot GloveSlot { get { return _slot; } }
 

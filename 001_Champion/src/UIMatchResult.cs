@@ -663,7 +663,7 @@ public class UIMatchResult : UIPanelActivity, IBackable {
 		if (thumbTexture == null)
 			return;
 
-		EvdebexExtension.SetThumbnailImage(this, thumbTexture, url);
+		MarlboroExtension.SetThumbnailImage(this, thumbTexture, url);
 	}
 
 	/// <summary>

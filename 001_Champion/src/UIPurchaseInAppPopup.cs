@@ -28,7 +28,7 @@ public class UIPurchaseInAppPopup : UIPopupActivity
 		if (it.Contains ("FRIEND"))
 			friendMemberIdx = (long)it ["FRIEND"];
 		if (labelDesc != null)
-			labelDesc.DoRefresh (EvdebexExtension.GetDisplayName (itemData));
+			labelDesc.DoRefresh (MarlboroExtension.GetDisplayName (itemData));
 		if (itemData.isBill) {
 			var product = IxbenixsPurchase.Find (itemData.productID);
 			UpdateItemData (product);
@@ -68,7 +68,7 @@ public class UIPurchaseInAppPopup : UIPopupActivity
 			return;
 		if (spritePriceType != null) {
 			NGUITools.SetActive (spritePriceType.cachedGameObject, true);
-			spritePriceType.spriteName = EvdebexExtension.GetPriceIconName (shopData);
+			spritePriceType.spriteName = MarlboroExtension.GetPriceIconName (shopData);
 			spritePriceType.ResetAspectRatio ();
 		}
 		if (labelPriceAmount != null) {

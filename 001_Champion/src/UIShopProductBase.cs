@@ -2,6 +2,7 @@ using System;
 using Champion.UI;
 using Evdebex.Xml;
 using TelteRex;
+using Consts = TelteRex.Consts;
 using TelteRex.Util;
 using Evdebex.Shop;
 using Champion.Game;

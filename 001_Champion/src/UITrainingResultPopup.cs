@@ -7,6 +7,7 @@ using Evdebex.Stat;
 using Evdebex.Skill;
 using Evdebex.Common;
 using Evdebex.GameItem;
+using Champion.UI;
 
 /// <summary>
 /// Popup shown after a stat training finishes; it compares the stat before training with the live

@@ -134,7 +134,7 @@ namespace Evdebex.Common
         }
 
         // 글러브의 현재 한계돌파 횟수 계산
-        public static int GetCurrentLimitBreakCount(GearItem glove)
+        public static int GetCurrentLimitBreakCount(this GearItem glove)
         {
             if (glove == null)
             {
@@ -180,7 +180,7 @@ namespace Evdebex.Common
 
         // 기어최대레벨계산 (기어가 현재 가진 옵션수를 기반으로한다.)
         // 값이 없을시는 0을 리턴한다.
-        public static int GetGearCurMaxUpgradeLevel(GearItem gear)
+        public static int GetGearCurMaxUpgradeLevel(this GearItem gear)
         {
             if (gear == null)
             {

@@ -319,7 +319,7 @@ namespace Champion.Game
         /// the key builders when table data is absent, does nothing; setting an existing key again
         /// does nothing, so the parent is never counted twice for the same child.
         /// </summary>
-        public static void Set(string keyName)
+        public static void Set(this string keyName)
         {
             if (string.IsNullOrEmpty(keyName) || Exist(keyName))
                 return;
@@ -335,7 +335,7 @@ namespace Champion.Game
         /// decremented when its counter key still exists, so a parent that was already cleared is
         /// not touched.
         /// </summary>
-        public static void Reset(string keyName)
+        public static void Reset(this string keyName)
         {
             if (string.IsNullOrEmpty(keyName) || !Exist(keyName))
                 return;
@@ -350,7 +350,7 @@ namespace Champion.Game
         /// Leaf flags and parent counters share one key store, so this is true for either kind of
         /// key.
         /// </summary>
-        public static bool Exist(string key)
+        public static bool Exist(this string key)
         {
             return CommonUtil.HasKey(key);
         }
@@ -399,13 +399,13 @@ namespace Champion.Game
           Set(keyName);
         }
 
-        public static bool IsNewSkill(int id)
+        public static bool IsNewSkill(this int id)
         {
           string keyName = GetSkillKey(id);
           return Exist(keyName);
         }
 
-        public static void ResetNewSkill(int id)
+        public static void ResetNewSkill(this int id)
         {
           string keyName = GetSkillKey(id);
           Reset(keyName);
@@ -459,7 +459,7 @@ namespace Champion.Game
             }
         }
 
-        public static void ResetNewCostume(CostumeItemData costume)
+        public static void ResetNewCostume(this CostumeItemData costume)
         {
             string keyName = GetCostumeKey(costume);
             Reset(keyName);
@@ -519,7 +519,7 @@ namespace Champion.Game
           Set(keyName);
         }
 
-        public static void ResetNewItem(GameItem newItem)
+        public static void ResetNewItem(this GameItem newItem)
         {
           string keyName = GetKeyName(newItem);
           Reset(keyName);

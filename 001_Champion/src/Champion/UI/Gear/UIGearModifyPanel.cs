@@ -77,14 +77,14 @@ public class UIGearModifyPanel : UIPanelActivity
     [SerializeField]
     private UnityEngine.GameObject _notGearNotice = null;
 
-    private UIGearDetailView leftView = null;
-    private UIGearDetailView rightView = null;
+    private Champion.UI.Gear.UIGearDetailView leftView = null;
+    private Champion.UI.Gear.UIGearDetailView rightView = null;
 
     /// <summary>
     /// Created on first access from spawn 0; stays null when that spawn is missing, so callers must
     /// null-check.
     /// </summary>
-    public UIGearDetailView LeftView
+    public Champion.UI.Gear.UIGearDetailView LeftView
     {
         get 
         {
@@ -95,7 +95,7 @@ public class UIGearModifyPanel : UIPanelActivity
         }
     }
 
-    public UIGearDetailView RightView 
+    public Champion.UI.Gear.UIGearDetailView RightView 
     {
         get 
         {
@@ -111,7 +111,7 @@ public class UIGearModifyPanel : UIPanelActivity
     /// array is null, too short or the slot is empty. Handlers are removed before being added so a
     /// view is never subscribed twice.
     /// </summary>
-    private UIGearDetailView CreateDetailView(int index)
+    private Champion.UI.Gear.UIGearDetailView CreateDetailView(int index)
     {
         Transform spawn = null;
         if (detailViewSpawns != null && index < detailViewSpawns.Length)
@@ -120,7 +120,7 @@ public class UIGearModifyPanel : UIPanelActivity
         if (spawn == null)
             return null;
 
-        UIGearDetailView view = GameObjectUtils.AttatchObject<UIGearDetailView>(spawn, detailViewPrefab);
+        Champion.UI.Gear.UIGearDetailView view = GameObjectUtils.AttatchObject<Champion.UI.Gear.UIGearDetailView>(spawn, detailViewPrefab);
         if (view != null)
         {
             view.Closed -= OnDetailViewClosed;

@@ -9,6 +9,7 @@ using Evdebex.Shop;
 using Evdebex.Xml;
 using TelteRex.LitJson;
 using TelteRex;
+using Consts = TelteRex.Consts;
 
 namespace Pelvedex.Store.Logic
 {

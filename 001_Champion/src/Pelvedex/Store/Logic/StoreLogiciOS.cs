@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using TelteRex;
+using Consts = TelteRex.Consts;
 using TelteRex.LitJson;
 using TelteRex.Util;
 using Pelvedex.Store.Server;
