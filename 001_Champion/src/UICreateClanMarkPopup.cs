@@ -121,7 +121,7 @@ public class UICreateClanMarkPopup : UIPopupActivity
                 case ClanMarkType.BACK_GROUND:
                     // Items are parented to backgroundTable, symbolTable or decoTable by type, not
                     // to targetTable, which is never read.
-                    temp = Evdebex.ClanExtensions.GetClanMarkToBackground(sumNumber);
+                    temp = ClanExtensions.GetClanMarkToBackground(sumNumber);
                     if (temp != null)
                     {
                         UIClanMarkItem item = GameObjectUtils.AttatchObject<UIClanMarkItem>(backgroundTable.transform, MonoSingleton<Constants>.instance.GetPrefabPath(eUISourceType.LISTITEM, "ClanMarkItem"));
@@ -130,7 +130,7 @@ public class UICreateClanMarkPopup : UIPopupActivity
                     }
                     break;
                 case ClanMarkType.SYMBOL:
-                    temp = Evdebex.ClanExtensions.GetClanMarkToSymbol(sumNumber);
+                    temp = ClanExtensions.GetClanMarkToSymbol(sumNumber);
                     if (temp != null)
                     {
                         UIClanMarkItem item = GameObjectUtils.AttatchObject<UIClanMarkItem>(symbolTable.transform, MonoSingleton<Constants>.instance.GetPrefabPath(eUISourceType.LISTITEM, "ClanMarkItem"));
@@ -140,7 +140,7 @@ public class UICreateClanMarkPopup : UIPopupActivity
                     }
                     break;
                 case ClanMarkType.DECO:
-                    temp = Evdebex.ClanExtensions.GetClanMarkToDeco(sumNumber);
+                    temp = ClanExtensions.GetClanMarkToDeco(sumNumber);
                     if (temp != null)
                     {
                         UIClanMarkItem item = GameObjectUtils.AttatchObject<UIClanMarkItem>(decoTable.transform, MonoSingleton<Constants>.instance.GetPrefabPath(eUISourceType.LISTITEM, "ClanMarkItem"));
