@@ -31,6 +31,24 @@ public class GameModeManager : MonoSingleton<GameModeManager>, Champion.IBackabl
 		{ GameType.KnockoutMode, typeof(KnockoutMode) },
 		{ GameType.KnockoutInfoMode, typeof(KnockoutInfoMode) },
 		{ GameType.KnockoutWaitMode, typeof(KnockoutWaitMode) },
+		{ GameType.ArcadeWorldMap, typeof(ArcadeWorldMapMode) },
+		{ GameType.SponsorManage, typeof(SponsorManageMode) },
+		{ GameType.SocialMode, typeof(SocialMode) },
+	};
+
+	/// <summary>Screens that run in another screen's mode: the gear screens in gear management, the
+	/// sponsor screens in sponsor management, the coach's level-up in the coach, ...</summary>
+	private static Dictionary<GameType, GameType> JoinedModes = new Dictionary<GameType, GameType>
+	{
+		{ GameType.GearEnterMode, GameType.GearManagementMode }, { GameType.GearUpgradeMode, GameType.GearManagementMode },
+		{ GameType.GearExchangeMode, GameType.GearManagementMode }, { GameType.GearGradeUpMode, GameType.GearManagementMode },
+		{ GameType.GearGradeUpEffectMode, GameType.GearManagementMode }, { GameType.SkillCoachLevelUpMode, GameType.SkillCoachMode },
+		{ GameType.SponsorInfo, GameType.SponsorManage }, { GameType.VipUpgradeMode, GameType.SponsorManage },
+		{ GameType.UserProfileMode, GameType.ProfileMode }, { GameType.GloveLimitUpgrade, GameType.GloveUpgrade },
+		{ GameType.Revenge, GameType.RevengeWaitMode }, { GameType.SocialMatch, GameType.SocialMatchWaitMode },
+		{ GameType.ClassLeagueRank, GameType.LeaderBoardMode }, { GameType.TutorialIntro01, GameType.IntroTutorialMode },
+		{ GameType.TutorialIntro02, GameType.IntroTutorialMode }, { GameType.TutorialIntro03, GameType.IntroTutorialMode },
+		{ GameType.TutorialIntro04, GameType.IntroTutorialMode },
 	};
 
 	public CameraMode cameraMode { get { return GetComponent<CameraMode>(); } }
@@ -102,6 +120,9 @@ public class GameModeManager : MonoSingleton<GameModeManager>, Champion.IBackabl
 	/// </summary>
 	public GameMode FindModeByType(GameType type)
 	{
+		GameType joined;
+		if (JoinedModes.TryGetValue(type, out joined))
+			return FindModeByType(joined);
 		if (_modeTable == null)
 		{
 			_modeTable = new Dictionary<GameType, GameMode>();
@@ -171,7 +192,7 @@ public class GameModeManager : MonoSingleton<GameModeManager>, Champion.IBackabl
 			return;
 
 		GameMode next_mode = FindModeByType(type);
-		if (next_mode == null)
+		if (next_mode == null || next_mode == curGameMode)
 			return;
 
 		GameMode old = curGameMode;
