@@ -79,7 +79,7 @@ public class UIBoxingStarLanguageChangePopup : MonoBehaviour
 
 				string strID = string.Format ("Scene_OptionPopup_Language_{0}", langId);
 				string localized;
-				if( BaseTable<LangId>.Instance.TryGetItem( strID, out localized ) )
+				if( Evdebex.StringTable.StringTable.Instance.TryGetItem( strID, out localized ) )
 				{
 					// A duplicate localized name is skipped, so the first language in enum order
 					// keeps the entry.
@@ -121,7 +121,7 @@ public class UIBoxingStarLanguageChangePopup : MonoBehaviour
 	void AutoSelect()
 	{
 		string strID = string.Format ("Scene_OptionPopup_Language_{0}", selectedLanguage);
-		string localized = BaseTable<LangId>.Instance.GetItem( strID );
+		string localized = Evdebex.StringTable.StringTable.Instance.GetItem( strID );
 		if (!languageList.ContainsKey( localized ))
 		{
 			// The current language has no entry, so the list is scrolled to its middle instead.
@@ -202,13 +202,13 @@ public class UIBoxingStarLanguageChangePopup : MonoBehaviour
 			return;
 
 		UIPopupUtil.ShowCommonPopup(
-			BaseTable<LangId>.Instance.GetItem("Popup_LanguagePackApplicationGuide_Title"), 
-			BaseTable<LangId>.Instance.GetItem("Popup_LanguagePackApplicationGuide_Desc"), true, 
+			Evdebex.StringTable.StringTable.Instance.GetItem("Popup_LanguagePackApplicationGuide_Title"), 
+			Evdebex.StringTable.StringTable.Instance.GetItem("Popup_LanguagePackApplicationGuide_Desc"), true, 
 			onClickOk: () => {
 				selectedLanguage = selected.langId;
 
 				string strID = string.Format ("Scene_OptionPopup_Language_{0}", selected.langId);
-				string localized = BaseTable<LangId>.Instance.GetItem( strID );
+				string localized = Evdebex.StringTable.StringTable.Instance.GetItem( strID );
 				LangId langId = LangId.None;
 				languageList.TryGetValue(localized, out langId);
 				
@@ -217,7 +217,7 @@ public class UIBoxingStarLanguageChangePopup : MonoBehaviour
 				
 				// The string table is released before the new language is saved and the game
 				// restarts, so it reloads in the new language.
-				BaseTable<LangId>.Instance.Release();
+				Evdebex.StringTable.StringTable.Instance.Release();
 				
 				MaldivesLocale.SelectLanguage( selectedLanguage );
 				Champion.Util.Configuration.SetLanguage( selectedLanguage );

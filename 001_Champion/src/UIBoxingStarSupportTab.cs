@@ -42,7 +42,7 @@ public class UIBoxingStarSupportTab : UITabActivity
 	{
 		if (accountIdText != null)
 		{
-			accountIdText.text = BaseTable<LangId>.Instance.Format("OptionPopup_Support_AccId_Value", loginUID);
+			accountIdText.text = Evdebex.StringTable.StringTable.Instance.Format("OptionPopup_Support_AccId_Value", loginUID);
 		}
 	}
 
@@ -90,7 +90,7 @@ public class UIBoxingStarSupportTab : UITabActivity
 		// every button gets the same result.
 		if (!show) return false;
 
-		string url = BaseTable<LangId>.Instance.GetItem("COMMUNITY_BTN03_CLICK");
+		string url = Evdebex.StringTable.StringTable.Instance.GetItem("COMMUNITY_BTN03_CLICK");
 		if (string.IsNullOrEmpty(url))
 			return false;
 
@@ -100,7 +100,7 @@ public class UIBoxingStarSupportTab : UITabActivity
 	public void OnClickCommunityButton()
 	{
 		// 커뮤니티 이벤트 버튼
-		string url = BaseTable<LangId>.Instance.GetItem("COMMUNITY_BTN03_CLICK_URL");
+		string url = Evdebex.StringTable.StringTable.Instance.GetItem("COMMUNITY_BTN03_CLICK_URL");
 		OnCommunityOpen(url);
 	}
 
@@ -139,12 +139,12 @@ public class UIBoxingStarSupportTab : UITabActivity
 	public void OnCommunity()
 	{
 		// 커뮤니티 이벤트 버튼
-		string url = BaseTable<LangId>.Instance.GetItem("COMMUNITY_BTN03_CLICK_URL");
+		string url = Evdebex.StringTable.StringTable.Instance.GetItem("COMMUNITY_BTN03_CLICK_URL");
 		// An empty URL or the value "Test" shows a toast with the string instead of opening a
 		// browser.
 		if (string.IsNullOrEmpty(url) || url == "Test")
 		{
-			Champion.UI.Toast t = Champion.UI.Toast.Create(BaseTable<LangId>.Instance.GetItem("COMMUNITY_BTN03_CLICK_URL"));
+			Champion.UI.Toast t = Champion.UI.Toast.Create(Evdebex.StringTable.StringTable.Instance.GetItem("COMMUNITY_BTN03_CLICK_URL"));
 			t.Show();
 			return;
 		}

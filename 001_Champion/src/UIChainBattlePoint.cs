@@ -22,7 +22,7 @@ public class UIChainBattlePoint : MonoBehaviour {
 		bottomTopSprite.cachedGameObject.SetActive(!isTopBottom);
 
 		// The bonus value comes from the int table and is formatted into the localized label.
-		int chainBonusValue = BaseTable<int>.Instance.GetClanWarChainBonusValue();
-		clanBonusPoint.text = BaseTable<LangId>.Instance.Format("Scene_Clan_BattleMap_ChainPoint", chainBonusValue);
+		int chainBonusValue = Evdebex.GameCustomData.GameCustomTable.Instance.GetClanWarChainBonusValue();
+		clanBonusPoint.text = Evdebex.StringTable.StringTable.Instance.Format("Scene_Clan_BattleMap_ChainPoint", chainBonusValue);
 	}
 }

@@ -51,8 +51,8 @@ public class UIReceiveEmail : MonoBehaviour
 
 	public void OnUnsubscribeButtonClick()
 	{
-		var title = BaseTable<Evdebex.StringTable.LangId>.Instance.GetItem("OptionPopup_Emailcollect_Unsubscribe_Title");
-		var desc = BaseTable<Evdebex.StringTable.LangId>.Instance.GetItem("OptionPopup_Emailcollect_Unsubscribe_Desc");
+		var title = Evdebex.StringTable.StringTable.Instance.GetItem("OptionPopup_Emailcollect_Unsubscribe_Title");
+		var desc = Evdebex.StringTable.StringTable.Instance.GetItem("OptionPopup_Emailcollect_Unsubscribe_Desc");
 		UIPopupUtil.ShowCommonPopup(title, desc, CommonPopupType.OK_CANCEL, Unsubscribe, null);
 	}
 
@@ -62,8 +62,8 @@ public class UIReceiveEmail : MonoBehaviour
 			{
 				if (result.isSuccess)
 				{
-					var title = BaseTable<Evdebex.StringTable.LangId>.Instance.GetItem("OptionPopup_Emailcollect_UnsubscribeCompleted_Title");
-					var desc = BaseTable<Evdebex.StringTable.LangId>.Instance.GetItem("OptionPopup_Emailcollect_UnsubscribeCompleted_Desc");
+					var title = Evdebex.StringTable.StringTable.Instance.GetItem("OptionPopup_Emailcollect_UnsubscribeCompleted_Title");
+					var desc = Evdebex.StringTable.StringTable.Instance.GetItem("OptionPopup_Emailcollect_UnsubscribeCompleted_Desc");
 					// OK and Cancel both refresh, so the row updates however the popup is
 					// dismissed.
 					UIPopupUtil.ShowCommonPopup(title, desc, CommonPopupType.OK_CANCEL, Refresh, Refresh);

@@ -37,7 +37,7 @@ public class UIRegisterMailPopup : UIPopupActivity
 		// Validation
 		if (!MailingService.IsValidAddress(input.value))
 		{
-			var toast = Toast.Create(BaseTable<Evdebex.StringTable.LangId>.Instance.GetItem("OptionPopup_Emailcollect_Error_Addresstype_Desc"));
+			var toast = Toast.Create(Evdebex.StringTable.StringTable.Instance.GetItem("OptionPopup_Emailcollect_Error_Addresstype_Desc"));
 			toast.Show();
 			return;
 		}
@@ -50,14 +50,14 @@ public class UIRegisterMailPopup : UIPopupActivity
 					// popup shows.
 					base.OnOK();
 
-					var title = BaseTable<Evdebex.StringTable.LangId>.Instance.GetItem("OptionPopup_Emailcollect_Emailconfirm_Title");
-					var desc = BaseTable<Evdebex.StringTable.LangId>.Instance.GetItem("OptionPopup_Emailcollect_Emailconfirm_Desc");
+					var title = Evdebex.StringTable.StringTable.Instance.GetItem("OptionPopup_Emailcollect_Emailconfirm_Title");
+					var desc = Evdebex.StringTable.StringTable.Instance.GetItem("OptionPopup_Emailcollect_Emailconfirm_Desc");
 					UIPopupUtil.ShowCommonPopup(title, desc);
 				}
 				else if (result.returnValue == -100007)
 				{
-					var title = BaseTable<Evdebex.StringTable.LangId>.Instance.GetItem("OptionPopup_Emailcollect_Error_Addresstype_Title");
-					var desc = BaseTable<Evdebex.StringTable.LangId>.Instance.GetItem("OptionPopup_Emailcollect_Error_Addresstype_Desc");
+					var title = Evdebex.StringTable.StringTable.Instance.GetItem("OptionPopup_Emailcollect_Error_Addresstype_Title");
+					var desc = Evdebex.StringTable.StringTable.Instance.GetItem("OptionPopup_Emailcollect_Error_Addresstype_Desc");
 
 					UIPopupUtil.ShowCommonPopup(title, desc);
 				}
@@ -67,8 +67,8 @@ public class UIRegisterMailPopup : UIPopupActivity
 					// shown.
 					base.OnOK();
 
-					var title = BaseTable<Evdebex.StringTable.LangId>.Instance.GetItem("OptionPopup_Emailcollect_Error_Requestlimit_Title");
-					var desc = BaseTable<Evdebex.StringTable.LangId>.Instance.GetItem("OptionPopup_Emailcollect_Error_Requestlimit_Desc");
+					var title = Evdebex.StringTable.StringTable.Instance.GetItem("OptionPopup_Emailcollect_Error_Requestlimit_Title");
+					var desc = Evdebex.StringTable.StringTable.Instance.GetItem("OptionPopup_Emailcollect_Error_Requestlimit_Desc");
 
 					UIPopupUtil.ShowCommonPopup(title, desc);
 				}

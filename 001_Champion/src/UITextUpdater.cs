@@ -115,7 +115,7 @@ public class UITextUpdater : MonoBehaviour
 				break;
 
 			case eUpdateType.LEVEL:
-				UpdateText(string.Format(BaseTable.StringTable.Instance.GetItem("TopMenu_LvValue_Color"), MonoSingleton<PCDataManager>.instance.level));
+				UpdateText(string.Format(Evdebex.StringTable.StringTable.Instance.GetItem("TopMenu_LvValue_Color"), MonoSingleton<PCDataManager>.instance.level));
 				break;
 
 			case eUpdateType.CONDITION:
@@ -165,13 +165,13 @@ public class UITextUpdater : MonoBehaviour
 					name = MonoSingleton<PCDataManager>.instance.userName;
 				}
 
-				UpdateText(BaseTable.StringTable.Instance.Format("Scene_Main_NickName_Color", name));
+				UpdateText(Evdebex.StringTable.StringTable.Instance.Format("Scene_Main_NickName_Color", name));
 				break;
 
 			case eUpdateType.ENEMY_LEVEL:
 				if (Npc.instance.selected != null)
 				{
-					UpdateText(string.Format(BaseTable.StringTable.Instance.GetItem("Label_DisplayLevel"), Npc.instance.selected.level));
+					UpdateText(string.Format(Evdebex.StringTable.StringTable.Instance.GetItem("Label_DisplayLevel"), Npc.instance.selected.level));
 				}
 				break;
 

@@ -116,15 +116,15 @@ public class UITopRankingListItem : MonoBehaviour
         _userCountry.SetFlagImage(_rankData.COUNTRY);
         if (_userName != null)
         {
-            _userName.text = BaseTable.StringTable.Instance.Format("Popup_CommonRank_SocialGraph_NickNameColor", _rankData.USER_NAME);
+            _userName.text = Evdebex.StringTable.StringTable.Instance.Format("Popup_CommonRank_SocialGraph_NickNameColor", _rankData.USER_NAME);
         }
         if (_userReply != null)
         {
-            _userReply.text = BaseTable.StringTable.Instance.Format("Popup_CommonRank_SocialGraph_GreetingColor", _rankData.REPLY);
+            _userReply.text = Evdebex.StringTable.StringTable.Instance.Format("Popup_CommonRank_SocialGraph_GreetingColor", _rankData.REPLY);
         }
         if (_userScore != null)
         {
-            _userScore.text =  BaseTable.StringTable.Instance.Format("Popup_CommonRank_SocialGraph_Ranking", _rankData.SCORE);
+            _userScore.text =  Evdebex.StringTable.StringTable.Instance.Format("Popup_CommonRank_SocialGraph_Ranking", _rankData.SCORE);
         }        
     }
 
@@ -246,7 +246,7 @@ public class UITopRankingListItem : MonoBehaviour
     private eAdvanceRatio GetAdvanceRatio()
     {
         // Gaps larger than this constant use the larger rise or fall images.
-        int RF_RANKING_GAP_VIEW = (int)BaseTable.Constants.Instance.Get(ConstantsType.RF_RANKING_GAP_VIEW);
+        int RF_RANKING_GAP_VIEW = (int)Evdebex.Constants.ConstantTable.Instance.Get(ConstantsType.RF_RANKING_GAP_VIEW);
         int yesterdayRank = IsNewEntry ? _rankData.TOTAL_USER_COUNT : _rankData.YESTERDAY_RANK;
 
         //순위 변동 없을 때 or 전일 참가 기록 없는 유이지만, 현재 참가 상태가 아닌 경우
@@ -266,8 +266,8 @@ public class UITopRankingListItem : MonoBehaviour
     {
         if (MonoSingleton<PCDataManager>.instance.MEMBER_IDX == _rankData.MEMBER_IDX)
         {
-            UIPopupUtil.ShowCommonPopup(BaseTable.StringTable.Instance.GetItem("Popup_CannotShowMyProfile_Title"),
-                                        BaseTable.StringTable.Instance.GetItem("Popup_CannotShowMyProfile_Desc"), true);
+            UIPopupUtil.ShowCommonPopup(Evdebex.StringTable.StringTable.Instance.GetItem("Popup_CannotShowMyProfile_Title"),
+                                        Evdebex.StringTable.StringTable.Instance.GetItem("Popup_CannotShowMyProfile_Desc"), true);
             return;
         }
 

@@ -89,8 +89,8 @@ public class UITrainingResultPopup : UIPopupActivity
         // price is computed from that truncated total.
         System.TimeSpan remainTime = new System.TimeSpan(0, 0, (int)CommonLogicFunc.GetStatWorkTime(coachStatus.Coach_ID, currentStatItem));
 
-        _goldTrainingLabel.text = string.Format("{0}\n{1}", StringTableExtension.GetDoubleRemainTimeString(BaseTable<StringTable, StringContainer, StringTable>.Instance, remainTime), goldPrice);
-        _immediatlyLabel.text = string.Format("{0}\n{1}", BaseTable<StringTable, StringContainer, StringTable>.Instance.GetItem("Scene_Coach_Button_CompleteRightNow_Guide"), (int)CommonLogicFunc.GetImmediatlyPriceWithGoldPrice(goldPrice, remainTime.TotalSeconds));
+        _goldTrainingLabel.text = string.Format("{0}\n{1}", StringTableExtension.GetDoubleRemainTimeString(StringTable.Instance, remainTime), goldPrice);
+        _immediatlyLabel.text = string.Format("{0}\n{1}", StringTable.Instance.GetItem("Scene_Coach_Button_CompleteRightNow_Guide"), (int)CommonLogicFunc.GetImmediatlyPriceWithGoldPrice(goldPrice, remainTime.TotalSeconds));
 
 
         globalGuideSlotUI.SetActive(true);
@@ -98,8 +98,8 @@ public class UITrainingResultPopup : UIPopupActivity
 
         // Random.Range with int bounds excludes the upper bound, so the quote suffix is only ever
         // 1 or 2.
-        globalGuideLabel.text = BaseTable<StringTable, StringContainer, StringTable>.Instance.Format("Scene_Coach_SpeechBubble_BaseTextColor"
-            , BaseTable<StringTable, StringContainer, StringTable>.Instance.GetItem(string.Format("Scene_Coach_SpeechBubble_{0}_POPUP_STAT_WORK_RESULT_{1}", coachStatus.Coach_ID, UnityEngine.Random.Range(1, 3))));
+        globalGuideLabel.text = StringTable.Instance.Format("Scene_Coach_SpeechBubble_BaseTextColor"
+            , StringTable.Instance.GetItem(string.Format("Scene_Coach_SpeechBubble_{0}_POPUP_STAT_WORK_RESULT_{1}", coachStatus.Coach_ID, UnityEngine.Random.Range(1, 3))));
     }
 
     private void InitUISetting()
@@ -154,7 +154,7 @@ public class UITrainingResultPopup : UIPopupActivity
 
     private void InitStatSetting()
     {
-        string statName = StringTableExtension.GetStatName(BaseTable<StringTable, StringContainer, StringTable>.Instance, currentStatItem.STAT_ID);
+        string statName = StringTableExtension.GetStatName(StringTable.Instance, currentStatItem.STAT_ID);
 
         if (null != _title)
         {
@@ -312,8 +312,8 @@ public class UITrainingResultPopup : UIPopupActivity
     {
         if (null != currentStatItem && currentStatItem.IsStatLimitBreak())
         {
-            string title = BaseTable<StringTable, StringContainer, StringTable>.Instance.GetItem("Scene_Coach_Limit_Guide_Title");
-            string descr = BaseTable<StringTable, StringContainer, StringTable>.Instance.Format("Scene_Coach_Limit_Guide_Desc", PCDataManager.instance.level, CommonLogicFunc.GetStatLimitBreakLevel(currentStatItem));
+            string title = StringTable.Instance.GetItem("Scene_Coach_Limit_Guide_Title");
+            string descr = StringTable.Instance.Format("Scene_Coach_Limit_Guide_Desc", PCDataManager.instance.level, CommonLogicFunc.GetStatLimitBreakLevel(currentStatItem));
             UIPopupUtil.ShowCommonPopup(title, descr);
         }
     }
@@ -333,9 +333,9 @@ public class UITrainingResultPopup : UIPopupActivity
 
         int statValue = (int)CommonLogicFunc.GetStatLevelToValue(statItem.STAT_ID, statItem.STAT_LEVEL, 0);
         if (isLevelup)
-            return BaseTable<StringTable, StringContainer, StringTable>.Instance.Format("Scene_Coach_StatsTap_Stats_StatsValue_BaseColor", StringTableExtension.GetStatGrowthGuideName(BaseTable<StringTable, StringContainer, StringTable>.Instance, statItem.STAT_ID, statValue));
+            return StringTable.Instance.Format("Scene_Coach_StatsTap_Stats_StatsValue_BaseColor", StringTableExtension.GetStatGrowthGuideName(StringTable.Instance, statItem.STAT_ID, statValue));
 
-        return BaseTable<StringTable, StringContainer, StringTable>.Instance.Format("Scene_Coach_StatsTap_Stats_StatsValue_BaseColor", StringTableExtension.GetStatExpressWayName(BaseTable<StringTable, StringContainer, StringTable>.Instance, statItem.STAT_ID, statValue));
+        return StringTable.Instance.Format("Scene_Coach_StatsTap_Stats_StatsValue_BaseColor", StringTableExtension.GetStatExpressWayName(StringTable.Instance, statItem.STAT_ID, statValue));
     }
 
     private string GetStatString(StatType statType)
@@ -356,15 +356,15 @@ public class UITrainingResultPopup : UIPopupActivity
         if (isStatLimitBreak)
         {
             // The limit-break message takes priority over the max-level message when both apply.
-            guideString = BaseTable<StringTable, StringContainer, StringTable>.Instance.Format("Popup_TrainingResult_LimitSubDesc", CommonLogicFunc.GetStatLimitBreakLevel(currentStatItem));
+            guideString = StringTable.Instance.Format("Popup_TrainingResult_LimitSubDesc", CommonLogicFunc.GetStatLimitBreakLevel(currentStatItem));
         }
         else if (currentStatItem.IsMaxLevel())
         {
-            guideString = BaseTable<StringTable, StringContainer, StringTable>.Instance.Format("Popup_TrainingResult_FinalSubDesc", StringTableExtension.GetStatName(BaseTable<StringTable, StringContainer, StringTable>.Instance, currentStatItem.STAT_ID));
+            guideString = StringTable.Instance.Format("Popup_TrainingResult_FinalSubDesc", StringTableExtension.GetStatName(StringTable.Instance, currentStatItem.STAT_ID));
         }
         else
         {
-            guideString = BaseTable<StringTable, StringContainer, StringTable>.Instance.Format("Popup_TrainingResult_SubDesc", StringTableExtension.GetStatName(BaseTable<StringTable, StringContainer, StringTable>.Instance, currentStatItem.STAT_ID));
+            guideString = StringTable.Instance.Format("Popup_TrainingResult_SubDesc", StringTableExtension.GetStatName(StringTable.Instance, currentStatItem.STAT_ID));
         }
 
         return guideString;

@@ -97,8 +97,8 @@ public class UITrainingSkillSlot : MonoBehaviour
         {
             // With isNextVision the text shows the count; otherwise a fixed string is shown and
             // count is ignored.
-            _label.text = isNextVision ? BaseTable.StringTable.Instance.Format("Popup_TrainingResult_SpeechBubble_NextVision", count) :
-                                         BaseTable.StringTable.Instance.GetItem("Popup_TrainingResult_SpeechBubble_2nd3rdVision");
+            _label.text = isNextVision ? Evdebex.StringTable.StringTable.Instance.Format("Popup_TrainingResult_SpeechBubble_NextVision", count) :
+                                         Evdebex.StringTable.StringTable.Instance.GetItem("Popup_TrainingResult_SpeechBubble_2nd3rdVision");
         }
     }
 

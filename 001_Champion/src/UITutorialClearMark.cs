@@ -17,9 +17,9 @@ using UnityEngine;
             // The intent must hold NPC_ID as a string; the description key is built from it.
             npcId = (string)it["NPC_ID"];
 
-            _title.text = BaseTable.StringTable.Instance.GetItem("Scene_ArcadeNpcSelect_TutorialNpc_Title");
+            _title.text = Evdebex.StringTable.StringTable.Instance.GetItem("Scene_ArcadeNpcSelect_TutorialNpc_Title");
 
             string descKey = string.Format("Scene_ArcadeNpcSelect_TutorialNpc_Desc_{0}", npcId);
-            _type.text = BaseTable.StringTable.Instance.GetItem(descKey);
+            _type.text = Evdebex.StringTable.StringTable.Instance.GetItem(descKey);
         }
     }

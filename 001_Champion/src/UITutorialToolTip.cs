@@ -72,7 +72,7 @@ using Evdebex.Constants;
 
         void UpDateInfo(UILabel label, string stringID)
         {
-            string resultText = BaseTable.StringTable.Instance.GetItem(stringID);
+            string resultText = Evdebex.StringTable.StringTable.Instance.GetItem(stringID);
 
             // When the table returns its error marker for a missing key, the key itself is shown,
             // which keeps missing strings visible.
