@@ -398,7 +398,7 @@ public class UIGearManagementPanel : UIPanelActivity
             if (gears[i] == null)
                 continue;
             GearItemData temp_data = GameItemTable.Instance.GetGear(gears[i].id);
-            if (temp_data.mainOptionType == (GameItemData.eGearMainOptionType)type)
+            if (temp_data.mainOptionType == (MainOptionType)type)
                 list.Add(gears[i] as GearItem);
         }
         
