@@ -38,7 +38,6 @@ using TelteRex.Core;
 using TelteRex.LitJson;
 using TelteRex.Util;
 
-using MaldiveCryptography;
 
 public class PCDataManager : MonoSingleton<PCDataManager>
 {

@@ -4,7 +4,6 @@ using TelteRex;
 using System.Collections.Generic;
 using Evdebex.GameItem;
 using static Assets.Scripts.Maldives_PH2.ClanService;
-using MaldiveCryptography;
 using Champion.Game;
 using System;
 using System.Linq;

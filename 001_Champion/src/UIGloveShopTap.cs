@@ -739,7 +739,7 @@ public class UIGloveShopTap : UITabPanelActivity
         {
             var gloveData = GameItemTable.Instance.GetGear(o.id);
 			// Gloves of other types map to -1 so the loop below skips them; ALL keeps every glove.
-			if (type != eGloveShopType.ALL && gloveData.mainOptionType != (GloveOptionType) type) return -1;
+			if (type != eGloveShopType.ALL && gloveData.mainOptionType != (MainOptionType)type) return -1;
             return o.sn;
         });
 
@@ -765,7 +765,7 @@ public class UIGloveShopTap : UITabPanelActivity
             var gloveData = GameItemTable.Instance.GetGear(src[i].id);
             // Unlike CheckNewItem there is no ALL case, so ALL counts only gloves whose option
             // type equals ALL's value.
-            if (gloveData.mainOptionType == (GloveOptionType)type)
+            if (gloveData.mainOptionType == (MainOptionType)type)
             {
                 list.Add(src[i] as GearItem);
             }

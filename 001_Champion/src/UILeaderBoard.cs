@@ -9,8 +9,6 @@ using Evdebex.Constants;
 using Evdebex.StringTable;
 using System;
 using TelteRex;
-using PELVEDEX.Common;
-using PELVEDEX.UnityNetwork;
 using Evdebex.Rewards;
 using Evdebex.KnockOutGame;
 using Evdebex.UserData;

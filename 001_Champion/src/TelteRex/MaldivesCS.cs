@@ -5,6 +5,7 @@ using Evdebex.Xml;
 
 using TelteRex.LitJson;
 using TelteRex.Core;
+using MaldivesWWW = TelteRex.Core.MaldivesWWW;
 
 #if UNITY_IOS
 using UnityEngine.iOS;
