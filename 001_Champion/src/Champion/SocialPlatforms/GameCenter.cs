@@ -1,3 +1,4 @@
+using AOT;
 using TelteRex;
 using UnityEngine;
 using System.Collections.Generic;
