@@ -163,6 +163,8 @@ public class GameManager : MonoSingleton<GameManager>
 			i => MonoSingleton<HealthClubManager>.instance.Init(i),
 			i => MonoSingleton<RevengeMatchManager>.instance.Init(i),
 			i => MonoSingleton<IntroTutorialManager>.instance.Init(i),
+			i => MonoSingleton<TutorialManager>.instance.Init(i),
+			i => MonoSingleton<OutGameTutorialManager>.instance.Init(i),
 			i => MonoSingleton<EventManager>.instance.Init(i),
 		};
 		foreach (Action<Intent> init in inits)
