@@ -21,7 +21,7 @@ public class UIGloveShopTap : UITabPanelActivity
     [SerializeField] private GameObject _sellModeUI;
     [SerializeField] private GameObject _normalModeUI;
     [SerializeField] private UIScoringNaturalNumber scoringSellPrice;
-    [SerializeField] private UIGloveSlot _slot;
+    [SerializeField] private UIGearSlot _slot;
     [SerializeField] private UIProfileStatsTabPanel _statListPanel;
     [SerializeField] private Vector3 _newMarkPosition;
 
@@ -50,7 +50,7 @@ public class UIGloveShopTap : UITabPanelActivity
 	public UIGearDetailView LeftView { get { return _leftView; } }
 	public UIGearDetailView RightView { get { return _rightView; } }
 
-	public UIGloveSlot GloveSlot { get { return _slot; } }
+	public UIGearSlot GloveSlot { get { return _slot; } }
 
     private bool IsClanMode
     {
