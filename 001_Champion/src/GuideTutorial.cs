@@ -36,7 +36,7 @@ public class GuideTutorial : MonoBehaviour
     {
         // Outside Normal matches the lists are left as they were, so a previous match's state can
         // remain.
-        if (MonoSingleton<GameManager>.instance.matchType != GameManager.MatchType.Normal)    // 일반 경기에서만 가이드가 나와야 한다.
+        if (MonoSingleton<GameManager>.instance.matchType != Evdebex.MatchRound.MatchType.Normal)    // 일반 경기에서만 가이드가 나와야 한다.
         {
             return;
         }
