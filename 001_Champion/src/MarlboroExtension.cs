@@ -371,7 +371,7 @@ public static class MarlboroExtension
     {
         if (item.isBill)
         {
-            BillGoodsInfo info = BrinovelPurchase.Find(item.productID);
+            BillGoodsInfo info = MaldivesPurchase.Find(item.productID);
             return (info != null) ? info.GoodsAmount.ToString("n0") : string.Empty;
         }
         else

@@ -35,9 +35,9 @@ public class UICRMPopup : UIPopupActivity
 
         if (null != _priceLabel && _inAppButtonEventType == CRMButtonType.IN_APP)
         {
-            var goods = BrinovelPurchase.Find(_inAppProductId);
+            var goods = MaldivesPurchase.Find(_inAppProductId);
             // A product the store cannot find shows an error marker instead of a price.
-            _priceLabel.text = null == goods ? "[ERROR]" : BrinovelPurchase.GetPrice(goods);
+            _priceLabel.text = null == goods ? "[ERROR]" : MaldivesPurchase.GetPrice(goods);
         }
     }
 

@@ -74,7 +74,7 @@ namespace Champion.UI
             }
 
             table.repositionNow = true;
-            GameManagerComponent<TelteRex.BrinovelPurchase>.instance.PurchaseSucceeded += OnPurchaseSucceeded;
+            GameManagerComponent<TelteRex.MaldivesPurchase>.instance.PurchaseSucceeded += OnPurchaseSucceeded;
 
             // Placeholder until UpdateTopTime picks the first offer that has not expired.
             deadlineTime.DoRefresh("---");
@@ -106,8 +106,8 @@ namespace Champion.UI
         
         public override void OnClose()
         {
-            if (GameManagerComponent<TelteRex.BrinovelPurchase>.available)
-                GameManagerComponent<TelteRex.BrinovelPurchase>.instance.PurchaseSucceeded -= OnPurchaseSucceeded;
+            if (GameManagerComponent<TelteRex.MaldivesPurchase>.available)
+                GameManagerComponent<TelteRex.MaldivesPurchase>.instance.PurchaseSucceeded -= OnPurchaseSucceeded;
 
             StopCoroutine("UpdateProductsTime");
             StopCoroutine("UpdateTopTime");
