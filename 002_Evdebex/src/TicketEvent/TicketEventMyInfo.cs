@@ -1,7 +1,9 @@
 namespace Evdebex.TicketEvent
 {
-	/// <summary>The player's state in the ticket event (TICKETEVENT_MY_INFO); no member is read.</summary>
+	/// <summary>The player's tickets in the event (TICKETEVENT_MY_INFO): earned today and held.</summary>
 	public class TicketEventMyInfo
 	{
+		public int today_ticket;
+		public int total_ticket;
 	}
 }
