@@ -62,6 +62,7 @@ public class FriendService
 		if( withExternalMessage )
 		{
 		}
+		Send("SocialSystem/RequestSendPoint", reqBody, (r, ack) => { if (result != null) result(r, r.isSuccess && ack.ContainsKey("LAST_GIFT_TIME") ? new DateTime((long)ack["LAST_GIFT_TIME"]) : CommonUtil.UTCNow, Read<GameItemReward>(r, ack, "REST_FRIEND_REWARD")); });
 	}
 	
 	public static void DownloadInviteFriendRewards( OnDownloadInviteFriendRewards result )
@@ -177,29 +178,34 @@ public class FriendService
 	public static void RequestRecommandFriendList( OnRecommandFriendList result )
 	{
 		JsonData req = new JsonData();
+		Send("SocialSystem/RequestRecommandList", req, (r, ack) => { if (result != null) result(r, Read<List<FriendProfileData>>(r, ack, "FRIEND_LIST")); });
 	}
 	
 	public static void RequestFriendAvailableMemberList( OnFriendAvaileableMemberList result )
 	{
 		JsonData req = new JsonData();
+		Send("SocialSystem/RequestGetInviteFriendList", req, (r, ack) => { if (result != null) result(r, Read<List<FriendProfileData>>(r, ack, "FRIEND_LIST")); });
 	}
 
 	public static void RequestRejectFriend(long targetMemberIdx, OnRejectFriend result )
 	{
 		JsonData req = new JsonData();
 		req["TARGET_MEMBER_IDX"] = targetMemberIdx;
+		Send("SocialSystem/RequestReleaseFriend", req, (r, ack) => { if (result != null) result(r); });
 	}
 	
 	public static void RequestAcceptFriend(long targetMemberIdx, OnAcceptFriend result)
 	{
 		JsonData req = new JsonData();
 		req["TARGET_MEMBER_IDX"] = targetMemberIdx;
+		Send("SocialSystem/RequestAcceptInvite", req, (r, ack) => { if (result != null) result(r, Read<FriendProfileData>(r, ack, "FRIEND_PROFILE")); });
 	}
 	
 	public static void RequestWishFriend(long targetMemberIdx, OnAcceptFriend result)
 	{
 		JsonData req = new JsonData();
 		req["TARGET_MEMBER_IDX"] = targetMemberIdx;
+		Send("SocialSystem/RequestInviteFriend", req, (r, ack) => { if (result != null) result(r, Read<FriendProfileData>(r, ack, "FRIEND_PROFILE")); });
 	}
 
 	public static void RequestDeleteFriend( long targetMemberIdx, OnDeleteFriend result )
@@ -208,6 +214,7 @@ public class FriendService
 		// This request uses a different key name from the reject and accept requests, even though
 		// it takes the same target index.
 		req["TARGET_FRIEND_IDX"] = targetMemberIdx;
+		Send("SocialSystem/RequestReleaseFriend", req, (r, ack) => { if (result != null) result(r); });
 	}
 
 	public static void RequestRejectAllFriend( OnRejectAllFriend result )
@@ -226,6 +233,7 @@ public class FriendService
 	{
 		JsonData req = new JsonData();
 		req["MEMBER_NAME"] = targetName;
+		Send("SocialSystem/RequestSearchByNickname", req, (r, ack) => { if (result != null) result(r); });
 	}
 	
 	public static void RequestFacebookLink( string facebookName, string facebookImageUrl, OnFacebookLink result )
@@ -244,6 +252,18 @@ public class FriendService
 	public static void RequestFriendList( OnFriendList result )
 	{
 		JsonData req = new JsonData();
+		Send("SocialSystem/EnterFriend", req, (r, ack) => { if (result != null) result(r, Read<List<FriendProfileData>>(r, ack, "FRIEND_LIST")); });
+	}
+
+	/// <summary>Sends a request and hands the result and ack on (the ack is empty on failure).</summary>
+	static void Send(string path, JsonData req, Action<MaldivesResult, JsonData> done)
+	{
+		TelteRexController.Instance.SendPacket(path, req, (MaldivesResult r, JsonData q, JsonData ack) => done(r, ack ?? new JsonData()));
+	}
+
+	static T Read<T>(MaldivesResult r, JsonData ack, string key) where T : class
+	{
+		return r.isSuccess && ack.ContainsKey(key) ? JsonMapper.ToObject<T>(ack[key].ToJson()) : null;
 	}
 	
 	public static void RequestFacebookUsn( long targetIdx, OnFacebookUsn result )
