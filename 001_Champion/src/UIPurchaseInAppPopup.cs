@@ -30,7 +30,7 @@ public class UIPurchaseInAppPopup : UIPopupActivity
 		if (labelDesc != null)
 			labelDesc.DoRefresh (MarlboroExtension.GetDisplayName (itemData));
 		if (itemData.isBill) {
-			var product = IxbenixsPurchase.Find (itemData.productID);
+			var product = MaldivesPurchase.Find (itemData.productID);
 			UpdateItemData (product);
 		} else {
 			// Non-billed items need a numeric productID here. int.Parse throws on anything else.
@@ -57,7 +57,7 @@ public class UIPurchaseInAppPopup : UIPopupActivity
 		if (labelCurrency != null) {
 			NGUITools.SetActive (labelCurrency.gameObject, true);
 
-			string costString = IxbenixsPurchase.GetPrice (product);
+			string costString = MaldivesPurchase.GetPrice (product);
 			labelCurrency.DoRefresh (costString);
 		}
 	}
