@@ -1,7 +1,4 @@
-/// <summary>
-/// The player's standing toward a clan as the clan main panel keeps it; no value is named by
-/// the code that remains.
-/// </summary>
+/// <summary>The player's standing toward a clan as the clan main panel keeps it.</summary>
 public enum ClanMemberState
 {
 }

@@ -14,7 +14,6 @@ using Champion.NewReplay;
 using Champion.SceneManagement;
 using Champion.UI;
 
-using EasyFlow;
 
 public abstract class FightMode : GameMode {
 

@@ -167,7 +167,7 @@ public class ShopSelectMode : GameMode
 		base.OnLeaveMode();
 		
 		// Etc clones spawned during shop selection are returned to the pool after leaving.
-		PoolExtension.DespawnAll( CloneCategory.Etc );
+		PoolExtension.DespawnAll( "Etc" );
 	}
 }
 public class TrainingMode : GameMode

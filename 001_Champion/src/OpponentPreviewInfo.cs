@@ -84,7 +84,7 @@ using Evdebex.MatchBot;
 			// Taps are ignored while a panel is opening, to avoid opening two at once.
 			if (MonoSingleton<UIPanelManager>.instance.isBringing) return;
 
-			BaseGameMode mode = MonoSingleton<GameManager>.instance.curGameMode;
+			GameMode mode = MonoSingleton<GameManager>.instance.curGameMode;
 
 			// 내프로필은 한방에 통과
 			if (_opponentData.type == OpponentType.MySelf)

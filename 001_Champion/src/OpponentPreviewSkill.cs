@@ -66,7 +66,7 @@ public class OpponentPreviewSkill : MonoBehaviour
     {
         _opponentData = opponentData;
 
-        if (_opponentData.type == EXTERN_TYPE.Player)
+        if (_opponentData.type == OpponentType.Player)
         {
             InitPlayer();
         }

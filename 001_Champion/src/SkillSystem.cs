@@ -11,7 +11,6 @@ using Evdebex.Replay;
 using Evdebex.Common;
 using Evdebex.Constants;
 using Evdebex.Stat;
-using chs.pm.nodewindow;
 
 using Evdebex.Security;
 using Champion.Skill;

@@ -75,7 +75,7 @@ public class UICRMPopup : UIPopupActivity
         {
             case CRMButtonType.EVENT_MOVE:
                 OnCancel();
-                UIPanelManager.ShowInAppPurchase(UIInAppCategoryType.Bundle);
+                UIPanelManager.ShowInAppPurchase((int)UIInAppCategoryType.Bundle);
                 break;
             case CRMButtonType.IN_APP:
                 // Checked before the guest-user prompt so an unknown product does nothing.

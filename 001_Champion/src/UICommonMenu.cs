@@ -6,7 +6,6 @@ using Evdebex.StringTable;
 using Evdebex.Xml;
 using Evdebex.Shop;
 using TelteRex.Util;
-using DragonAge;
 using DG.Tweening;
 using NorveVan;
 using System;

@@ -201,7 +201,7 @@ public class UIGearSlot : MonoBehaviour
 	{
 		// Assumes the current mode is GearManagementMode; the cast throws otherwise.
 		GearManagementMode gearManagementMode = (GearManagementMode)MonoSingleton<GameModeManager>.instance.curGameMode;
-		if (gearManagementMode.menuMode == eGearMenuMode.GEAR)
+		if (gearManagementMode.menuMode == eMenuMode.GLOVE_MODE)
 		{
 			int index = selected.slotIndex - 2;
 			// A highlighted slot means an equip is pending. The click completes it and clears the

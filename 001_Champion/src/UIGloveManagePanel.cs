@@ -42,7 +42,7 @@ public class UIGloveManagePanel : UITabActivity
     {
         get
         {
-            int gameModeId = GameManager.instance.curGameMode.ModeId;
+            GameType gameModeId = GameManager.instance.curGameMode.ModeId;
 
             if (gameModeId == GameType.ClanDefenseGloveMode)
                 return true;
@@ -429,7 +429,7 @@ public class UIGloveManagePanel : UITabActivity
     private void UpdateSelectGearItem(UIGloveShopListItem listItem)
     {
         {
-            var gear = BaseTable<int, GameItemData, GameItemContainer, GameItemTable>.Instance.GetItemData(listItem.Item.id) as GearItemData;
+            var gear = GameItemTable.Instance.GetItemData(listItem.Item.id) as GearItemData;
             if (gear == null)
                 return;
             // Clicking toggles the glove in the sale list, and the total is changed by the same

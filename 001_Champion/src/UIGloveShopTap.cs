@@ -247,7 +247,7 @@ public class UIGloveShopTap : UITabPanelActivity
 
     public void OnGloveShopClick()
     {
-        UIPanelManager.ShowInAppPurchase(PurchaseType.GLOVES);
+        UIPanelManager.ShowInAppPurchase((int)IAP_PANEL_TYPE.GLOVE);
     }
 
     public void OnChangeSortOrder()

@@ -147,7 +147,7 @@ public class UISubscriptionPopup : UIPopupActivity
 	public override void OnUpdate()
 	{
 		// Closes as soon as any subscription status is set.
-		if (MonoSingleton<GameItemManager>.instance.inappSubscriptionStatus != eSubscriptionStatus.NONE) {
+		if (MonoSingleton<GameItemManager>.instance.inappSubscriptionStatus != (int)eSubscriptionStatus.NONE) {
 			OnCancel();
 		}
 	}

@@ -40,7 +40,7 @@ public class UITimeBoxRewardColumn : MonoBehaviour
 		}
 	}
 
-	public void SetRewardColumn(BoxInfoGroupData groupData)
+	public void SetRewardColumn(BoxRateGroupData groupData)
 	{
 		// The column is activated first so that a null group still leaves it visible.
 		gameObject.SetActive(true);

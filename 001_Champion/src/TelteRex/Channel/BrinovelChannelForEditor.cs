@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using TelteRex.LitJson;
-using HGUtil.Utility;
 using Evdebex.Xml;
 using Evdebex.GameCustomData;
 using Champion.Util;
