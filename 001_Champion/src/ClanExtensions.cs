@@ -166,7 +166,7 @@ public static class ClanExtensions
         return targetStageInfo.AttackCount < GameCustomTable.Instance.GetClanWarMaxAttackCount();
     }
 
-    public static string GetClanDivision(int division)
+    public static string GetClanDivision(this int division)
     {
         // The division is appended unpadded, so 3 becomes "Common_ChampionGradeLevel_3".
         return

@@ -211,6 +211,7 @@ public class ClanManager : MonoSingleton<ClanManager>
 		if (info == null || clanInfo == null)
 			return;
 		clanInfo.Level = info.NewLevel;
+		clanInfo.AccrueExp = info.NewClanAccrueExp;
 	}
 
 	public void UpdateLastClanChatTimeTick()

@@ -75,6 +75,16 @@ namespace Evdebex.Clan
         [TelteRex.LitJson.JsonAttrib(Name = "LastDonationTime")]
         public DateTime LastDonationTime { get; set; }
 
+        /// <summary>The clan's war in progress (0 without one), its greeting, its war funds and experience.</summary>
+        [TelteRex.LitJson.JsonAttrib(Name = "WarIdx")]
+        public long WarIdx { get; set; }
+        [TelteRex.LitJson.JsonAttrib(Name = "Introduction")]
+        public string Introduction { get; set; }
+        [TelteRex.LitJson.JsonAttrib(Name = "ShareCash")]
+        public long ShareCash { get; set; }
+        [TelteRex.LitJson.JsonAttrib(Name = "AccrueExp")]
+        public int AccrueExp { get; set; }
+
         /// <summary>
         /// Zeroes DonationPoint when the last donation came before the start of the current
         /// donation period, so a value carried from an earlier period is never shown. If the
@@ -152,6 +162,10 @@ namespace Evdebex.Clan
         [DatabaseColumn(11)]
         [TelteRex.LitJson.JsonAttrib(Name = "LastDonationTime")]
         public DateTime LastDonationTime { get; set; }
+
+        /// <summary>When this member was last sent spirit gold.</summary>
+        [TelteRex.LitJson.JsonAttrib(Name = "SpiritGoldSendDate")]
+        public DateTime SpiritGoldSendDate { get; set; }
 
         /// <summary>
         /// This follows the same period rule as ClanInfo.RefreshDonationPoint, but clears this

@@ -59,6 +59,14 @@ namespace Evdebex.Clan
         [DatabaseColumn(16), JsonAttrib(Name = "Introduction")]
         public string Introduction { get; set; }
 
+        /// <summary>The applicant's stat level total and equipped glove.</summary>
+        [JsonAttrib(Name = "AllStatLevel")]
+        public int AllStatLevel { get; set; }
+        [JsonAttrib(Name = "GloveItemId")]
+        public int GloveItemId { get; set; }
+        [JsonAttrib(Name = "GloveItemLevel")]
+        public byte GloveItemLevel { get; set; }
+
         /// <summary>
         /// Call after SCORE is loaded. The long is cast to int, so scores above int range wrap
         /// before the tier lookup.

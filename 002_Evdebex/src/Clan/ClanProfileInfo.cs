@@ -62,5 +62,38 @@ namespace Evdebex.Clan
         /// <summary>클랜 순위</summary>
         [JsonAttrib(Name = "ClanRank")]
         public long ClanRank { get; set; }
+        /// <summary>Greeting, division and best division, war record and funds of the clan.</summary>
+        [JsonAttrib(Name = "Introduction")]
+        public string Introduction { get; set; }
+        [JsonAttrib(Name = "AccrueExp")]
+        public int AccrueExp { get; set; }
+        [JsonAttrib(Name = "Division")]
+        public int Division { get; set; }
+        [JsonAttrib(Name = "DivisionRank")]
+        public int DivisionRank { get; set; }
+        [JsonAttrib(Name = "TopDivision")]
+        public int TopDivision { get; set; }
+        [JsonAttrib(Name = "TopDivisionRank")]
+        public int TopDivisionRank { get; set; }
+        [JsonAttrib(Name = "TotalWinCount")]
+        public int TotalWinCount { get; set; }
+        [JsonAttrib(Name = "TotalLoseCount")]
+        public int TotalLoseCount { get; set; }
+        [JsonAttrib(Name = "TotalDrawCount")]
+        public int TotalDrawCount { get; set; }
+        [JsonAttrib(Name = "AttackSuccessCount")]
+        public int AttackSuccessCount { get; set; }
+        [JsonAttrib(Name = "DefenceSuccessCount")]
+        public int DefenceSuccessCount { get; set; }
+        [JsonAttrib(Name = "PerfectClearCount")]
+        public int PerfectClearCount { get; set; }
+        [JsonAttrib(Name = "ChainBonusCount")]
+        public int ChainBonusCount { get; set; }
+        [JsonAttrib(Name = "ShareCash")]
+        public long ShareCash { get; set; }
+        [JsonAttrib(Name = "TopAccrueShareCash")]
+        public long TopAccrueShareCash { get; set; }
+        [JsonAttrib(Name = "MasterMemberAllStatLevel")]
+        public int MasterMemberAllStatLevel { get; set; }
     }
 }

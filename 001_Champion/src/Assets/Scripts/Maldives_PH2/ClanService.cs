@@ -265,6 +265,19 @@ namespace Assets.Scripts.Maldives_PH2
             });
         }
 
+        public delegate void OnCreateClanResult(MaldivesResult result, ClanCreateResult data, List<PlayLog> playLogList);
+        /// <summary>
+        /// Creation paid in gold, answered with the new clan's index.
+        /// </summary>
+        public static void CreateClan(string clanName, string symbolMarkId, string introduction, bool is_auto_join, OnCreateClanResult result)
+        {
+            CreateClan(false, clanName, symbolMarkId, introduction, is_auto_join, (r, logs, info, members) =>
+            {
+                if (result != null)
+                    result(r, info == null ? null : new ClanCreateResult { ClanIdx = info.ClanIdx }, logs);
+            });
+        }
+
         public delegate void OnJoinClanMember(MaldivesResult result, int resultCode, List<PlayLog> playLogList, ClanInfo info, List<ClanMemberInfo> listMember, ClanRewardInfo rewardInfo, ClanRankInfo clanSeasonRankInfo);
         /// <summary>
         /// 클랜 멤버 등록
@@ -383,6 +396,12 @@ namespace Assets.Scripts.Maldives_PH2
                     result(download_result, playLogList, info, memberList);
                 }
             });
+        }
+
+        public delegate void OnAcceptClanMemberLogs(MaldivesResult result, List<PlayLog> playLogList);
+        public static void AcceptClanMember(long clanIdx, long targetMemberIdx, OnAcceptClanMemberLogs result)
+        {
+            AcceptClanMember(clanIdx, targetMemberIdx, (OnAcceptClanMember)((r, logs, info, members) => { if (result != null) result(r, logs); }));
         }
 
         public delegate void OnExpelClanMember(MaldivesResult result, ClanInfo info, List<ClanMemberInfo> memberList);
