@@ -198,7 +198,7 @@ public class UIClanMemberPanel : UIPanelActivity
 
 	public void OnShopClick()
 	{
-		UIPanelManager.ShowInAppPurchase(UIInAppPanel.PanelMode.MYPAGE_SHOP);
+		UIPanelManager.ShowInAppPurchase();
 	}
 
 	public void OnNoteClick()
@@ -219,7 +219,7 @@ public class UIClanMemberPanel : UIPanelActivity
 	public void OnShieldProtectClick()
 	{
 		UIInAppPanel.selectIAPGoodsType = eIAPGoodsType.SHIELD;
-		UIPanelManager.ShowInAppPurchase(UIInAppPanel.PanelMode.GOLD_SHIELD);
+		UIPanelManager.ShowInAppPurchase((int)IAP_PANEL_TYPE.CONSUME);
 	}
 
 	public void OnExtraIncomeClick()

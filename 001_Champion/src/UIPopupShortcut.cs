@@ -577,7 +577,7 @@ public class UIPopupShortcut
     UIPopupUtil.ShowPopup(CommonCostPopup.PREFAB_NAME, popupIntent);
   }
 
-  public static bool CheckMoney(long price, bool isCash, bool exchangePopup = true, bool skipPopup = false)
+  public static bool CheckMoney(long price, bool isCash = false, bool exchangePopup = true, bool skipPopup = false)
   {
     if (MarlboroExtension.GetMoney(isCash) >= price)
       return true;
@@ -837,5 +837,24 @@ public class UIPopupShortcut
     popupIntent.AddIntentData<int>("GearSelectID", gearSelectID);
     popupIntent.AddIntentData<UIPopupActivity.OnClickAction>("RecvItemCallback", callback);
     UIPopupUtil.ShowPopup(GearSelectCataloguePopup.PREFAB_NAME, popupIntent);
+  }
+  /// <summary>
+  /// Draws the friend-point gacha: the rewards are applied and shown as a toast, a failure shows the
+  /// server error, and onRefresh runs after either so the points and draw count on screen update.
+  /// </summary>
+  public static void OnBuyFriendGacha(System.Action onRefresh)
+  {
+    TelteRex.MaldivesFriend.OnRequestFriendGacha((result, rewards) =>
+    {
+      if (!result.isSuccess)
+        CreateServerRequestFailed(result);
+      else if (rewards != null && rewards.Count > 0)
+      {
+        RewardService.ApplyReward(rewards);
+        Champion.UI.ToastCommonRewardIcon.Create(rewards).ShowCommonRewardIcon();
+      }
+      if (onRefresh != null)
+        onRefresh();
+    });
   }
 }

@@ -116,7 +116,7 @@ public class UIShopProductGymPoint : UIShopProductBase
 			int packagePrice = CommonLogicFunc.GetGymPointPrice(gymPointdata.priceAmount, shopProductData.buyCount, remainCount);
 
 			
-			bool result = UIPopupShortcut.CheckMoney((long)(package ? packagePrice : price), productInfo.IsCash(), color:false );
+			bool result = UIPopupShortcut.CheckMoney((long)(package ? packagePrice : price), productInfo.IsCash() );
 			if(!result)
 			{
 				UIPopupShortcut.ShowNotEnoughResource(productInfo.IsCash(), ()=>

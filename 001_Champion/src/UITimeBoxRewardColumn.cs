@@ -26,6 +26,12 @@ public class UITimeBoxRewardColumn : MonoBehaviour
 		Single, Double, DEFAULT, DEFAULT_WIDTH, MAX, MIN, ONLY_ONE, SMALL_WIDTH
 	}
 
+	/// <summary>Column places of a box's reward list: the secret and legend rows' first and fourth columns (three places apart).</summary>
+	public enum SlotEnum
+	{
+		SECRET0 = 1, LEGEND0 = 2, SECRET3 = 4, LEGEND3 = 5
+	}
+
 	public void SetLabelValWidth(WidthPreset preset)
 	{
 		switch (preset)
