@@ -112,7 +112,7 @@ public static class ClanExtensions
         return GameCustomTable.Instance.GetClanWarMaxAttackCount()*stageList.Count - myAttackCount;
     }
 
-    public static PcCharacterData MakeCharacterData(MatchUserProfile matchUserProfile)
+    public static PcCharacterData MakeCharacterData(this MatchUserProfile matchUserProfile)
     {
         var profileData = new ProfileData
         {

@@ -20,6 +20,8 @@ using UnityEngine;
 /// data for both fighters.
 /// </summary>
 public class ReplayService : MonoSingleton<ReplayService> {
+ /// <summary>The clan war opponent whose profile the stage popup fetched last.</summary>
+ public static MatchUserProfile matchTargetProfile;
  /// <summary>
  /// Returns 0 when the chosen replay profile has not been set.
  /// </summary>
