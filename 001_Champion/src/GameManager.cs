@@ -3,12 +3,15 @@ using System.Collections;
 using System.Collections.Generic;
 using Champion;
 using Champion.Game;
+using Champion.NewReplay;
 using Champion.SceneManagement;
 using Champion.UI;
 using Evdebex.GameAuth;
+using Evdebex.InGame;
 using Evdebex.MatchRound;
 using Evdebex.Replay;
 using Evdebex.Rewards;
+using Evdebex.Skill;
 using TelteRex;
 using UnityEngine;
 
@@ -375,8 +378,12 @@ public class GameManager : MonoSingleton<GameManager>
 	public static CommandID keyRestrictions = CommandID.Invalid;
 	public static bool autoMode { get { return useAutoMode && available && instance.CanAutoMode(); } }
 
+	public static bool IsPlayer(GameObject owner) { return owner != null && player != null && owner == player.gameObject; }
+
 	public RoundSystem roundSystem { get; set; }
 	public ConditionSystem conditionSystem { get; set; }
+	/// <summary>The break between rounds; a new one for each match (PlayerReady of its first round).</summary>
+	public BreakTimeSystem breakTimeSystem { get; private set; }
 	public GameCamera gameCamera { get { return MonoSingleton<GameCamera>.instance; } }
 	public UnityStandardAssets.ImageEffects.Blur blurEffect { get; set; }
 
@@ -388,16 +395,70 @@ public class GameManager : MonoSingleton<GameManager>
 	public int currentRoundCount;
 	public int playerCurrentImmediatelyCount;
 	public int recoveryTouchCount;
+	/// <summary>The referee's count over the downed boxer (0 to 10), running between CountDownStart and CountDownStop.</summary>
 	public float downCount;
 	public Character downPlayer;
 	public Character megapunchHitter;
 	public bool isPlayerWin, isCleanKO, isPerfect, isKO, isSomeoneDown, isMegaPunchHit, Surrending;
-	public bool isReplayMatch, isNewReplayPlaying, isPhotoMatch, isBossMatch;
+	public bool isNewReplayPlaying, isBossMatch;
+	public bool isReplayMatch { get { return CheckMode(GameType.ReplayFightMode); } }
+	public bool isPhotoMatch { get { return CheckMode(GameType.PhotoMatchFightMode); } }
 
 	/// <summary>What PrepareGameResult was given, for the result screen.</summary>
 	public GameType resultModeId { get; private set; }
 	public MatchResult matchResult { get; private set; }
 	public List<RewardItem> resultRewards { get; private set; }
+
+	/// <summary>The count at which a downed boxer is counted out (the count the recovery systems stop at).</summary>
+	const float CountOut = 10f;
+	bool counting;
+	MegaPunchAttribute megapunch;
+	readonly Dictionary<Character, KeyValuePair<Vector3, Quaternion>> startPoses = new Dictionary<Character, KeyValuePair<Vector3, Quaternion>>();
+	readonly Dictionary<Character, KeyValuePair<Vector3, Quaternion>> savedPoses = new Dictionary<Character, KeyValuePair<Vector3, Quaternion>>();
+
+	void Awake()
+	{
+		roundSystem = new RoundSystem(this);
+		conditionSystem = new ConditionSystem();
+		breakTimeSystem = new BreakTimeSystem();
+		// The fight's managers exist from the boot on, so a fight mode finds them available (FightMode.ApplyAi).
+		if (MonoSingleton<AiManager>.instance == null || MonoSingleton<SequenceManager>.instance == null || MonoSingleton<PoolExtension>.instance == null)
+			Debug.LogError("GameManager: a fight manager could not be made");
+	}
+
+	/// <summary>While a fight is on: the round clock runs while the round does, the round system ends the round when it runs out, and the count over a downed boxer goes on.</summary>
+	void Update()
+	{
+		if (!IsFightMode)
+		{
+			if (conditionSystem != null && cachedInitGameData != null)
+				conditionSystem.UpdateRoundTime();
+			return;
+		}
+		GameTime.Update(CheckRoundState(RoundState.Rounding) && !paused ? Time.deltaTime : 0f);
+		if (roundSystem != null)
+			roundSystem.UpdateRoundTime();
+		UpdateCount();
+	}
+
+	bool CheckMode(GameType type)
+	{
+		GameMode mode = MonoSingleton<GameModeManager>.available ? curGameMode : null;
+		return mode != null && mode.ModeId == type;
+	}
+
+	FightMode fightMode { get { return MonoSingleton<GameModeManager>.available ? curGameMode as FightMode : null; } }
+
+	static UIRoundPanel roundPanel
+	{
+		get { return MonoSingleton<UIPanelManager>.available ? MonoSingleton<UIPanelManager>.instance.FindPanel("RoundPanel") as UIRoundPanel : null; }
+	}
+
+	static void Broadcast(string message, object parameter)
+	{
+		if (MonoSingleton<UIPanelManager>.available)
+			MonoSingleton<UIPanelManager>.instance.BroadcastToCurPanel(message, parameter);
+	}
 
 	public void SetMatchType(MatchType type) { matchType = type; }
 
@@ -421,27 +482,128 @@ public class GameManager : MonoSingleton<GameManager>
 		resultRewards = rewards;
 	}
 
-	public void Pause() { paused = true; }
-	public void OnPause() { Pause(); }
-	public void Resume(bool resumeRound = true) { paused = false; }
-	public void PauseForCutscene() { paused = true; }
-	public void ResumeForCutscene() { paused = false; }
-	public void PracticeModeStart() { practiceMode = true; }
-	public void PracticeModeEnd() { practiceMode = false; }
-	public bool CanAutoMode() { return IsFightMode && !isReplayMatch; }
-	public void SetAutoMode(bool use) { useAutoMode = use; }
-	public void ToggleAutoMode() { SetAutoMode(!useAutoMode); }
+	#region round flow (the fight mode's FSM runs the steps; these send it its events)
+
+	/// <summary>The boxers to their corners for a new round; the first round of a match gets a new break-time system.</summary>
+	public bool PlayerReady()
+	{
+		if (roundSystem == null || player == null || enemy == null)
+			return false;
+		if (currentRoundCount == 0)
+			breakTimeSystem = new BreakTimeSystem();
+		return roundSystem.PlayerReady();
+	}
+
+	public bool InfiniteModeStart()
+	{
+		return roundSystem != null && player != null && enemy != null && roundSystem.InfiniteModeStart();
+	}
+
+	/// <summary>The round's time ran out (or the replay says so): the fight mode ends the round (FightMode.OnRoundEnd).</summary>
+	public void RoundEnd()
+	{
+		FightMode mode = fightMode;
+		if (mode != null)
+			mode.RoundEndEvent();
+		else if (roundSystem != null)
+			roundSystem.RoundEnd();
+	}
+
+	/// <summary>A downed boxer got up: the fight mode resumes the round (FightMode.OnRoundResume).</summary>
+	public void RoundResume()
+	{
+		FightMode mode = fightMode;
+		if (mode != null)
+			mode.RoundResumeEvent();
+		else if (roundSystem != null)
+			roundSystem.RoundResume();
+	}
+
+	public void BreakTimeStart()
+	{
+		FightMode mode = fightMode;
+		if (mode != null)
+			mode.BreakTimeEvent();
+	}
+
+	/// <summary>
+	/// The match is decided (last round over, knock-out, or the player gave up): a boxer still down is knocked out,
+	/// the fight mode's rule (FightMode.CalcPlayerWin) names the winner (a surrender loses), and the fight mode
+	/// plays the result (FightMode.OnPreGameResult, then OnGameResult sends it to the server).
+	/// </summary>
+	public void GameResult()
+	{
+		if (downPlayer != null && downPlayer.isDown)
+			MarkKO();
+		FightMode mode = fightMode;
+		isPlayerWin = !Surrending && mode != null && mode.CalcPlayerWin();
+		OnReplayListener(player, ACTION_TYPE.GAME_RESULT, string.Format("{0},{1}", isPlayerWin ? "Win" : "Lose", isKO ? "Ko" : "Point"));
+		if (mode != null)
+			mode.GameResultEvent();
+	}
+
+	/// <summary>The player gave up (the quit popup): the match ends now as the player's loss.</summary>
+	public void ForceForgiveGame()
+	{
+		Surrending = true;
+		Resume(false);
+		if (roundSystem != null)
+			roundSystem.OnEndGame();
+		foreach (Character boxer in boxers)
+			boxer.Stop();
+		GameResult();
+	}
+
+	/// <summary>The match is over or left: nothing of it goes on (count, pause, AI, the boxers' commands).</summary>
+	public void QuitGame()
+	{
+		CancelInvoke("GameResult");
+		counting = false;
+		Resume(false);
+		foreach (Character boxer in boxers)
+		{
+			if (MonoSingleton<AiManager>.available)
+				MonoSingleton<AiManager>.instance.DisableAgent(boxer);
+			boxer.Stop();
+		}
+		if (roundSystem != null && !CheckRoundState(RoundState.Invalid))
+			roundSystem.OnEndGame();
+		isNewReplayPlaying = false;
+		practiceMode = false;
+	}
+
+	/// <summary>Leaves a replay so that it can be left or played again from its start.</summary>
+	public void ReplayQuitGame()
+	{
+		QuitGame();
+		SequenceManager.Reset();
+		foreach (Character boxer in boxers)
+			boxer.OnReplayReset();
+		Reset();
+	}
+
+	public void ForceQuitReplay()
+	{
+		ReplayFightMode.bForceQuit = true;
+		QuitGame();
+	}
+
+	public void NewReplayStart() { isNewReplayPlaying = true; }
 
 	/// <summary>Clears the last match's state.</summary>
 	public void Reset()
 	{
 		currentRoundCount = playerCurrentImmediatelyCount = recoveryTouchCount = 0;
 		downCount = 0f;
+		counting = false;
 		downPlayer = megapunchHitter = null;
+		megapunch = null;
 		isPlayerWin = isCleanKO = isPerfect = isKO = isSomeoneDown = isMegaPunchHit = Surrending = false;
-		isReplayMatch = isNewReplayPlaying = isPhotoMatch = false;
+		isNewReplayPlaying = false;
 		paused = practiceMode = false;
 		curStateName = string.Empty;
+		if (roundSystem != null)
+			roundSystem.Reset();
 	}
 
 	public void ResetOpponentData() { searchedData = null; }
@@ -452,63 +614,501 @@ public class GameManager : MonoSingleton<GameManager>
 			MonoSingleton<PCDataManager>.instance.ResetCharacter();
 	}
 
+	/// <summary>The fight's effects (round titles, damage labels, hits, flashes) go back to their pools.</summary>
+	public void ResetEffects()
+	{
+		foreach (string pool in new[] { PoolExtension.PoolName.RoundEffect, PoolExtension.PoolName.DamageEffect, PoolExtension.PoolName.HitEffect, PoolExtension.PoolName.FlashEffect })
+			PoolExtension.DespawnAll(pool);
+	}
+
+	#endregion
+
+	#region pause
+
+	/// <summary>Holds the fight still: the boxers, the sequences, the round clock and the player's control.</summary>
+	public void Pause()
+	{
+		if (paused)
+			return;
+		paused = true;
+		PauseBoxers();
+		if (MonoSingleton<SequenceManager>.available)
+			MonoSingleton<SequenceManager>.instance.Pause();
+		if (MonoSingleton<InputManager>.available)
+			MonoSingleton<InputManager>.instance.IsCharControlInputActivation = false;
+	}
+
+	/// <summary>Lets the fight go on; the player's control comes back only when resumeInput is set.</summary>
+	public void Resume(bool resumeInput = true)
+	{
+		if (!paused)
+			return;
+		paused = false;
+		ResumeBoxers();
+		if (MonoSingleton<SequenceManager>.available)
+			MonoSingleton<SequenceManager>.instance.Resume();
+		if (resumeInput && MonoSingleton<InputManager>.available)
+			MonoSingleton<InputManager>.instance.IsCharControlInputActivation = true;
+	}
+
+	/// <summary>The round panel's pause button: as the back key in a fight (its quit popup), else a plain pause.</summary>
+	public void OnPause()
+	{
+		FightMode mode = fightMode;
+		if (mode == null || !mode.Back())
+			Pause();
+	}
+
+	public void PauseForCutscene() { Pause(); }
+	public void ResumeForCutscene() { Resume(); }
+
+	void PauseBoxers()
+	{
+		foreach (Character boxer in boxers)
+			boxer.Pause();
+		NewReplayManager.instance.Record(new NewReplayEventPauseBoxers(GameTime.totalTime));
+	}
+
+	public void ResumeBoxers()
+	{
+		foreach (Character boxer in boxers)
+			boxer.Resume();
+		NewReplayManager.instance.Record(new NewReplayEventResumeBoxers(GameTime.totalTime));
+	}
+
+	public void PracticeModeStart() { practiceMode = true; }
+	public void PracticeModeEnd() { practiceMode = false; }
+
+	public bool CanAutoMode()
+	{
+		FightMode mode = fightMode;
+		return mode != null && mode.CanAutoMode();
+	}
+
+	/// <summary>Auto mode on or off: the fight mode hands the player's boxer to its AI agent or back (FightMode.OnAutoModeChange).</summary>
+	public void SetAutoMode(bool use)
+	{
+		useAutoMode = use;
+		FightMode mode = fightMode;
+		if (mode != null)
+			mode.OnAutoModeChange();
+	}
+
+	public void ToggleAutoMode()
+	{
+		FightMode mode = fightMode;
+		if (mode != null)
+			mode.ToggleAutoMode();
+	}
+
+	#endregion
+
+	#region positions
+
+	/// <summary>The boxers back where they stood when first seen in the fight (their corners), recorded for the replay.</summary>
+	public void ResetPosition()
+	{
+		foreach (Character boxer in boxers)
+		{
+			KeyValuePair<Vector3, Quaternion> pose;
+			if (!startPoses.TryGetValue(boxer, out pose))
+				startPoses[boxer] = PoseOf(boxer);
+			else
+				SetPose(boxer, pose);
+		}
+		NewReplayManager.instance.Record(new NewReplayEventResetPosition(GameTime.totalTime));
+	}
+
+	public void BackupPositions()
+	{
+		savedPoses.Clear();
+		foreach (Character boxer in boxers)
+			savedPoses[boxer] = PoseOf(boxer);
+	}
+
+	public void RestorePositions()
+	{
+		foreach (KeyValuePair<Character, KeyValuePair<Vector3, Quaternion>> saved in savedPoses)
+			if (saved.Key != null)
+				SetPose(saved.Key, saved.Value);
+	}
+
+	static KeyValuePair<Vector3, Quaternion> PoseOf(Character boxer)
+	{
+		return new KeyValuePair<Vector3, Quaternion>(boxer.transform.position, boxer.transform.rotation);
+	}
+
+	static void SetPose(Character boxer, KeyValuePair<Vector3, Quaternion> pose)
+	{
+		boxer.transform.position = pose.Key;
+		boxer.transform.rotation = pose.Value;
+	}
+
+	/// <summary>A boxer took a hit: it steps back and its opponent steps after it (WanderSystem.HitMove).</summary>
+	public void HitMove(Character target)
+	{
+		if (target == null)
+			return;
+		target.HitMove(false);
+		Character hitter = GetOpponent(target);
+		if (hitter != null)
+			hitter.HitMove(true);
+	}
+
+	#endregion
+
+	#region attack results
+
+	/// <summary>
+	/// A boxer's punch (or clinch try) reached its hit time (Character.onAttackResult): the program's rules decide
+	/// what it does to the opponent (GameLogicFunc.CalcClinchResult for a clinch try, CalcAttackResult otherwise)
+	/// and the result is applied. A downed boxer is not hit.
+	/// </summary>
+	public void ProcAttackResult(Character hitter)
+	{
+		Character target = GetOpponent(hitter);
+		if (hitter == null || target == null || target.isDown)
+			return;
+		AttackResult result = hitter.CheckState(BoxerState.ClinchTry)
+			? GameLogicFunc.CalcClinchResult(hitter, target)
+			: GameLogicFunc.CalcAttackResult(hitter, target);
+		ApplyAttackResult(result);
+	}
+
+	/// <summary>A result decided elsewhere (a replay's record) applied as a live one.</summary>
+	public void FakeAttackResult(Character attacker, Character target, AttackResult result)
+	{
+		if (attacker != null && target != null)
+			ApplyAttackResult(result);
+	}
+
+	/// <summary>The old replay: a hit plays the recorded result when the record has one for this boxer.</summary>
+	public void ProcReplayResult(Character hitter)
+	{
+		if (MonoSingleton<ReplayManager>.available && MonoSingleton<ReplayManager>.instance.IsAttackResult(hitter))
+			MonoSingleton<ReplayManager>.instance.HitAttackResult(hitter);
+	}
+
+	/// <summary>
+	/// The target reacts (evade, clinch, block, block break, hit; mega punch and armor results are the skill
+	/// systems'), takes the damage with its label, both boxers' systems (stamina, rage, groggy, skills) hear the
+	/// result, the attack's sequence plays, and a boxer whose guard (DP) is gone goes down.
+	/// </summary>
+	void ApplyAttackResult(AttackResult result)
+	{
+		Character hitter = result.hitter, target = result.target;
+		bool down = result.isDown && result.damageDP > 0f;
+		if (!down)
+			React(result);
+
+		if (result.damageHP > 0f || result.damageDP > 0f)
+		{
+			target.ProcDamage(result.damageHP, result.damageDP);
+			UIRoundPanel panel = roundPanel;
+			if (panel != null && result.damageDP > 0f)
+				panel.ShowDamageLabel(IsPlayer(target), GameLogicFunc.Damage.CalcDisplayDamage(target.curDP, result.damageDP), result.Flag, result.ActiveSkill);
+		}
+		if ((result.isHit || result.isDamaged) && hitter.curAttack != null)
+			GameLogicFunc.CalcProcAttackHitResult(ref result);
+
+		hitter.OnAttackResult(result);
+		target.OnAttackResult(result);
+
+		if (hitter.curAttack != null && MonoSingleton<SequenceManager>.available)
+		{
+			string sequence = hitter.curAttack.GetSequenceName(result);
+			if (sequence != null && MonoSingleton<SequenceManager>.instance.Play(sequence, hitter, target) != null)
+				NewReplayManager.instance.Record(new NewReplayEventPlaySequence(GameTime.totalTime, IsPlayer(hitter), sequence, false));
+		}
+
+		OnReplayListener(hitter, ACTION_TYPE.ATTACK_RESULT, string.Format("{0},{1},{2},{3}", result.type, result.damageHP, result.damageDP, target.rageGauge));
+		if (MonoSingleton<EventDelegateManager>.available)
+			MonoSingleton<EventDelegateManager>.instance.Execute<IChangeAttackResultEvent>(EventExecuteID.ChangeAttackResult, null, (x, y) => x.OnChangeAttackResult(IsPlayer(hitter)));
+
+		if (down && target.isDown)
+		{
+			target.Down();
+			OnHitDown();
+		}
+	}
+
+	static void React(AttackResult result)
+	{
+		Character hitter = result.hitter, target = result.target;
+		switch (result.type)
+		{
+			case AttackResultType.Miss:
+				if (result.hitterState == BoxerState.ClinchTry)
+				{
+					if (MonoSingleton<SequenceManager>.available)
+						MonoSingleton<SequenceManager>.instance.PlayToClinchMiss(result);
+					hitter.ClinchMiss();
+				}
+				else
+					target.OnEvadeSuccess();
+				AiManager.OnEvade(target);
+				SoundManager.OnEvade(target);
+				break;
+			case AttackResultType.Clinch:
+				// The boxer who tried the clinch holds the other (a punch into a clinch try is caught too).
+				Character holder = result.hitterState == BoxerState.ClinchTry ? hitter : target;
+				Character held = GetOpponent(holder);
+				if (held.skillSystem != null)
+					held.skillSystem.StopMegaPunch();
+				holder.Clinching(true);
+				held.Clinching(false);
+				AiManager.OnClinch(holder);
+				break;
+			case AttackResultType.Block:
+			case AttackResultType.PerfectBlock:
+				target.Blocking(result);
+				break;
+			case AttackResultType.BlockBreak:
+				target.BlockBroken();
+				break;
+			case AttackResultType.Hit:
+				target.GetHit(hitter);
+				break;
+			case AttackResultType.Damaged:
+				target.GetDamage(hitter);
+				break;
+		}
+	}
+
+	/// <summary>
+	/// A boxer went down (its guard is gone): the round pauses for the down, both boxers' systems hear of it, and
+	/// a boxer with no health left is knocked out at once (a clean KO: no count ran).
+	/// </summary>
+	public void OnHitDown()
+	{
+		Character downer = player != null && player.isDown ? player : enemy != null && enemy.isDown ? enemy : null;
+		if (downer == null)
+			return;
+		downPlayer = downer;
+		isSomeoneDown = true;
+		downCount = 0f;
+		counting = false;
+		foreach (Character boxer in boxers)
+			boxer.OnHitDown(downer);
+		if (roundSystem != null)
+			roundSystem.DownEvent();
+		FightMode mode = fightMode;
+		if (mode != null)
+			mode.DownEvent();
+		OnReplayListener(downer, ACTION_TYPE.DOWN, downer.downRecoverySystem != null ? downer.downRecoverySystem.downCount.ToString() : "0");
+		if (downer.curHP <= 0f)
+			MarkKO();
+	}
+
+	/// <summary>The downed boxer's count starts (DownRecoverySystem.Start) ...</summary>
+	public void CountDownStart()
+	{
+		counting = true;
+		OnReplayListener(downPlayer, ACTION_TYPE.BEGIN_COUNT_DOWN, string.Empty);
+	}
+
+	/// <summary>... and stops when it gets up.</summary>
+	public void CountDownStop() { counting = false; }
+
+	/// <summary>The count runs at the down recovery's time scale; at ten, or when the downed boxer's health is gone, it is a knock-out.</summary>
+	void UpdateCount()
+	{
+		if (!counting || paused || downPlayer == null || isReplayMatch)
+			return;
+		downCount += Time.deltaTime * Constants.DownRecovery.RecoveryTimeScale;
+		if (downCount < CountOut && downPlayer.curHP > 0f)
+			return;
+		counting = false;
+		if (downPlayer.curHP > 0f && downPlayer.downRecoverySystem != null)
+			downPlayer.downRecoverySystem.KOEventHandler();
+		MarkKO();
+		FightMode mode = fightMode;
+		if (mode != null)
+			mode.KOEvent();
+	}
+
+	/// <summary>The downed boxer is knocked out; clean when no count ran, perfect when the winner's health is whole (the missions' rules).</summary>
+	void MarkKO()
+	{
+		if (isKO || downPlayer == null)
+			return;
+		isKO = true;
+		isCleanKO = downCount <= 0f;
+		Character winner = GetOpponent(downPlayer);
+		isPerfect = winner != null && winner.curHP >= winner.maxHP;
+	}
+
+	/// <summary>A downed boxer got up: the down is over.</summary>
+	public void OnWakeUpListener(Character target, bool immediately, bool vipRecovery)
+	{
+		if (immediately && IsPlayer(target))
+			playerCurrentImmediatelyCount++;
+		OnReplayListener(target, ACTION_TYPE.WAKE_UP, string.Format("{0},{1},{2},{3},{4}", target.curHP, target.curDP, target.rageGauge,
+			immediately ? "immediately" : "normal", vipRecovery ? "vipExecute" : "normal"));
+		if (target == downPlayer)
+		{
+			downPlayer = null;
+			isSomeoneDown = false;
+			counting = false;
+		}
+	}
+
+	/// <summary>A boxer's health or gauges roll up to new targets (Character rolls them): the panel shows the recovery, the replay keeps the targets.</summary>
+	public void OnStatListener(Character target, float[] rollup)
+	{
+		if (target == null || rollup == null || rollup.Length < 3)
+			return;
+		Broadcast("OnBoxerRecovery", target);
+		OnReplayListener(target, ACTION_TYPE.SYNC_STAT, string.Format("{0},{1},{2}", rollup[(int)RollupEnum.HP], rollup[(int)RollupEnum.DP], rollup[(int)RollupEnum.RAGE]));
+	}
+
+	public void OnSkillListener(Character target, SideType side, int skillId)
+	{
+		OnReplayListener(target, ACTION_TYPE.SKILL_ATTACK, string.Format("{0},{1}", skillId, side));
+	}
+
+	public void OnAttackListener(Character target, string command)
+	{
+		OnReplayListener(target, ACTION_TYPE.ATTACK, command);
+	}
+
 	/// <summary>Records a boxer's action for the replay being made.</summary>
 	public void OnReplayListener(Character target, ACTION_TYPE type, string param)
 	{
-		if (MonoSingleton<ReplayManager>.available)
+		if (target != null && MonoSingleton<ReplayManager>.available)
 			MonoSingleton<ReplayManager>.instance.AddEventListener(target, type, param);
 	}
 
-	// Round and fight events: the fight issue gives these their work.
-	public void ResetPosition() { }
-	public void BackupPositions() { }
-	public void RestorePositions() { }
-	public void ResetEffects() { }
-	public void ResumeBoxers() { }
-	public void QuitGame() { }
-	public void ReplayQuitGame() { }
-	public void ForceQuitReplay() { }
-	public void ForceForgiveGame() { }
-	public void GameResult() { }
-	public void RoundEnd() { }
-	public void RoundResume() { }
-	public void BreakTimeStart() { }
-	public void CountDownStart() { }
-	public void CountDownStop() { }
-	public bool PlayerReady() { return player != null && enemy != null; }
-	public bool InfiniteModeStart() { return false; }
-	public void NewReplayStart() { isNewReplayPlaying = true; }
-	public void Provoke() { }
-	public bool CanInstantRecoveryWithAd() { return false; }
-	public void ResetAbuse() { }
-	public void OnHitDown() { }
-	public void OnTouchStart() { }
-	public void OnFakeFunctionCall() { }
-	public void HitMove(Character target) { }
-	public void ProcAttackResult(Character target) { }
-	public void ProcReplayResult(Character target) { }
-	public void FakeAttackResult(Character attacker, Character target, AttackResult result) { }
-	public void OnStatListener(Character target, float[] rollup) { }
-	public void OnSkillListener(Character target, SideType side, int skillId) { }
-	public void OnAttackListener(Character target, string command) { }
-	public void OnWakeUpListener(Character target, bool immediately, bool vipRecovery) { }
-	public void OnMegaPunchStart(Character target, MegaPunchAttribute megapunch) { megapunchHitter = target; }
-	public void OnMegaPunchStop(Character target, int skillId) { }
-	public void OnMegaPunchEnd(Character target, int skillId, bool nonControl) { megapunchHitter = null; }
+	public void OnFakeFunctionCall()
+	{
+		foreach (Character boxer in boxers)
+			boxer.OnFakeFunctionCall();
+	}
+
+	public void Provoke()
+	{
+		if (player != null)
+			player.Provoke();
+	}
+
+	#endregion
+
+	#region mega punch
+
+	/// <summary>A boxer's mega punch begins: the round holds while it plays, and both boxers' systems hear of it.</summary>
+	public void OnMegaPunchStart(Character target, MegaPunchAttribute megapunch)
+	{
+		megapunchHitter = target;
+		this.megapunch = megapunch;
+		isMegaPunchHit = false;
+		if (roundSystem != null)
+			roundSystem.Pause();
+		foreach (Character boxer in boxers)
+			boxer.OnMegaPunchStart(target);
+		FightMode mode = fightMode;
+		if (mode != null)
+			mode.MegapunchEvent();
+	}
+
+	public void OnMegaPunchStop(Character target, int skillId)
+	{
+		foreach (Character boxer in boxers)
+			boxer.OnMegaPunchStop(target);
+		EndMegaPunch();
+	}
+
+	public void OnMegaPunchEnd(Character target, int skillId, bool nonControl)
+	{
+		foreach (Character boxer in boxers)
+			boxer.OnMegaPunchEnd(target);
+		EndMegaPunch();
+	}
+
+	/// <summary>The mega punch is over: the round goes on unless someone went down.</summary>
+	void EndMegaPunch()
+	{
+		megapunchHitter = null;
+		megapunch = null;
+		if (roundSystem != null && !isSomeoneDown)
+			roundSystem.Resume();
+	}
+
+	/// <summary>A damage step of the mega punch's production: its rule (GameLogicFunc.CalcAttackDamageMegaPunch) gives the damage; a guard gone is a down.</summary>
+	public void ProcMegaPunchDamage(float value, bool lastProduction)
+	{
+		Character hitter = megapunchHitter, target = GetOpponent(hitter);
+		if (hitter == null || target == null || target.isDown)
+			return;
+		float hp, dp;
+		GameLogicFunc.CalcAttackDamageMegaPunch(hitter, target, value, megapunch, out hp, out dp);
+		if (hp <= 0f && dp <= 0f)
+			return;
+		isMegaPunchHit = true;
+		target.ProcDamage(hp, dp);
+		UIRoundPanel panel = roundPanel;
+		if (panel != null)
+			panel.ShowDamageLabel(IsPlayer(target), GameLogicFunc.Damage.CalcDisplayDamage(target.curDP, dp), AttackFlag.MegaPunch);
+		if (target.isDown)
+		{
+			target.Down(megapunch);
+			OnHitDown();
+		}
+	}
+
 	public void OnPreMegaPunchSeqStart(Character target, bool isHit) { }
 	public void OnMegaPunchSeqEnd(Character target, bool isHit, bool seqState) { }
-	public void ProcMegaPunchDamage(float value, bool lastProduction) { }
-	public static void ActivateBlurEffect(bool active) { }
-	public static void OnPlayerInput() { }
+	public static void OnMegaPunchCloseHitCheck(Character target) { }
+
+	#endregion
+
+	#region boxer events
+
+	public static void OnRage(Character target)
+	{
+		Broadcast("OnRage", target);
+		NewReplayManager.instance.Record(new NewReplayEventOnRageStart(GameTime.totalTime, IsPlayer(target)));
+	}
+
+	public static void OnRageEnd(Character target)
+	{
+		Broadcast("OnRageEnd", target);
+		NewReplayManager.instance.Record(new NewReplayEventOnRageEnd(GameTime.totalTime, IsPlayer(target)));
+	}
+
+	public static void OnClinchBegin(Character target)
+	{
+		if (target != null)
+			target.OnClinchBegin();
+	}
+
+	public static void OnClinchEnd(Character target)
+	{
+		if (target == null)
+			return;
+		target.OnClinchEnd();
+		if (IsPlayer(target) && MonoSingleton<UIPanelManager>.available)
+			MonoSingleton<UIPanelManager>.instance.BroadcastToCurPanel("OnClinchEnd");
+	}
+
+	/// <summary>The clinch's hit is decided at its hit time (ProcAttackResult); its animation event adds nothing.</summary>
+	public static void OnClinchHit(Character target) { }
+
+	/// <summary>Tutorials allow one command at a time (keyRestrictions); other hooks of the boxers' actions have no work here.</summary>
 	public static void OnPlayerCommand(Character target, CommandID command) { }
+	public static void OnPlayerInput() { }
 	public static void OnAttackBegin(Character target) { }
 	public static void OnAttackEnd(Character target) { }
-	public static void OnClinchBegin(Character target) { }
-	public static void OnClinchHit(Character target) { }
-	public static void OnClinchEnd(Character target) { }
-	public static void OnRage(Character target) { }
-	public static void OnRageEnd(Character target) { }
-	public static void OnMegaPunchCloseHitCheck(Character target) { }
+	public static void ActivateBlurEffect(bool active)
+	{
+		if (available && instance.blurEffect != null)
+			instance.blurEffect.enabled = active;
+	}
+
+	public bool CanInstantRecoveryWithAd() { return false; }
+	public void ResetAbuse() { }
+	public void OnTouchStart() { }
+
+	#endregion
 
 	#endregion
 }
