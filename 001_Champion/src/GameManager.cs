@@ -366,11 +366,14 @@ public class GameManager : MonoSingleton<GameManager>
 
 	public static string GetSideName(SideType side) { return side == SideType.Left ? "L" : side == SideType.Right ? "R" : string.Empty; }
 
-	public static bool playing { get { return available && instance.IsFightMode; } }
+	/// <summary>A fight is on screen: a fight mode, or a new replay playing one back.</summary>
+	public static bool playing { get { return available && (instance.IsFightMode || instance.isNewReplayPlaying); } }
 	public static bool paused { get; private set; }
-	public static bool rounding { get { return available && instance.CheckRoundState(RoundState.Rounding); } }
-	public static bool roundPaused { get { return available && instance.CheckRoundState(RoundState.RoundPaused); } }
-	public static bool roundEnd { get { return available && instance.CheckRoundState(RoundState.RoundEnd); } }
+	/// <summary>The round's state as the mode on screen reports it (a fight mode says no round runs while its result plays).</summary>
+	public static bool rounding { get { GameMode mode = curMode; return mode != null && mode.rounding; } }
+	public static bool roundPaused { get { GameMode mode = curMode; return mode != null && mode.roundPaused; } }
+	public static bool roundEnd { get { GameMode mode = curMode; return mode != null && mode.roundEnd; } }
+	static GameMode curMode { get { return available && MonoSingleton<GameModeManager>.available ? instance.curGameMode : null; } }
 	public static bool practiceMode { get; private set; }
 	public static bool useAutoMode { get; private set; }
 
@@ -429,13 +432,13 @@ public class GameManager : MonoSingleton<GameManager>
 	/// <summary>While a fight is on: the round clock runs while the round does, the round system ends the round when it runs out, and the count over a downed boxer goes on.</summary>
 	void Update()
 	{
-		if (!IsFightMode)
+		if (fightMode == null)
 		{
 			if (conditionSystem != null && cachedInitGameData != null)
 				conditionSystem.UpdateRoundTime();
 			return;
 		}
-		GameTime.Update(CheckRoundState(RoundState.Rounding) && !paused ? Time.deltaTime : 0f);
+		GameTime.Update(rounding && !paused ? Time.deltaTime : 0f);
 		if (roundSystem != null)
 			roundSystem.UpdateRoundTime();
 		UpdateCount();
@@ -443,11 +446,11 @@ public class GameManager : MonoSingleton<GameManager>
 
 	bool CheckMode(GameType type)
 	{
-		GameMode mode = MonoSingleton<GameModeManager>.available ? curGameMode : null;
+		GameMode mode = curMode;
 		return mode != null && mode.ModeId == type;
 	}
 
-	FightMode fightMode { get { return MonoSingleton<GameModeManager>.available ? curGameMode as FightMode : null; } }
+	FightMode fightMode { get { return curMode as FightMode; } }
 
 	static UIRoundPanel roundPanel
 	{
@@ -651,11 +654,13 @@ public class GameManager : MonoSingleton<GameManager>
 			MonoSingleton<InputManager>.instance.IsCharControlInputActivation = true;
 	}
 
-	/// <summary>The round panel's pause button: as the back key in a fight (its quit popup), else a plain pause.</summary>
+	/// <summary>The round panel's pause button: as the back key in a fight (its quit popup, when the fight allows one), else a plain pause.</summary>
 	public void OnPause()
 	{
 		FightMode mode = fightMode;
-		if (mode == null || !mode.Back())
+		if (mode != null)
+			mode.Back();
+		else
 			Pause();
 	}
 
@@ -814,7 +819,8 @@ public class GameManager : MonoSingleton<GameManager>
 		hitter.OnAttackResult(result);
 		target.OnAttackResult(result);
 
-		if (hitter.curAttack != null && MonoSingleton<SequenceManager>.available)
+		// A mega punch plays its own production.
+		if (hitter.curAttack != null && !result.isMegaPunchAttack && MonoSingleton<SequenceManager>.available)
 		{
 			string sequence = hitter.curAttack.GetSequenceName(result);
 			if (sequence != null && MonoSingleton<SequenceManager>.instance.Play(sequence, hitter, target) != null)
