@@ -32,6 +32,7 @@ public class GameModeManager : MonoSingleton<GameModeManager>, Champion.IBackabl
 		{ GameType.KnockoutInfoMode, typeof(KnockoutInfoMode) },
 		{ GameType.KnockoutWaitMode, typeof(KnockoutWaitMode) },
 		{ GameType.ArcadeWorldMap, typeof(ArcadeWorldMapMode) },
+		{ GameType.ArcadeFightMode, typeof(ArcadeFightMode) },
 		{ GameType.SponsorManage, typeof(SponsorManageMode) },
 		{ GameType.SocialMode, typeof(SocialMode) },
 	};
