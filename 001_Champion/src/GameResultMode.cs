@@ -14,6 +14,11 @@ public class GameResultMode : GameMode
     #region
     [HideInInspector]
     public MatchResult matchResult;
+    /// <summary>The mode the match was played in, the two fighters' ranking profiles for the rank
+    /// change panel, and whether the league week changed with this result (set by whoever ends the match).</summary>
+    public GameType _prevGameMode;
+    public TCRankingProfile me, enemy;
+    public bool isWeekChanged;
     #endregion
 
     public GameResultMode() : base(GameType.GameResult)

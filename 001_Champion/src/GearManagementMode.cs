@@ -7,6 +7,8 @@ public class GearManagementMode : GameMode
 	private eMenuMode _menuMode;
 
 	public bool isOn;
+	/// <summary>The glove the detail view sent to the upgrade, and to the exchange or grade-up.</summary>
+	public Evdebex.GameItem.GearItem _upgradeTargetGearItem, _exchangeTargetGearItem;
 	public GearManagementMode() : base(GameType.GearManagementMode) { }
 
 	public eMenuMode menuMode

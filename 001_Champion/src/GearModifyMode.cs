@@ -4,6 +4,8 @@ using UnityEngine;
 
 public class GearModifyMode : GameMode
 {
+	/// <summary>The glove the detail view sent to the option change.</summary>
+	public Evdebex.GameItem.GearItem _optionChangeItem;
 	private eMenuMode _menuMode;
 
 	public bool isOn;

@@ -132,7 +132,7 @@ public class UIGearDetailView : MonoBehaviour
         item = glove;
 
         GearOptionExtension.OptionUISetting(_options, glove);
-        _gearIcon.init(item, gameObject, true, false, true);
+        _gearIcon.init(item, gameObject, true, 1m, true);
 
         // UI
         _gloveLevel.text = StringTable.Instance.Format("Popup_GlovesInfo_LevelGuide", glove.level, CommonLogicFunc.GetGearCurMaxUpgradeLevel(glove));
@@ -429,9 +429,9 @@ public class UIGearDetailView : MonoBehaviour
             GearManagementMode mode = MonoSingleton<GameModeManager>.instance.curGameMode as GearManagementMode;
             if (mode != null)
             {
-                if (mode._menuMode == GearManagementMode.eMenuMode.GLOVE_MODE)
+                if (mode.menuMode == eMenuMode.GLOVE_MODE)
                     _rootPanel.GloveEquipCancel();
-                else if (mode._menuMode == GearManagementMode.eMenuMode.ARMOR_MODE)
+                else if (mode.menuMode == eMenuMode.ARMOR_MODE)
                     _rootPanel.ArmorEquipCancel();
             }
         }

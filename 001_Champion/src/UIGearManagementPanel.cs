@@ -595,6 +595,12 @@ public class UIGearManagementPanel : UIPanelActivity
         });
     }
 
+    /// <summary>Leaves the glove slots' equip mode (a pending equip is dropped).</summary>
+    public void GloveEquipCancel() { GloveSlot.onEquipSlotListener = null; GloveSlot.OnSlotMode(); }
+
+    /// <summary>Leaves the armor slots' equip mode (a pending equip is dropped).</summary>
+    public void ArmorEquipCancel() { ArmorSlot.onEquipSlotListener = null; ArmorSlot.OnSlotMode(); }
+
     /// <summary>
     /// Nothing happens for the main glove or for gear that is not in any slot.
     /// </summary>

@@ -250,13 +250,13 @@ public class UISelectMatchPanel : UIPanelActivity
     private void OnGoldClick()
     {
         UIInAppPanel.selectIAPGoodsType = Evdebex.GameItem.eIAPGoodsType.GOLD;
-        UIPanelManager.ShowInAppPurchase(Evdebex.GameItem.eIAPGoodsType.GOLD);
+        UIPanelManager.ShowInAppPurchase((int)Evdebex.GameItem.eIAPGoodsType.GOLD);
     }
 
     private void OnStarClick()
     {
         UIInAppPanel.selectIAPGoodsType = Evdebex.GameItem.eIAPGoodsType.star;
-        UIPanelManager.ShowInAppPurchase(Evdebex.GameItem.eIAPGoodsType.star);
+        UIPanelManager.ShowInAppPurchase((int)Evdebex.GameItem.eIAPGoodsType.star);
     }
 
     public void OnOptionClick()
@@ -275,7 +275,7 @@ public class UISelectMatchPanel : UIPanelActivity
     public void OnStaminaClick()
     {
         UIInAppPanel.selectIAPGoodsType = Evdebex.GameItem.eIAPGoodsType.Stamina;
-        UIPanelManager.ShowInAppPurchase(Evdebex.GameItem.eIAPGoodsType.Stamina);
+        UIPanelManager.ShowInAppPurchase((int)Evdebex.GameItem.eIAPGoodsType.Stamina);
     }
 
     public void OnNoteClick()
@@ -329,6 +329,6 @@ public class UISelectMatchPanel : UIPanelActivity
     {
         UIInAppPanel.selectIAPGoodsType = Evdebex.GameItem.eIAPGoodsType.gold_protect;
         // Selects gold_protect but opens the purchase screen with the stamina type.
-        UIPanelManager.ShowInAppPurchase(Evdebex.GameItem.eIAPGoodsType.Stamina);
+        UIPanelManager.ShowInAppPurchase((int)Evdebex.GameItem.eIAPGoodsType.Stamina);
     }
 }
