@@ -4,7 +4,6 @@ using System;
 using Evdebex.Xml;
 using Evdebex.StringTable;
 using StringTable = Evdebex.StringTable.StringTable;
-using Common = Evdebex.Common.CommonLogicFunc;
 using Evdebex.GameItem;
 using Evdebex.UserData;
 
@@ -55,7 +54,7 @@ public class UIProfileRecordPopup : UIPopupActivity
 		if (playLogList == null || playLogList.Count == 0)
 			return;
 
-		bool isBot = Common.IsBotData (member_idx);
+		bool isBot = Evdebex.Common.CommonLogicFunc.IsBotData (member_idx);
 		bool isCachedBotPlayLog = MonoSingleton<Npc>.instance.IsHaveCachedBotLog (member_idx);
 		List<long> cachedBotValuesForLog = MonoSingleton<Npc>.instance.GetCachedBotLog (member_idx);
 
