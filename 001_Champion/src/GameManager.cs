@@ -433,11 +433,7 @@ public class GameManager : MonoSingleton<GameManager>
 	void Update()
 	{
 		if (fightMode == null)
-		{
-			if (conditionSystem != null && cachedInitGameData != null)
-				conditionSystem.UpdateRoundTime();
 			return;
-		}
 		GameTime.Update(rounding && !paused ? Time.deltaTime : 0f);
 		if (roundSystem != null)
 			roundSystem.UpdateRoundTime();
