@@ -413,6 +413,14 @@ public class GameItemManager : MonoSingleton<GameItemManager>
         var isGift = friendMemberIdx != null;
 
         UIPopupUtil.ShowProgressPopup(title, StringTable.Instance.Format("Popup_GoodsPurchaseGuide_BuyingDes", itemName));
+        MaldivesPurchase.Buy(productNo, 0, result =>
+        {
+            MonoSingleton<UIPopupManager>.instance.ClosePopup();
+            if (result.isSuccess)
+                OnSuccessBuyItem(title, itemName, result);
+            else
+                OnFailedBuyItem(title, itemName, result);
+        });
     }
     //재화 상품
     private void OnItemBuy(int productId, int productNo)

@@ -76,16 +76,20 @@ namespace TelteRex
 				logic.RequestProductsInfo();
 		}
 
-		/// <summary>Starts a market purchase of an InAppPurchaseTable product.</summary>
-		public void Purchase(int productId, int packageId)
+		Action<MaldivesResult> purchaseDone;
+
+		/// <summary>Buys an InAppPurchaseTable product through the market; done gets the end result.</summary>
+		public static void Buy(int productId, int packageId, Action<MaldivesResult> done)
 		{
 			string marketId = MarketId(productId);
-			if (logic == null || marketId == null)
+			if (!available || instance.logic == null || marketId == null)
 			{
-				OnPurchase(MaldivesResult.CreateError(MaldivesResult.ErrorLevel.ERROR, MaldivesResult.ErrorTag.CLIENT, -1, "no store product"), marketId);
+				if (done != null)
+					done(MaldivesResult.CreateError(MaldivesResult.ErrorLevel.ERROR, MaldivesResult.ErrorTag.CLIENT, -1, "no store product"));
 				return;
 			}
-			logic.Purchase(GameService.gameToken, marketId, productId, packageId);
+			instance.purchaseDone = done;
+			instance.logic.Purchase(GameService.gameToken, marketId, productId, packageId);
 		}
 
 		public bool NeedRestorePendingPurchasedItem()
@@ -101,6 +105,10 @@ namespace TelteRex
 
 		void OnPurchase(MaldivesResult result, string marketProductId)
 		{
+			Action<MaldivesResult> done = purchaseDone;
+			purchaseDone = null;
+			if (done != null)
+				done(result);
 			if (!result.isSuccess)
 				return;
 			InAppPurchaseData data = null;
