@@ -22,6 +22,14 @@ using Evdebex.UserData;
 
 public static class MarlboroExtension
 {
+    /// <summary>When the gacha product's discount ends (its discount row's expiry); MinValue when it has no discount.</summary>
+    public static System.DateTime GetGachaDiscountExpireDate(this Evdebex.Gacha.GachaPriceItem item)
+    {
+        if (item == null || !TelteRex.IxbenixsGacha.Available || TelteRex.IxbenixsGacha.Instance.GachaDiscountList == null) return System.DateTime.MinValue;
+        var discount = TelteRex.IxbenixsGacha.Instance.FindDiscountData(item.GachaIdx, item.SalesCount);
+        return discount != null ? discount.DiscountExpireDate : System.DateTime.MinValue;
+    }
+
     /// <summary>A table value is valid when it is neither empty nor the tables' invalid marker.</summary>
     public static bool IsValidValue(this string value)
     {

@@ -1135,6 +1135,18 @@ public class PCDataManager : MonoSingleton<PCDataManager>
 	}
 
 	public delegate void OnExtraIncomeReward(MaldivesResult result, ExtraIncomePriceData rewardData);
+
+	/// <summary>Claims the extra income; a success also moves the next claim time to the one the server gives.</summary>
+	public void GetExraIncomeReward(OnExtraIncomeReward result)
+	{
+		ExtraIncomeService.RequestExtraIncomeReward((r, reward, nextTime) =>
+		{
+			if (r.isSuccess)
+				_nextExtraIncomeReward = nextTime;
+			if (result != null)
+				result(r, reward);
+		});
+	}
     #endregion
 
     public int GloveCost

@@ -68,9 +68,20 @@ public class RevengeMatchManager : MonoSingleton<RevengeMatchManager>
         get { return offenseLog; }
     }
 
+    /// <summary>True while the match log is being loaded from the server.</summary>
+    public bool IsRequestMatchLog { get; private set; }
+
+    /// <summary>Loads the match log again, recounting new defences; with notify their notice is shown.</summary>
+    public void OnCheckNewestMatch(bool notify)
+    {
+        LoadRevengeList(r => { if (notify && r.isSuccess) ShowNotification(); });
+    }
+
     private void LoadRevengeList(OnActionResult result)
     {
+        IsRequestMatchLog = true;
         RevengeService.RequestMatchLog((MaldivesResult download_result, IList<MatchLogItem> logList) => {
+            IsRequestMatchLog = false;
             if (download_result.isSuccess)
             {
                 SetMatchLog(logList);

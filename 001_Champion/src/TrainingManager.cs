@@ -690,6 +690,12 @@ public class TrainingManager : MonoSingleton<TrainingManager>
         } );
     }
 
+    /// <summary>Starts a coach's work on a stat without an ad; the server knows one work type only.</summary>
+    public void WorkStart(int coach_id, eWorkType type, int taskValue, bool isCash, OnWorkActionResult result)
+    {
+        WorkStart(coach_id, taskValue, isCash, false, result);
+    }
+
     public void WorkStart( int coach_id, int taskValue, bool isCash, bool ad, OnWorkActionResult result )
     {
         // A null adId means the start is not ad-backed; when ad is true, AdId may still be 0 if no
