@@ -3502,4 +3502,72 @@ public class GameItemManager : MonoSingleton<GameItemManager>
 
         return string.Empty;
     }
+    #region Gacha shop
+
+    /// <summary>The gacha shop: each gacha's price entries, by gacha index (empty before it is loaded).</summary>
+    public Dictionary<int, List<Evdebex.Gacha.GachaPriceItem>> GachaPrice
+    {
+        get
+        {
+            var shops = IxbenixsGacha.Available ? IxbenixsGacha.Instance.GachaShops : null;
+            return shops ?? new Dictionary<int, List<Evdebex.Gacha.GachaPriceItem>>();
+        }
+    }
+
+    /// <summary>The random boxes of the shop: the gachas bought with an item (a ticket) rather than with money.</summary>
+    public Dictionary<int, List<Evdebex.Gacha.GachaPriceItem>> RandomGachaPrice
+    {
+        get
+        {
+            var random = new Dictionary<int, List<Evdebex.Gacha.GachaPriceItem>>();
+            foreach (var shop in GachaPrice)
+                if (shop.Value != null && shop.Value.Exists(p => p.PriceItemId != 0))
+                    random.Add(shop.Key, shop.Value);
+            return random;
+        }
+    }
+
+    /// <summary>How much a discounted entry takes off the regular entry of the same gacha and count (0.3 for 30%).</summary>
+    public float GetDiscountRate(Evdebex.Gacha.GachaPriceItem discount)
+    {
+        List<Evdebex.Gacha.GachaPriceItem> list;
+        if (discount == null || !GachaPrice.TryGetValue(discount.GachaIdx, out list)) return 0f;
+        var regular = list.Find(p => !p.IsDiscountSales && p.SalesCount == discount.SalesCount && p.BonusSalesCount == discount.BonusSalesCount);
+        if (regular == null || regular.PriceAmount <= 0) return 0f;
+        return Mathf.Clamp01(1f - (float)discount.PriceAmount / regular.PriceAmount);
+    }
+
+    public string GetGachaBoxImageName(Evdebex.Gacha.GachaPriceItem item)
+    {
+        return item != null ? item.GachaboxName : string.Empty;
+    }
+
+    /// <summary>The gacha's shown name (its name string id looked up).</summary>
+    public string GetCommonGoodsName(Evdebex.Gacha.GachaPriceItem item)
+    {
+        return item != null ? StringTable.Instance.GetItem(item.GachaName) : string.Empty;
+    }
+
+    /// <summary>
+    /// Buys a gacha entry; on success the rewards (ITEMS) and the bonus item (BONUSITEM) are handed on
+    /// in an intent, on failure the server error is shown.
+    /// </summary>
+    public void RequestBuyGachaItem(Evdebex.Gacha.GachaPriceItem item, int priceId, GachaPurchaseDelegate onComplete)
+    {
+        if (item == null || !IxbenixsGacha.Available) return;
+        IxbenixsGacha.Instance.PurchaseGachaItem(item.GachaIdx, priceId, (result, rewards, profile, ticket, discount, bonus) =>
+        {
+            if (!result.isSuccess)
+            {
+                UIPopupShortcut.CreateServerRequestFailed(result);
+                return;
+            }
+            Intent it = new Intent();
+            it["ITEMS"] = rewards;
+            it["BONUSITEM"] = bonus;
+            if (onComplete != null) onComplete(it);
+        });
+    }
+
+    #endregion
 }
