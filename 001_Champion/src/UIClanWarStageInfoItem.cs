@@ -333,7 +333,7 @@ public class UIClanWarStageInfoItem : MonoBehaviour
         }
 
         // Any clan index other than ClanIdx1 gets the second clan's symbol.
-        int symbolMarkID = warStageInfo.ClanIdx == MonoSingleton<ClanManager>.instance.clanWarInfo.ClanIdx1 ?
+        string symbolMarkID = warStageInfo.ClanIdx == MonoSingleton<ClanManager>.instance.clanWarInfo.ClanIdx1 ?
             MonoSingleton<ClanManager>.instance.clanWarInfo.SymbolMarkId1 : MonoSingleton<ClanManager>.instance.clanWarInfo.SymbolMarkId2;
         clanMarkFinishedItem.Initialization(symbolMarkID);
         clanMarkFinishedItem.AutoCalculateNextDepth(this.gameObject);

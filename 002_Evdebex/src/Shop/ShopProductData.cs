@@ -23,6 +23,10 @@ namespace Evdebex.Shop
     [JsonAttrib(Name = "price")]
     public int price { get; set; }
 
+    /// <summary>How many times the player bought the product (for products with rising prices).</summary>
+    [JsonAttrib(Name = "buyCount")]
+    public int buyCount { get; set; }
+
     /// <summary>
     /// Still mapped, so it stays in the JSON shape.
     /// </summary>
