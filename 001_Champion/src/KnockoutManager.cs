@@ -459,7 +459,7 @@ public class KnockoutManager : MonoSingleton<KnockoutManager>
 	/// Ranking is fetched again only after KnonkoutRankingResetTerm minutes. A failed or
 	/// refresh-flagged reply leaves lastRankingUpdateTime unchanged, so the next call retries.
 	/// </summary>
-	public void UpdateRanking(Action callback)
+	public void UpdateRanking(Action callback = null)
 	{
 		if (CommonUtil.UTCNow - lastRankingUpdateTime > TimeSpan.FromMinutes(MonoSingleton<Constants>.instance.KnonkoutRankingResetTerm))
 		{

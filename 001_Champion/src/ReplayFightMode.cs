@@ -60,7 +60,7 @@ public class ReplayFightMode : FightMode
 		if (panel != null)
 		{
 			panel.HideToolTip();
-			panel.SwitchReplayUI();
+			panel.SwitchReplayUI(false);
 		}
 
 		MonoSingleton<ReplayManager>.instance.OnEndReplay();

@@ -434,7 +434,7 @@ public class StaffManager : MonoSingleton<StaffManager>
         }
     }
 
-    public void RequestPurchase(int productId, bool isUnlock, bool isCash = false)
+    public void RequestPurchase(int productId, bool isUnlock = false, bool isCash = false)
     {
         StaffService.RequestStaffPurchase(productId, isUnlock, isCash, OnRequestStaffInfo);
     }

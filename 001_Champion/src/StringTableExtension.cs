@@ -271,6 +271,12 @@ public static class StringTableExtension
     private static readonly Dictionary<string, int> stringIDs = new Dictionary<string, int>();
 
     #region Time
+    /// <summary>How many units ToString(TimeSpan, length) writes: MININUTE shows the largest one only ("3 minutes").</summary>
+    public static class TimeFormat
+    {
+        public const int MININUTE = 1;
+    }
+
     /// <summary>
     /// 시간 표현, 3단계 까지 문구 출력
     /// </summary>

@@ -37,7 +37,8 @@ public class TimeBox : MonoBehaviour
 	void Awake()
 	{
 		// Resets the notification flag for an open box when the component wakes.
-		Champion.Game.NotificationExtension.ResetTimeBoxOpen();
+		foreach (UITimeBoxItem slot in timeBoxSlots)
+			if (slot != null) Champion.Game.NotificationExtension.ResetTimeBoxOpen(slot.SlotId);
 	}
 
 	public void UpdateTimeBoxInfo()

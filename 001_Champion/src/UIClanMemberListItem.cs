@@ -46,6 +46,12 @@ public class UIClanMemberListItem : MonoBehaviour
 
     private readonly string ClanMarkPath = "Textures/";
 
+    /// <summary>Shows a member in the clan member list (the list's owners are not needed by the row).</summary>
+    public void Initialization(ClanMemberInfo info, UIClanMember parent, UICommonMember commonMember, UIRecyclingScrollView scrollView)
+    {
+        SetClanInfo(info);
+    }
+
     /// <summary>
     /// Activates the row first, since recycled rows may arrive hidden; click may be null, in which
     /// case OnItemClick does nothing.

@@ -110,7 +110,7 @@ public class UIGearOverlayMark : MonoBehaviour
 			if (_expLabel != null)
 			{
 				// Shown as a percentage; for example a rate of 1.5 shows 150.
-				_expLabel.DoRefresh((addRate * 100).Round());
+				_expLabel.DoRefresh(decimal.Round(addRate * 100));
 			}
 		}
 		else

@@ -53,7 +53,7 @@ public class UIGloveChangePopup : UIPopupActivity
 				{
 					UIGloveShopListItem component = item.target.GetComponent<UIGloveShopListItem>();
 					GearItem gearItem = items[index] as GearItem;
-					component.init(gearItem, base.gameObject);
+					component.init(gearItem, base.gameObject, false);
 					if (component.gameObject.GetComponent<UIRecyclingDragScrollView>() == null)
 					{
 						component.gameObject.AddComponent<UIRecyclingDragScrollView>();

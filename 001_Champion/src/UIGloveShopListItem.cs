@@ -198,7 +198,7 @@ public class UIGloveShopListItem : MonoBehaviour
 		if (_uiGloveData == null)
 			return;
 
-		_uiGloveData.Init(itemData);
+		_uiGloveData.Init(itemData, null, false, false);
 	}
 
 	UIRecyclingDragScrollView _dragScrollView;

@@ -16,7 +16,7 @@ public static class UIPanelExtension
         panel.StartCoroutine(ProcessFade(panel, panel.alpha, 0f, onFadeEnd));
     }
 
-    public static void FadeIn(this UIPanel panel, Action onFadeEnd)
+    public static void FadeIn(this UIPanel panel, Action onFadeEnd = null)
     {
         // Pick한 카드가 없다면 돌리는 Panel은 비활성화 되어 있다.
         if (false == panel.gameObject.activeInHierarchy)

@@ -387,7 +387,7 @@ public class UIPopupShortcut
     UIPopupUtil.ShowPopup(GympointPopup.PREFAB_NAME, popupIntent);
   }
 
-  public static void ShowRewardBoxPopup(string title, bool isOpenNow, int immediatlyPrice, Evdebex.Box.BoxData boxData, UIPopupActivity.OnClickAction OnOpenButton, UIPopupActivity.OnClickAction OnOpenNowButton, int slotid = -1)
+  public static void ShowRewardBoxPopup(string title, bool isOpenNow, int immediatlyPrice, Evdebex.Box.BoxData boxData, UIPopupActivity.OnClickAction OnOpenButton = null, UIPopupActivity.OnClickAction OnOpenNowButton = null, int slotid = -1)
   {
     ShowRewardBoxPopup(title, isOpenNow, immediatlyPrice, boxData, OnOpenButton, OnOpenNowButton, null, slotid);
   }

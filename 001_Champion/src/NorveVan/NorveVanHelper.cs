@@ -125,6 +125,39 @@ namespace NorveVan
             }
         }
 
+        /// <summary>Whether the server has notices for the game (the web notice list).</summary>
+        public static bool hasWebNotice
+        {
+            get { return HasNotice; }
+        }
+
+        /// <summary>How many notices there are to show: the notice list counts once, when it has news or all are asked for.</summary>
+        public static int LoadNotices(bool all)
+        {
+            return HasNotice && (all || HasNewNotice) ? 1 : 0;
+        }
+
+        /// <summary>Marks the notice list as read, then runs onClosed.</summary>
+        public static void ShowNotices(Action onClosed)
+        {
+            OnOpenNoticeList();
+            if (onClosed != null)
+                onClosed();
+        }
+
+        private static readonly string DontShowEventNoticeKeyName = "Notice/Event/DontShow/";
+
+        /// <summary>An event notice is shown unless it was marked not to show again today.</summary>
+        public static bool CheckShowEventNotice(string url)
+        {
+            return PlayerPrefs.GetString(DontShowEventNoticeKeyName + url) != DateTime.Now.ToString("yyyyMMdd");
+        }
+
+        public static void DontShowEventNotice(string url)
+        {
+            PlayerPrefs.SetString(DontShowEventNoticeKeyName + url, DateTime.Now.ToString("yyyyMMdd"));
+        }
+
         public static void RequestNotice()
         {
             NorveVanClient.instance.RequestNoticeUrl((GetNoticeUrlResult result) =>

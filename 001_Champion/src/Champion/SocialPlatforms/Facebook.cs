@@ -252,7 +252,7 @@ namespace Champion.SocialPlatforms
 			}
 		}
 
-		public static void SendRequestLoginFacebook(System.Action callback)
+		public static void SendRequestLoginFacebook(System.Action callback = null)
 		{
             ISocialPlatform platform = CustomSocial.Get(Evdebex.GameAuth.PlatformType.Facebook);
 
