@@ -321,7 +321,7 @@ public class PlayerSearchMode : GameMode
 	{
 		AudioController.Stop("BGM_Main");
 		AudioController.Play("Referee_Fight");
-		MonoSingleton<GameManager>.instance.Goto(SceneManagement.GameSceneType.LeagueFightMode);
+		MonoSingleton<GameManager>.instance.Goto(SceneManagement.GameSceneType.LeagueFightMode.ToString());
 	}
 
 	public override void Initialization()

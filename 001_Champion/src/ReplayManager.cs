@@ -376,7 +376,7 @@ public class ReplayManager : MonoSingleton<ReplayManager>
             {
                 string nicknameHint = null;
                 //문자변환
-                videoTape = ReplayVideo.LoadReplayJson(www.text, out nicknameHint);
+                videoTape = ReplayVideo.LoadReplayJson(www.text, ref nicknameHint);
                 result = MaldivesResult.CreateSuccess();
             }
             else

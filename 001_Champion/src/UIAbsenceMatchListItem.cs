@@ -117,7 +117,7 @@ public class UIAbsenceMatchListItem : MonoBehaviour {
 		// Round is one-based from elapsed time. With a round time of 60, 130 seconds gives 130 /
 		// 60 + 1 = 3, shown as round 3 at 10 seconds in. Any value above 3 means the match went
 		// past the last regular round and is shown as a knockout instead.
-		int round = _logItem.PLAYED_ROUND_TIME / Constants.instance.roundTime + 1;
+		int round = (int)(_logItem.PLAYED_ROUND_TIME / Constants.instance.roundTime) + 1;
 		if (round > 3) {
 			// _tkoLabel, _matchRound and _matchTimer are used here before any null check, so all
 			// three must be assigned in the inspector.

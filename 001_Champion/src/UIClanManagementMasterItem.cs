@@ -91,7 +91,7 @@ public class UIClanManagementMasterItem : MonoBehaviour
             MonoSingleton<ClanManager>.instance.ChangeClanMaster( memberInfo.MemberIdx, () =>
             {
                 // 갱신
-                MonoSingleton<GameManager>.instance.Goto( GameSceneType.ClanMainMode );
+                MonoSingleton<GameManager>.instance.Goto(GameSceneType.ClanMainMode.ToString());
             } );
         },
         null, BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem( "Popup_ClanMasterAppoinmentGuide_Button_Appointment" ) );

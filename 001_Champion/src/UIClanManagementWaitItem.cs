@@ -3,6 +3,7 @@ using Champion;
 using Evdebex;
 using Evdebex.Clan;
 using UnityEngine;
+using Champion.UI;
 
 /// <summary>
 /// One row of pending join requests, filled again when the scroll view reuses it.

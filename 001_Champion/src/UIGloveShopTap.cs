@@ -391,7 +391,7 @@ public class UIGloveShopTap : UITabPanelActivity
 
             // In clan mode each glove's value is multiplied by the black gold rate, e.g. a base of
             // 100 at rate 3 adds 300; the total stays a long.
-            price += IsClanMode ? (basePrice * BaseTable<int, GameCustomData, GameCustomContainer, GameCustomTable>.Instance.GetGloveToBlackGoldRate()) : basePrice;
+            price += IsClanMode ? (long)(basePrice * BaseTable<int, GameCustomData, GameCustomContainer, GameCustomTable>.Instance.GetGloveToBlackGoldRate()) : basePrice;
 
             isNotMaterial |= glove.NotMaterial;
         }
@@ -674,7 +674,7 @@ public class UIGloveShopTap : UITabPanelActivity
         if (gear != null)
             gearList.Add(gear);
 
-        MonoSingleton<GameItemManager>.instance.ApplyGearOptions(GameManager.player, gearList);
+        MonoSingleton<GameItemManager>.instance.ApplyGearOptions(GameManager.player, gearList, MonoSingleton<PCDataManager>.instance.omegaSet);
     }
 
     public void UnEquipGlove(GearItem glove)

@@ -30,8 +30,8 @@ public class UIGloveSlotChangePopup : UIPopupActivity
 		GearItem prevGlove = (GearItem)it["PREV_GLOVE"];
 		GearItem curGlove = (GearItem)it["CUR_GLOVE"];
 		int slotIdx = (int)it["SLOT_IDX"];
-		_prevGlove.Init(prevGlove);
-		_curGlove.Init(curGlove);
+		_prevGlove.Init(prevGlove, slotIdx, null);
+		_curGlove.Init(curGlove, slotIdx, null);
 		_equipMark.Init(slotIdx);
 		GearItemData gear = GameItemTable.Instance.GetGear(curGlove.id);
 		// The main option type string is itself a table key, localised before it is put into the

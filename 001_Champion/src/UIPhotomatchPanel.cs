@@ -220,13 +220,13 @@ public class UIPhotomatchPanel: UIPanelActivity
 	public void OnClickEditPlayer()
 	{
 		MonoSingleton<PhotoMatchManager>.instance.isEditingPlayer = true;
-		MonoSingleton<GameManager>.instance.Goto(Champion.SceneManagement.GameSceneType.PhotoEditMode);
+		MonoSingleton<GameManager>.instance.Goto(Champion.SceneManagement.GameSceneType.PhotoEditMode.ToString());
 	}
 
 	public void OnClickEditEnemy()
 	{
 		MonoSingleton<PhotoMatchManager>.instance.isEditingPlayer = false;
-		MonoSingleton<GameManager>.instance.Goto(Champion.SceneManagement.GameSceneType.PhotoEditMode);
+		MonoSingleton<GameManager>.instance.Goto(Champion.SceneManagement.GameSceneType.PhotoEditMode.ToString());
 	}
 
 	public void OnClickFight()
@@ -247,7 +247,7 @@ public class UIPhotomatchPanel: UIPanelActivity
 
 			AudioController.Stop("BGM_Main");
 			AudioController.Play("Referee_Fight");
-			MonoSingleton<GameManager>.instance.Goto(Champion.SceneManagement.GameSceneType.PhotoMatchFightMode);
+			MonoSingleton<GameManager>.instance.Goto(Champion.SceneManagement.GameSceneType.PhotoMatchFightMode.ToString());
 		});
 	}
 

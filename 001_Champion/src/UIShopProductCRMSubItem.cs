@@ -1,4 +1,5 @@
 using UnityEngine;
+using Champion.UI;
 using Evdebex.Xml;
 using Evdebex;
 using Evdebex.Shop;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Champion.UI;
 using System.Collections;
 using System.Collections.Generic;
 using Evdebex;

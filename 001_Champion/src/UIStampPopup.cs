@@ -210,7 +210,7 @@ public class UIStampPopup : UIPopupActivity
             return;
         }
 
-        UIPopupUtil.ShowRewardPopup((Evdebex.Rewards.RewardItem)item.commonReward
+        UIPopupUtil.ShowRewardPopup(new Evdebex.Rewards.RewardItem(item.commonReward._rewardType, item.commonReward._rewardID, item.commonReward._amount)
             , Evdebex.StringTable.BaseStringTable.Instance.GetItem("Popup_AttendCheckResult_Title")      // 보상 찾기
             , Evdebex.StringTable.BaseStringTable.Instance.GetItem("Popup_AttendCheckResult_Desc"));      // "찾으신 보상은 우편함에 보관되어있습니다."
     }

@@ -205,7 +205,7 @@ namespace Champion.UI
 				MonoSingleton<GameManager>.instance.SetMatchType(Evdebex.MatchRound.MatchType.PromoterMatch);
                 // Match type is set before the scene change, and OnFight is sent without requiring
                 // a receiver.
-                MonoSingleton<GameManager>.instance.Goto(GameSceneType.PromoterMatchFightMode);
+                MonoSingleton<GameManager>.instance.Goto(GameSceneType.PromoterMatchFightMode.ToString());
                 MonoSingleton<GameModeManager>.instance.curGameMode.SendMessage("OnFight", SendMessageOptions.DontRequireReceiver);
             }
             else
@@ -342,7 +342,7 @@ namespace Champion.UI
             }
 
             // Equipment is applied to the enemy with forNetwork set, after its skills are rebuilt.
-            pc.RefreshEquipData(GameManager.enemy, forNetwork: true);
+            pc.RefreshEquipData(GameManager.enemy);
 
             MonoSingleton<Npc>.instance.SelectNpc(pc);
         }

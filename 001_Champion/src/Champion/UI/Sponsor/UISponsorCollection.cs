@@ -143,7 +143,7 @@ namespace Champion.UI.Sponsor
             if (gearData == null)
                 return;
 
-            var popup = UIPopupShortcut.ShowGearDetailPopup(gearData.itemID,
+            UIPopupShortcut.ShowGearDetailPopup(gearData.itemID,
                 UIGearDetailPopup.FlowType.Sponsor);
 
             if (onClick != null)
