@@ -102,7 +102,7 @@ public abstract class UIBoxOpenPopupBase : UIPopupActivity
         // BOX_ID is unboxed straight to int, so an intent without it, or with another type, throws
         // here.
         _boxID = (int)it["BOX_ID"];
-        _boxData = ((BaseTable<int, BoxData, BoxContainer, BoxTable>)BaseTable<int, BoxData, BoxContainer, BoxTable>.Instance).GetBoxData(_boxID);
+        _boxData = BaseTable<int, BoxData, BoxContainer, BoxTable>.Instance.GetBoxData(_boxID);
 
         var boxName = string.Empty;
 
@@ -110,7 +110,7 @@ public abstract class UIBoxOpenPopupBase : UIPopupActivity
         // plays.
         if (_boxData != null)
         {
-            boxName = ((BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>)BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance).GetItem(_boxData.BoxName);
+            boxName = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem(_boxData.BoxName);
             _boxTexture.Set(_boxData);
             AudioController.Play(_boxData.BGM);
         }
@@ -294,8 +294,8 @@ public abstract class UIBoxOpenPopupBase : UIPopupActivity
 
     private int CompareOhter(GameItemReward a, GameItemReward b)
     {
-        return ((BaseTable<int, List<RewardItem>, RewardContainer, RewardTable>)BaseTable<int, List<RewardItem>, RewardContainer, RewardTable>.Instance).GetSortNum(a.TYPE)
-                .CompareTo(((BaseTable<int, List<RewardItem>, RewardContainer, RewardTable>)BaseTable<int, List<RewardItem>, RewardContainer, RewardTable>.Instance).GetSortNum(b.TYPE));
+        return BaseTable<int, List<RewardItem>, RewardContainer, RewardTable>.Instance.GetSortNum(a.TYPE)
+                .CompareTo(BaseTable<int, List<RewardItem>, RewardContainer, RewardTable>.Instance.GetSortNum(b.TYPE));
     }
 
     protected virtual int CompareI(GameItemReward a, GameItemReward b)

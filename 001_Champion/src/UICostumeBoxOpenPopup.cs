@@ -72,7 +72,7 @@ public class UICostumeBoxOpenPopup : UIBoxOpenPopupBase
         if (it.Contains("PRODUCT_ID"))
         {
             productID = (int)it["PRODUCT_ID"];
-            productItem = ((BaseTable<int, ShopData, ShopContainer, ShopTable>)BaseTable<int, ShopData, ShopContainer, ShopTable>.Instance).Get(productID);
+            productItem = BaseTable<int, ShopData, ShopContainer, ShopTable>.Instance.Get(productID);
             if (productItem != null)
             {
                 discountHandler = productItem.DiscountHandler;
@@ -157,11 +157,11 @@ public class UICostumeBoxOpenPopup : UIBoxOpenPopupBase
 
         var tid = tempReward.OriginalItemId == 0 ? tempReward.ID : tempReward.OriginalItemId;
 
-        var tempData = ((BaseTable<int, CostumeItemData, CostumeItemContainer, CostumeItemTable>)BaseTable<int, CostumeItemData, CostumeItemContainer, CostumeItemTable>.Instance).Get(tid);
+        var tempData = BaseTable<int, CostumeItemData, CostumeItemContainer, CostumeItemTable>.Instance.Get(tid);
 
         if (tempData != null)
         {
-            _itemName.DoRefresh(((BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>)BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance).GetItem(tempData.nameID));
+            _itemName.DoRefresh(BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem(tempData.nameID));
 
             // Rarity is 1-based, so rarity 1 uses _bgColor[0], and a rarity of 0 or one above the
             // array length throws.

@@ -19,9 +19,9 @@ public class UIGearOptionChangeTab : UITabActivity
 		[SerializeField]
 		private UIGearListItem _myGearListItem = null;
 		[SerializeField]
-		private UIGearOptionContainer _optionsNormal;
+		private Champion.UI.Gear.UIGearOptionContainer _optionsNormal;
 		[SerializeField]
-        private UIGearOptionContainer _optionsMega;
+        private Champion.UI.Gear.UIGearOptionContainer _optionsMega;
 		[SerializeField]
 		private UIGearOptionGroupContainer gearOptions;
 		[SerializeField]

@@ -39,7 +39,7 @@ public class UIRowStatInfo : MonoBehaviour
     /// </summary>
     public static string GetStatString_Format(StatType type)
     {
-        long num = CommonLogicFunc.GetStatLevelToValue(type);
+        long num = CommonLogicFunc.GetStatLevelToValue(type, 0);
         int trainingLevel = GameManager.player.stats.GetTrainingLevel(type);
         int extraLevel = GameManager.player.stats.GetExtraLevel(type);
         int maxStatLevel = CommonLogicFunc.GetMaxStatLevel(type);

@@ -33,6 +33,12 @@ namespace Champion.Util
 		public float timeoutSeconds { get { return _norveVanConfig != null ? _norveVanConfig.timeOutSecond : 0; } }
 		public int retryCount { get { return _norveVanConfig != null ? _norveVanConfig.retryCount : 0; } }
 
+		/// <summary>The editor channel's account: it logs in with this device's id.</summary>
+		public static class Editor
+		{
+			public static string LoginId { get { return SystemInfo.deviceUniqueIdentifier; } }
+		}
+
 		/// <summary>Network timeouts follow the language's locale.</summary>
 		public static void SetLanguage(LangId lang)
 		{

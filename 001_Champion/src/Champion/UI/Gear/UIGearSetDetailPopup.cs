@@ -159,7 +159,7 @@ namespace Champion.UI.Gear
 			{
 				// The option is always shown at its max level, whatever the player's gear level
 				// is.
-				int optionId = OmegaLaboratoryTable.Instance.GetOmegaSetEffect(data.ID);
+				int optionId = OmegaLaboratoryTable.Instance.GetOmegaSetEffect(data.ID, Evdebex.GameItem.Rarity.Legendary);
 				GearOption gearOption = GearOptionTable.Find(optionId);
 
 				string optionName = GearOptionTable.GetOptionName(gearOption.Type, gearOption.Param);
