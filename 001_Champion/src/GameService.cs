@@ -820,7 +820,7 @@ public static class GameService
     private static void AutoSignInSilently()
     {
         var platformTypes = CustomSocial.PlatformTypes;
-        for (int i = 0; i < platformTypes.Count; ++i)
+        for (int i = 0; i < platformTypes.Length; ++i)
         {
             ISocialPlatform platform = CustomSocial.Get(platformTypes[i]);
             if (platform == null || platform.authenticated)
@@ -879,7 +879,7 @@ public static class GameService
         }
 
         var platformTypes = CustomSocial.PlatformTypes;
-        for (int i = 0; i < platformTypes.Count; ++i)
+        for (int i = 0; i < platformTypes.Length; ++i)
         {
             if (false == IsLinked(platformTypes[i]))
                 continue;

@@ -214,6 +214,12 @@ namespace Evdebex.Common
             return finalPrice;
         }
 
+        // 짐포인트상품 구매가격계산: the same rising price per unit as a rotation product.
+        public static int GetGymPointPrice(int price, int currentCount, int buyCount)
+        {
+            return GetRotationPrice(price, currentCount, buyCount);
+        }
+
         // 글러브조합(글러브등급업) 성공확률
         public static int GetGloveCombineRarityUpRate(GearItem materialGlove)
         {

@@ -80,6 +80,9 @@ namespace Evdebex.MatchRound
         Grade_B,
         Grade_S,
         None,
+        Perfect,
+        Great,
+        Good,
     }
 
     public enum MatchType
@@ -189,6 +192,9 @@ namespace Evdebex.MatchRound
         RANKER_MATCH = 10,
         RM_CLANWAR = 11,
         eMODE_DIVISION = 12,
+        EXHIBITION_PVP = 13,
+        CHALLENGE = 14,
+        BALANCE_PVP = 15,
     }
 
     // 유저를 벤치마킹하여 상태를 표현할 타입
