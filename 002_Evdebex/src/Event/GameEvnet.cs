@@ -85,7 +85,10 @@ namespace Evdebex.Event
         //우편함 타입, 기간
         [DatabaseColumn(15)]
         [JsonAttrib(Name = "MAIL_SUB_TYPE")]
-        public int mail_sub_type { get; set; }        
+        public int mail_sub_type { get; set; }
+
+        [JsonAttrib(Name = "IMAGE_URL")]
+        public string image_url { get; set; }        
 
         [DatabaseColumn(16)]
         [JsonAttrib(Name = "MAIL_PERIOD")]

@@ -39,6 +39,9 @@ namespace Evdebex.Shop
         [XmlAttribute("OrderNo")]
         public int OrderNo { get; set; }
 
+        [XmlAttribute("Name")]
+        public string Name { get; set; }
+
         [XmlAttribute("SubDesc")]
         public string SubDesc { get; set; }
 

@@ -187,6 +187,16 @@ namespace Evdebex.SystemMessage
             return count;
         }
 
+        /// <summary>The message row for a found gold gacha (null when the table has none).</summary>
+        public SystemMessageData GoldGachaData
+        {
+            get
+            {
+                SystemMessageData data;
+                return items.TryGetValue(eSystemMessageType.FindGoldGacha, out data) ? data : null;
+            }
+        }
+
         public SystemMessageData GetMessageData(eSystemMessageType type, int value)
         {
             return null;
