@@ -120,7 +120,7 @@ public class UIGloveLevelupSuccess : MonoBehaviour
 
         // expgauge
         if (scoring != null)
-            scoring.Init(curGlove.Exp, 0, (int)xConstantsTable.Get(Evdebex.Constants.ConstantsType.CONSTANT_TYPE_GEAR_EXP_MAX));
+            scoring.Init(curGlove.Exp, 0, (int)xConstantsTable.Get(Evdebex.Constants.ConstantsType.GEAR_ACQUIRED_LEVEL_MAX_EXP));
 
         // gear type
         if (gloveType != null)
