@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Champion.Network;
 using Evdebex.Event;
+using Evdebex.TicketEvent;
 using Evdebex.Tutorial;
 using UnityEngine;
 
@@ -21,10 +22,61 @@ public class EventManager : MonoSingleton<EventManager>
 
 	bool loginEventShown;
 
-	/// <summary>Takes GAME_EVENT and GAME_EVENT_ATTEND_REWARD of the player's data.</summary>
+	/// <summary>The ticket event (TICKETEVENT_INFO of the player's data); null when none runs.</summary>
+	public TicketEventInfo tkEventInfo { get; private set; }
+
+	/// <summary>The ticket event's shop (TICKETEVENT_REWARD).</summary>
+	public List<TicketEventReward> tkEventRewards { get; private set; } = new List<TicketEventReward>();
+
+	/// <summary>The player's tickets, from the last Event/RequestTicketEventInfo or exchange; null before.</summary>
+	public TicketEventMyInfo tkEventMyInfo { get; private set; }
+
+	/// <summary>Raised when tkEventMyInfo was answered again.</summary>
+	public event Action tkEventInfoEvent;
+
+	/// <summary>The game event of type "Ticket" (its dates); null when there is none.</summary>
+	public GameEvent tkEventData
+	{
+		get { return leventData.Find(ev => ev.event_type == "Ticket"); }
+	}
+
+	/// <summary>Takes GAME_EVENT, GAME_EVENT_ATTEND_REWARD, TICKETEVENT_INFO and TICKETEVENT_REWARD of the player's data.</summary>
 	public override void Init(Intent it)
 	{
 		Set(it["GAME_EVENT"] as List<GameEvent>, it["GAME_EVENT_ATTEND_REWARD"] as List<GameEventAttendReward>);
+		tkEventInfo = it["TICKETEVENT_INFO"] as TicketEventInfo;
+		tkEventRewards = it["TICKETEVENT_REWARD"] as List<TicketEventReward> ?? new List<TicketEventReward>();
+	}
+
+	/// <summary>Asks the server for the player's tickets (Event/RequestTicketEventInfo).</summary>
+	public void RefreshTicketEventMyInfo()
+	{
+		EventService.RequestTicketEvent((result, myInfo) =>
+		{
+			if (result.isSuccess)
+				SetTicketMyInfo(myInfo);
+		});
+	}
+
+	/// <summary>Exchanges tickets for the selected shop item (Event/RequestChangeTicket).</summary>
+	public void RequestBuyTicketItem()
+	{
+		UITicketEventMissionShopItem selected = UITicketEventMissionShopItem.selectedTicketShopItem;
+		if (selected == null)
+			return;
+		EventService.RequestBuyTicketItem(selected.index, (result, myInfo, success) =>
+		{
+			if (result.isSuccess)
+				SetTicketMyInfo(myInfo);
+		});
+	}
+
+	void SetTicketMyInfo(TicketEventMyInfo myInfo)
+	{
+		if (myInfo != null)
+			tkEventMyInfo = myInfo;
+		if (tkEventInfoEvent != null)
+			tkEventInfoEvent();
 	}
 
 	void Set(List<GameEvent> events, List<GameEventAttendReward> rewards)
