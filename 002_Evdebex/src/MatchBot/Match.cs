@@ -29,6 +29,7 @@ namespace Evdebex.MatchBot
         
         
         [JsonAttrib(Name = "StatData")] public StatData StatData { get; set; }
+        [JsonAttrib(Name = "CharacterStatData")] public StatData CharacterStatData { get; set; }
 
         [JsonAttrib(Name = "Skills")] public List<SkillItem> Skills { get; set; }
 
@@ -73,6 +74,19 @@ namespace Evdebex.MatchBot
             }
 
             return gearItem;
+        }
+
+        /// <summary>The glove in the main slot (the outfit gear).</summary>
+        public GearItem GetMainGlove()
+        {
+            return GetOutfitGear();
+        }
+
+        /// <summary>Every gear item other than the main glove.</summary>
+        public List<GearItem> GetSubGearItems()
+        {
+            GearItem main = GetMainGlove();
+            return GearItems == null ? new List<GearItem>() : GearItems.FindAll(p => p != main);
         }
     }
 
