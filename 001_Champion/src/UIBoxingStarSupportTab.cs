@@ -5,7 +5,6 @@ using Evdebex.Xml;
 using TelteRex;
 using Evdebex;
 using Champion.UI;
-using ClipboardHelper;
 
 /// <summary>
 /// Support tab: account id, copy, support webview, coupon, terms and community link.

@@ -1,9 +1,6 @@
-// Stand-in for the clipboard plugin: ClipboardBinding, in the global namespace because one caller names it without
-// a using; another caller imports the plugin's namespace ClipboardHelper, which is declared (empty) for it.
-// The clipboard is a text kept in memory.
+// Stand-in for the clipboard plugin: ClipboardBinding, in the global namespace because callers name it without
+// the plugin's namespace. The clipboard is a text kept in memory.
 using System;
-
-namespace ClipboardHelper { }
 
 public static class ClipboardBinding
 {
