@@ -1536,6 +1536,41 @@ public static class GameLogicFunc
             return calc;
     }
 
+    /// <summary>
+    /// The result screen's three score groups, summed from their parts as the match analytics do, each clamped to
+    /// 0..its handler (offense: damage, counter, combo, win time, result; defense: remaining HP and damage managed;
+    /// entertainer: mega punch, KO prophecy, initiative, groggy, critical rate).
+    /// </summary>
+    public static float GetTotalOffenseScore()
+    {
+        return ClampScore(CalcDamageToOtherCharacter() + CalcCountDamageToOtherCharacter() + CalcComboDamageToOtherCharacter()
+            + CalcWinTimeScore() + CalcGameResultScore(), MonoSingleton<Constants>.instance.offenseScoreHandler);
+    }
+
+    public static float GetTotalDefenseScore()
+    {
+        return ClampScore(CalcRemainPlayerHP() + CalcCounterDamageManagementLevel() + CalcComboDamageManagementLevel(),
+            MonoSingleton<Constants>.instance.defenseScoreHandler);
+    }
+
+    public static float GetTotalEntertainerScore()
+    {
+        // The mega punch part: its handler times the adjustment of the outcome (hit, down, KO; else the first case).
+        MegaPunchScore mp = GameManager.player.gameResultAttribute.megaPunchScore;
+        ConstantsType adjust = mp == MegaPunchScore.MegaPunchHit || mp == MegaPunchScore.Normal ? ConstantsType.MegaPunchAdjustmentHandler_Case2
+            : mp == MegaPunchScore.MegaPunchDown ? ConstantsType.MegaPunchAdjustmentHandler_Case3
+            : mp == MegaPunchScore.MegaPunchKo || mp == MegaPunchScore.KnockOut ? ConstantsType.MegaPunchAdjustmentHandler_Case4
+            : ConstantsType.MegaPunchAdjustmentHandler_Case1;
+        float megaPunch = Mathf.Ceil(MonoSingleton<Constants>.instance.megaPunchHandler * (float)Constants.constants[(int)adjust]);
+        return ClampScore(megaPunch + CalcKOProphecyScore() + CalcGainInitiativeScore() + CalcGroggyScore() + CalcCriticalSuccessRateScore(),
+            MonoSingleton<Constants>.instance.entertainerScoreHandler);
+    }
+
+    private static float ClampScore(float score, float max)
+    {
+        return Mathf.Clamp(score, 0f, max);
+    }
+
     public static float CalcFuzzyDamageValue(AttackResult result, Character boxer, float handler)
     {
         // The DP damage share of current HP, counted only when the boxer is the one hit.

@@ -24,8 +24,8 @@ public class UIGloveOptionUpgradeItem : UIGearOptionItem
         SetSkill(option, value);
         const string ColorStringID = "Popup_SkillInfo_SkillAbility_Color";
 
-        var abilityData = skillData.GetAbilityData(SkillAbilityType.MULTIPLY);
-        // value and prev index the MULTIPLY ability list. Out-of-range indexes leave the plain
+        var abilityData = skillData.GetAbilityData(1);
+        // value and prev index the first ability list. Out-of-range indexes leave the plain
         // skill text set by SetSkill(option, value).
         if (abilityData == null || value >= abilityData.Count)
             return;

@@ -230,14 +230,16 @@ public class UIStatsAdjustment : UIPopupActivity
 
         if (isPlayer)
         {
-            GameManager.player.SetStats(result);
+            GameManager.player.characterData.SetStatData(result);
+            GameManager.player.SetStats(GameManager.player.characterData);
             GameService.test_training(result);
         }
         else
         {
-            GameManager.enemy.SetStats(result);
+            GameManager.enemy.characterData.SetStatData(result);
+            GameManager.enemy.SetStats(GameManager.enemy.characterData);
             if (MonoSingleton<Npc>.available && MonoSingleton<Npc>.instance.selected != null)
-                MonoSingleton<Npc>.instance.selected._Stats = result;
+                MonoSingleton<Npc>.instance.selected.SetStatData(result);
         }
     }
 }

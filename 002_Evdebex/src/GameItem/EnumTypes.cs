@@ -67,6 +67,7 @@ namespace Evdebex.GameItem
 		RankerMatchCharge,
 		RankerOptionChange,
 		RankerPlayerDress,
+		KOUT_COIN,
 	}
 
 	[Flags]
@@ -574,6 +575,7 @@ namespace Evdebex.GameItem
         Combine = (1 << 7),
         Donation = (1 << 8),
         LevelUp = (1 << 9),
+        Wear = (1 << 10),
     }
 
     [Flags]

@@ -308,6 +308,18 @@ namespace Evdebex.GameItem
 		}
 
 		/// <summary>
+		/// A gear that can only be used up as material: its data forbids wearing it (DisableEquip).
+		/// </summary>
+		public bool IsMaterialItem
+		{
+			get
+			{
+				if (dirty) Invalidate();
+				return null != gearData && gearData.disableEquip;
+			}
+		}
+
+		/// <summary>
 		/// Falls back to GLOVE when the id has no GearItemData.
 		/// </summary>
 		public GearItemType GearType

@@ -152,5 +152,19 @@ namespace Evdebex.GameItem
             // Also rounded up, e.g. 50 × 1.5 = 75 and 33 × 1.5 = 49.5 gives 50.
             return (int)System.Math.Ceiling(ocoin * optionFixRate.OCoinRate);
         }
+
+        /// <summary>
+        /// The value change's (cash tab) price and O-coin for the locked options: the fix-rate rows hold one price
+        /// rate and one O-coin rate, so these scale the value change's base amounts the same way.
+        /// </summary>
+        public int CalcValuePrice(GearOptionFixRate optionFixRate, int price)
+        {
+            return CalcPrice(optionFixRate, price);
+        }
+
+        public int CalcValueOCoin(GearOptionFixRate optionFixRate, int ocoin)
+        {
+            return CalcOCoin(optionFixRate, ocoin);
+        }
 	}
 }

@@ -186,7 +186,7 @@ namespace Evdebex.GearPreset
 			{
 				int groupId = OptionGroupIds[i];
 				// 옵션 그룹 ID가 고정 타입(FIXED)인 경우
-				if (GearOptionTable.Instance.CheckOptionGroupType(groupId, GearOptionGroupType.FIXED))
+				if (Evdebex.GameItem.GearOptionTable.Instance.CheckOptionGroupType(groupId, GearOptionGroupType.FIXED))
 				{
 					// 고정 슬롯
 					gearItem.Option4_ID = OptionGroupIds != null && 0 < OptionGroupIds.Count ? GearOption.MakeOptionId(groupId, OptionIds[i]) : 0;

@@ -86,7 +86,7 @@ namespace Evdebex.GearSet
                 foreach (var optionId in optionIds)
                 {
                     // Option ids with no matching entry in the option table are skipped.
-                    var data = GearOptionTable.Instance.Get(optionId);
+                    var data = Evdebex.GameItem.GearOptionTable.Instance.Get(optionId);
                     if (data != null)
                     {
                         Options.Add(data);

@@ -145,6 +145,11 @@ namespace Evdebex.MatchRound
         TournamentGroup = 138,
         TournamentInfo = 139,
         TournamentProfile = 140,
+        KNOCKOUT_AWAY_MATCH = 141,
+        ARCADE_EXHIBITION_MATCH = 142,
+        BOT = 143,
+        TADDY_EXHIBITION_MATCH = 144,
+        REPLAY_PVP_MATCH = 145,
     }
 
 	public enum MegaPunchScore
@@ -230,5 +235,6 @@ namespace Evdebex.MatchRound
         PLAYER_WIN = 9,
         RightPlayer = 10,
         WIN = 11,
+        FORFIET = 12,
     }
 }

@@ -10,5 +10,10 @@ namespace Evdebex.Stat
 		public int STAT_LEVEL { get; set; }
 
 		public int STAT_EXP { get; set; }
+
+		public StatItem Clone()
+		{
+			return (StatItem)this.MemberwiseClone();
+		}
 	}
 }

@@ -14,6 +14,9 @@ namespace Evdebex.StringTable
         /// Maps each language to its entries; the loading code is expected to fill this.
         /// </summary>
         public Dictionary<LangId, List<StringItem>> Items = new Dictionary<LangId, List<StringItem>>();
+
+        /// <summary>The string id of the main glove slot's equip mark (the other slots use Common_EquipNum_{n}).</summary>
+        public const string MainEquipment = "Common_MainEquipment";
     }
 
     /// <summary>

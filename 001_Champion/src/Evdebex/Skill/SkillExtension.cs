@@ -108,6 +108,26 @@ namespace Evdebex.Skill
             return data != null && data.Skill_Type == SkillType.STANCE;
         }
 
+        /// <summary>Whether a skill list holds a stance skill.</summary>
+        public static bool IsStanceSkillExist(this List<BaseSkillItem> skills)
+        {
+            return skills != null && skills.Exists(s => s != null && s.Skill_ID.IsStanceSkill());
+        }
+
+        /// <summary>The ability row's value as it is shown and applied.</summary>
+        public static float GetAbilityValue(this SkillAbilityItemData ability)
+        {
+            return ability != null ? ability.AbilityValue : 0f;
+        }
+
+        /// <summary>The description of a skill's ability (0-based slot) at a level, uncoloured; empty when out of range.</summary>
+        public static string GetSkillAbilityDesc(this int skillId, int abilityIndex, int level)
+        {
+            SkillItemData data = table.Get(skillId);
+            List<SkillAbilityItemData> list = data != null ? data.GetAbilityData(abilityIndex + 1) : null;
+            return list != null && level >= 0 && level < list.Count ? GetSkillAbilityDesc(skillId, list[level], (string)null) : string.Empty;
+        }
+
         /// <summary>The ability's description with its value put in, the value coloured when a colour code is given.</summary>
         public static string GetSkillAbilityDesc(int skillId, SkillAbilityItemData ability, string colorCode)
         {
