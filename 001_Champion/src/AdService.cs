@@ -13,9 +13,10 @@ public static class AdService
 		public const string MissionBonus = "MissionBonus";
 	}
 
-	public static void Set(JsonData request, int adId)
+	/// <summary>A null adId (no ad watched) adds nothing.</summary>
+	public static void Set(JsonData request, int? adId)
 	{
-		if (request != null)
-			request["AD_ID"] = adId;
+		if (request != null && adId.HasValue)
+			request["AD_ID"] = adId.Value;
 	}
 }

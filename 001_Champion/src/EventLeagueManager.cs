@@ -96,12 +96,13 @@ public class EventLeagueManager : MonoSingleton<EventLeagueManager>
 		npcId = eventNpcId;
 	}
 
-	/// <summary>Leaves the event screens for the menu when the event has ended.</summary>
-	public void CheckSelectedEventLeague()
+	/// <summary>Leaves the event screens for the menu when the event has ended; false then.</summary>
+	public bool CheckSelectedEventLeague()
 	{
 		SelectEventLeagueIdx();
 		if (selectedEventLeagueInfo == null)
 			MonoSingleton<GameManager>.instance.Goto("Menu");
+		return selectedEventLeagueInfo != null;
 	}
 
 	public void StartGame(EventLeagueService.OnStartGame callback)

@@ -826,9 +826,9 @@ public class KnockoutManager : MonoSingleton<KnockoutManager>
 		MonoSingleton<UIPopupManager>.instance.ClosePopup();
 		string item = StringTable.Instance.GetItem("Popup_knockoutEnd_Title");
 		string item2 = StringTable.Instance.GetItem("Popup_knockoutEnd_Desc");
-		// ignoreDuplicationCheck lets this popup show even when several requests detect the season
+		// The flag (ignoreDuplicationCheck) lets this popup show even when several requests detect the season
 		// end at the same time.
-		UIPopupUtil.ShowCommonPopup(item, item2, ignoreDuplicationCheck: true, delegate
+		UIPopupUtil.ShowCommonPopup(item, item2, true, delegate
 		{
 			ResetInformation();
 			MonoSingleton<GameManager>.instance.Goto("Menu");

@@ -24,6 +24,8 @@ public class MatchService
     #region UnexpectedMissionLootedGold (특별 미션 성공시 획득 한 금액 저장)
 
     static long? _unexpectedMissionLootedGold = null;
+    // No server reply read in this code carries the status yet, so it stays null (the popup then shows no mission).
+    static Evdebex.UnexpectedMission.UnexpectedMissionStatus _unexpectedMissionStatus = null;
     static int? _unexpectedMissionChangedLeaderScore = null;
 
     //특별 미션 성공시 획득 한 금액
@@ -830,6 +832,12 @@ public class MatchService
 
     // 특별 미션 등 중간에 휴식을 가질 수 있는 게임 모드가 요원 선택창으로 날아간 경우 결과 창이 구동되지 않으며
     // 클리어시 보상정보가 초기화 되는데, 이를 저장해 놓았다가 다른 화면에서 해당 보상을 표시해줄 수 있도록 유도함.
+    /// <summary>The unexpected (special) mission offered for the coming match; null when none.</summary>
+    public static Evdebex.UnexpectedMission.UnexpectedMissionStatus GetUnexpectedMissionStatus()
+    {
+        return _unexpectedMissionStatus;
+    }
+
     public static void ClearUnexpectedMissionData()
     {
         // Both values are cleared together so a later screen cannot show a mission reward from an

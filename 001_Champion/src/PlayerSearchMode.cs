@@ -522,7 +522,7 @@ public class PlayerSearchMode : GameMode
 
 		try
 		{
-			MatchService.RequestMatchPlayer(searchType: searchType, onSearchResult: OnUserSearchResult);
+			MatchService.RequestMatchPlayer(searchType: searchType, result: OnUserSearchResult);
 		}
 		catch (System.Exception)
 		{

@@ -25,6 +25,13 @@ public class TimeBoxService {
 	public delegate void OnTimeBoxTimeCutResult(MaldivesResult result, PlayerTimeBox timeBox, Intent it=null);
 	public static event Action TimeBoxChanged;
 
+	/// <summary>box_state codes by their server names: a box opening (Open) and a won box not yet opening (Win).</summary>
+	public static class State
+	{
+		public const int BS_OPEN_START = (int)TimeBoxSlotState.Open;
+		public const int BS_CLOSE = (int)TimeBoxSlotState.Win;
+	}
+
 	private static PlayerTimeBox timeBoxData;
 	public static PlayerTimeBox TimeBoxData {
 		get { return timeBoxData; }

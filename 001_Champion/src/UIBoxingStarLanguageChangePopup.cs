@@ -204,7 +204,7 @@ public class UIBoxingStarLanguageChangePopup : MonoBehaviour
 		UIPopupUtil.ShowCommonPopup(
 			Evdebex.StringTable.StringTable.Instance.GetItem("Popup_LanguagePackApplicationGuide_Title"), 
 			Evdebex.StringTable.StringTable.Instance.GetItem("Popup_LanguagePackApplicationGuide_Desc"), true, 
-			onClickOk: () => {
+			onConfirm: () => {
 				selectedLanguage = selected.langId;
 
 				string strID = string.Format ("Scene_OptionPopup_Language_{0}", selected.langId);
@@ -226,7 +226,7 @@ public class UIBoxingStarLanguageChangePopup : MonoBehaviour
 				if( Application.isPlaying )
 					TelteRexController.Instance.Restart();
 			}, 
-			onClickCancel: () => {
+			onCancel: () => {
 				
 			}
 		);

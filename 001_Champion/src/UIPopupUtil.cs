@@ -48,7 +48,8 @@ public static class UIPopupUtil
 	public const string TAB = "TAB";
 	public const string COACH_MESH_ILLUST = "COACH_MESH_ILLUST";
 
-	public static UIPopupActivity ShowPopup(string popupName, Intent it = null, bool isAsync = false)
+	/// <summary>forceShow: the manager shows every popup asked for, so it needs no more.</summary>
+	public static UIPopupActivity ShowPopup(string popupName, Intent it = null, bool isAsync = false, bool forceShow = false)
 	{
 		return MonoSingleton<UIPopupManager>.instance.ShowPopup(new PopupInfo(popupName, it, isAsync));
 	}
@@ -176,6 +177,20 @@ public static class UIPopupUtil
 		Intent it = RewardIntent(reward, title, contents);
 		it[SHOW_CLOSE_BUTTON] = showClose;
 		ShowPopup("CommonRewardPopup", it, isAsync);
+	}
+
+	/// <summary>A friend-invite goal's rewards, a reward popup each.</summary>
+	public static void ShowRewardPopup(Evdebex.Friend.FriendInviteData invite, bool isAsync)
+	{
+		foreach (RewardItem reward in invite.Rewards)
+			ShowRewardPopup(reward, isAsync);
+	}
+
+	/// <summary>Queues a reward popup per reward; onConfirm runs on the last one's OK.</summary>
+	public static void InsertRewardPopup(List<RewardItem> rewards, OnClickAction onConfirm, bool isAsync = false)
+	{
+		for (int i = 0; i < rewards.Count; i++)
+			InsertRewardPopup(rewards[i], null, null, i == rewards.Count - 1 ? onConfirm : null, isAsync);
 	}
 
 	/// <summary>Queues a reward popup behind the popups already waiting.</summary>

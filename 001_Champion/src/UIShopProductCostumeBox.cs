@@ -120,7 +120,7 @@ public class UIShopProductCostumeBox : UIShopProductBase
 				{
 					// On a shortfall the follow-up popup scrolls to the category that sells the
 					// missing currency.
-					if(!UIPopupShortcut.CheckMoney((long)productInfo.price, productInfo.IsCash(), color:false) )
+					if(!UIPopupShortcut.CheckMoney((long)productInfo.price, productInfo.IsCash(), exchangePopup: false) )
 					{
 						UIPopupShortcut.ShowNotEnoughResource(productInfo.IsCash(), ()=>
 						{

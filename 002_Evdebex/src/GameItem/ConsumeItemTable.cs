@@ -14,6 +14,7 @@ namespace Evdebex.GameItem
         private int OCointIdx = new int();
         private int GiftReceitIdx = new int();
         private int ImmediateRecoveryIdx = new int();
+        private int KOutCoinIdx;
 
         /// <summary>
         /// A null entry or a repeated item ID stops the build and returns false, leaving earlier
@@ -49,6 +50,9 @@ namespace Evdebex.GameItem
                     {
                         this.ImmediateRecoveryIdx = info.itemID;
                     }
+
+                    if (ConsumeType.KOUT_COIN == info.consumeType)
+                        this.KOutCoinIdx = info.itemID;
                 }
                 else
                 {
@@ -74,6 +78,12 @@ namespace Evdebex.GameItem
         public int GetImmediateRecoveryItemID()
         {
             return this.ImmediateRecoveryIdx;
+        }
+
+        /// <summary>The knockout-mode coin (KCoin), held as an inventory item.</summary>
+        public int GetKOutCoinItemID()
+        {
+            return this.KOutCoinIdx;
         }
 
         public override void Release()

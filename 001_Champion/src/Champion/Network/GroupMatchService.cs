@@ -135,7 +135,7 @@ namespace Champion.Network
                 bool changeWeek = false;
                 // Starts from the current score so the callback still gets a valid value when the
                 // request fails or the week changes.
-                int starPointNew = PCDataManager.instance.LeaderScore;
+                int starPointNew = (int)PCDataManager.instance.LeaderScore;
                 int starPointDelta = 0;
 
                 if(result.isSuccess)
@@ -164,7 +164,7 @@ namespace Champion.Network
                         DivisionLeagueManager.instance.RefreshMyRanking();
                         DivisionLeagueManager.instance.RefreshRankingList(ranking);
 
-                        starPointNew = PCDataManager.instance.LeaderScore;
+                        starPointNew = (int)PCDataManager.instance.LeaderScore;
                     }
                 }
 
