@@ -133,7 +133,7 @@ public class RevengeService {
                          EnemyCurrentHP = (int) opp.curHP ,
                          PlayerMaxHP = (int) user.maxHP ,
                          EnemyMaxHP = (int) opp.maxHP ,
-                         Winner = MonoSingleton<GameManager>.instance.isPlayerWin ? eWinnerType.Player : eWinnerType.Opponent ,
+                         Winner = MonoSingleton<GameManager>.instance.isPlayerWin ? eWinnerType.PLAYER : eWinnerType.Opponent ,
                          PlayedRoundTime = Mathf.CeilToInt (GameTime.totalRoundTime) ,
                          CurrentRoundCount = MonoSingleton<GameManager>.instance.currentRoundCount ,
                          PlayerAnalytics = GameManager.player.gameResultAttribute ,

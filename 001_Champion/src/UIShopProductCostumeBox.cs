@@ -126,7 +126,7 @@ public class UIShopProductCostumeBox : UIShopProductBase
 						{
 							if(productInfo.IsCash())
 							{
-								OnScrollToCategory(ShopCategory.Cash);
+								OnScrollToCategory(ShopCategory.CASH);
 							}
 							else
 							{
@@ -148,7 +148,7 @@ public class UIShopProductCostumeBox : UIShopProductBase
 					UIPopupShortcut.ShowNotEnoughResource(true, ()=>
 					{
 						MonoSingleton<UIPopupManager>.instance.ClosePopup();
-						OnScrollToCategory(ShopCategory.Cash);
+						OnScrollToCategory(ShopCategory.CASH);
 					});
 					return;
 				}
