@@ -400,8 +400,8 @@ public class GameManager : MonoSingleton<GameManager>
 	public int recoveryTouchCount;
 	/// <summary>The referee's count over the downed boxer (0 to 10), running between CountDownStart and CountDownStop.</summary>
 	public float downCount;
-	public Character downPlayer;
-	public Character megapunchHitter;
+	[System.NonSerialized] public Character downPlayer;
+	[System.NonSerialized] public Character megapunchHitter;
 	public bool isPlayerWin, isCleanKO, isPerfect, isKO, isSomeoneDown, isMegaPunchHit, Surrending;
 	public bool isNewReplayPlaying, isBossMatch;
 	public bool isReplayMatch { get { return CheckMode(GameType.ReplayFightMode); } }
