@@ -762,12 +762,12 @@ public class BoxerStats
 		}
 
         ST.StatType[] attackTypes = {
-			ST.StatType.S_Punch_Attack,
-			ST.StatType.H_Punch_Attack,
-			ST.StatType.Body_Attack
+			ST.StatType.POWER_JAB,
+			ST.StatType.POWER_HOOK,
+			ST.StatType.POWER_UPPERCUT
 		};
 
-        for (int i = 0; i < attackTypeCount; i++)
+        for (int i = 0; i < attackTypes.Length; i++)
         {
             int level = _GetStatLevel(attackTypes[i]);
             _AttackDamages[i] = (int)CommonLogicFunc.GetStatLevelToValue(attackTypes[i], level);

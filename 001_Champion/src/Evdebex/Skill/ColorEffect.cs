@@ -45,7 +45,8 @@ namespace Evdebex.Skill
             finished = onFinished;
             running = true;
             current = start;
-            if (time <= 0f) Finish();
+            // A zero-time blend with a callback ends on the next frame: a callback that plays again (the rage glow's ping-pong) would recurse.
+            if (time <= 0f && onFinished == null) Finish();
         }
 
         void Update()
