@@ -13,13 +13,15 @@ namespace Champion.Start
         /// <summary>Root objects of the scene, in the order the scene creates them.</summary>
         static readonly string[] Roots = { "SingletonManager", "Config", "UI Root", "GameModeManager", "Player", "GameManager" };
 
-        /// <summary>The folder that holds Champion.sln, found from the program's folder or the current one.</summary>
+        /// <summary>The folder that holds Champion.sln, found from where the start was built, its folder or the current one.</summary>
         public static string RepoRoot
         {
             get
             {
-                foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
-                    for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+                string built = typeof(FirstScene).Assembly.GetCustomAttributes(typeof(System.Reflection.AssemblyMetadataAttribute), false)
+                    .Cast<System.Reflection.AssemblyMetadataAttribute>().Where(a => a.Key == "RepoRoot").Select(a => a.Value).FirstOrDefault();
+                foreach (string start in new[] { built ?? "", AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
+                    for (var dir = start.Length > 0 ? new DirectoryInfo(start) : null; dir != null; dir = dir.Parent)
                         if (File.Exists(Path.Combine(dir.FullName, "Champion.sln")))
                             return dir.FullName;
                 throw new DirectoryNotFoundException("Champion.sln not found above " + AppContext.BaseDirectory);
