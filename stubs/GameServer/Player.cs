@@ -1,7 +1,8 @@
 // Stand-in for the game server's player store: one player's state in a JSON data file, in the wire names the
 // client reads. "ACCOUNT" holds the login (member number, tokens, guest id), "GAME_DATA" the sections that
 // Game/requestGameData answers, "TAKEN_NAMES" the names other players hold, "NAME_WORDS" what recommended
-// nicknames are built from and "FACE_ID" the face chosen at character creation.
+// nicknames are built from, "FACE_ID" the face chosen at character creation and "ACKS" what other calls answer,
+// by their path.
 using System;
 using System.IO;
 using System.Linq;
@@ -99,6 +100,14 @@ namespace GameServer
             if (ack["RANKING_REFRESH_TIME"] == null) ack["RANKING_REFRESH_TIME"] = DateTime.Today.AddDays(1).Ticks;
             ack["USER_DATA"] = ProfileCopy();
             reply.Ack = ack;
+        }
+
+        /// <summary>Any other call: the data file's "ACKS" entry for its path (case ignored), else an empty ack.</summary>
+        public void Stored(string path, Reply reply)
+        {
+            var acks = state["ACKS"] as JsonObject;
+            var ack = acks == null ? null : acks.FirstOrDefault(p => string.Equals(p.Key, path, StringComparison.OrdinalIgnoreCase)).Value as JsonObject;
+            if (ack != null) reply.Ack = (JsonObject)ack.DeepClone();
         }
 
         public void UserData(Reply reply)

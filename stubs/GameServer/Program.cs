@@ -106,6 +106,7 @@ namespace GameServer
             else if (p == "userdata/changeusername") player.ChangeName(req, reply);
             else if (p == "userdata/downloaduserdata") player.UserData(reply);
             else if (p == "test/testchangemoney") player.ChangeMoney(req, reply);
+            else player.Stored(path, reply);
         }
 
         static int ServeFile(HttpListenerResponse res, string rel)
