@@ -6,5 +6,6 @@ namespace Evdebex.AI.Fuzzy
 	/// </summary>
 	public enum AiFuzzyValueBool
 	{
+		None,
 	}
 }
