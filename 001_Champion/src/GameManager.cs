@@ -169,6 +169,7 @@ public class GameManager : MonoSingleton<GameManager>
 			i => MonoSingleton<TutorialManager>.instance.Init(i),
 			i => MonoSingleton<OutGameTutorialManager>.instance.Init(i),
 			i => MonoSingleton<EventManager>.instance.Init(i),
+			i => MonoSingleton<AchievementManager>.instance.Init(i),
 		};
 		foreach (Action<Intent> init in inits)
 			Hand(init, it);
