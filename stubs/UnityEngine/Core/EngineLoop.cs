@@ -195,7 +195,13 @@ namespace UnityEngine
                 }
                 typeCacheAssemblies = AppDomain.CurrentDomain.GetAssemblies().Length;
             }
-            if (!typeCache.TryGetValue(name, out found)) { found = Type.GetType(name); if (found != null) typeCache[name] = found; }
+            if (!typeCache.TryGetValue(name, out found) && (name.Contains("*") || name.Contains("?")))
+            {   // a pattern ('*' any run, '?' one character) names the one top-level type whose simple name it matches
+                var re = new System.Text.RegularExpressions.Regex("^" + System.Text.RegularExpressions.Regex.Escape(name).Replace("\\*", ".*").Replace("\\?", ".") + "$");
+                var hits = typeCache.Where(kv => kv.Key == kv.Value.Name && !kv.Value.IsNested && re.IsMatch(kv.Key)).Select(kv => kv.Value).Distinct().ToList();
+                if (hits.Count == 1) typeCache[name] = found = hits[0];
+            }
+            else if (found == null) { found = Type.GetType(name); if (found != null) typeCache[name] = found; }
             return found;
         }
 
