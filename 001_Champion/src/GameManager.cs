@@ -164,6 +164,7 @@ public class GameManager : MonoSingleton<GameManager>
 			i => MonoSingleton<MessageManager>.instance.Init(i),
 			i => MonoSingleton<Champion.Advertisement.AdManager>.instance.Init(i),
 			i => MonoSingleton<HealthClubManager>.instance.Init(i),
+			i => MonoSingleton<TrainingManager>.instance.Init(i),
 			i => MonoSingleton<RevengeMatchManager>.instance.Init(i),
 			i => MonoSingleton<IntroTutorialManager>.instance.Init(i),
 			i => MonoSingleton<TutorialManager>.instance.Init(i),

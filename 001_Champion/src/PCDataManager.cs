@@ -106,7 +106,7 @@ public class PCDataManager : MonoSingleton<PCDataManager>
 		this.skills.Clear();
 		this.skillPresets.Clear();
 
-		if (GameManager.player != null)
+		if (GameManager.player != null && GameManager.player.skillSystem != null)
 		{
 			SkillSystem skillSys = GameManager.player.skillSystem;
 			skillSys.RemoveSkill(SkillGroup.Default);
@@ -289,7 +289,7 @@ public class PCDataManager : MonoSingleton<PCDataManager>
 		SkillSlotItem oldSlot = preset.Get(slot.SlotIdx);
 		preset.Set(slot);
 
-		if (preset.presetIdx == SkillManager.DefaultPresetId)
+		if (preset.presetIdx == SkillManager.DefaultPresetId && GameManager.player != null && GameManager.player.skillSystem != null)
 		{
 			SkillSystem skillSys = GameManager.player.skillSystem;
 			if (oldSlot != null)

@@ -116,9 +116,10 @@ namespace TelteRex.LitJson
                 return data;
             if (data.IsArray)
                 return ImportArray(type, data);
-            if (typeof(IDictionary).IsAssignableFrom(type) && type.IsGenericType)
+            Type dictType = typeof(IDictionary).IsAssignableFrom(type) ? type.GetInterface("IDictionary`2") : null;
+            if (dictType != null)   // also a class derived from Dictionary<K,V> (StatData)
             {
-                Type[] args = type.GetGenericArguments();
+                Type[] args = dictType.GetGenericArguments();
                 IDictionary dict = (IDictionary)Activator.CreateInstance(type);
                 foreach (string key in data.Keys)
                     dict[ImportValue(args[0], key)] = Import(args[1], data[key]);
