@@ -65,6 +65,26 @@ public class ContainerLoader : MonoSingleton<ContainerLoader>
 			End(loader, errors);
 		if (errors.Length > 0)
 			throw new Exception("table load failed:\n" + errors);
+		// The shop's lookup joins the product tables and the shop prices once they are all read.
+		string message = null;
+		Evdebex.Shop.ShopPurchaseTable.Instance.Build(ref message);
+		LoadStrings();
+	}
+
+	/// <summary>The string table: one file a language (StringTable_en_US.xml, root Items, rows ID/Item), the
+	/// player's language read (none when its file is absent).</summary>
+	private void LoadStrings()
+	{
+		Evdebex.StringTable.LangId lang = Evdebex.StringTable.MaldivesLocale.userLanguage;
+		string path = GetTablePathName("StringTable_" + lang, isLocalBuild);
+		SystemStringContainer file = XmlUtil.DecryptDeserialize(typeof(SystemStringContainer), path, isLocalBuild ? null : _resourceKey) as SystemStringContainer;
+		if (file == null)
+			return;
+		Evdebex.StringTable.StringContainer strings = new Evdebex.StringTable.StringContainer();
+		strings.Items[lang] = file.Items;
+		Evdebex.StringTable.StringTable.Language = lang;
+		string message = null;
+		Evdebex.StringTable.StringTable.Instance.Build(ref message, strings, false);
 	}
 
 	/// <summary>Loads one table in the background; done runs when it is over (also when skipped).</summary>
@@ -98,6 +118,10 @@ public class ContainerLoader : MonoSingleton<ContainerLoader>
 			Debug.Log(string.Format("{0} Build Skip: no file {1}", table.XmlFileName, path));
 			return null;
 		}
+		// A table read again (a new start in the same process) drops its old rows first.
+		MethodInfo release = table.GetType().GetMethod("Release", Type.EmptyTypes);
+		if (release != null)
+			release.Invoke(table, null);
 		CustomTableLoader loader = new CustomTableLoader(table, path, isLocalBuild ? null : _resourceKey, done);
 		loader.LoadAsync();
 		return loader;
