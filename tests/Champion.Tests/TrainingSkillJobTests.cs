@@ -1,0 +1,97 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Champion.Start;
+using UnityEngine;
+using Xunit;
+
+namespace Champion.Tests
+{
+	/// <summary>
+	/// The main menu's Training and Skill buttons as a player uses them: a hired coach's stats and a started
+	/// training; the skill tree, a skill too dear for the player's skill points and one bought.
+	/// </summary>
+	[Collection("Engine")]
+	public class TrainingSkillJobTests
+	{
+		static bool Run(Func<bool> cond)
+		{
+			Stopwatch watch = Stopwatch.StartNew();
+			while (!cond() && watch.Elapsed < TimeSpan.FromSeconds(30))
+			{
+				EngineLoop.Step();
+				Thread.Sleep(2);
+			}
+			return cond();
+		}
+
+		static string[] Labels()
+		{
+			return UnityEngine.Object.FindObjectsOfType<UILabel>().Select(l => l.text).ToArray();
+		}
+
+		static bool Shown(string name)
+		{
+			GameObject go = Champion.Start.Screen.Find(name);
+			return go != null && go.activeInHierarchy;
+		}
+
+		static void StartAtMainMenu()
+		{
+			string data = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N") + ".json");
+			File.Copy(Path.Combine(FirstScene.RepoRoot, "stubs", "GameServer", "player.json"), data);
+			var probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			new Thread(() => GameServer.Program.Main(new[] { port.ToString(), "", data })) { IsBackground = true }.Start();
+			PlayerPrefs.DeleteAll();
+			EngineLoop.Clear();
+			Environment.SetEnvironmentVariable("GAMESERVER_PORT", port.ToString());
+			FirstScene.Build();
+			Assert.True(Run(() => Shown("GuestLogin")));
+			Champion.Start.Screen.Click("GuestLogin");
+			Assert.True(Run(() => Shown("MainPanel")));
+		}
+
+		[Fact]
+		public void TrainingShowsTheCoachsStatsAndStartsATraining()
+		{
+			StartAtMainMenu();
+			Champion.Start.Screen.Click("Training");
+			Assert.True(Run(() => Shown("TrainingPanel") && Labels().Contains("Jab Power")));
+			Assert.Contains("Hook Power", Labels());
+			Assert.Contains("Mickey", Labels());
+			Champion.Start.Screen.Click("Gold");
+			Assert.True(Run(() => Labels().Contains("In training")));
+			EngineLoop.Clear();
+		}
+
+		[Fact]
+		public void SkillShopRefusesADearSkillAndBuysAnAffordableOne()
+		{
+			StartAtMainMenu();
+			Champion.Start.Screen.Click("Skill");
+			Assert.True(Run(() => Shown("SkillShopPanel")));
+			Assert.True(Shown("Skill101") && Shown("Skill102") && Shown("Skill201"));
+			for (int i = 0; i < 5; i++)
+				EngineLoop.Step(); // the tree items take their clicks from their Start
+			Champion.Start.Screen.Click("Skill102");
+			Assert.True(Run(() => Labels().Contains("5 SP")));
+			Champion.Start.Screen.Click("PurchaseButton");
+			Assert.True(Run(() => Labels().Contains("Not enough skill points")));
+			Champion.Start.Screen.Click("CloseButton");
+			Assert.True(Run(() => !Shown("CommonPopup")));
+			Champion.Start.Screen.Click("Skill101");
+			Assert.True(Run(() => Labels().Contains("2 SP")));
+			Champion.Start.Screen.Click("PurchaseButton");
+			Assert.True(Run(() => Shown("SkillAcquiredPopup")));
+			Assert.Contains("Active Quick Jab", Labels());
+			EngineLoop.Clear();
+		}
+	}
+}
