@@ -11,7 +11,7 @@ namespace Champion.Start
     public static class FirstScene
     {
         /// <summary>Root objects of the scene, in the order the scene creates them.</summary>
-        static readonly string[] Roots = { "SingletonManager", "Config", "UI Root", "GameModeManager", "Player", "GameManager" };
+        static readonly string[] Roots = { "SingletonManager", "Config", "UI Root", "GameModeManager", "Player", "Enemy", "GameManager" };
 
         /// <summary>The folder that holds Champion.sln, found from where the start was built, its folder or the current one.</summary>
         public static string RepoRoot
