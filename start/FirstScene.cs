@@ -60,12 +60,18 @@ namespace Champion.Start
                     .SetValue(UnityEngine.Object.FindObjectOfType<TelteRex.Config>(), int.Parse(port));
         }
 
-        /// <summary>Every mode of the program, as the scene's GameModeManager holds them.</summary>
+        /// <summary>Every mode of the program, each on its own object under the scene's GameModeManager, as the
+        /// manager makes the modes it creates on demand.</summary>
         static void AddModes(GameModeManager manager)
         {
             manager._gameModes = typeof(GameMode).Assembly.GetTypes()
                 .Where(t => typeof(GameMode).IsAssignableFrom(t) && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null)
-                .Select(t => (GameMode)manager.gameObject.AddComponent(t)).ToArray();
+                .Select(t =>
+                {
+                    var go = new GameObject(t.Name);
+                    go.transform.SetParent(manager.transform, false);
+                    return (GameMode)go.AddComponent(t);
+                }).ToArray();
         }
     }
 }
