@@ -19,36 +19,9 @@ namespace Champion.Tests
 	[Collection("Engine")]
 	public class BootTests
 	{
-		static int FreePort()
-		{
-			var probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			return port;
-		}
-
-		static bool Run(Func<bool> cond)
-		{
-			Stopwatch watch = Stopwatch.StartNew();
-			while (!cond() && watch.Elapsed < TimeSpan.FromSeconds(30))
-			{
-				EngineLoop.Step();
-				Thread.Sleep(2);
-			}
-			return cond();
-		}
-
 		static string Labels()
 		{
 			return string.Join("|", UnityEngine.Object.FindObjectsOfType<UILabel>().Select(l => l.text));
-		}
-
-		static void Start(int port)
-		{
-			EngineLoop.Clear();
-			Environment.SetEnvironmentVariable("GAMESERVER_PORT", port.ToString());
-			FirstScene.Build();
 		}
 
 		[Fact]
@@ -56,30 +29,28 @@ namespace Champion.Tests
 		{
 			string data = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N") + ".json");
 			File.Copy(Path.Combine(FirstScene.RepoRoot, "stubs", "GameServer", "player.json"), data);
-			int port = FreePort();
-			var server = new Thread(() => GameServer.Program.Main(new[] { port.ToString(), "", data })) { IsBackground = true };
-			server.Start();
+			int port = FromTheStart.StartServer(data);
 			PlayerPrefs.DeleteAll();
 
-			Start(port);
-			Assert.True(Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
+			FromTheStart.Start(port);
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
 			Champion.Start.Screen.Click("GuestLogin");
-			Assert.True(Run(() => Champion.Start.Screen.Find("MainPanel") != null));
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MainPanel") != null));
 			Champion.Start.Screen.Click("OpenMenu");
-			Assert.True(Run(() => Labels().Contains("Rookie")));
+			Assert.True(FromTheStart.Run(() => Labels().Contains("Rookie")));
 			Assert.Contains("5000", Labels());
 			Assert.Contains("\"MEMBER_IDX\": 100001", File.ReadAllText(data));
 
-			Start(port);
-			Assert.True(Run(() => Champion.Start.Screen.Find("MainPanel") != null));
+			FromTheStart.Start(port);
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MainPanel") != null));
 			Assert.Null(Champion.Start.Screen.Find("LoginPanel"));
 			Assert.DoesNotContain("100003", File.ReadAllText(data));
 
 			PlayerPrefs.DeleteAll();
-			Start(FreePort());
-			Assert.True(Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
+			FromTheStart.Start(FromTheStart.FreePort());
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
 			Champion.Start.Screen.Click("GuestLogin");
-			Assert.True(Run(() => Champion.Start.Screen.Find("CommonPopup") != null));
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("CommonPopup") != null));
 			Assert.Null(Champion.Start.Screen.Find("MainPanel"));
 			EngineLoop.Clear();
 		}

@@ -18,17 +18,6 @@ namespace Champion.Tests
 	[Collection("Engine")]
 	public class ShopJobTests
 	{
-		static bool Run(Func<bool> cond)
-		{
-			Stopwatch watch = Stopwatch.StartNew();
-			while (!cond() && watch.Elapsed < TimeSpan.FromSeconds(30))
-			{
-				EngineLoop.Step();
-				Thread.Sleep(2);
-			}
-			return cond();
-		}
-
 		static string Labels(string under)
 		{
 			GameObject root = Champion.Start.Screen.Find(under);
@@ -38,28 +27,18 @@ namespace Champion.Tests
 		[Fact]
 		public void MainMenuShopShowsTheServersProductsAndAnUnpaidPurchaseShowsTheErrorPopup()
 		{
-			string data = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N") + ".json");
-			File.Copy(Path.Combine(FirstScene.RepoRoot, "stubs", "GameServer", "player.json"), data);
-			var probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			new Thread(() => GameServer.Program.Main(new[] { port.ToString(), "", data })) { IsBackground = true }.Start();
-			PlayerPrefs.DeleteAll();
 			ShopService.ResetShopProductData();
-			EngineLoop.Clear();
-			Environment.SetEnvironmentVariable("GAMESERVER_PORT", port.ToString());
-			FirstScene.Build();
+			FromTheStart.NewPlayer();
 
-			Assert.True(Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
 			Champion.Start.Screen.Click("GuestLogin");
-			Assert.True(Run(() => Champion.Start.Screen.Find("MainPanel") != null));
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MainPanel") != null));
 			Champion.Start.Screen.Click("Shop");
-			Assert.True(Run(() => Labels("ShopPanel").Contains("Gold Chest")));
+			Assert.True(FromTheStart.Run(() => Labels("ShopPanel").Contains("Gold Chest")));
 			Assert.Equal("Shop|Handful of Stars|x100|1|Bag of Stars|x550|5|Gold Pouch|x1000|50|Gold Chest|x12000|500", Labels("ShopPanel"));
 
 			Champion.Start.Screen.Click("Buy");
-			Assert.True(Run(() => Champion.Start.Screen.Find("CommonPopup") != null));
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("CommonPopup") != null));
 			Assert.Contains("code 98601", Labels("CommonPopup"));
 			EngineLoop.Clear();
 		}

@@ -18,17 +18,6 @@ namespace Champion.Tests
 	[Collection("Engine")]
 	public class TrainingSkillJobTests
 	{
-		static bool Run(Func<bool> cond)
-		{
-			Stopwatch watch = Stopwatch.StartNew();
-			while (!cond() && watch.Elapsed < TimeSpan.FromSeconds(30))
-			{
-				EngineLoop.Step();
-				Thread.Sleep(2);
-			}
-			return cond();
-		}
-
 		static string[] Labels()
 		{
 			return UnityEngine.Object.FindObjectsOfType<UILabel>().Select(l => l.text).ToArray();
@@ -42,20 +31,10 @@ namespace Champion.Tests
 
 		static void StartAtMainMenu()
 		{
-			string data = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N") + ".json");
-			File.Copy(Path.Combine(FirstScene.RepoRoot, "stubs", "GameServer", "player.json"), data);
-			var probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			new Thread(() => GameServer.Program.Main(new[] { port.ToString(), "", data })) { IsBackground = true }.Start();
-			PlayerPrefs.DeleteAll();
-			EngineLoop.Clear();
-			Environment.SetEnvironmentVariable("GAMESERVER_PORT", port.ToString());
-			FirstScene.Build();
-			Assert.True(Run(() => Shown("GuestLogin")));
+			FromTheStart.NewPlayer();
+			Assert.True(FromTheStart.Run(() => Shown("GuestLogin")));
 			Champion.Start.Screen.Click("GuestLogin");
-			Assert.True(Run(() => Shown("MainPanel")));
+			Assert.True(FromTheStart.Run(() => Shown("MainPanel")));
 		}
 
 		[Fact]
@@ -63,11 +42,11 @@ namespace Champion.Tests
 		{
 			StartAtMainMenu();
 			Champion.Start.Screen.Click("Training");
-			Assert.True(Run(() => Shown("TrainingPanel") && Labels().Contains("Jab Power")));
+			Assert.True(FromTheStart.Run(() => Shown("TrainingPanel") && Labels().Contains("Jab Power")));
 			Assert.Contains("Hook Power", Labels());
 			Assert.Contains("Mickey", Labels());
 			Champion.Start.Screen.Click("Gold");
-			Assert.True(Run(() => Labels().Contains("In training")));
+			Assert.True(FromTheStart.Run(() => Labels().Contains("In training")));
 			EngineLoop.Clear();
 		}
 
@@ -76,20 +55,20 @@ namespace Champion.Tests
 		{
 			StartAtMainMenu();
 			Champion.Start.Screen.Click("Skill");
-			Assert.True(Run(() => Shown("SkillShopPanel")));
+			Assert.True(FromTheStart.Run(() => Shown("SkillShopPanel")));
 			Assert.True(Shown("Skill101") && Shown("Skill102") && Shown("Skill201"));
 			for (int i = 0; i < 5; i++)
 				EngineLoop.Step(); // the tree items take their clicks from their Start
 			Champion.Start.Screen.Click("Skill102");
-			Assert.True(Run(() => Labels().Contains("5 SP")));
+			Assert.True(FromTheStart.Run(() => Labels().Contains("5 SP")));
 			Champion.Start.Screen.Click("PurchaseButton");
-			Assert.True(Run(() => Labels().Contains("Not enough skill points")));
+			Assert.True(FromTheStart.Run(() => Labels().Contains("Not enough skill points")));
 			Champion.Start.Screen.Click("CloseButton");
-			Assert.True(Run(() => !Shown("CommonPopup")));
+			Assert.True(FromTheStart.Run(() => !Shown("CommonPopup")));
 			Champion.Start.Screen.Click("Skill101");
-			Assert.True(Run(() => Labels().Contains("2 SP")));
+			Assert.True(FromTheStart.Run(() => Labels().Contains("2 SP")));
 			Champion.Start.Screen.Click("PurchaseButton");
-			Assert.True(Run(() => Shown("SkillAcquiredPopup")));
+			Assert.True(FromTheStart.Run(() => Shown("SkillAcquiredPopup")));
 			Assert.Contains("Active Quick Jab", Labels());
 			EngineLoop.Clear();
 		}
