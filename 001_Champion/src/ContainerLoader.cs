@@ -68,6 +68,7 @@ public class ContainerLoader : MonoSingleton<ContainerLoader>
 		// The shop's lookup joins the product tables and the shop prices once they are all read.
 		string message = null;
 		Evdebex.Shop.ShopPurchaseTable.Instance.Build(ref message);
+		Evdebex.GameItem.GameItemTable.Instance.Build(ref message);
 		LoadStrings();
 	}
 

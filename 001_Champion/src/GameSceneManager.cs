@@ -134,9 +134,9 @@ public class GameSceneManager
 		isDone = false;
 		sceneData = scene;
 
+		MonoSingleton<GameModeManager>.instance.Change(scene);   // first: a panel's OnEnter reads the scene's mode
 		if (UIManager.instance != null)
 			UIManager.instance.Change(scene);
-		MonoSingleton<GameModeManager>.instance.Change(scene);
 		SoundManager.OnSceneEnter(scene);
 
 		if (onSceneChanged != null)

@@ -402,7 +402,7 @@ namespace TelteRex
     {
       List<GearItem> returnValue = null;
 
-      ItemContainer container = MaldivesInventory.Instance.GetContainer(GameItemCategory.GLOVE);
+      ItemContainer container = MaldivesInventory.Instance.GetContainer(GameItemCategory.GEAR);
       if (container != null)
       {
         returnValue = new List<GearItem>();
