@@ -44,7 +44,7 @@ namespace Champion.Tests
 			FromTheStart.Start(port);
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MainPanel") != null));
 			Assert.Null(Champion.Start.Screen.Find("LoginPanel"));
-			Assert.DoesNotContain("100003", File.ReadAllText(data));
+			Assert.Contains("\"NEXT_MEMBER_IDX\": 100002", File.ReadAllText(data));
 
 			PlayerPrefs.DeleteAll();
 			FromTheStart.Start(FromTheStart.FreePort());
