@@ -1,0 +1,39 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Champion.Tests
+{
+	/// <summary>
+	/// The ranking job from the start: the main menu's Ranking button opens the league popup, whose division ranking
+	/// (the boot's DivisionLeague calls to the server stand-in) lists the rankers and the player's own rank; the top
+	/// ranking tab's division button lists the top rankers.
+	/// </summary>
+	[Collection("Engine")]
+	public class RankingJobTests
+	{
+		static string Labels(string under)
+		{
+			GameObject root = Champion.Start.Screen.Find(under);
+			return root == null ? "" : string.Join("|", root.GetComponentsInChildren<UILabel>().Where(l => !string.IsNullOrEmpty(l.text) && !l.text.Contains("[ERROR]")).Select(l => l.text));
+		}
+
+		[Fact]
+		public void MainMenuRankingShowsTheDivisionRankersAndTheTopRankingTab()
+		{
+			FromTheStart.NewPlayer();
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
+			Champion.Start.Screen.Click("GuestLogin");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MainPanel") != null));
+			Champion.Start.Screen.Click("Ranking");
+			Assert.True(FromTheStart.Run(() => Labels("ChampionLeaguePopup").Contains("Slugger")));
+			Assert.Equal("Bronze My rank: 2|IronFist|1,500 pts|Rookie|1,200 pts|Slugger|900 pts", Labels("ChampionLeaguePopup"));
+
+			Champion.Start.Screen.Click("TopRankingTabButton");
+			Champion.Start.Screen.Click("Bronze");
+			Assert.True(FromTheStart.Run(() => Labels("ChampionLeaguePopup").Contains("Champion")));
+			Assert.Equal("Champion|9000|IronFist|1500", Labels("ChampionLeaguePopup"));
+			EngineLoop.Clear();
+		}
+	}
+}
