@@ -41,6 +41,8 @@ public class UIFriendListPanel : UITabActivity
 		if (!MaldivesFriend.Available)
 		{
 			_emptyText.SetActive(false);
+			// Nothing else loads the friends, so the first entry fetches them and enters again.
+			FriendService.RequestFriendList((r, list) => { if (r.isSuccess) { Intent it = new Intent(); it["FRIENDS_LIST"] = list; MaldivesFriend.Instance.Init(it); OnEnterPanel(); } });
 			return;
 		}
 		if (Parcel != null && Parcel.Contains("SELECT_INDEX"))
