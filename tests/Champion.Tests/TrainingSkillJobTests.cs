@@ -12,8 +12,9 @@ using Xunit;
 namespace Champion.Tests
 {
 	/// <summary>
-	/// The main menu's Training and Skill buttons as a player uses them: a hired coach's stats and a started
-	/// training; the skill tree, a skill too dear for the player's skill points and one bought.
+	/// The main menu's Training and Skill buttons as a player uses them: a hired coach's stats, a started
+	/// training, its finish refused and its cancel, a level bought at once, a coach hired; the skill tree, a
+	/// skill too dear for the player's skill points and one bought.
 	/// </summary>
 	[Collection("Engine")]
 	public class TrainingSkillJobTests
@@ -47,6 +48,32 @@ namespace Champion.Tests
 			Assert.Contains("Mickey", Labels());
 			Champion.Start.Screen.Click("Gold");
 			Assert.True(FromTheStart.Run(() => Labels().Contains("In training")));
+			Champion.Start.Screen.Click("FinishNow"); // millions of Stars for a training that ends in 2099
+			Assert.True(FromTheStart.Run(() => Labels().Contains("Not enough Stars")));
+			Champion.Start.Screen.Click("CommonRequireResourcePopup/Close");
+			Champion.Start.Screen.Click("Cancel");
+			Assert.True(FromTheStart.Run(() => Shown("TrainingInstantCompletePopup")));
+			Champion.Start.Screen.Click("OkButton");
+			Assert.True(FromTheStart.Run(() => Shown("TrainingListItme_POWER_JAB") && !Shown("Working")));
+			Champion.Start.Screen.Click("TrainingListItme_POWER_JAB/Star"); // the level bought now, for 2 Stars
+			Assert.True(FromTheStart.Run(() => Shown("TrainingResultPopup")));
+			Assert.Contains("Jab Power trained", Labels());
+			Assert.Contains("Lv 2", Labels());
+			EngineLoop.Clear();
+		}
+
+		[Fact]
+		public void TrainingHiresACoachForGold()
+		{
+			StartAtMainMenu();
+			Champion.Start.Screen.Click("Training");
+			Assert.True(FromTheStart.Run(() => Shown("TrainingPanel")));
+			Champion.Start.Screen.Click("HealthTab");
+			Assert.True(FromTheStart.Run(() => Shown("EmployButton") && Labels().Contains("Doc")));
+			Champion.Start.Screen.Click("EmployButton");
+			Assert.True(FromTheStart.Run(() => Shown("StatAvailablePopup")));
+			Assert.Contains("Let's get to work!", Labels());
+			Assert.True(Shown("TrainingListItme_HEALTH") && !Shown("EmployButton"));
 			EngineLoop.Clear();
 		}
 
