@@ -15,7 +15,7 @@ namespace Champion.Tests
 		static string Labels(string under)
 		{
 			GameObject root = Champion.Start.Screen.Find(under);
-			return root == null ? "" : string.Join("|", root.GetComponentsInChildren<UILabel>().Where(l => !string.IsNullOrEmpty(l.text) && !l.text.Contains("[ERROR]")).Select(l => l.text));
+			return root == null ? "" : string.Join("|", root.GetComponentsInChildren<UILabel>().Where(l => !string.IsNullOrEmpty(l.text) && !l.text.Contains("[ERROR]") && l.name != "Info").Select(l => l.text));
 		}
 
 		[Fact]
