@@ -34,6 +34,12 @@ public class TimeBox : MonoBehaviour
 		TimeBoxService.RequestTimeBoxInfo(OnTimeBoxInfoResult);
 	}
 
+	// Nothing else called Enter: the slots ask for their boxes each time the row shows.
+	void OnEnable()
+	{
+		Enter();
+	}
+
 	void Awake()
 	{
 		// Resets the notification flag for an open box when the component wakes.

@@ -1,0 +1,63 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Champion.Tests
+{
+	/// <summary>
+	/// The main menu's daily jobs as a player uses them: the time box slots and their box popup, and the option
+	/// popup's coupon entry.
+	/// </summary>
+	[Collection("Engine")]
+	public class DailyJobTests
+	{
+		static string Labels(string under)
+		{
+			GameObject root = Champion.Start.Screen.Find(under);
+			return root == null ? "" : string.Join("|", root.GetComponentsInChildren<UILabel>().Where(l => !string.IsNullOrEmpty(l.text)).Select(l => l.text));
+		}
+
+		static void ToMainMenu()
+		{
+			FromTheStart.NewPlayer();
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
+			Champion.Start.Screen.Click("GuestLogin");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MainPanel") != null));
+		}
+
+		[Fact]
+		public void TimeBoxSlotShowsItsBoxAndOpenStartsIt()
+		{
+			ToMainMenu();
+			Assert.True(FromTheStart.Run(() => Labels("BoxSlot1") == "3h 30m|Bronze"));
+			Assert.Equal("8h 15m|Silver", Labels("BoxSlot2"));
+
+			Champion.Start.Screen.Click("BoxSlot1");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("RewardBoxPopup") != null));
+			Assert.Contains("Bronze Box", Labels("RewardBoxPopup"));
+			Champion.Start.Screen.Click("Open");
+			Assert.True(FromTheStart.Run(() => Labels("BoxSlot1") == "Free"));
+			EngineLoop.Clear();
+		}
+
+		[Fact]
+		public void CouponRefusesAnEmptyCodeAndAUsedOneOpensTheMailbox()
+		{
+			ToMainMenu();
+			Champion.Start.Screen.Click("Option");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("SupportTabButton") != null));
+			Champion.Start.Screen.Click("SupportTabButton");
+			Champion.Start.Screen.Click("Coupon");
+			Champion.Start.Screen.Click("CouponOK");
+			Assert.True(FromTheStart.Run(() => Labels("CommonPopup").Contains("Enter a coupon code.")));
+			Champion.Start.Screen.Click("OkButton");
+
+			Champion.Start.Screen.Type("CouponCode", "BOXING2026");
+			Champion.Start.Screen.Click("CouponOK");
+			Assert.True(FromTheStart.Run(() => Labels("CommonPopup").Contains("sent to your mailbox")));
+			Champion.Start.Screen.Click("OkButton");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MailPopup") != null));
+			EngineLoop.Clear();
+		}
+	}
+}
