@@ -14,7 +14,8 @@ namespace Champion.Tests
 	/// <summary>
 	/// The main menu's Training and Skill buttons as a player uses them: a hired coach's stats, a started
 	/// training, its finish refused and its cancel, a level bought at once, a coach hired; the skill tree, a
-	/// skill too dear for the player's skill points and one bought.
+	/// skill too dear for the player's skill points, one bought and equipped, a slot
+	/// opened and the Jab points reset.
 	/// </summary>
 	[Collection("Engine")]
 	public class TrainingSkillJobTests
@@ -78,7 +79,7 @@ namespace Champion.Tests
 		}
 
 		[Fact]
-		public void SkillShopRefusesADearSkillAndBuysAnAffordableOne()
+		public void SkillShopRefusesADearSkillBuysOneEquipsItOpensASlotAndResets()
 		{
 			StartAtMainMenu();
 			Champion.Start.Screen.Click("Skill");
@@ -97,6 +98,21 @@ namespace Champion.Tests
 			Champion.Start.Screen.Click("PurchaseButton");
 			Assert.True(FromTheStart.Run(() => Shown("SkillAcquiredPopup")));
 			Assert.Contains("Active Quick Jab", Labels());
+			Champion.Start.Screen.Click("SkillAcquiredPopup/OK");
+			Champion.Start.Screen.Click("Skill101"); // owned now: its detail page equips it
+			Assert.True(FromTheStart.Run(() => Shown("EquipButton") && Labels().Contains("Equip")));
+			Champion.Start.Screen.Click("EquipButton");
+			Assert.True(FromTheStart.Run(() => Labels().Contains("Unequip") && Shown("Equipped")));
+			Champion.Start.Screen.Click("Lock"); // the second slot, 50 Stars
+			Assert.True(FromTheStart.Run(() => Shown("SkillSlotPurchasePopup")));
+			Champion.Start.Screen.Click("Buy");
+			Assert.True(FromTheStart.Run(() => !Shown("SkillSlotPurchasePopup") && !Shown("Lock")));
+			Champion.Start.Screen.Click("JabReset");
+			Assert.True(FromTheStart.Run(() => Shown("CommonCostPopup")));
+			Champion.Start.Screen.Click("Pay");
+			Assert.True(FromTheStart.Run(() => !Shown("CommonCostPopup") && Shown("Lock"))); // the answer's slots: one
+			Champion.Start.Screen.Click("Skill101"); // no longer owned: its purchase page again
+			Assert.True(FromTheStart.Run(() => Shown("Purchase") && Labels().Contains("2 SP")));
 			EngineLoop.Clear();
 		}
 	}
