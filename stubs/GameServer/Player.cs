@@ -1,8 +1,8 @@
 // Stand-in for the game server's player store: one player's state in a JSON data file, in the wire names the
 // client reads. "ACCOUNT" holds the login (member number, tokens, guest id), "GAME_DATA" the sections that
 // Game/requestGameData answers, "TAKEN_NAMES" the names other players hold, "NAME_WORDS" what recommended
-// nicknames are built from, "FACE_ID" the face chosen at character creation and "ACKS" what other calls answer,
-// by their path.
+// nicknames are built from, "FACE_ID" the face chosen at character creation, "CLAN" the clan the player created and
+// "ACKS" what other calls answer, by their path.
 using System;
 using System.IO;
 using System.Linq;
@@ -177,6 +177,33 @@ namespace GameServer
             Profile["USER_NAME"] = name.Trim();
             Save();
             reply.Ack["USER_DATA"] = ProfileCopy();
+        }
+
+        /// <summary>Clan/CreateClan: the player's clan ("CLAN") from CLAN_NAME, SYMBOL_MARK_ID, NOTICE and IS_AUTO_JOIN, with the
+        /// player as its master and only member; the profile's CLAN_IDX names it.</summary>
+        public void CreateClan(JsonObject req, Reply reply)
+        {
+            const long clanIdx = 1001;
+            long member = Long(Account["MEMBER_IDX"]);
+            var info = new JsonObject { ["ClanIdx"] = clanIdx, ["MasterMemberIdx"] = member, ["Name"] = Text(Find(req, "CLAN_NAME")),
+                ["Notice"] = Text(Find(req, "NOTICE")), ["SymbolMarkId"] = Text(Find(req, "SYMBOL_MARK_ID")), ["Level"] = 1,
+                ["MemberCount"] = 1, ["AutoJoin"] = Text(Find(req, "IS_AUTO_JOIN")) == "true" };
+            var me = new JsonObject { ["MemberIdx"] = member, ["Name"] = Text(Profile["USER_NAME"]), ["Country"] = Text(Profile["COUNTRY"]),
+                ["Introduction"] = Text(Profile["USER_INTRO_MSG"]) };
+            state["CLAN"] = new JsonObject { ["CLAN_INFO"] = info, ["CLAN_MEMBER_LIST"] = new JsonArray(me) };
+            Profile["CLAN_IDX"] = clanIdx;
+            Save();
+            MyClan(reply);
+            reply.Ack["USER_DATA"] = ProfileCopy();
+        }
+
+        /// <summary>Clan/GetMyClanInfo: the "ACKS" entry with the player's clan in it.</summary>
+        public void MyClan(Reply reply)
+        {
+            Stored("Clan/GetMyClanInfo", reply);
+            var clan = state["CLAN"] as JsonObject;
+            if (clan != null)
+                foreach (var kv in clan) reply.Ack[kv.Key] = kv.Value.DeepClone();
         }
 
         /// <summary>test/testChangeMoney: GOLD_DELTA and CASH_DELTA added to the profile's GOLD and CASH.</summary>

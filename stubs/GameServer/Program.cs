@@ -106,6 +106,8 @@ namespace GameServer
             else if (p == "userdata/changeusername") player.ChangeName(req, reply);
             else if (p == "userdata/downloaduserdata") player.UserData(reply);
             else if (p == "test/testchangemoney") player.ChangeMoney(req, reply);
+            else if (p == "clan/createclan") player.CreateClan(req, reply);
+            else if (p == "clan/getmyclaninfo") player.MyClan(reply);
             else player.Stored(path, reply);
         }
 

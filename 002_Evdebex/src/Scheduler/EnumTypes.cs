@@ -8,9 +8,11 @@ namespace Evdebex.Scheduler
         None,                       // 미지정 스케줄
         ClanDonation,               // 클랜기부스케줄
         ClanSeason,                 // 클랜시즌스케줄
-        Open,
-        ClanCollect,
-        SL_CLAN,
+        // The names the clan screens read the table's two schedules by: the daily donation box (Open), the donation
+        // collection (ClanCollect) and the season (SL_CLAN); GameCustomTable builds only these two.
+        Open = ClanDonation,
+        ClanCollect = ClanDonation,
+        SL_CLAN = ClanSeason,
     }
 
     public enum eScheduleState

@@ -1,0 +1,49 @@
+using System.Linq;
+using Champion.SceneManagement;
+using UnityEngine;
+using Xunit;
+
+namespace Champion.Tests
+{
+	/// <summary>
+	/// The clan job from the start: the clan main scene (the name the program's own code goes to, GameSceneType.ClanMainMode;
+	/// no main menu button reaches it) shows a new player, who has no clan, the recommended clans of the server stand-in;
+	/// the create popup keeps OK off for a one-letter name, and a proper name creates the clan through Clan/CreateClan, after
+	/// which the screen shows the clan and its one member from Clan/GetMyClanInfo.
+	/// </summary>
+	[Collection("Engine")]
+	public class ClanJobTests
+	{
+		static string Labels(string under)
+		{
+			GameObject root = Champion.Start.Screen.Find(under);
+			return root == null ? "" : string.Join("|", root.GetComponentsInChildren<UILabel>().Where(l => !string.IsNullOrEmpty(l.text)).Select(l => l.text));
+		}
+
+		[Fact]
+		public void ClanMainShowsRecommendedClansAndCreatesAClanWithAProperName()
+		{
+			FromTheStart.NewPlayer();
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
+			Champion.Start.Screen.Click("GuestLogin");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MainPanel") != null));
+			MonoSingleton<GameManager>.instance.Goto(GameSceneType.ClanMainMode.ToString());
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanListItem1") != null));
+			Assert.Equal("Iron Fists|Daily sparring, all welcome|12/30|Night Owls|Late fighters only|7/30", Labels("Recommend/List"));
+
+			Champion.Start.Screen.Click("CreateClan");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanCreatePopup") != null));
+			Champion.Start.Screen.Type("ClanCreatePopup/Name", "C");
+			Champion.Start.Screen.Click("ClanCreatePopup/OK");
+			Assert.False(Champion.Start.Screen.Find("ClanCreatePopup/OK").GetComponent<UIButton>().isEnabled);
+			Champion.Start.Screen.Type("ClanCreatePopup/Name", "Champs");
+			Assert.True(Champion.Start.Screen.Find("ClanCreatePopup/OK").GetComponent<UIButton>().isEnabled);
+			Champion.Start.Screen.Click("ClanCreatePopup/OK");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanMemberListItem0") != null));
+			Assert.Null(Champion.Start.Screen.Find("ClanCreatePopup"));
+			Assert.StartsWith("Champs|1/30|", Labels("Join/Info"));
+			Assert.Equal("Rookie", Labels("ClanMemberListItem0").Split('|')[0]);
+			EngineLoop.Clear();
+		}
+	}
+}
