@@ -124,7 +124,11 @@ public class GameManager : MonoSingleton<GameManager>
 		}
 
 		UIManager.instance.InitForGame();
-		Goto("Menu");
+		// A player without a character yet starts with the intro tutorial, whose end creates it.
+		if (MonoSingleton<PCDataManager>.instance.Created)
+			Goto("Menu");
+		else
+			ChangeGameMode(GameType.IntroTutorialMode);
 	}
 
 	/// <summary>Requests the player's data and hands it to every manager before calling back.</summary>

@@ -1,0 +1,68 @@
+using System;
+using System.IO;
+using System.Linq;
+using Champion.Start;
+using TelteRex;
+using UnityEngine;
+using Xunit;
+
+namespace Champion.Tests
+{
+	/// <summary>
+	/// A new player's first start and the account and credit screens, from the start as the program reaches them.
+	/// </summary>
+	[Collection("Engine")]
+	public class SocialJobTests
+	{
+		static string[] Labels()
+		{
+			return UnityEngine.Object.FindObjectsOfType<UILabel>().Where(l => l.gameObject.activeInHierarchy).Select(l => l.text).ToArray();
+		}
+
+		/// <summary>A player who has made no character yet (stubs/GameServer/newplayer.json) starts as a guest.</summary>
+		static void StartWithoutCharacter()
+		{
+			string data = Path.Combine(Path.GetTempPath(), "newplayer-" + Guid.NewGuid().ToString("N") + ".json");
+			File.Copy(Path.Combine(FirstScene.RepoRoot, "stubs", "GameServer", "newplayer.json"), data);
+			int port = FromTheStart.StartServer(data);
+			PlayerPrefs.DeleteAll();
+			FromTheStart.Start(port);
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
+			Champion.Start.Screen.Click("GuestLogin");
+		}
+
+		[Fact]
+		public void NewPlayerStartsTheIntroTutorialWhoseSkipGoesToTheTutorialFight()
+		{
+			StartWithoutCharacter();
+			Assert.True(FromTheStart.Run(() => MonoSingleton<GameManager>.instance.sceneManager.SceneName == "IntroTutorialMode"));
+			Assert.Null(Champion.Start.Screen.Find("MainPanel"));
+			Champion.Start.Screen.Click("Skip");
+			Assert.True(FromTheStart.Run(() => MonoSingleton<GameManager>.instance.sceneManager.SceneName == "TutorialFightMode"));
+			EngineLoop.Clear();
+		}
+
+		[Fact]
+		public void NewPlayerCreatesTheCharacterAndATakenNicknameIsRefused()
+		{
+			StartWithoutCharacter();
+			Assert.True(FromTheStart.Run(() => MonoSingleton<GameManager>.instance.sceneManager.SceneName == "IntroTutorialMode"));
+			// The intro tutorial's end goes to character creation, as TutorialFightMode does after its outro.
+			MonoSingleton<GameManager>.instance.Goto("CharacterCreate");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("Contents/Nickname") != null));
+			UIInput nickname = Champion.Start.Screen.Find("Contents/Nickname").GetComponent<UIInput>();
+			Assert.True(FromTheStart.Run(() => nickname.value.Length > 0));   // Character/RequestRecommendNickname
+
+			Champion.Start.Screen.Type("Contents/Nickname", "Champion");
+			Champion.Start.Screen.Click("Submit");
+			Assert.True(FromTheStart.Run(() => Labels().Contains("This name is already taken.")));
+			Champion.Start.Screen.Click("OkButton");
+
+			Champion.Start.Screen.Type("Contents/Nickname", "NewBoxer");
+			Champion.Start.Screen.Click("Submit");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MainPanel") != null));
+			Assert.Equal("NewBoxer", MonoSingleton<PCDataManager>.instance.userName);
+			EngineLoop.Clear();
+		}
+	}
+}
