@@ -21,8 +21,8 @@ public abstract class MonoSingleton : MonoBehaviour
 		CreateTime = ++_createCounter;
 	}
 
-	/// <summary>False keeps the object across scene loads.</summary>
-	public virtual bool destroyOnLoad { get { return false; } }
+	/// <summary>True (the rule) lets a scene load take the object; the managers that outlive a restart (Config, AdManager) say false.</summary>
+	public virtual bool destroyOnLoad { get { return true; } }
 
 	public virtual void Init()
 	{

@@ -58,5 +58,28 @@ namespace Champion.Tests
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("OptionPopup") == null));
 			EngineLoop.Clear();
 		}
+
+		[Fact]
+		public void OptionNotificationTabTurnsNotificationsOffAndWithdrawDeletesTheAccountBackToTheLogin()
+		{
+			StartAtMainMenu();
+			Champion.Start.Screen.Click("Option");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("OptionPopup") != null));
+			Champion.Start.Screen.Click("NotificationTabButton");
+			EngineLoop.RunFrames(5);   // the tab takes input once its saved values are shown
+			Assert.True(TelteRex.MaldivesNotification.Instance.IsAllowedNotification(Evdebex.Notification.NotificationTypes.ALL));
+			Champion.Start.Screen.Click("All");
+			Assert.False(TelteRex.MaldivesNotification.Instance.IsAllowedNotification(Evdebex.Notification.NotificationTypes.ALL));
+
+			Champion.Start.Screen.Click("GameTabButton");
+			Champion.Start.Screen.Click("Withdraw");
+			Assert.True(FromTheStart.Run(() => Labels().Contains("Delete this account and all its progress?")));
+			Champion.Start.Screen.Click("OkButton");
+			Assert.True(FromTheStart.Run(() => Labels().Contains("Your account has been deleted.")));   // GameAuth/Withdraw
+			Champion.Start.Screen.Click("OkButton");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("GuestLogin") != null));   // GameAuth/Logout, the game restarted
+			Assert.False(GameService.hasGameToken);
+			EngineLoop.Clear();
+		}
 	}
 }
