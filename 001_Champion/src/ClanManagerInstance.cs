@@ -26,7 +26,7 @@ public class ClanManager : MonoSingleton<ClanManager>
 	public ClanInfo clanInfo;
 	public List<ClanMemberInfo> clanMemberList;
 	public ClanMemberInfo myClanMemberInfo;
-	public ClanRewardInfo clanRewardInfo = new ClanRewardInfo();
+	public ClanRewardInfo clanRewardInfo;   // null until the clan is read
 	public ClanRankInfo clanSeasonRankInfo = new ClanRankInfo();
 	public ClanMatchingStateInfo clanMatchingInfo;
 	public ClanStampInfo clanStampInfo;
@@ -230,7 +230,7 @@ public class ClanManager : MonoSingleton<ClanManager>
 		clanInfo = null;
 		clanMemberList = null;
 		myClanMemberInfo = null;
-		clanRewardInfo = new ClanRewardInfo();
+		clanRewardInfo = null;
 		clanMatchingInfo = null;
 		clanStampInfo = null;
 		myClanInventory = null;

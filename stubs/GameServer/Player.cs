@@ -1,8 +1,8 @@
 // Stand-in for the game server's player store: one player's state in a JSON data file, in the wire names the
 // client reads. "ACCOUNT" holds the login (member number, tokens, guest id), "GAME_DATA" the sections that
 // Game/requestGameData answers, "TAKEN_NAMES" the names other players hold, "NAME_WORDS" what recommended
-// nicknames are built from, "FACE_ID" the face chosen at character creation, "CLAN" the clan the player created and
-// "ACKS" what other calls answer, by their path.
+// nicknames are built from, "FACE_ID" the face chosen at character creation, "CLAN" the clan the player created,
+// "CLAN_CHAT" what the player said in its chat and "ACKS" what other calls answer, by their path.
 using System;
 using System.IO;
 using System.Linq;
@@ -204,6 +204,27 @@ namespace GameServer
             var clan = state["CLAN"] as JsonObject;
             if (clan != null)
                 foreach (var kv in clan) reply.Ack[kv.Key] = kv.Value.DeepClone();
+        }
+
+        /// <summary>Clan/RequestGetClanChatList and Clan/RequestSendClanChat: the "ACKS" chat list with the player's own
+        /// messages ("CLAN_CHAT") after it; a sent MESSAGE is added first.</summary>
+        public void ClanChat(JsonObject req, Reply reply, bool send)
+        {
+            var mine = state["CLAN_CHAT"] as JsonArray;
+            if (mine == null) state["CLAN_CHAT"] = mine = new JsonArray();
+            if (send)
+            {
+                long member = Long(Account["MEMBER_IDX"]);
+                var clan = state["CLAN"] as JsonObject;
+                bool master = clan != null && Long(Find(clan["CLAN_INFO"], "MasterMemberIdx")) == member;
+                mine.Add(new JsonObject { ["Grade"] = master ? 2 : 0, ["Id"] = Text(Profile["USER_NAME"]), ["Message"] = Text(Find(req, "MESSAGE")),
+                    ["dateTime"] = DateTime.UtcNow.ToString("s"), ["member_idx"] = member });
+                Save();
+            }
+            Stored("Clan/RequestGetClanChatList", reply);
+            var list = reply.Ack["CHAT_LIST_RESULT"] as JsonArray;
+            if (list == null) reply.Ack["CHAT_LIST_RESULT"] = list = new JsonArray();
+            foreach (JsonNode m in mine) list.Add(m.DeepClone());
         }
 
         /// <summary>test/testChangeMoney: GOLD_DELTA and CASH_DELTA added to the profile's GOLD and CASH.</summary>

@@ -1,5 +1,9 @@
+using System;
+using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using Champion.SceneManagement;
+using Champion.Start;
 using UnityEngine;
 using Xunit;
 
@@ -18,6 +22,24 @@ namespace Champion.Tests
 		{
 			GameObject root = Champion.Start.Screen.Find(under);
 			return root == null ? "" : string.Join("|", root.GetComponentsInChildren<UILabel>().Where(l => !string.IsNullOrEmpty(l.text)).Select(l => l.text));
+		}
+
+		/// <summary>A new player whose server data already holds the clan Champs (1001) that the player made, at the clan screen.</summary>
+		static void StartAtMyClan()
+		{
+			string data = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N") + ".json");
+			JsonNode state = JsonNode.Parse(File.ReadAllText(Path.Combine(FirstScene.RepoRoot, "stubs", "GameServer", "player.json")));
+			state["GAME_DATA"]["USER_DATA"]["CLAN_IDX"] = 1001;
+			state["CLAN"] = JsonNode.Parse("{\"CLAN_INFO\":{\"ClanIdx\":1001,\"MasterMemberIdx\":100001,\"Name\":\"Champs\",\"MemberCount\":1},"
+				+ "\"CLAN_MEMBER_LIST\":[{\"MemberIdx\":100001,\"Name\":\"Rookie\"}]}");
+			File.WriteAllText(data, state.ToJsonString());
+			PlayerPrefs.DeleteAll();
+			FromTheStart.Start(FromTheStart.StartServer(data));
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
+			Champion.Start.Screen.Click("GuestLogin");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MainPanel") != null));
+			MonoSingleton<GameManager>.instance.Goto(GameSceneType.ClanMainMode.ToString());
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanMemberListItem0") != null));
 		}
 
 		[Fact]
@@ -43,6 +65,24 @@ namespace Champion.Tests
 			Assert.Null(Champion.Start.Screen.Find("ClanCreatePopup"));
 			Assert.StartsWith("Champs|1/30|", Labels("Join/Info"));
 			Assert.Equal("Rookie", Labels("ClanMemberListItem0").Split('|')[0]);
+			EngineLoop.Clear();
+		}
+	
+
+		[Fact]
+		public void ClanChatListsTheClansMessagesAndSendsOneWithoutBrackets()
+		{
+			StartAtMyClan();
+			Champion.Start.Screen.Click("ChatOpen");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanChatListItem0") != null));
+			Champion.Start.Screen.Type("Chat/Input", "[hi]");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("CommonPopup") != null));
+			Assert.Null(Champion.Start.Screen.Find("ClanChatListItem1"));
+			Champion.Start.Screen.Click("OkButton");
+			Champion.Start.Screen.Type("Chat/Input", "Hello clan");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanChatListItem1") != null));
+			Assert.Equal(new[] { "Who is up for sparring?", "Hello clan" }, Champion.Start.Screen.Find("Chat/List").GetComponentsInChildren<UILabel>()
+				.Where(l => l.name == "Message").Select(l => l.text));
 			EngineLoop.Clear();
 		}
 	}
