@@ -152,8 +152,8 @@ public class GameManager : MonoSingleton<GameManager>
 		Action<Intent>[] inits =
 		{
 			i => MonoSingleton<PCDataManager>.instance.Init(i),
+			i => MaldivesInventory.Instance.Init(i),   // before GameItemManager, which finds the main glove in it
 			i => MonoSingleton<GameItemManager>.instance.Init(i),
-			i => MaldivesInventory.Instance.Init(i),
 			i => MaldivesLevelTable.Instance.Init(i),
 			i => MaldivesEvent.Instance.Init(i),
 			i => CommonResource.Instance.Init(i),

@@ -1,0 +1,80 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Champion.Tests
+{
+	/// <summary>
+	/// The gear screens that gear management leads to, reached as the program reaches gear management from the main
+	/// menu (the top menu's message preview, a message's glove, its detail popup's button).
+	/// </summary>
+	[Collection("Engine")]
+	public class ItemJobTests
+	{
+		static bool Shown(string path)
+		{
+			string[] parts = path.Split(new[] { '/' }, 2);
+			GameObject go = Champion.Start.Screen.Find(parts[0]);
+			Transform t = go == null || parts.Length == 1 ? (go != null ? go.transform : null) : go.transform.Find(parts[1]);
+			return t != null && t.gameObject.activeInHierarchy;
+		}
+
+		static bool Showing(string text)
+		{
+			return Object.FindObjectsOfType<UILabel>().Any(l => l.text == text && l.gameObject.activeInHierarchy);
+		}
+
+		static void ToGearManagement()
+		{
+			FromTheStart.NewPlayer();
+			Assert.True(FromTheStart.Run(() => Shown("GuestLogin")));
+			Champion.Start.Screen.Click("GuestLogin");
+			Assert.True(FromTheStart.Run(() => Shown("MainPanel") && Shown("MessagePreview")));
+			Champion.Start.Screen.Click("MessagePreview");
+			Assert.True(FromTheStart.Run(() => Shown("GameMessageListItem0")));
+			Champion.Start.Screen.Click("GameMessageListItem0");
+			Assert.True(FromTheStart.Run(() => Shown("GearDetailPopup/OK")));
+			Champion.Start.Screen.Click("GearDetailPopup/OK");
+			Assert.True(FromTheStart.Run(() => Shown("GearManagementPanel") && Shown("99_99_30001")));
+			Champion.Start.Screen.Click("MessagePopup/Close");
+		}
+
+		[Fact]
+		public void UpgradeRefusesAMaterialBeyondTheGoldThenLevelsUpWithOneWithin()
+		{
+			ToGearManagement();
+			Champion.Start.Screen.Click("99_99_30001");
+			Champion.Start.Screen.Click("Upgrade");
+			Assert.True(FromTheStart.Run(() => Shown("GearUpgradePanel") && Shown("98_99_30002") && Shown("99_99_30003")));
+			Assert.True(Showing("Red Glove") && Showing("Lv.1"));
+
+			Champion.Start.Screen.Click("98_99_30002");
+			Assert.True(Showing("9000 G"));
+			Champion.Start.Screen.Click("Upgrade");
+			Assert.True(FromTheStart.Run(() => Shown("CommonPopup") && Showing("Not enough gold")));
+			Champion.Start.Screen.Click("CommonPopup/CancelButton");
+			Champion.Start.Screen.Click("98_99_30002");
+
+			Champion.Start.Screen.Click("99_99_30003");
+			Champion.Start.Screen.Click("Upgrade");
+			Assert.True(FromTheStart.Run(() => Showing("Lv.2") && !Shown("99_99_30003")));
+			Assert.True(Showing("4500"));
+			EngineLoop.Clear();
+		}
+
+		[Fact]
+		public void SellListsOnlyUnequippedGearAndSellsThePickedOne()
+		{
+			ToGearManagement();
+			Champion.Start.Screen.Click("Sell");
+			Assert.True(FromTheStart.Run(() => Shown("GearSellPanel") && Shown("98_99_30002")));
+			Assert.False(Shown("99_99_30001"));
+
+			Champion.Start.Screen.Click("98_99_30002");
+			Champion.Start.Screen.Click("Sell");
+			Assert.True(FromTheStart.Run(() => !Shown("98_99_30002") && Showing("5300")));
+			Assert.True(Shown("99_99_30003"));
+			EngineLoop.Clear();
+		}
+	}
+}
