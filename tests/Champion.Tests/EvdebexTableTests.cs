@@ -12,8 +12,9 @@ namespace Champion.Tests
     /// <summary>
     /// 002's tables built from small XML files in their containers' schema, read by XmlUtil and
     /// built by the table's own Build, then the shared rules on that data. The tables are static,
-    /// so these cases share one class and run one after another.
+    /// so these cases share one class and run one after another, and not beside the program's runs (which load them).
     /// </summary>
+    [Collection("Engine")]
     public class EvdebexTableTests
     {
         static string WriteXml(string name, string xml)

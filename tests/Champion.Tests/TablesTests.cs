@@ -15,6 +15,7 @@ namespace Champion.Tests
     /// The tables 001 reads that 002 lacked, each built from a small XML file in its container's
     /// schema, then asked what 001 asks of it.
     /// </summary>
+    [Collection("Engine")]
     public class TablesTests
     {
         static void Build<TContainer>(IDataTable table, string xml)
