@@ -76,5 +76,22 @@ namespace Champion.Tests
 			Assert.True(Shown("99_99_30003"));
 			EngineLoop.Clear();
 		}
+		[Fact]
+		public void InventoryExpansionBuysTheNextStepThenRefusesTheOneBeyondTheCash()
+		{
+			ToGearManagement();
+			Champion.Start.Screen.Click("Expand");
+			Assert.True(FromTheStart.Run(() => Shown("CommonCostPopup") && Showing("100")));
+			Champion.Start.Screen.Click("CommonCostPopup/Pay");
+			Assert.True(FromTheStart.Run(() => Showing("3/55") && Showing("Inventory expanded")));
+			Champion.Start.Screen.Click("CommonPopup/OkButton");
+
+			Champion.Start.Screen.Click("Expand");
+			Assert.True(FromTheStart.Run(() => Shown("CommonCostPopup") && Showing("200")));
+			Champion.Start.Screen.Click("CommonCostPopup/Pay");
+			Assert.True(FromTheStart.Run(() => Shown("CommonRequireResourcePopup")));
+			Assert.True(Showing("3/55"));
+			EngineLoop.Clear();
+		}
 	}
 }
