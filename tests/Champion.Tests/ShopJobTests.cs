@@ -35,11 +35,43 @@ namespace Champion.Tests
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MainPanel") != null));
 			Champion.Start.Screen.Click("Shop");
 			Assert.True(FromTheStart.Run(() => Labels("ShopPanel").Contains("Gold Chest")));
-			Assert.Equal("Shop|Handful of Stars|x100|1|Bag of Stars|x550|5|Gold Pouch|x1000|50|Gold Chest|x12000|500", Labels("ShopPanel"));
+			Assert.Equal("Shop|Handful of Stars|x100|1|Bag of Stars|x550|5|Gold Pouch|x1000|50|Gold Chest|x12000|500|Silver|Silver Box|A time box, open at once|300|Bronze|Bronze Box|A time box, open at once|1000", Labels("ShopPanel"));
 
 			Champion.Start.Screen.Click("Buy");
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("CommonPopup") != null));
 			Assert.Contains("code 98601", Labels("CommonPopup"));
+			EngineLoop.Clear();
+		}
+
+		[Fact]
+		public void ABoxDearerThanThePlayersStarsIsRefused()
+		{
+			ShopService.ResetShopProductData();
+			FromTheStart.NewPlayer();
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
+			Champion.Start.Screen.Click("GuestLogin");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MainPanel") != null));
+			Champion.Start.Screen.Click("Shop");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("BoxBuy") != null));
+
+			Champion.Start.Screen.Click("BoxBuy");
+			Assert.True(FromTheStart.Run(() => Labels("RewardBoxPopup").Contains("Silver Box")));
+			Champion.Start.Screen.Click("Open");
+			Assert.True(FromTheStart.Run(() => Labels("CommonPopup").Contains("Not enough Stars")));
+			EngineLoop.Clear();
+		}
+
+		[Fact]
+		public void TheLobbysStarButtonOpensTheInAppPanel()
+		{
+			ShopService.ResetShopProductData();
+			FromTheStart.NewPlayer();
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
+			Champion.Start.Screen.Click("GuestLogin");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MainPanel") != null));
+			Champion.Start.Screen.Click("StarPlus");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("InAppPanel") != null));
+			Assert.True(FromTheStart.Run(() => ShopService.GetShopProductList(Evdebex.Shop.ShopCategory.BOX).Count == 2));
 			EngineLoop.Clear();
 		}
 	}
