@@ -59,5 +59,15 @@ namespace Champion.Tests
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MailPopup") != null));
 			EngineLoop.Clear();
 		}
+
+		[Fact]
+		public void TheMessagePopupListsTheServersNotices()
+		{
+			ToMainMenu();
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MessagePreview") != null));
+			Champion.Start.Screen.Click("MessagePreview");
+			Assert.True(FromTheStart.Run(() => Labels("System") == "Double gold weekend starts Friday!|Server upkeep on Monday at 02:00."));
+			EngineLoop.Clear();
+		}
 	}
 }
