@@ -60,7 +60,7 @@ namespace Champion.Tests
 		}
 
 		[Fact]
-		public void OptionNotificationTabTurnsNotificationsOffAndWithdrawDeletesTheAccountBackToTheLogin()
+		public void OptionTabsNotificationsOffAccountIdRefusedLinkAndWithdrawBackToTheLogin()
 		{
 			StartAtMainMenu();
 			Champion.Start.Screen.Click("Option");
@@ -71,7 +71,15 @@ namespace Champion.Tests
 			Champion.Start.Screen.Click("All");
 			Assert.False(TelteRex.MaldivesNotification.Instance.IsAllowedNotification(Evdebex.Notification.NotificationTypes.ALL));
 
+			Champion.Start.Screen.Click("SupportTabButton");
+			Assert.Equal("Account ID: " + PCDataManager.instance.UID, Champion.Start.Screen.Find("AccountId").GetComponent<UILabel>().text);
+
+			// Linking Facebook: its sign-in answers an error, and the program's own popup says so.
 			Champion.Start.Screen.Click("GameTabButton");
+			Champion.Start.Screen.Click("LinkFacebook");
+			Assert.True(FromTheStart.Run(() => Labels().Contains("The account could not be signed in.")));
+			Champion.Start.Screen.Click("OkButton");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("CommonPopup") == null));
 			Champion.Start.Screen.Click("Withdraw");
 			Assert.True(FromTheStart.Run(() => Labels().Contains("Delete this account and all its progress?")));
 			Champion.Start.Screen.Click("OkButton");
