@@ -93,5 +93,25 @@ namespace Champion.Tests
 			Assert.True(Showing("3/55"));
 			EngineLoop.Clear();
 		}
+			[Fact]
+		public void GradeUpStaysOffShortOfMaterialsAndGradesUpAGloveThatHasThem()
+		{
+			ToGearManagement();
+			Champion.Start.Screen.Click("99_99_30003");
+			Champion.Start.Screen.Click("GradeUp");
+			Assert.True(FromTheStart.Run(() => Shown("GearGradeUpPanel") && Showing("1/3 short")));
+			Champion.Start.Screen.Click("GradeUp");
+			for (int i = 0; i < 100; i++) { EngineLoop.Step(); System.Threading.Thread.Sleep(10); }
+			Assert.False(Shown("GearGradeUpEffectPanel"));
+
+			Champion.Start.Screen.Click("Back");
+			Assert.True(FromTheStart.Run(() => Shown("GearManagementPanel") && Shown("99_99_30001")));
+			Champion.Start.Screen.Click("99_99_30001");
+			Champion.Start.Screen.Click("GradeUp");
+			Assert.True(FromTheStart.Run(() => Shown("GearGradeUpPanel") && Showing("1/1")));
+			Champion.Start.Screen.Click("GradeUp");
+			Assert.True(FromTheStart.Run(() => Shown("GearGradeUpEffectPanel") && Showing("4000")));
+			EngineLoop.Clear();
+		}
 	}
 }

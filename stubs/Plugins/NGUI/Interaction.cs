@@ -58,6 +58,8 @@ public class UICamera : MonoBehaviour
     public static void Click(GameObject go)
     {
         if (go == null) return;
+        Collider hit = go.GetComponent<Collider>();
+        if (hit != null && !hit.enabled) return;   // the touch's raycast misses a disabled collider (a disabled button)
         UICamera prevCur = current;
         MouseOrTouch prevTouch = currentTouch;
         current = list.size > 0 ? list[0] : null;
