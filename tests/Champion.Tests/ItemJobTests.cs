@@ -94,9 +94,12 @@ namespace Champion.Tests
 			EngineLoop.Clear();
 		}
 			[Fact]
-		public void GradeUpStaysOffShortOfMaterialsAndGradesUpAGloveThatHasThem()
+		public void GradeUpListsTheMaterialsStaysOffShortOfThemAndGradesUpAGloveThatHasThem()
 		{
 			ToGearManagement();
+			Champion.Start.Screen.Click("Materials");
+			Assert.True(FromTheStart.Run(() => Shown("GradeUpMaterialPopup") && Showing("Glove Tape") && Showing("x1")));
+			Champion.Start.Screen.Click("GradeUpMaterialPopup/Close");
 			Champion.Start.Screen.Click("99_99_30003");
 			Champion.Start.Screen.Click("GradeUp");
 			Assert.True(FromTheStart.Run(() => Shown("GearGradeUpPanel") && Showing("1/3 short")));
