@@ -197,6 +197,27 @@ namespace GameServer
             reply.Ack["USER_DATA"] = ProfileCopy();
         }
 
+        /// <summary>Clan/JoinClanMember: a recommended clan (the "ACKS" Clan/GetClanRecommendList) that takes members at once
+        /// becomes the player's clan, its master and the player its members (RESULT_CODE 1); another files a request (0).</summary>
+        public void JoinClan(JsonObject req, Reply reply)
+        {
+            long clanIdx = Long(Find(req, "CLAN_IDX"));
+            var recommended = new Reply();
+            Stored("Clan/GetClanRecommendList", recommended);
+            var clan = (recommended.Ack["CLAN_LIST"] as JsonArray ?? new JsonArray()).OfType<JsonObject>().FirstOrDefault(c => Long(c["ClanIdx"]) == clanIdx);
+            if (clan == null) { reply.Fail(1, "no such clan"); return; }
+            if (Text(clan["AutoJoin"]) != "true") { reply.Ack["RESULT_CODE"] = 0; return; }
+            var info = (JsonObject)clan.DeepClone();
+            info["MemberCount"] = Long(info["MemberCount"]) + 1;
+            var master = new JsonObject { ["MemberIdx"] = Long(clan["MasterMemberIdx"]), ["Name"] = Text(clan["MasterMembmerName"]) };
+            var me = new JsonObject { ["MemberIdx"] = Long(Account["MEMBER_IDX"]), ["Name"] = Text(Profile["USER_NAME"]), ["Country"] = Text(Profile["COUNTRY"]) };
+            state["CLAN"] = new JsonObject { ["CLAN_INFO"] = info, ["CLAN_MEMBER_LIST"] = new JsonArray(master, me) };
+            Profile["CLAN_IDX"] = clanIdx;
+            Save();
+            MyClan(reply);
+            reply.Ack["RESULT_CODE"] = 1;
+        }
+
         /// <summary>Clan/GetMyClanInfo: the "ACKS" entry with the player's clan in it.</summary>
         public void MyClan(Reply reply)
         {

@@ -85,5 +85,35 @@ namespace Champion.Tests
 				.Where(l => l.name == "Message").Select(l => l.text));
 			EngineLoop.Clear();
 		}
+	
+
+		[Fact]
+		public void ARecommendedClansInfoRefusesAJoinBelowItsConditionAndJoinsAnOpenClan()
+		{
+			FromTheStart.NewPlayer();
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
+			Champion.Start.Screen.Click("GuestLogin");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MainPanel") != null));
+			MonoSingleton<GameManager>.instance.Goto(GameSceneType.ClanMainMode.ToString());
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanListItem1") != null));
+			Champion.Start.Screen.Click("ClanListItem1");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanInfoPopup") != null));
+			Assert.Equal("Night Owls|Late fighters only|7/30|Slugger", Labels("ClanInfoPopup"));
+			Champion.Start.Screen.Click("Join");
+			Assert.True(FromTheStart.Run(() => Labels("CommonPopup").StartsWith("Can't join")));
+			Champion.Start.Screen.Click("OkButton");
+			Champion.Start.Screen.Click("ClanInfoPopup/Close");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanInfoPopup") == null));
+
+			Champion.Start.Screen.Click("ClanListItem0");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanInfoPopup") != null));
+			Champion.Start.Screen.Click("Join");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanMemberListItem1") != null));
+			Assert.StartsWith("Welcome", Labels("CommonPopup"));
+			Assert.StartsWith("Iron Fists|13/30|", Labels("Join/Info"));
+			Assert.Equal(new[] { "IronFist", "Rookie" }, Champion.Start.Screen.Find("Members/List").GetComponentsInChildren<UILabel>()
+				.Where(l => l.name == "Name").Select(l => l.text));
+			EngineLoop.Clear();
+		}
 	}
 }
