@@ -1,5 +1,6 @@
 // The first scene, built as the engine would load it (the engine's scene files are not shipped): the root objects
-// described in Resources/FirstScene/*.prefab, the game modes that the scene holds on its GameModeManager, Config
+// described in Resources/FirstScene/*.prefab, the game modes that the scene holds on its GameModeManager (and the FSMs
+// the scene's fight modes and boxers hold, Fsms), Config
 // pointed at the server stand-in on 127.0.0.1, and the tables read from the repo as a local build does.
 using System;
 using System.IO;
@@ -53,6 +54,8 @@ namespace Champion.Start
                 go.name = name;
                 if (name == "GameModeManager")
                     AddModes(go.GetComponent<GameModeManager>());
+                if (name == "Player" || name == "Enemy")
+                    Fsms.Boxer(go);
             }
             string port = Environment.GetEnvironmentVariable("GAMESERVER_PORT");
             if (!string.IsNullOrEmpty(port))
@@ -70,7 +73,10 @@ namespace Champion.Start
                 {
                     var go = new GameObject(t.Name);
                     go.transform.SetParent(manager.transform, false);
-                    return (GameMode)go.AddComponent(t);
+                    var mode = (GameMode)go.AddComponent(t);
+                    if (mode is FightMode)
+                        Fsms.FightMode((FightMode)mode);
+                    return mode;
                 }).ToArray();
         }
     }

@@ -55,9 +55,10 @@ public class ConditionSystem : GameComponent
         // requirement is enough.
         switch (type)
         {
+            case Evdebex.MatchRound.MatchType.ARCADE:
             case Evdebex.MatchRound.MatchType.LEAGUE:
-				// League reads the requirement from the selected NPC, so with no Npc instance, no
-				// selection or no table entry the check fails.
+				// The arcade and league read the requirement from the selected NPC, so with no Npc
+				// instance, no selection or no table entry the check fails.
 				Evdebex.Npc.ArcadeNpcData npcData = null;
 				if (Npc.available && Npc.instance.selected != null)
 					npcData = Evdebex.Npc.ArcadeNpcTable.Instance.GetNpcData(Npc.instance.selected.npcID);

@@ -3,7 +3,8 @@ using Evdebex.GameItem;
 
 /// <summary>
 /// The options of the costumes a boxer wears (each costume's OptionID lists option elements of a type and a
-/// value): the values of one type add up, and read as a rate (a value of 80 is 0.8).
+/// value): the values of one type add up, and read as a rate (a value of 80 is 0.8); an option no costume has
+/// reads as the neutral rate 1 (the attack speed is multiplied by it).
 /// </summary>
 public class CostumeOptionSystem : CharacterComponent
 {
@@ -38,6 +39,6 @@ public class CostumeOptionSystem : CharacterComponent
     public float GetEquipCostumeOptionValue(CostumeItemOption type)
     {
         int sum;
-        return values.TryGetValue(type, out sum) ? sum * 0.01f : 0f;
+        return values.TryGetValue(type, out sum) ? sum * 0.01f : 1f;
     }
 }

@@ -433,9 +433,12 @@ public class GameManager : MonoSingleton<GameManager>
 		// The fight's managers exist from the boot on, so a fight mode finds them available (FightMode.ApplyAi).
 		if (MonoSingleton<AiManager>.instance == null || MonoSingleton<SequenceManager>.instance == null || MonoSingleton<PoolExtension>.instance == null)
 			Debug.LogError("GameManager: a fight manager could not be made");
+		// The scene's boxers (tagged Player and Enemy) get their systems now that the game's managers exist.
+		foreach (Character boxer in boxers)
+			boxer.Init();
 	}
 
-	/// <summary>While a fight is on: the round clock runs while the round does, the round system ends the round when it runs out, and the count over a downed boxer goes on.</summary>
+	/// <summary>While a fight is on: the round clock runs while the round does, the round system ends the round when it runs out, the boxers' systems and punches go on (Character.UpdateRoundTime), and the count over a downed boxer goes on.</summary>
 	void Update()
 	{
 		if (fightMode == null)
@@ -443,6 +446,8 @@ public class GameManager : MonoSingleton<GameManager>
 		GameTime.Update(rounding && !paused ? Time.deltaTime : 0f);
 		if (roundSystem != null)
 			roundSystem.UpdateRoundTime();
+		foreach (Character boxer in boxers)
+			boxer.UpdateRoundTime();
 		UpdateCount();
 	}
 
@@ -479,6 +484,24 @@ public class GameManager : MonoSingleton<GameManager>
 		resultModeId = modeId;
 		this.matchResult = matchResult;
 		resultRewards = rewards != null ? rewards.ConvertAll(r => (RewardItem)r) : null;
+		// The result screen (GameResultMode, its MatchResultPanel reads these in UIMatchResult.HandleContext).
+		Intent it = new Intent();
+		it["_prevGameMode"] = modeId;
+		it["trophy"] = curTrophy;
+		it["SetMatchResultData"] = matchResult;
+		it["plunGold"] = lootedGold;
+		it["changedLeaderScore"] = changedLeaderScore;
+		it["rewards"] = rewards;
+		it["isFirstClear"] = isFirstClear;
+		it["changeWeek"] = changeWeek;
+		GameResultMode mode = FindModeByType(GameType.GameResult) as GameResultMode;
+		if (mode != null)
+		{
+			mode._prevGameMode = modeId;
+			mode.isWeekChanged = changeWeek;
+			mode.SetMatchResultData(matchResult);
+		}
+		ChangeGameMode(GameType.GameResult, it);
 	}
 
 	public void PrepareKnockoutGameResult(List<RewardItem> rewards, int addKpointCount)
@@ -613,10 +636,13 @@ public class GameManager : MonoSingleton<GameManager>
 
 	public void ResetOpponentData() { searchedData = null; }
 
+	/// <summary>Before a match (FightMode.OnPreloadingDone): the player's data again, and both boxers fresh (full health, no commands, a new play record).</summary>
 	public void ResetCharacter()
 	{
 		if (MonoSingleton<PCDataManager>.available)
 			MonoSingleton<PCDataManager>.instance.ResetCharacter();
+		foreach (Character boxer in boxers)
+			boxer.Reset();
 	}
 
 	/// <summary>The fight's effects (round titles, damage labels, hits, flashes) go back to their pools.</summary>

@@ -126,7 +126,9 @@ namespace Evdebex.MatchRound
         GROUP_MATCH = 119,
         GroupMatch = 120,
         LEAGUE_MATCH = 121,
-        MT_DOJANG = 122,
+        // the arcade under the names its screens use: the world map sets MT_DOJANG, the exhibition reads ARCADE and
+        // ARCADE_EXHIBITION_MATCH
+        MT_DOJANG = ARCADE,
         Paok = 123,
         PhotoMatch = 124,
         Practice = 125,
@@ -146,7 +148,7 @@ namespace Evdebex.MatchRound
         TournamentInfo = 139,
         TournamentProfile = 140,
         KNOCKOUT_AWAY_MATCH = 141,
-        ARCADE_EXHIBITION_MATCH = 142,
+        ARCADE_EXHIBITION_MATCH = ARCADE,
         BOT = 143,
         TADDY_EXHIBITION_MATCH = 144,
         REPLAY_PVP_MATCH = 145,

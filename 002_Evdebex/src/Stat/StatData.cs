@@ -14,6 +14,13 @@ namespace Evdebex.Stat
 		{
 		}
 
+		/// <summary>A stat the data does not hold reads as null (callers skip it).</summary>
+		public new StatItem this[StatType type]
+		{
+			get { StatItem item; return TryGetValue(type, out item) ? item : null; }
+			set { base[type] = value; }
+		}
+
 		/// <summary>
 		/// Starts every single stat (not ALL or the groups) at the given level with no experience.
 		/// </summary>

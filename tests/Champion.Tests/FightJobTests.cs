@@ -1,0 +1,50 @@
+using System.Linq;
+using Evdebex.MatchRound;
+using UnityEngine;
+using Xunit;
+
+namespace Champion.Tests
+{
+	/// <summary>
+	/// An arcade bout from the main menu: the world map's first opponent, the exhibition's Start (the server starts the
+	/// match), the fight mode's rounds on the round panel while the computer's boxer punches the player who gives no
+	/// command, the knock-out, and the result screen with the winner and the experience of the server's answer.
+	/// </summary>
+	[Collection("Engine")]
+	public class FightJobTests
+	{
+		static string Labels(string under)
+		{
+			GameObject root = Champion.Start.Screen.Find(under);
+			return root == null ? "" : string.Join("|", root.GetComponentsInChildren<UILabel>().Where(l => !string.IsNullOrEmpty(l.text)).Select(l => l.text));
+		}
+
+		[Fact]
+		public void AnArcadeBoutIsFoughtToItsResultScreen()
+		{
+			FromTheStart.NewPlayer();
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
+			Champion.Start.Screen.Click("GuestLogin");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MainPanel") != null));
+			Champion.Start.Screen.Click("Arcade");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("Spot1/NpcItem(Clone)") != null));
+			Champion.Start.Screen.Click("Spot1/NpcItem(Clone)");
+			Champion.Start.Screen.Click("Fight");
+			Assert.True(FromTheStart.Run(() => Labels("OpponentSearchPanel").Contains("Tommy Hands")));
+			Champion.Start.Screen.Click("Start");
+
+			Assert.True(FromTheStart.Run(() => Labels("RoundPanel").Contains("100")));
+			Assert.Equal(MatchType.ARCADE, GameManager.instance.matchType);
+			Assert.True(FromTheStart.Run(() => GameManager.instance.isKO) || FromTheStart.Run(() => GameManager.instance.isKO));
+			Assert.Same(GameManager.player, GameManager.instance.downPlayer);
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MatchResultPanel/Next") != null));
+			Assert.False(GameManager.instance.isPlayerWin);
+			Assert.StartsWith("LOSE|WIN|KO loss in round ", Labels("MatchResultPanel"));
+			Assert.Contains("+30 EXP", Labels("MatchResultPanel"));
+
+			Champion.Start.Screen.Click("Next");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MainPanel") != null));
+			EngineLoop.Clear();
+		}
+	}
+}
