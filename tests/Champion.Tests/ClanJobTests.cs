@@ -115,5 +115,17 @@ namespace Champion.Tests
 				.Where(l => l.name == "Name").Select(l => l.text));
 			EngineLoop.Clear();
 		}
+	
+
+		[Fact]
+		public void ClanRankingTabListsTheLeaderBoardsClans()
+		{
+			StartAtMyClan();
+			Champion.Start.Screen.Click("Join/RankTab");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanRankListItem2") != null));
+			Assert.Equal("#1|Golden Gloves|52000 pts|Top of the ring|30/30", Labels("ClanRankListItem0"));
+			Assert.Equal(new[] { "#2", "#3" }, new[] { "ClanRankListItem1/Rank", "ClanRankListItem2/Rank" }.Select(n => Labels(n)));
+			EngineLoop.Clear();
+		}
 	}
 }
