@@ -15,7 +15,7 @@ namespace Champion.Tests
 	/// The main menu's Training and Skill buttons as a player uses them: a hired coach's stats, a started
 	/// training, its finish refused and its cancel, a level bought at once, a coach hired; the skill tree, a
 	/// skill too dear for the player's skill points, one bought and equipped, a slot
-	/// opened and the Jab points reset.
+	/// opened and the Jab points reset; the skill coach, reached short of points, training at once.
 	/// </summary>
 	[Collection("Engine")]
 	public class TrainingSkillJobTests
@@ -113,6 +113,27 @@ namespace Champion.Tests
 			Assert.True(FromTheStart.Run(() => !Shown("CommonCostPopup") && Shown("Lock"))); // the answer's slots: one
 			Champion.Start.Screen.Click("Skill101"); // no longer owned: its purchase page again
 			Assert.True(FromTheStart.Run(() => Shown("Purchase") && Labels().Contains("2 SP")));
+			EngineLoop.Clear();
+		}
+
+		[Fact]
+		public void SkillCoachIsReachedShortOfPointsAndTrainsAtOnce()
+		{
+			StartAtMainMenu();
+			Champion.Start.Screen.Click("Skill");
+			Assert.True(FromTheStart.Run(() => Shown("SkillShopPanel")));
+			for (int i = 0; i < 5; i++)
+				EngineLoop.Step();
+			Champion.Start.Screen.Click("Skill102");
+			Champion.Start.Screen.Click("PurchaseButton");
+			Assert.True(FromTheStart.Run(() => Labels().Contains("Not enough skill points")));
+			Champion.Start.Screen.Click("OkButton"); // go and train
+			Assert.True(FromTheStart.Run(() => Shown("SkillCoachPanel") && Labels().Contains("3 trainings left")));
+			Champion.Start.Screen.Click("TrainNow");
+			Assert.True(FromTheStart.Run(() => Labels().Contains("Training done: 10 SP earned")));
+			Champion.Start.Screen.Click("Complete");
+			Assert.True(FromTheStart.Run(() => Labels().Contains("2 trainings left") && Shown("Wait")));
+			Assert.Equal(13, MonoSingleton<PCDataManager>.instance.SkillPoint);
 			EngineLoop.Clear();
 		}
 	}
