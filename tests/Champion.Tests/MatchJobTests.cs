@@ -37,5 +37,39 @@ namespace Champion.Tests
 			Assert.Equal("No event league now", hub[2]);
 			EngineLoop.Clear();
 		}
+
+		/// <summary>The picked opponent's wait screen (OpponentSearchPanel), then its Start: the program's stamina check
+		/// refuses (the match type it reads is not the picked match's) with its toast.</summary>
+		static void WaitScreenThenStartRefused(string opponent, GameType mode)
+		{
+			Assert.True(FromTheStart.Run(() => Labels("OpponentSearchPanel").Contains(opponent)));
+			Assert.Equal(new[] { "Rookie", opponent }, Labels("OpponentSearchPanel"));
+			Assert.Equal(mode, GameManager.instance.curGameMode.ModeId);
+			Screen.Click("Start");
+			Assert.True(FromTheStart.Run(() => Labels("toast(Clone)").Contains("Not enough gold")));
+			Assert.Equal(mode, GameManager.instance.curGameMode.ModeId);
+			EngineLoop.Clear();
+		}
+
+		[Fact]
+		public void ARankerInThePlayersBandIsPickedFromTheRankingAndShownOnTheWaitScreen()
+		{
+			MainMenu();
+			Screen.Click("Ranking");
+			Assert.True(FromTheStart.Run(() => Screen.Find("ChampionLeagueListItem0/RankerMatch") != null));
+			Assert.Null(Screen.Find("ChampionLeagueListItem1/RankerMatch"));
+			Screen.Click("ChampionLeagueListItem0/RankerMatch");
+			WaitScreenThenStartRefused("IronFist", GameType.RankerMatchWaitMode);
+		}
+
+		[Fact]
+		public void AFriendIsPickedForAFriendlyMatchFromTheFriendListAndShownOnTheWaitScreen()
+		{
+			MainMenu();
+			Screen.Click("Friend");
+			Assert.True(FromTheStart.Run(() => Screen.Find("FriendListItem0/Match") != null));
+			Screen.Click("FriendListItem0/Match");
+			WaitScreenThenStartRefused("Rocky Jab", GameType.SocialMatchWaitMode);
+		}
 	}
 }
