@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -67,6 +69,23 @@ namespace Champion.Tests
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MessagePreview") != null));
 			Champion.Start.Screen.Click("MessagePreview");
 			Assert.True(FromTheStart.Run(() => Labels("System") == "Double gold weekend starts Friday!|Server upkeep on Monday at 02:00."));
+			EngineLoop.Clear();
+		}
+
+		[Fact]
+		public void ALoginEventsRewardDayShowsTheEventPopupOnTheMainMenu()
+		{
+			// The shipped player took today's reward (REWARD_DAY 0); this one has day 2's waiting.
+			string data = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N") + ".json");
+			File.WriteAllText(data, File.ReadAllText(Path.Combine(Champion.Start.FirstScene.RepoRoot, "stubs", "GameServer", "player.json")).Replace("\"REWARD_DAY\": 0", "\"REWARD_DAY\": 2"));
+			int port = FromTheStart.StartServer(data);
+			PlayerPrefs.DeleteAll();
+			FromTheStart.Start(port);
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
+			Champion.Start.Screen.Click("GuestLogin");
+
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("EventPopup") != null));
+			Assert.Equal("[Welcome Week]|Come 3 days for a prize|12/1/2026 - 1/1/2099|2/3 days|Day 1|x300|Attended|Day 2|x600|Today|Day 3|x10|x50", Labels("EventPopup"));
 			EngineLoop.Clear();
 		}
 	}
