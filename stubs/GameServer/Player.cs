@@ -218,6 +218,14 @@ namespace GameServer
             reply.Ack["RESULT_CODE"] = 1;
         }
 
+        /// <summary>Clan/LeaveClanMember: the player has no clan any more.</summary>
+        public void LeaveClan(Reply reply)
+        {
+            state.Remove("CLAN");
+            Profile["CLAN_IDX"] = 0;
+            Save();
+        }
+
         /// <summary>Clan/GetMyClanInfo: the "ACKS" entry with the player's clan in it.</summary>
         public void MyClan(Reply reply)
         {

@@ -24,13 +24,14 @@ namespace Champion.Tests
 			return root == null ? "" : string.Join("|", root.GetComponentsInChildren<UILabel>().Where(l => !string.IsNullOrEmpty(l.text)).Select(l => l.text));
 		}
 
-		/// <summary>A new player whose server data already holds the clan Champs (1001) that the player made, at the clan screen.</summary>
-		static void StartAtMyClan()
+		/// <summary>A new player (member 100001) whose server data already holds the clan Champs (1001) with the given master,
+		/// at the clan screen.</summary>
+		static void StartAtMyClan(long master = 100001)
 		{
 			string data = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N") + ".json");
 			JsonNode state = JsonNode.Parse(File.ReadAllText(Path.Combine(FirstScene.RepoRoot, "stubs", "GameServer", "player.json")));
 			state["GAME_DATA"]["USER_DATA"]["CLAN_IDX"] = 1001;
-			state["CLAN"] = JsonNode.Parse("{\"CLAN_INFO\":{\"ClanIdx\":1001,\"MasterMemberIdx\":100001,\"Name\":\"Champs\",\"MemberCount\":1},"
+			state["CLAN"] = JsonNode.Parse("{\"CLAN_INFO\":{\"ClanIdx\":1001,\"MasterMemberIdx\":" + master + ",\"Name\":\"Champs\",\"MemberCount\":1},"
 				+ "\"CLAN_MEMBER_LIST\":[{\"MemberIdx\":100001,\"Name\":\"Rookie\"}]}");
 			File.WriteAllText(data, state.ToJsonString());
 			PlayerPrefs.DeleteAll();
@@ -125,6 +126,20 @@ namespace Champion.Tests
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanRankListItem2") != null));
 			Assert.Equal("#1|Golden Gloves|52000 pts|Top of the ring|30/30", Labels("ClanRankListItem0"));
 			Assert.Equal(new[] { "#2", "#3" }, new[] { "ClanRankListItem1/Rank", "ClanRankListItem2/Rank" }.Select(n => Labels(n)));
+			EngineLoop.Clear();
+		}
+	
+
+		[Fact]
+		public void AMemberWhoIsNotTheMasterLeavesTheClanOnceConfirmed()
+		{
+			StartAtMyClan(100002);
+			Champion.Start.Screen.Click("Join/Leave");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("CommonPopup") != null));
+			Champion.Start.Screen.Click("OkButton");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanListItem1") != null));
+			Assert.Null(Champion.Start.Screen.Find("Join"));
+			Assert.Equal(0L, MonoSingleton<PCDataManager>.instance.ClanIdx);
 			EngineLoop.Clear();
 		}
 	}
