@@ -64,5 +64,30 @@ namespace Champion.Tests
 			Assert.Equal("NewBoxer", MonoSingleton<PCDataManager>.instance.userName);
 			EngineLoop.Clear();
 		}
+
+		[Fact]
+		public void APlayerWithEveryTimeBoxSlotFullIsAskedForAReviewOnce()
+		{
+			string data = Path.Combine(Path.GetTempPath(), "fullboxes-" + Guid.NewGuid().ToString("N") + ".json");
+			File.WriteAllText(data, File.ReadAllText(Path.Combine(FirstScene.RepoRoot, "stubs", "GameServer", "player.json"))
+				.Replace("\"box3_id\": 0, \"box3_state\": 1", "\"box3_id\": 1, \"box3_state\": 2")
+				.Replace("\"box4_id\": 0, \"box4_state\": 1", "\"box4_id\": 1, \"box4_state\": 2"));
+			int port = FromTheStart.StartServer(data);
+			PlayerPrefs.DeleteAll();
+			FromTheStart.Start(port);
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
+			Champion.Start.Screen.Click("GuestLogin");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MainPanel") != null));
+			// The boxes come after the menu is first shown (TimeBox/RequestTimeBoxInfo); back at the menu the prompt is queued.
+			Assert.True(FromTheStart.Run(() => ReviewController.CheckShow()));
+			Champion.Start.Screen.Click("Profile");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ProfilePanel") != null));
+			Champion.Start.Screen.Click("Back");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ReviewPopup") != null));
+			Champion.Start.Screen.Click("Good");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ReviewPopup") == null));
+			Assert.False(ReviewController.CheckShow());
+			EngineLoop.Clear();
+		}
 	}
 }
