@@ -13,7 +13,8 @@ namespace Champion.Tests
 {
 	/// <summary>
 	/// The main menu's Training and Skill buttons as a player uses them: a hired coach's stats, a started
-	/// training, its finish refused and its cancel, a level bought at once, a coach hired; the skill tree, a
+	/// training, its finish refused and its cancel, a level bought at once, a coach hired, a finished
+	/// training collected; the skill tree, a
 	/// skill too dear for the player's skill points, one bought and equipped, a slot
 	/// opened and the Jab points reset; the skill coach, reached short of points, training at once.
 	/// </summary>
@@ -64,7 +65,7 @@ namespace Champion.Tests
 		}
 
 		[Fact]
-		public void TrainingHiresACoachForGold()
+		public void TrainingHiresACoachForGoldAndCollectsAFinishedTraining()
 		{
 			StartAtMainMenu();
 			Champion.Start.Screen.Click("Training");
@@ -75,6 +76,13 @@ namespace Champion.Tests
 			Assert.True(FromTheStart.Run(() => Shown("StatAvailablePopup")));
 			Assert.Contains("Let's get to work!", Labels());
 			Assert.True(Shown("TrainingListItme_HEALTH") && !Shown("EmployButton"));
+			Champion.Start.Screen.Click("Training");
+			Champion.Start.Screen.Click("ResistTab"); // Rocco's training of Jab Resistance is done
+			Assert.True(FromTheStart.Run(() => Shown("Reward") && Labels().Contains("Take your reward.")));
+			Champion.Start.Screen.Click("Reward");
+			Assert.True(FromTheStart.Run(() => Shown("TrainingResultPopup")));
+			Assert.Contains("Jab Resistance trained", Labels());
+			Assert.Contains("Tougher already!", Labels());
 			EngineLoop.Clear();
 		}
 
