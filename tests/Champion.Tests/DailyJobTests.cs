@@ -73,7 +73,7 @@ namespace Champion.Tests
 		}
 
 		[Fact]
-		public void ALoginEventsRewardDayShowsTheEventPopupOnTheMainMenu()
+		public void ALoginEventsRewardDayShowsTheEventPopupWithItsTicketAndLoginTabs()
 		{
 			// The shipped player took today's reward (REWARD_DAY 0); this one has day 2's waiting.
 			string data = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N") + ".json");
@@ -84,8 +84,16 @@ namespace Champion.Tests
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
 			Champion.Start.Screen.Click("GuestLogin");
 
-			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("EventPopup") != null));
-			Assert.Equal("[Welcome Week]|Come 3 days for a prize|12/1/2026 - 1/1/2099|2/3 days|Day 1|x300|Attended|Day 2|x600|Today|Day 3|x10|x50", Labels("EventPopup"));
+			// The ticket event's tab comes first: the player's tickets from Event/RequestTicketEventInfo; a reward picked, Buy
+			// exchanges tickets through Event/RequestChangeTicket.
+			Assert.True(FromTheStart.Run(() => Labels("EventPopup").Contains("30 tickets")));
+			Assert.Equal("[Ticket Rush]|Welcome Week|Ticket Rush|12/1/2026 - 1/1/2099|Today 2/5|30 tickets|Win 1 bout|2 tickets|Train 3 times|1 tickets|20 tickets|x2000|40 tickets|x30", Labels("EventPopup"));
+			Champion.Start.Screen.Click("TicketReward0");
+			Champion.Start.Screen.Click("TicketBuy");
+			Assert.True(FromTheStart.Run(() => Labels("Tickets") == "10 tickets"));
+
+			UICamera.Click(UnityEngine.Object.FindObjectsOfType<UITabButton>().Single(b => b._buttonText[0].text == "Welcome Week").gameObject);
+			Assert.Equal("Ticket Rush|[Welcome Week]|Come 3 days for a prize|12/1/2026 - 1/1/2099|2/3 days|Day 1|x300|Attended|Day 2|x600|Today|Day 3|x10|x50", Labels("EventPopup"));
 			EngineLoop.Clear();
 		}
 	}
