@@ -63,19 +63,28 @@ namespace Champion.Tests
 		}
 
 		[Fact]
-		public void SellListsOnlyUnequippedGearAndSellsThePickedOne()
+		public void DismantleListsOnlyGearWithMaxOptionsAndSellListsOnlyUnequippedGear()
 		{
 			ToGearManagement();
 			Champion.Start.Screen.Click("Sell");
-			Assert.True(FromTheStart.Run(() => Shown("GearSellPanel") && Shown("98_99_30002")));
+			Assert.True(FromTheStart.Run(() => Shown("GearSellPanel") && Shown("98_99_30002") && Shown("99_99_30003")));
 			Assert.False(Shown("99_99_30001"));
 
+			Champion.Start.Screen.Click("DismantleTab");
+			Assert.True(Shown("98_99_30002"));
+			Assert.False(Shown("99_99_30003"));
 			Champion.Start.Screen.Click("98_99_30002");
+			Assert.True(FromTheStart.Run(() => Showing("10")));
+			Champion.Start.Screen.Click("Dismantle");
+			Assert.True(FromTheStart.Run(() => !Shown("98_99_30002")));
+
+			Champion.Start.Screen.Click("SellTab");
+			Champion.Start.Screen.Click("99_99_30003");
 			Champion.Start.Screen.Click("Sell");
-			Assert.True(FromTheStart.Run(() => !Shown("98_99_30002") && Showing("5300")));
-			Assert.True(Shown("99_99_30003"));
+			Assert.True(FromTheStart.Run(() => !Shown("99_99_30003") && Showing("5300")));
 			EngineLoop.Clear();
 		}
+
 		[Fact]
 		public void InventoryExpansionBuysTheNextStepThenRefusesTheOneBeyondTheCash()
 		{
