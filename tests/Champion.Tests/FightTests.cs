@@ -123,6 +123,34 @@ namespace Champion.Tests
 		}
 
 		[Fact]
+		public void ABoutWithoutAKnockOutGoesOnHealthThenGuard()
+		{
+			Fight(10, 10);
+			FightMode arcade = new GameObject("arcade").AddComponent<ArcadeFightMode>();
+			try
+			{
+				// Even health and guard: the enemy keeps the bout.
+				Assert.False(arcade.CalcPlayerWin());
+				// Even health, less guard left to the enemy: the player's.
+				enemy.ProcDamage(0f, 10f);
+				Assert.True(arcade.CalcPlayerWin());
+				// Less health outweighs more guard.
+				player.ProcDamage(5f, 0f);
+				Assert.False(arcade.CalcPlayerWin());
+				// A knock-out goes to the boxer left standing, whatever the health.
+				gm.isKO = true;
+				gm.downPlayer = enemy;
+				Assert.True(arcade.CalcPlayerWin());
+			}
+			finally
+			{
+				gm.isKO = false;
+				gm.downPlayer = null;
+				UnityEngine.Object.Destroy(arcade.gameObject);
+			}
+		}
+
+		[Fact]
 		public void APunchHitsForTheAttackStatLessTheDefence()
 		{
 			Fight(10, 2);
