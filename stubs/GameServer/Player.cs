@@ -185,7 +185,8 @@ namespace GameServer
         {
             const long clanIdx = 1001;
             long member = Long(Account["MEMBER_IDX"]);
-            var info = new JsonObject { ["ClanIdx"] = clanIdx, ["MasterMemberIdx"] = member, ["Name"] = Text(Find(req, "CLAN_NAME")),
+            var info = new JsonObject { ["ClanIdx"] = clanIdx, ["MasterMemberIdx"] = member, ["MasterMembmerName"] = Text(Profile["USER_NAME"]),
+                ["Name"] = Text(Find(req, "CLAN_NAME")),
                 ["Notice"] = Text(Find(req, "NOTICE")), ["SymbolMarkId"] = Text(Find(req, "SYMBOL_MARK_ID")), ["Level"] = 1,
                 ["MemberCount"] = 1, ["AutoJoin"] = Text(Find(req, "IS_AUTO_JOIN")) == "true" };
             var me = new JsonObject { ["MemberIdx"] = member, ["Name"] = Text(Profile["USER_NAME"]), ["Country"] = Text(Profile["COUNTRY"]),

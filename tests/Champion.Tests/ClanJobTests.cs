@@ -31,7 +31,8 @@ namespace Champion.Tests
 			string data = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N") + ".json");
 			JsonNode state = JsonNode.Parse(File.ReadAllText(Path.Combine(FirstScene.RepoRoot, "stubs", "GameServer", "player.json")));
 			state["GAME_DATA"]["USER_DATA"]["CLAN_IDX"] = 1001;
-			state["CLAN"] = JsonNode.Parse("{\"CLAN_INFO\":{\"ClanIdx\":1001,\"MasterMemberIdx\":" + master + ",\"Name\":\"Champs\",\"MemberCount\":1},"
+			state["CLAN"] = JsonNode.Parse("{\"CLAN_INFO\":{\"ClanIdx\":1001,\"MasterMemberIdx\":" + master + ",\"MasterMembmerName\":\"Rookie\",\"Name\":\"Champs\","
+				+ "\"Notice\":\"Welcome to the clan!\",\"MemberCount\":1},"
 				+ "\"CLAN_MEMBER_LIST\":[{\"MemberIdx\":100001,\"Name\":\"Rookie\"}]}");
 			File.WriteAllText(data, state.ToJsonString());
 			PlayerPrefs.DeleteAll();
@@ -140,6 +141,18 @@ namespace Champion.Tests
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanListItem1") != null));
 			Assert.Null(Champion.Start.Screen.Find("Join"));
 			Assert.Equal(0L, MonoSingleton<PCDataManager>.instance.ClanIdx);
+			EngineLoop.Clear();
+		}
+	
+
+		[Fact]
+		public void MyClansInfoPopupShowsTheClanWithoutAJoinButton()
+		{
+			StartAtMyClan();
+			Champion.Start.Screen.Click("MyClanInfo");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanInfoPopup") != null));
+			Assert.Equal("Champs|Welcome to the clan!|1/30|Rookie", Labels("ClanInfoPopup"));
+			Assert.Null(Champion.Start.Screen.Find("ClanInfoPopup/Join"));
 			EngineLoop.Clear();
 		}
 	}
