@@ -227,6 +227,17 @@ namespace GameServer
             Save();
         }
 
+        /// <summary>Clan/SearchClan: the recommended clan (the "ACKS" Clan/GetClanRecommendList) of that CLAN_NAME, else none.</summary>
+        public void SearchClan(JsonObject req, Reply reply)
+        {
+            var recommended = new Reply();
+            Stored("Clan/GetClanRecommendList", recommended);
+            string name = Text(Find(req, "CLAN_NAME")).Trim();
+            var clan = (recommended.Ack["CLAN_LIST"] as JsonArray ?? new JsonArray()).OfType<JsonObject>()
+                .FirstOrDefault(c => string.Equals(Text(c["Name"]), name, StringComparison.OrdinalIgnoreCase));
+            if (clan != null) reply.Ack["CLAN_INFO"] = clan.DeepClone();
+        }
+
         /// <summary>Clan/GetMyClanInfo: the "ACKS" entry with the player's clan in it.</summary>
         public void MyClan(Reply reply)
         {

@@ -109,6 +109,7 @@ namespace GameServer
             else if (p == "clan/createclan") player.CreateClan(req, reply);
             else if (p == "clan/getmyclaninfo") player.MyClan(reply);
             else if (p == "clan/joinclanmember") player.JoinClan(req, reply);
+            else if (p == "clan/searchclan") player.SearchClan(req, reply);
             else if (p == "clan/leaveclanmember") player.LeaveClan(reply);
             else if (p == "clan/requestgetclanchatlist" || p == "clan/requestsendclanchat") player.ClanChat(req, reply, p == "clan/requestsendclanchat");
             else player.Stored(path, reply);

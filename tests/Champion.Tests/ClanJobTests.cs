@@ -155,5 +155,24 @@ namespace Champion.Tests
 			Assert.Null(Champion.Start.Screen.Find("ClanInfoPopup/Join"));
 			EngineLoop.Clear();
 		}
+	
+
+		[Fact]
+		public void ClanSearchNeedsTwoToSixteenCharactersAndShowsTheFoundClan()
+		{
+			FromTheStart.NewPlayer();
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
+			Champion.Start.Screen.Click("GuestLogin");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MainPanel") != null));
+			MonoSingleton<GameManager>.instance.Goto(GameSceneType.ClanMainMode.ToString());
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanListItem1") != null));
+			Champion.Start.Screen.Type("Recommend/Search", "N");
+			Assert.False(Champion.Start.Screen.Find("SearchButton").GetComponent<UIButton>().isEnabled);
+			Champion.Start.Screen.Type("Recommend/Search", "night owls");
+			Champion.Start.Screen.Click("SearchButton");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanInfoPopup") != null));
+			Assert.StartsWith("Night Owls|", Labels("ClanInfoPopup"));
+			EngineLoop.Clear();
+		}
 	}
 }
