@@ -134,6 +134,8 @@ public class GameSceneManager
 		isDone = false;
 		sceneData = scene;
 
+		if (MonoSingleton<UIPanelManager>.available)
+			MonoSingleton<UIPanelManager>.instance.Preload(scene.panelName);   // loaded, not shown: a mode's OnEnterMode may look its panel up
 		MonoSingleton<GameModeManager>.instance.Change(scene);   // first: a panel's OnEnter reads the scene's mode
 		if (UIManager.instance != null)
 			UIManager.instance.Change(scene);

@@ -285,7 +285,9 @@ public class UIDefenseRecordListItem : MonoBehaviour, IResponse
 			delegate (MaldivesResult result, NewReplayData data)
 			{
 				UIWaitResponse.instance.Remove(this);
-				_parent.RefreshScrollList();
+				// A row of the defence record popup has no panel to refresh.
+				if (_parent != null)
+					_parent.RefreshScrollList();
 			});
 	}
 

@@ -313,6 +313,7 @@ public class UIDefenseRecordPopup : UIPopupActivity
                 UIDefenseRecordListItem component = item.GetComponent<UIDefenseRecordListItem>();
                 if (component != null)
                 {
+                    component.Init(list[index], null);
                 }
             }
         );

@@ -79,7 +79,8 @@ namespace GameServer
             catch (Exception e) { reply.Fail(1, "server stand-in error: " + e.Message); }
 
             var answer = new JsonObject { ["RESULT_CODE"] = reply.Code, ["RESULT_MSG"] = reply.Message, ["ACK"] = reply.Ack };
-            byte[] body = Encoding.UTF8.GetBytes(answer.ToJsonString());
+            // "{SERVER}" in the data file stands for this server's own address (the URLs it gives, like a replay's)
+            byte[] body = Encoding.UTF8.GetBytes(answer.ToJsonString().Replace("{SERVER}", "http://127.0.0.1:" + port));
             ctx.Response.StatusCode = 200;
             ctx.Response.ContentType = "application/json";
             ctx.Response.ContentLength64 = body.Length;

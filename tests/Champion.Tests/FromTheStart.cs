@@ -24,7 +24,7 @@ namespace Champion.Tests
 			return port;
 		}
 
-		/// <summary>Starts a server stand-in on data (a copy of the shipped data file when null); answers its port.</summary>
+		/// <summary>Starts a server stand-in on data (a copy of the shipped data file when null) serving the repo's resource files; answers its port.</summary>
 		public static int StartServer(string data = null)
 		{
 			if (data == null)
@@ -33,7 +33,8 @@ namespace Champion.Tests
 				File.Copy(Path.Combine(FirstScene.RepoRoot, "stubs", "GameServer", "player.json"), data);
 			}
 			int port = FreePort();
-			new Thread(() => GameServer.Program.Main(new[] { port.ToString(), "", data })) { IsBackground = true }.Start();
+			string res = Path.Combine(FirstScene.RepoRoot, "001_Champion", "Resources", "res");
+			new Thread(() => GameServer.Program.Main(new[] { port.ToString(), res, data })) { IsBackground = true }.Start();
 			return port;
 		}
 

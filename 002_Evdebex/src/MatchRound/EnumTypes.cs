@@ -138,7 +138,9 @@ namespace Evdebex.MatchRound
         REVENGE_TYPE = 129,
         Rank = 130,
         RecommendPractice = 131,
-        Replay_V2 = 132,
+        // the replay under the names its screens use: the wait mode sets Replay_V2, the preview reads REPLAY for the
+        // player and REPLAY_PVP_MATCH for the opponent
+        Replay_V2 = REPLAY,
         SquadPvp = 133,
         Story = 134,
         StoryMode = 135,
@@ -151,7 +153,7 @@ namespace Evdebex.MatchRound
         ARCADE_EXHIBITION_MATCH = ARCADE,
         BOT = 143,
         TADDY_EXHIBITION_MATCH = 144,
-        REPLAY_PVP_MATCH = 145,
+        REPLAY_PVP_MATCH = REPLAY,
     }
 
 	public enum MegaPunchScore

@@ -1,0 +1,96 @@
+using System.IO;
+using System.Linq;
+using Champion.NewReplay;
+using Champion.Start;
+using Evdebex.NewReplay;
+using UnityEngine;
+using Xunit;
+
+namespace Champion.Tests
+{
+	/// <summary>
+	/// Replays: the top menu's defence records list the server stand-in's match log; a record's Replay downloads its
+	/// replay from the URL the server gives, the replay's wait screen starts it, and the replay plays back through its
+	/// events to the end it records; its cheater report reaches the server and the answer is shown.
+	/// </summary>
+	[Collection("Engine")]
+	public class ReplayJobTests
+	{
+		static string Labels(string under)
+		{
+			GameObject root = Champion.Start.Screen.Find(under);
+			return root == null ? "" : string.Join("|", root.GetComponentsInChildren<UILabel>().Where(l => !string.IsNullOrEmpty(l.text) && !l.text.Contains("[ERROR]")).Select(l => l.text));
+		}
+
+		static bool Shown(string path)
+		{
+			string[] parts = path.Split(new[] { '/' }, 2);
+			GameObject go = Champion.Start.Screen.Find(parts[0]);
+			Transform t = go == null || parts.Length == 1 ? (go != null ? go.transform : null) : go.transform.Find(parts[1]);
+			return t != null && t.gameObject.activeInHierarchy;
+		}
+
+		static void ToTheMainMenu()
+		{
+			FromTheStart.NewPlayer();
+			Assert.True(FromTheStart.Run(() => Shown("GuestLogin")));
+			Champion.Start.Screen.Click("GuestLogin");
+			Assert.True(FromTheStart.Run(() => Shown("MainPanel")));
+		}
+
+		[Fact]
+		public void ADefenceRecordsReplayPlaysFromTheMainMenuAndItsCheaterReportIsReceived()
+		{
+			ToTheMainMenu();
+			Champion.Start.Screen.Click("DefenseRecord");
+			Assert.True(FromTheStart.Run(() => Labels("DefenseRecordListItem0").Contains("IronFist")));
+			Champion.Start.Screen.Click("DefenseRecordListItem0/Replay");
+			Assert.True(FromTheStart.Run(() => Shown("OpponentSearchPanel/Replay") && !Shown("DefenseRecordPopup")));
+			Champion.Start.Screen.Click("OpponentSearchPanel/Replay");
+			// The end it records: the viewer knocked out (0), the attacker at 80, in round 1.
+			Assert.True(FromTheStart.Run(() => Shown("RoundPanel/KO") && Labels("RoundPanel").StartsWith("0|80|Round 1|")));
+
+			Champion.Start.Screen.Click("Replay/Report");
+			Assert.True(FromTheStart.Run(() => Labels("CommonPopup").Contains("Report this player")));
+			Champion.Start.Screen.Click("CommonPopup/OkButton");
+			Assert.True(FromTheStart.Run(() => Labels("CommonPopup").Contains("Your report has been received.")));
+			// Its OK goes back to the replay, which the report had paused.
+			Champion.Start.Screen.Click("CommonPopup/OkButton");
+			Assert.True(FromTheStart.Run(() => !Shown("CommonPopup") && !((NewReplayMode)MonoSingleton<GameManager>.instance.curGameMode).paused));
+			EngineLoop.Clear();
+		}
+
+		[Fact]
+		public void AReplayPlaysBackThroughItsEventsToTheEndItRecords()
+		{
+			ToTheMainMenu();
+			string err = null;
+			NewReplayData data = NewReplayData.LoadReplayJson(File.ReadAllText(Path.Combine(FirstScene.RepoRoot,
+				"001_Champion", "Resources", "res", "replay", "7001.json")), ref err);
+			// The viewer, the player here, is the replay's enemy: the last HP the data records for each side.
+			float viewerHP = LastHP(data, "0"), attackerHP = LastHP(data, "1");
+			float end = data.records.Last().fireTime;
+
+			MonoSingleton<NewReplayManager>.instance.LoadReplay(data);
+			Assert.True(FromTheStart.Run(() => Shown("OpponentSearchPanel/Replay")));
+			Champion.Start.Screen.Click("OpponentSearchPanel/Replay");
+			Assert.True(FromTheStart.Run(() => MonoSingleton<GameManager>.instance.isNewReplayPlaying && NewReplayTime.totalTime >= end));
+			for (int i = 0; i < 120; i++)
+				EngineLoop.Step();
+
+			// Stopped at its end event: the replay's time stands, the boxers hold the recorded HP, the KO is shown.
+			float stopped = NewReplayTime.totalTime;
+			EngineLoop.Step();
+			Assert.Equal(stopped, NewReplayTime.totalTime);
+			Assert.Equal(viewerHP, GameManager.player.curHP);
+			Assert.Equal(attackerHP, GameManager.enemy.curHP);
+			Assert.True(Shown("RoundPanel/KO"));
+			EngineLoop.Clear();
+		}
+
+		static float LastHP(NewReplayData data, string side)
+		{
+			return float.Parse(data.records.Last(r => r.type == (int)NewReplayEventType.SyncHPDP && r.args[0] == side).args[1]);
+		}
+	}
+}
