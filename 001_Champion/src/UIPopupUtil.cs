@@ -217,7 +217,7 @@ public static class UIPopupUtil
 	public static void ShowBoxOpenPopup(int boxItemId, List<GameItemReward> rewards, int boxIndex = -1, OnClickAction onClose = null)
 	{
 		Intent it = new Intent();
-		it["PRODUCT_ID"] = boxItemId;
+		it["BOX_ID"] = boxItemId;
 		it["REWARD_LIST"] = rewards;
 		it["BOX_INDEX"] = boxIndex;
 		it[ON_OK] = onClose;

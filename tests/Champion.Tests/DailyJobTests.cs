@@ -37,8 +37,21 @@ namespace Champion.Tests
 			Champion.Start.Screen.Click("BoxSlot1");
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("RewardBoxPopup") != null));
 			Assert.Contains("Bronze Box", Labels("RewardBoxPopup"));
-			Champion.Start.Screen.Click("Open");
+			Champion.Start.Screen.Click("RewardBoxPopup/Open");
 			Assert.True(FromTheStart.Run(() => Labels("BoxSlot1") == "Free"));
+			EngineLoop.Clear();
+		}
+
+		[Fact]
+		public void AFinishedTimeBoxIsCollectedAndItsRewardShown()
+		{
+			ToMainMenu();
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("BoxSlot3/Open") != null && Champion.Start.Screen.Find("BoxSlot3/Open").activeInHierarchy));
+			Champion.Start.Screen.Click("BoxSlot3");
+			Assert.True(FromTheStart.Run(() => Labels("RewardBoxOpenPopup") == "Bronze Box"));
+			Champion.Start.Screen.Click("TapBox");
+			Assert.True(FromTheStart.Run(() => Labels("ItemName") == "Red Glove"));
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("BoxSlot3/Empty").activeInHierarchy));
 			EngineLoop.Clear();
 		}
 
