@@ -56,6 +56,17 @@ namespace Champion.Tests
 		}
 
 		[Fact]
+		public void AMissionInProgressShowsHowToFinishIt()
+		{
+			ToMainMenu();
+			Champion.Start.Screen.Click("Mission");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("Claim/InProgress") != null));
+			Champion.Start.Screen.Click("Claim/InProgress");
+			Assert.True(FromTheStart.Run(() => Labels("CommonPopup") == "How to finish|Train in the Training menu.|OK"));
+			EngineLoop.Clear();
+		}
+
+		[Fact]
 		public void CouponRefusesAnEmptyCodeAndAUsedOneOpensTheMailbox()
 		{
 			ToMainMenu();
