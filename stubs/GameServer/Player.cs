@@ -110,6 +110,18 @@ namespace GameServer
             if (ack != null) reply.Ack = (JsonObject)ack.DeepClone();
         }
 
+        /// <summary>Shop/RequestPurchaseShopProduct of a product bought with game money: "ACKS" holds its answer under its
+        /// PRODUCT_ID; a product with none there is paid in the store, which the stand-in does not take.</summary>
+        public bool StoredPurchase(string path, JsonObject req, Reply reply)
+        {
+            var acks = state["ACKS"] as JsonObject;
+            var byProduct = acks == null ? null : acks.FirstOrDefault(p => string.Equals(p.Key, path, StringComparison.OrdinalIgnoreCase)).Value as JsonObject;
+            var ack = byProduct == null ? null : byProduct[Text(Find(req, "PRODUCT_ID"))] as JsonObject;
+            if (ack == null) return false;
+            reply.Ack = (JsonObject)ack.DeepClone();
+            return true;
+        }
+
         public void UserData(Reply reply)
         {
             reply.Ack["USER_DATA"] = ProfileCopy();

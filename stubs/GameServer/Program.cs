@@ -96,6 +96,7 @@ namespace GameServer
                 reply.Ack["RESOURCES_URL"] = "http://127.0.0.1:" + port + "/res";
                 reply.Ack["RESOURCES_KEY"] = "";
             }
+            else if (p == "shop/requestpurchaseshopproduct" && player.StoredPurchase(path, req, reply)) { }
             else if ((p.StartsWith("bill/") && p != "bill/downloadbillgoodsinformation")
                 || p.StartsWith("shop/requestpurchase") || p == "gameitem/purchasegameshopproduct")
                 reply.Fail(98601, "The purchase was not paid: the server stand-in takes no payments.");

@@ -62,6 +62,26 @@ namespace Champion.Tests
 		}
 
 		[Fact]
+		public void GoldBoughtWithStarsShowsTheNewMoneyAndADearerPackIsRefused()
+		{
+			ShopService.ResetShopProductData();
+			FromTheStart.NewPlayer();
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
+			Champion.Start.Screen.Click("GuestLogin");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MainPanel") != null));
+			Champion.Start.Screen.Click("Shop");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ShopProductGOLD(Clone)/Buy") != null));
+
+			Champion.Start.Screen.Click("ShopProductGOLD(Clone)/Buy");
+			Assert.True(FromTheStart.Run(() => Labels("UI Root").Contains("6000|50")));
+
+			// the Gold Chest (500 Stars), the second gold pack
+			Champion.Start.Screen.Find("ShopPanel").GetComponentsInChildren<UIShopProductGold>()[1].OnClickBuyItem();
+			Assert.True(FromTheStart.Run(() => Labels("CommonPopup").Contains("Not enough Stars")));
+			EngineLoop.Clear();
+		}
+
+		[Fact]
 		public void TheLobbysStarButtonOpensTheInAppPanel()
 		{
 			ShopService.ResetShopProductData();
