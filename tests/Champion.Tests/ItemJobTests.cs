@@ -125,5 +125,20 @@ namespace Champion.Tests
 			Assert.True(FromTheStart.Run(() => Shown("GearGradeUpEffectPanel") && Showing("4000")));
 			EngineLoop.Clear();
 		}
+
+		[Fact]
+		public void TrainingsShopButtonOpensTheCostumeShop()
+		{
+			FromTheStart.NewPlayer();
+			Assert.True(FromTheStart.Run(() => Shown("GuestLogin")));
+			Champion.Start.Screen.Click("GuestLogin");
+			Assert.True(FromTheStart.Run(() => Shown("MainPanel") && Shown("Training")));
+			Champion.Start.Screen.Click("Training");
+			Assert.True(FromTheStart.Run(() => Shown("TrainingPanel/CostumeShop")));
+			Champion.Start.Screen.Click("TrainingPanel/CostumeShop");
+			Assert.True(FromTheStart.Run(() => Shown("AvatarDecoPanel") && !Shown("TrainingPanel")));
+			Assert.False(Shown("AvatarDecoPanel/ItemList"));
+			EngineLoop.Clear();
+		}
 	}
 }
