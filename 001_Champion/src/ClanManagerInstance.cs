@@ -379,6 +379,9 @@ public class ClanManager : MonoSingleton<ClanManager>
 	{
 		ClanService.GetClanJoinRecvList((result, list) =>
 		{
+			// the master's wait tab removes accepted/rejected requests from clanJoinReqList
+			if (result.isSuccess)
+				clanJoinReqList = list ?? new List<ClanJoinHistoryInfo>();
 			if (callback != null)
 				callback(result, list ?? new List<ClanJoinHistoryInfo>());
 		});

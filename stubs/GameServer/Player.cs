@@ -239,6 +239,32 @@ namespace GameServer
             Save();
         }
 
+        /// <summary>Clan/GetClanJoinRecvList: the "ACKS" requests to join, less those already members of the player's clan.</summary>
+        public void ClanJoinRequests(Reply reply)
+        {
+            Stored("Clan/GetClanJoinRecvList", reply);
+            var members = (Find(state["CLAN"], "CLAN_MEMBER_LIST") as JsonArray ?? new JsonArray()).Select(m => Long(Find(m, "MemberIdx"))).ToList();
+            var list = reply.Ack["JOIN_LIST"] as JsonArray;
+            if (list != null)
+                foreach (JsonNode j in list.Where(j => members.Contains(Long(Find(j, "FromMemberIdx")))).ToList()) list.Remove(j);
+        }
+
+        /// <summary>Clan/AcceptClanMember: the requester TARGET_MEMBER_IDX (of Clan/GetClanJoinRecvList) becomes a member of the
+        /// player's clan.</summary>
+        public void AcceptClanMember(JsonObject req, Reply reply)
+        {
+            long target = Long(Find(req, "TARGET_MEMBER_IDX"));
+            var requests = new Reply();
+            ClanJoinRequests(requests);
+            var join = (requests.Ack["JOIN_LIST"] as JsonArray ?? new JsonArray()).OfType<JsonObject>().FirstOrDefault(j => Long(j["FromMemberIdx"]) == target);
+            var clan = state["CLAN"] as JsonObject;
+            if (join == null || clan == null) { reply.Fail(1, "no such request"); return; }
+            ((JsonArray)clan["CLAN_MEMBER_LIST"]).Add(new JsonObject { ["MemberIdx"] = target, ["Name"] = Text(join["MemberName"]), ["Country"] = Text(join["Country"]) });
+            clan["CLAN_INFO"]["MemberCount"] = Long(clan["CLAN_INFO"]["MemberCount"]) + 1;
+            Save();
+            MyClan(reply);
+        }
+
         /// <summary>Clan/SearchClan: the recommended clan (the "ACKS" Clan/GetClanRecommendList) of that CLAN_NAME, else none.</summary>
         public void SearchClan(JsonObject req, Reply reply)
         {

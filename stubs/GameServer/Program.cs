@@ -113,6 +113,8 @@ namespace GameServer
             else if (p == "clan/joinclanmember") player.JoinClan(req, reply);
             else if (p == "clan/searchclan") player.SearchClan(req, reply);
             else if (p == "clan/leaveclanmember") player.LeaveClan(reply);
+            else if (p == "clan/getclanjoinrecvlist") player.ClanJoinRequests(reply);
+            else if (p == "clan/acceptclanmember") player.AcceptClanMember(req, reply);
             else if (p == "clan/requestgetclanchatlist" || p == "clan/requestsendclanchat") player.ClanChat(req, reply, p == "clan/requestsendclanchat");
             else player.Stored(path, reply);
         }

@@ -174,5 +174,33 @@ namespace Champion.Tests
 			Assert.StartsWith("Night Owls|", Labels("ClanInfoPopup"));
 			EngineLoop.Clear();
 		}
+	
+
+		[Fact]
+		public void TheMastersManagementPanelKeepsAOneLetterRenameOffAndAcceptsAWaitingPlayer()
+		{
+			StartAtMyClan();
+			Champion.Start.Screen.Click("Join/Manage");
+			Assert.True(FromTheStart.Run(() => Labels("Tabs/Info") == "Champs|Welcome to the clan!"));
+			Champion.Start.Screen.Click("NameChange");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanNameChangePopup") != null));
+			Champion.Start.Screen.Type("ClanNameChangePopup/Name", "C");
+			Assert.False(Champion.Start.Screen.Find("ClanNameChangePopup/Submit").GetComponent<UIButton>().isEnabled);
+			Champion.Start.Screen.Type("ClanNameChangePopup/Name", "Champions");
+			Assert.True(Champion.Start.Screen.Find("ClanNameChangePopup/Submit").GetComponent<UIButton>().isEnabled);
+			Champion.Start.Screen.Click("ClanNameChangePopup/Close");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanNameChangePopup") == null));
+			Champion.Start.Screen.Click("WaitTab");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanManagementWaitItem0") != null));
+			Assert.Equal("Southpaw", Labels("ClanManagementWaitItem0/Name"));
+			Champion.Start.Screen.Click("ClanManagementWaitItem0/Accept");
+			Assert.True(FromTheStart.Run(() => Labels("Wait/Members") == "2/30"));
+			Assert.Null(Champion.Start.Screen.Find("ClanManagementWaitItem0"));
+			Champion.Start.Screen.Click("MasterTab");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanManagementMasterItem1") != null));
+			Assert.Equal(new[] { "Rookie", "Southpaw" }, Champion.Start.Screen.Find("Master/List").GetComponentsInChildren<UILabel>()
+				.Where(l => l.name == "Name").Select(l => l.text));
+			EngineLoop.Clear();
+		}
 	}
 }
