@@ -16,7 +16,7 @@ namespace Champion.Tests
 	/// training, its finish refused and its cancel, a level bought at once, a coach hired, a finished
 	/// training collected; the skill tree, a
 	/// skill too dear for the player's skill points, one bought and equipped, a slot
-	/// opened and the Jab points reset; the skill coach, reached short of points, training at once.
+	/// opened and the Jab points reset; a skill previewed; the skill coach, reached short of points, training at once.
 	/// </summary>
 	[Collection("Engine")]
 	public class TrainingSkillJobTests
@@ -121,6 +121,25 @@ namespace Champion.Tests
 			Assert.True(FromTheStart.Run(() => !Shown("CommonCostPopup") && Shown("Lock"))); // the answer's slots: one
 			Champion.Start.Screen.Click("Skill101"); // no longer owned: its purchase page again
 			Assert.True(FromTheStart.Run(() => Shown("Purchase") && Labels().Contains("2 SP")));
+			EngineLoop.Clear();
+		}
+
+		[Fact]
+		public void SkillPreviewShowsTheSkillPlaysItAndGoesBack()
+		{
+			StartAtMainMenu();
+			Champion.Start.Screen.Click("Skill");
+			Assert.True(FromTheStart.Run(() => Shown("SkillShopPanel")));
+			for (int i = 0; i < 5; i++)
+				EngineLoop.Step();
+			Champion.Start.Screen.Click("Skill101");
+			Assert.True(FromTheStart.Run(() => Shown("PreviewButton")));
+			Champion.Start.Screen.Click("PreviewButton");
+			Assert.True(FromTheStart.Run(() => Shown("SkillPreviewPanel") && Labels().Contains("Quick Jab")));
+			Assert.Contains("A fast jab.", Labels());
+			Assert.True(FromTheStart.Run(() => GameManager.player.curAttack != null)); // the boxer throws the Quick Jab
+			Champion.Start.Screen.Click("SkillPreviewPanel/Back");
+			Assert.True(FromTheStart.Run(() => Shown("SkillShopPanel") && !Shown("SkillPreviewPanel")));
 			EngineLoop.Clear();
 		}
 

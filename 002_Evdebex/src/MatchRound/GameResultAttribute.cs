@@ -331,7 +331,7 @@ namespace Evdebex.MatchRound
         /// AddAction is safe to call after any Reset().
         /// </summary>
         [JsonAttrib(Name = "ActionList")]
-        public List<ActionData> actionList;
+        public List<ActionData> actionList = new List<ActionData>();
 
         /// <summary>
         /// Reset() calls Reset() on this without a null check, so the field must be assigned before
@@ -465,8 +465,8 @@ namespace Evdebex.MatchRound
             return Round1DownCount + Round2DownCount + Round3DownCount;
         }
         /// <summary>
-        /// Adds to actionList with no null check, so it relies on Reset() having run or the list
-        /// having been loaded from JSON.
+        /// Adds to actionList, which a new record already holds (a boxer punches before any match's
+        /// Reset() in the skill preview).
         /// </summary>
         public void AddAction(ActionType action)
         {
