@@ -4,6 +4,7 @@
 // nicknames are built from, "FACE_ID" the face chosen at character creation, "CLAN" the clan the player created,
 // "CLAN_CHAT" what the player said in its chat and "ACKS" what other calls answer, by their path.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
@@ -105,17 +106,29 @@ namespace GameServer
         /// <summary>Any other call: the data file's "ACKS" entry for its path (case ignored), else an empty ack.</summary>
         public void Stored(string path, Reply reply)
         {
-            var acks = state["ACKS"] as JsonObject;
-            var ack = acks == null ? null : acks.FirstOrDefault(p => string.Equals(p.Key, path, StringComparison.OrdinalIgnoreCase)).Value as JsonObject;
+            var ack = Ack(path);
             if (ack != null) reply.Ack = (JsonObject)ack.DeepClone();
+        }
+
+        /// <summary>The data file's "ACKS" entry for a path (case ignored), or null.</summary>
+        JsonObject Ack(string path)
+        {
+            var acks = state["ACKS"] as JsonObject;
+            return acks == null ? null : acks.FirstOrDefault(p => string.Equals(p.Key, path, StringComparison.OrdinalIgnoreCase)).Value as JsonObject;
+        }
+
+        /// <summary>The recommended clans of the "ACKS" Clan/GetClanRecommendList.</summary>
+        IEnumerable<JsonObject> RecommendedClans()
+        {
+            var ack = Ack("Clan/GetClanRecommendList");
+            return ((ack == null ? null : ack["CLAN_LIST"] as JsonArray) ?? new JsonArray()).OfType<JsonObject>();
         }
 
         /// <summary>Shop/RequestPurchaseShopProduct of a product bought with game money: "ACKS" holds its answer under its
         /// PRODUCT_ID; a product with none there is paid in the store, which the stand-in does not take.</summary>
         public bool StoredPurchase(string path, JsonObject req, Reply reply)
         {
-            var acks = state["ACKS"] as JsonObject;
-            var byProduct = acks == null ? null : acks.FirstOrDefault(p => string.Equals(p.Key, path, StringComparison.OrdinalIgnoreCase)).Value as JsonObject;
+            var byProduct = Ack(path);
             var ack = byProduct == null ? null : byProduct[Text(Find(req, "PRODUCT_ID"))] as JsonObject;
             if (ack == null) return false;
             reply.Ack = (JsonObject)ack.DeepClone();
@@ -215,9 +228,7 @@ namespace GameServer
         public void JoinClan(JsonObject req, Reply reply)
         {
             long clanIdx = Long(Find(req, "CLAN_IDX"));
-            var recommended = new Reply();
-            Stored("Clan/GetClanRecommendList", recommended);
-            var clan = (recommended.Ack["CLAN_LIST"] as JsonArray ?? new JsonArray()).OfType<JsonObject>().FirstOrDefault(c => Long(c["ClanIdx"]) == clanIdx);
+            var clan = RecommendedClans().FirstOrDefault(c => Long(c["ClanIdx"]) == clanIdx);
             if (clan == null) { reply.Fail(1, "no such clan"); return; }
             if (Text(clan["AutoJoin"]) != "true") { reply.Ack["RESULT_CODE"] = 0; return; }
             var info = (JsonObject)clan.DeepClone();
@@ -268,11 +279,8 @@ namespace GameServer
         /// <summary>Clan/SearchClan: the recommended clan (the "ACKS" Clan/GetClanRecommendList) of that CLAN_NAME, else none.</summary>
         public void SearchClan(JsonObject req, Reply reply)
         {
-            var recommended = new Reply();
-            Stored("Clan/GetClanRecommendList", recommended);
             string name = Text(Find(req, "CLAN_NAME")).Trim();
-            var clan = (recommended.Ack["CLAN_LIST"] as JsonArray ?? new JsonArray()).OfType<JsonObject>()
-                .FirstOrDefault(c => string.Equals(Text(c["Name"]), name, StringComparison.OrdinalIgnoreCase));
+            var clan = RecommendedClans().FirstOrDefault(c => string.Equals(Text(c["Name"]), name, StringComparison.OrdinalIgnoreCase));
             if (clan != null) reply.Ack["CLAN_INFO"] = clan.DeepClone();
         }
 
