@@ -1,4 +1,4 @@
-// Stand-in for two of PlayMaker's standard actions (namespace HutongGames.PlayMaker.Actions), which the FSMs saved in
+// Stand-in for three of PlayMaker's standard actions (namespace HutongGames.PlayMaker.Actions), which the FSMs saved in
 // the engine's scenes use to drive their objects: SendMessage (calls a method on a game object, the FSM's own when
 // the target is empty), SetStringValue (copies a text into a variable) and Wait (sends an event, FINISHED when none
 // is named, after a time).
