@@ -250,11 +250,12 @@ namespace GameServer
             Save();
         }
 
-        /// <summary>Clan/GetClanJoinRecvList: the "ACKS" requests to join, less those already members of the player's clan.</summary>
+        /// <summary>Clan/GetClanJoinRecvList: the "ACKS" requests to join, less those already members of the player's clan or rejected.</summary>
         public void ClanJoinRequests(Reply reply)
         {
             Stored("Clan/GetClanJoinRecvList", reply);
-            var members = (Find(state["CLAN"], "CLAN_MEMBER_LIST") as JsonArray ?? new JsonArray()).Select(m => Long(Find(m, "MemberIdx"))).ToList();
+            var members = (Find(state["CLAN"], "CLAN_MEMBER_LIST") as JsonArray ?? new JsonArray()).Select(m => Long(Find(m, "MemberIdx")))
+                .Concat((Find(state["CLAN"], "REJECTED") as JsonArray ?? new JsonArray()).Select(Long)).ToList();
             var list = reply.Ack["JOIN_LIST"] as JsonArray;
             if (list != null)
                 foreach (JsonNode j in list.Where(j => members.Contains(Long(Find(j, "FromMemberIdx")))).ToList()) list.Remove(j);
@@ -272,6 +273,38 @@ namespace GameServer
             if (join == null || clan == null) { reply.Fail(1, "no such request"); return; }
             ((JsonArray)clan["CLAN_MEMBER_LIST"]).Add(new JsonObject { ["MemberIdx"] = target, ["Name"] = Text(join["MemberName"]), ["Country"] = Text(join["Country"]) });
             clan["CLAN_INFO"]["MemberCount"] = Long(clan["CLAN_INFO"]["MemberCount"]) + 1;
+            Save();
+            MyClan(reply);
+        }
+
+        /// <summary>Clan/RejectClanMember: the request of TARGET_MEMBER_IDX leaves the join list (the clan's "REJECTED").</summary>
+        public void RejectClanMember(JsonObject req, Reply reply)
+        {
+            var clan = state["CLAN"] as JsonObject;
+            if (clan == null) { reply.Fail(1, "no clan"); return; }
+            var rejected = clan["REJECTED"] as JsonArray;
+            if (rejected == null) clan["REJECTED"] = rejected = new JsonArray();
+            rejected.Add(Long(Find(req, "TARGET_MEMBER_IDX")));
+            Save();
+        }
+
+        /// <summary>Clan/ExpelClanMember: TARGET_MEMBER_IDX leaves the player's clan; Clan/DelegateClanMaster: he becomes its master.</summary>
+        public void ChangeClanMember(JsonObject req, Reply reply, bool expel)
+        {
+            long target = Long(Find(req, "TARGET_MEMBER_IDX"));
+            var clan = state["CLAN"] as JsonObject;
+            var member = clan == null ? null : ((JsonArray)clan["CLAN_MEMBER_LIST"]).OfType<JsonObject>().FirstOrDefault(m => Long(m["MemberIdx"]) == target);
+            if (member == null) { reply.Fail(1, "no such member"); return; }
+            if (expel)
+            {
+                ((JsonArray)clan["CLAN_MEMBER_LIST"]).Remove(member);
+                clan["CLAN_INFO"]["MemberCount"] = Long(clan["CLAN_INFO"]["MemberCount"]) - 1;
+            }
+            else
+            {
+                clan["CLAN_INFO"]["MasterMemberIdx"] = target;
+                clan["CLAN_INFO"]["MasterMembmerName"] = Text(member["Name"]);
+            }
             Save();
             MyClan(reply);
         }

@@ -25,15 +25,15 @@ namespace Champion.Tests
 		}
 
 		/// <summary>A new player (member 100001) whose server data already holds the clan Champs (1001) with the given master,
-		/// at the clan screen.</summary>
-		static void StartAtMyClan(long master = 100001)
+		/// and the given other members, at the clan screen.</summary>
+		static void StartAtMyClan(long master = 100001, string others = "")
 		{
 			string data = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N") + ".json");
 			JsonNode state = JsonNode.Parse(File.ReadAllText(Path.Combine(FirstScene.RepoRoot, "stubs", "GameServer", "player.json")));
 			state["GAME_DATA"]["USER_DATA"]["CLAN_IDX"] = 1001;
 			state["CLAN"] = JsonNode.Parse("{\"CLAN_INFO\":{\"ClanIdx\":1001,\"MasterMemberIdx\":" + master + ",\"MasterMembmerName\":\"Rookie\",\"Name\":\"Champs\","
-				+ "\"Notice\":\"Welcome to the clan!\",\"MemberCount\":1},"
-				+ "\"CLAN_MEMBER_LIST\":[{\"MemberIdx\":100001,\"Name\":\"Rookie\"}]}");
+				+ "\"Notice\":\"Welcome to the clan!\",\"MemberCount\":" + (1 + others.Split(new[] { '{' }).Length - 1) + "},"
+				+ "\"CLAN_MEMBER_LIST\":[{\"MemberIdx\":100001,\"Name\":\"Rookie\"}" + others + "]}");
 			File.WriteAllText(data, state.ToJsonString());
 			PlayerPrefs.DeleteAll();
 			FromTheStart.Start(FromTheStart.StartServer(data));
@@ -200,6 +200,35 @@ namespace Champion.Tests
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanManagementMasterItem1") != null));
 			Assert.Equal(new[] { "Rookie", "Southpaw" }, Champion.Start.Screen.Find("Master/List").GetComponentsInChildren<UILabel>()
 				.Where(l => l.name == "Name").Select(l => l.text));
+			EngineLoop.Clear();
+		}
+
+	
+
+		[Fact]
+		public void TheMasterRejectsARequestExpelsAMemberAndHandsTheClanOn()
+		{
+			StartAtMyClan(100001, ",{\"MemberIdx\":100005,\"Name\":\"Jabber\"},{\"MemberIdx\":100006,\"Name\":\"Hooker\"}");
+			Champion.Start.Screen.Click("Join/Manage");
+			Champion.Start.Screen.Click("WaitTab");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanManagementWaitItem0") != null));
+			Champion.Start.Screen.Click("ClanManagementWaitItem0/Reject");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanManagementWaitItem0") == null));
+			Assert.Equal("3/30", Labels("Wait/Members"));
+			Champion.Start.Screen.Click("MasterTab");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanManagementMasterItem2") != null));
+			Champion.Start.Screen.Click("Buttons/Expel");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("CommonPopup") != null));
+			Champion.Start.Screen.Click("OkButton");
+			Assert.True(FromTheStart.Run(() => Labels("Master/Members") == "2/30"));
+			Assert.Equal(new[] { "Rookie", "Hooker" }, Champion.Start.Screen.Find("Master/List").GetComponentsInChildren<UILabel>()
+				.Where(l => l.name == "Name").Select(l => l.text));
+			Champion.Start.Screen.Click("Buttons/ChangeMaster");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("CommonPopup") != null));
+			Champion.Start.Screen.Click("OkButton");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("Join/Leave") != null));
+			Assert.Null(Champion.Start.Screen.Find("Join/Manage"));
+			Assert.Equal(100006L, MonoSingleton<ClanManager>.instance.clanInfo.MasterMemberIdx);
 			EngineLoop.Clear();
 		}
 	}
