@@ -19,6 +19,8 @@ class RankerMatchWaitMode : GameMode
 	public override void Initialization()
 	{
 		base.Initialization();
+		// the wait screen's Start checks the stamina of the match type (ConditionSystem), as the knockout wait sets its own
+		MonoSingleton<GameManager>.instance.SetMatchType(Evdebex.MatchRound.MatchType.RankerMatch);
 	}
 
 	public override void OnEnterMode()

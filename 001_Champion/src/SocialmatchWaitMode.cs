@@ -31,6 +31,8 @@ public class SocialmatchWaitMode : GameMode
 
         GameManager.instance.gameCamera.isFollowing = false;
         GameManager.enemy.cachedGameObject.SetActive(true);
+        // the wait screen's preview and its Start's stamina check read the match type, as the knockout wait sets its own
+        GameManager.instance.SetMatchType(Evdebex.MatchRound.MatchType.SOCIAL);
 
         ApplyWaitMotion();
     }

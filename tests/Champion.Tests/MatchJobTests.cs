@@ -1,4 +1,5 @@
 using System.Linq;
+using Evdebex.MatchRound;
 using Screen = Champion.Start.Screen;
 using UnityEngine;
 using Xunit;
@@ -7,7 +8,7 @@ namespace Champion.Tests
 {
 	/// <summary>
 	/// The match kinds from the start, as the program reaches them: the main menu's match-select hub, the ranking
-	/// popup's ranker challenge and the friend list's friendly match.
+	/// popup's ranker challenge and the friend list's friendly match, each fought to its result screen.
 	/// </summary>
 	[Collection("Engine")]
 	public class MatchJobTests
@@ -39,37 +40,42 @@ namespace Champion.Tests
 		}
 
 		/// <summary>The picked opponent's wait screen (OpponentSearchPanel), then its Start: the program's stamina check
-		/// refuses (the match type it reads is not the picked match's) with its toast.</summary>
-		static void WaitScreenThenStartRefused(string opponent, GameType mode)
+		/// passes for the match type the wait mode set, the server starts the match, the fight mode's rounds run to the
+		/// knock-out (the player gives no command) and the result screen shows how it ended.</summary>
+		static void WaitScreenThenBoutToItsResult(string opponent, GameType mode, MatchType type, double exp)
 		{
 			Assert.True(FromTheStart.Run(() => Labels("OpponentSearchPanel").Contains(opponent)));
 			Assert.Equal(new[] { "Rookie", opponent }, Labels("OpponentSearchPanel"));
 			Assert.Equal(mode, GameManager.instance.curGameMode.ModeId);
+			Assert.Equal(type, GameManager.instance.matchType);
 			Screen.Click("Start");
-			Assert.True(FromTheStart.Run(() => Labels("toast(Clone)").Contains("Not enough gold")));
-			Assert.Equal(mode, GameManager.instance.curGameMode.ModeId);
+			Assert.True(FromTheStart.Run(() => Screen.Find("RoundPanel") != null));
+			Assert.True(FromTheStart.Run(() => Screen.Find("MatchResultPanel/Next") != null) || FromTheStart.Run(() => Screen.Find("MatchResultPanel/Next") != null));
+			Assert.StartsWith("LOSE", Labels("MatchResultPanel")[0]);
+			Assert.Contains(Labels("MatchResultPanel"), l => l.StartsWith("KO loss in round "));
+			Assert.Equal(exp, GameManager.instance.matchResult.ACQUIRE_EXP);
 			EngineLoop.Clear();
 		}
 
 		[Fact]
-		public void ARankerInThePlayersBandIsPickedFromTheRankingAndShownOnTheWaitScreen()
+		public void ARankerInThePlayersBandIsPickedFromTheRankingAndFoughtToTheResult()
 		{
 			MainMenu();
 			Screen.Click("Ranking");
 			Assert.True(FromTheStart.Run(() => Screen.Find("ChampionLeagueListItem0/RankerMatch") != null));
 			Assert.Null(Screen.Find("ChampionLeagueListItem1/RankerMatch"));
 			Screen.Click("ChampionLeagueListItem0/RankerMatch");
-			WaitScreenThenStartRefused("IronFist", GameType.RankerMatchWaitMode);
+			WaitScreenThenBoutToItsResult("IronFist", GameType.RankerMatchWaitMode, MatchType.RANKER, 20);
 		}
 
 		[Fact]
-		public void AFriendIsPickedForAFriendlyMatchFromTheFriendListAndShownOnTheWaitScreen()
+		public void AFriendIsPickedForAFriendlyMatchFromTheFriendListAndFoughtToTheResult()
 		{
 			MainMenu();
 			Screen.Click("Friend");
 			Assert.True(FromTheStart.Run(() => Screen.Find("FriendListItem0/Match") != null));
 			Screen.Click("FriendListItem0/Match");
-			WaitScreenThenStartRefused("Rocky Jab", GameType.SocialMatchWaitMode);
+			WaitScreenThenBoutToItsResult("Rocky Jab", GameType.SocialMatchWaitMode, MatchType.SOCIAL, 10);
 		}
 	}
 }

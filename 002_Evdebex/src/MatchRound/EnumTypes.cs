@@ -116,13 +116,16 @@ namespace Evdebex.MatchRound
         LADDER_GUILD = 109,
         Normal = 110,
         REPLAY_MATCH = 111,
-        RankerMatch = 112,
+        // the ranker match under the names its screens use: the fight mode sets RankerMatch, the stamina check reads
+        // Rank
+        RankerMatch = RANKER,
         BETTING = 113,
         BotFight = 114,
         CHALLENGE = 115,
         CLAN = 116,
         Challenge_HoF = 117,
-        FRIENDLY = 118,
+        // the social match under the name the result screen reads
+        FRIENDLY = SOCIAL,
         GROUP_MATCH = 119,
         GroupMatch = 120,
         LEAGUE_MATCH = 121,
@@ -136,7 +139,7 @@ namespace Evdebex.MatchRound
         Quick = 127,
         REBIRTH_FIGHT_MODE = 128,
         REVENGE_TYPE = 129,
-        Rank = 130,
+        Rank = RANKER,
         RecommendPractice = 131,
         // the replay under the names its screens use: the wait mode sets Replay_V2, the preview reads REPLAY for the
         // player and REPLAY_PVP_MATCH for the opponent
