@@ -26,7 +26,7 @@ namespace Champion.Tests
 
 		/// <summary>A new player (member 100001) whose server data already holds the clan Champs (1001) with the given master,
 		/// and the given other members, at the clan screen.</summary>
-		static void StartAtMyClan(long master = 100001, string others = "")
+		static void StartAtMyClan(long master = 100001, string others = "", bool dailyReward = false)
 		{
 			string data = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N") + ".json");
 			JsonNode state = JsonNode.Parse(File.ReadAllText(Path.Combine(FirstScene.RepoRoot, "stubs", "GameServer", "player.json")));
@@ -34,6 +34,7 @@ namespace Champion.Tests
 			state["CLAN"] = JsonNode.Parse("{\"CLAN_INFO\":{\"ClanIdx\":1001,\"MasterMemberIdx\":" + master + ",\"MasterMembmerName\":\"Rookie\",\"Name\":\"Champs\","
 				+ "\"Notice\":\"Welcome to the clan!\",\"MemberCount\":" + (1 + others.Split(new[] { '{' }).Length - 1) + "},"
 				+ "\"CLAN_MEMBER_LIST\":[{\"MemberIdx\":100001,\"Name\":\"Rookie\"}" + others + "]}");
+			state["ACKS"]["Clan/GetMyClanInfo"]["CLAN_REWARD"]["HasDailyReward"] = dailyReward;
 			File.WriteAllText(data, state.ToJsonString());
 			PlayerPrefs.DeleteAll();
 			FromTheStart.Start(FromTheStart.StartServer(data));
@@ -229,6 +230,21 @@ namespace Champion.Tests
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("Join/Leave") != null));
 			Assert.Null(Champion.Start.Screen.Find("Join/Manage"));
 			Assert.Equal(100006L, MonoSingleton<ClanManager>.instance.clanInfo.MasterMemberIdx);
+			EngineLoop.Clear();
+		}
+
+	
+
+		[Fact]
+		public void TheClansDailyBoxIsClaimedOnce()
+		{
+			StartAtMyClan(dailyReward: true);
+			Assert.True(Champion.Start.Screen.Find("DayBox").GetComponent<UIButton>().isEnabled);
+			Assert.Null(Champion.Start.Screen.Find("DayBox/Done"));
+			Champion.Start.Screen.Click("DayBox");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("DayBox/Done") != null));
+			Assert.False(Champion.Start.Screen.Find("DayBox").GetComponent<UIButton>().isEnabled);
+			Assert.Null(Champion.Start.Screen.Find("DayBox/Ready"));
 			EngineLoop.Clear();
 		}
 	}
