@@ -8,7 +8,8 @@ namespace Champion.Tests
 {
 	/// <summary>
 	/// The match kinds from the start, as the program reaches them: the main menu's match-select hub, the ranking
-	/// popup's ranker challenge and the friend list's friendly match, each fought to its result screen.
+	/// popup's ranker challenge, the friend list's friendly match and the defence record's revenge, each fought to its
+	/// result screen.
 	/// </summary>
 	[Collection("Engine")]
 	public class MatchJobTests
@@ -76,6 +77,16 @@ namespace Champion.Tests
 			Assert.True(FromTheStart.Run(() => Screen.Find("FriendListItem0/Match") != null));
 			Screen.Click("FriendListItem0/Match");
 			WaitScreenThenBoutToItsResult("Rocky Jab", GameType.SocialMatchWaitMode, MatchType.SOCIAL, 10);
+		}
+
+		[Fact]
+		public void AnAttackerInTheDefenceRecordIsPickedForRevengeAndFoughtToTheResult()
+		{
+			MainMenu();
+			Screen.Click("DefenseRecord");
+			Assert.True(FromTheStart.Run(() => Labels("DefenseRecordListItem0/Revenge").Contains("Revenge")));
+			Screen.Click("DefenseRecordListItem0/Revenge");
+			WaitScreenThenBoutToItsResult("IronFist", GameType.RevengeWaitMode, MatchType.REVENGE, 25);
 		}
 	}
 }

@@ -138,7 +138,9 @@ namespace Evdebex.MatchRound
         PracticeSkill = 126,
         Quick = 127,
         REBIRTH_FIGHT_MODE = 128,
-        REVENGE_TYPE = 129,
+        // the revenge under the name the defence record sets (RevengeMatchManager); the wait screen, the fight and its
+        // result read REVENGE
+        REVENGE_TYPE = REVENGE,
         Rank = RANKER,
         RecommendPractice = 131,
         // the replay under the names its screens use: the wait mode sets Replay_V2, the preview reads REPLAY for the
