@@ -219,9 +219,13 @@ public static class ShopService
 		return !alarmShown && GetAlarmItems(PCDataManager.instance.crmList).Count > 0;
 	}
 
+	/// <summary>Shows the open CRM sales with their time left (UICountDownShopAlarmPopup).</summary>
 	public static void ShowCountDownAlarmPopup()
 	{
-		ShowAlarmPopup(true);
+		alarmShown = true;
+		Intent it = new Intent();
+		it["ITEMS"] = GetAlarmItems(PCDataManager.instance.crmList);
+		UIPopupUtil.ShowPopup("CountDownShopAlarmPopup", it, true);
 	}
 
 	/// <summary>Offers the first open CRM sale in its pack popup (once until the sales change).</summary>

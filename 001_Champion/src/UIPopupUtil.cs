@@ -235,9 +235,9 @@ public static class UIPopupUtil
 	public static void ShowCRMSlotPopup(int productId, UIShopProductCRM.OnClickAction onBuy)
 	{
 		Intent it = new Intent();
-		it["IN_APP_PRODUCT_ID"] = productId;
-		it[ON_OK] = onBuy;
-		ShowPopup("CRMPopup", it);
+		it["PRODUCT_ID"] = productId;
+		it["CLICK_BUY_BUTTON"] = onBuy;
+		ShowPopup("UICRMPackPopup", it);
 	}
 
 	public static void ShowInAppPopup(int inAppId)

@@ -35,7 +35,7 @@ namespace Champion.Tests
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MainPanel") != null));
 			Champion.Start.Screen.Click("Shop");
 			Assert.True(FromTheStart.Run(() => Labels("ShopPanel").Contains("Gold Chest")));
-			Assert.Equal("Shop|Handful of Stars|x100|1|Bag of Stars|x550|5|Gold Pouch|x1000|50|Gold Chest|x12000|500|Silver|Silver Box|A time box, open at once|300|Bronze|Bronze Box|A time box, open at once|1000", Labels("ShopPanel"));
+			Assert.EndsWith("|Handful of Stars|x100|1|Bag of Stars|x550|5|Gold Pouch|x1000|50|Gold Chest|x12000|500|Silver|Silver Box|A time box, open at once|300|Bronze|Bronze Box|A time box, open at once|1000", Labels("ShopPanel"));
 
 			Champion.Start.Screen.Click("Buy");
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("CommonPopup") != null));
@@ -92,6 +92,48 @@ namespace Champion.Tests
 			Champion.Start.Screen.Click("StarPlus");
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("InAppPanel") != null));
 			Assert.True(FromTheStart.Run(() => ShopService.GetShopProductList(Evdebex.Shop.ShopCategory.BOX).Count == 2));
+			EngineLoop.Clear();
+		}
+
+		[Fact]
+		public void TheRotationShopsProductOpensItsPopupAndItsPurchaseIsAnsweredUnpaid()
+		{
+			ShopService.ResetShopProductData();
+			FromTheStart.NewPlayer();
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
+			Champion.Start.Screen.Click("GuestLogin");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MainPanel") != null));
+			Champion.Start.Screen.Click("Shop");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("RotationItem") != null));
+			Assert.StartsWith("Shop|Glove Tape|x5|500|", Labels("ShopPanel"));
+
+			Champion.Start.Screen.Click("RotationItem");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ShopRotationPopup") != null));
+			// one for 500, the three left for 500 + 1000 + 1500 (ConstantTable RotationProductPriceUpHandler 1)
+			Assert.Equal("Glove Tape|Glove Tape|x5|3|500|3|3000", Labels("ShopRotationPopup"));
+			Champion.Start.Screen.Click("Buttons/Buy");
+			Assert.True(FromTheStart.Run(() => Labels("CommonPopup").Contains("code 98601")));
+			EngineLoop.Clear();
+		}
+
+		[Fact]
+		public void AnOpenCRMSaleShowsItsPackPopupAtTheMenuAndAPacksPurchaseIsAnsweredUnpaid()
+		{
+			// The shipped player bought the sale already; this one has not.
+			string data = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N") + ".json");
+			File.WriteAllText(data, File.ReadAllText(Path.Combine(FirstScene.RepoRoot, "stubs", "GameServer", "player.json")).Replace("\"buy\": true", "\"buy\": false"));
+			int port = FromTheStart.StartServer(data);
+			PlayerPrefs.DeleteAll();
+			FromTheStart.Start(port);
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
+			Champion.Start.Screen.Click("GuestLogin");
+
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("UICRMPackPopup") != null));
+			Assert.Equal("Starter Pack|Pick one, today only|Gold Pack|10,000 gold|10|Star Pack|500 Stars|10", Labels("UICRMPackPopup"));
+			Champion.Start.Screen.Click("Pack2/Buy");
+			Assert.True(FromTheStart.Run(() => Labels("CommonPopup").Contains("code 98601")));
+			// the queue's next popup: the open sales and their time left, the sale's row again opening its packs
+			Assert.StartsWith("Starter Pack|Pick one, today only|", Labels("CountDownShopAlarmPopup/Sales"));
 			EngineLoop.Clear();
 		}
 	}
