@@ -127,7 +127,7 @@ namespace Champion.Tests
 		}
 
 		[Fact]
-		public void TrainingsShopButtonOpensTheCostumeShop()
+		public void CostumeShopsMakeupRefusesAHairBeyondTheStarsThenBuysOneWithin()
 		{
 			FromTheStart.NewPlayer();
 			Assert.True(FromTheStart.Run(() => Shown("GuestLogin")));
@@ -136,8 +136,21 @@ namespace Champion.Tests
 			Champion.Start.Screen.Click("Training");
 			Assert.True(FromTheStart.Run(() => Shown("TrainingPanel/CostumeShop")));
 			Champion.Start.Screen.Click("TrainingPanel/CostumeShop");
-			Assert.True(FromTheStart.Run(() => Shown("AvatarDecoPanel") && !Shown("TrainingPanel")));
-			Assert.False(Shown("AvatarDecoPanel/ItemList"));
+			Assert.True(FromTheStart.Run(() => Shown("AvatarDecoPanel/Makeup") && !Shown("TrainingPanel")));
+			Champion.Start.Screen.Click("AvatarDecoPanel/Makeup");
+			Assert.True(FromTheStart.Run(() => Shown("OutfitPanel/ItemList") && Shown("CostumeListItem1")));
+			Assert.True(Showing("Owned 0 / 2") && Showing("[Hair]"));
+
+			Champion.Start.Screen.Click("CostumeListItem1");
+			Assert.True(Showing("Afro") && Showing("500"));
+			Champion.Start.Screen.Click("Buy");
+			Assert.True(FromTheStart.Run(() => Shown("CommonRequireResourcePopup")));
+			Champion.Start.Screen.Click("CommonRequireResourcePopup/Close");
+
+			Champion.Start.Screen.Click("CostumeListItem0");
+			Assert.True(Showing("Mohawk") && Showing("100"));
+			Champion.Start.Screen.Click("Buy");
+			Assert.True(FromTheStart.Run(() => Showing("Purchase completed") && !Showing("100")));
 			EngineLoop.Clear();
 		}
 	}

@@ -103,7 +103,7 @@ namespace UnityEngine
             if (v is Delegate || depth > 7) return Skip;
             Type type = v.GetType();
             if (type.IsValueType) return v;
-            if (type.IsArray)
+            if (type.IsArray && type.GetArrayRank() == 1)   // the serializer carries no array of more dimensions
             {
                 var a = (Array)v;
                 Array n = Array.CreateInstance(type.GetElementType(), a.Length);
