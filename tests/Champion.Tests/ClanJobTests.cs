@@ -26,7 +26,7 @@ namespace Champion.Tests
 
 		/// <summary>A new player (member 100001) whose server data already holds the clan Champs (1001) with the given master,
 		/// and the given other members, at the clan screen.</summary>
-		static void StartAtMyClan(long master = 100001, string others = "", bool dailyReward = false)
+		static void StartAtMyClan(long master = 100001, string others = "", bool rewards = false)
 		{
 			string data = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N") + ".json");
 			JsonNode state = JsonNode.Parse(File.ReadAllText(Path.Combine(FirstScene.RepoRoot, "stubs", "GameServer", "player.json")));
@@ -34,7 +34,8 @@ namespace Champion.Tests
 			state["CLAN"] = JsonNode.Parse("{\"CLAN_INFO\":{\"ClanIdx\":1001,\"MasterMemberIdx\":" + master + ",\"MasterMembmerName\":\"Rookie\",\"Name\":\"Champs\","
 				+ "\"Notice\":\"Welcome to the clan!\",\"MemberCount\":" + (1 + others.Split(new[] { '{' }).Length - 1) + "},"
 				+ "\"CLAN_MEMBER_LIST\":[{\"MemberIdx\":100001,\"Name\":\"Rookie\"}" + others + "]}");
-			state["ACKS"]["Clan/GetMyClanInfo"]["CLAN_REWARD"]["HasDailyReward"] = dailyReward;
+			if (rewards)
+				state["ACKS"]["Clan/GetMyClanInfo"]["CLAN_REWARD"] = JsonNode.Parse("{\"HasDailyReward\":true,\"HasDonationReward\":true,\"LastDonationPoint\":150}");
 			File.WriteAllText(data, state.ToJsonString());
 			PlayerPrefs.DeleteAll();
 			FromTheStart.Start(FromTheStart.StartServer(data));
@@ -236,15 +237,19 @@ namespace Champion.Tests
 	
 
 		[Fact]
-		public void TheClansDailyBoxIsClaimedOnce()
+		public void TheClansDailyAndDonationBoxesAreClaimedOnce()
 		{
-			StartAtMyClan(dailyReward: true);
+			StartAtMyClan(rewards: true);
 			Assert.True(Champion.Start.Screen.Find("DayBox").GetComponent<UIButton>().isEnabled);
 			Assert.Null(Champion.Start.Screen.Find("DayBox/Done"));
 			Champion.Start.Screen.Click("DayBox");
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("DayBox/Done") != null));
 			Assert.False(Champion.Start.Screen.Find("DayBox").GetComponent<UIButton>().isEnabled);
 			Assert.Null(Champion.Start.Screen.Find("DayBox/Ready"));
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("DonationBox") != null));
+			Champion.Start.Screen.Click("DonationBox");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("DonationBox") == null));
+			Assert.False(MonoSingleton<ClanManager>.instance.clanRewardInfo.HasDonationReward);
 			EngineLoop.Clear();
 		}
 	}
