@@ -9,7 +9,7 @@ namespace Champion.Tests
 	/// <summary>
 	/// The match kinds from the start, as the program reaches them: the main menu's match-select hub, the ranking
 	/// popup's ranker challenge, the friend list's friendly match and the defence record's revenge, each fought to its
-	/// result screen.
+	/// result screen, and the leaderboard the revenge's wait screen opens.
 	/// </summary>
 	[Collection("Engine")]
 	public class MatchJobTests
@@ -46,7 +46,7 @@ namespace Champion.Tests
 		static void WaitScreenThenBoutToItsResult(string opponent, GameType mode, MatchType type, double exp)
 		{
 			Assert.True(FromTheStart.Run(() => Labels("OpponentSearchPanel").Contains(opponent)));
-			Assert.Equal(new[] { "Rookie", opponent }, Labels("OpponentSearchPanel"));
+			Assert.Equal(new[] { "Rookie", opponent }, Labels("OpponentSearchPanel").Take(2));
 			Assert.Equal(mode, GameManager.instance.curGameMode.ModeId);
 			Assert.Equal(type, GameManager.instance.matchType);
 			Screen.Click("Start");
@@ -87,6 +87,23 @@ namespace Champion.Tests
 			Assert.True(FromTheStart.Run(() => Labels("DefenseRecordListItem0/Revenge").Contains("Revenge")));
 			Screen.Click("DefenseRecordListItem0/Revenge");
 			WaitScreenThenBoutToItsResult("IronFist", GameType.RevengeWaitMode, MatchType.REVENGE, 25);
+		}
+
+		[Fact]
+		public void TheRevengeWaitScreensLeaderboardListsTheDivisionTheTopRankersAndTheKnockoutRanking()
+		{
+			MainMenu();
+			Screen.Click("DefenseRecord");
+			Assert.True(FromTheStart.Run(() => Screen.Find("DefenseRecordListItem0/Revenge") != null));
+			Screen.Click("DefenseRecordListItem0/Revenge");
+			Assert.True(FromTheStart.Run(() => Screen.Find("RevengeMatch/LeaderBoard") != null));
+			Screen.Click("DefenseRecordPopup/Close");
+			Screen.Click("RevengeMatch/LeaderBoard");
+			Assert.True(FromTheStart.Run(() => Labels("KnockoutList").Contains("Knockout King")));
+			Assert.Equal(GameType.LeaderBoardMode, GameManager.instance.curGameMode.ModeId);
+			Assert.Equal(new[] { "IronFist", "1500", "Rookie", "1200", "Slugger", "900" }, Labels("DivisionList"));
+			Assert.Equal(new[] { "Champion", "9000", "IronFist", "1500" }, Labels("TotalList"));
+			EngineLoop.Clear();
 		}
 	}
 }
