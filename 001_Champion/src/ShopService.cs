@@ -200,9 +200,10 @@ public static class ShopService
 		return subscriptionExpire.TryGetValue(productId, out date) ? date : DateTime.MinValue;
 	}
 
+	/// <summary>Whether the subscription's expiry date is still ahead: the shop's subscription slot is sold out while it runs.</summary>
 	public static bool IsSubscriptionExpired(int productId)
 	{
-		return GetSubscriptionExpiredDate(productId) <= CommonUtil.UTCNow;
+		return GetSubscriptionExpiredDate(productId) > CommonUtil.UTCNow;
 	}
 
 	/// <summary>The CRM sales still open and not bought.</summary>

@@ -35,7 +35,7 @@ namespace Champion.Tests
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MainPanel") != null));
 			Champion.Start.Screen.Click("Shop");
 			Assert.True(FromTheStart.Run(() => Labels("ShopPanel").Contains("Gold Chest")));
-			Assert.EndsWith("|Handful of Stars|x100|1|Bag of Stars|x550|5|Gold Pouch|x1000|50|Gold Chest|x12000|500|Silver|Silver Box|A time box, open at once|300|Bronze|Bronze Box|A time box, open at once|1000", Labels("ShopPanel"));
+			Assert.EndsWith("|Handful of Stars|x100|1|Bag of Stars|x550|5|Gold Pouch|x1000|50|Gold Chest|x12000|500|Silver|Silver Box|A time box, open at once|300|Bronze|Bronze Box|A time box, open at once|1000|Champion Pass|50 Stars a day for 30 days|5", Labels("ShopPanel"));
 
 			Champion.Start.Screen.Click("Buy");
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("CommonPopup") != null));
@@ -134,6 +134,23 @@ namespace Champion.Tests
 			Assert.True(FromTheStart.Run(() => Labels("CommonPopup").Contains("code 98601")));
 			// the queue's next popup: the open sales and their time left, the sale's row again opening its packs
 			Assert.StartsWith("Starter Pack|Pick one, today only|", Labels("CountDownShopAlarmPopup/Sales"));
+			EngineLoop.Clear();
+		}
+
+		[Fact]
+		public void ASubscriptionNotRunningIsForSaleAndItsPurchaseIsAnsweredUnpaid()
+		{
+			ShopService.ResetShopProductData();
+			FromTheStart.NewPlayer();
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
+			Champion.Start.Screen.Click("GuestLogin");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MainPanel") != null));
+			Champion.Start.Screen.Click("Shop");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("Subscribe") != null));
+			Assert.True(Champion.Start.Screen.Find("Subscribe").GetComponent<Champion.UI.UICustomButton>().isEnabled);
+
+			Champion.Start.Screen.Click("Subscribe");
+			Assert.True(FromTheStart.Run(() => Labels("CommonPopup").Contains("code 98601")));
 			EngineLoop.Clear();
 		}
 	}
