@@ -347,6 +347,20 @@ namespace GameServer
             foreach (JsonNode m in mine) list.Add(m.DeepClone());
         }
 
+        /// <summary>GameItem/requestUpdateGearSlot and GameItem/requestReleaseGearSlot: the glove GEAR_SN goes into (or leaves) the
+        /// slot SLOT_IDX of GAME_DATA's EQUIPPED_GEAR_SLOT; the answer carries the slot.</summary>
+        public void GearSlot(JsonObject req, Reply reply, bool release)
+        {
+            var slots = Data["EQUIPPED_GEAR_SLOT"] as JsonArray;
+            if (slots == null) Data["EQUIPPED_GEAR_SLOT"] = slots = new JsonArray();
+            long idx = Long(Find(req, "SLOT_IDX"));
+            var slot = slots.OfType<JsonObject>().FirstOrDefault(o => Long(o["SlotIdx"]) == idx);
+            if (slot == null) slots.Add(slot = new JsonObject { ["SlotIdx"] = idx, ["MainSlot"] = false });
+            slot["EquippedGearSN"] = release ? 0 : Long(Find(req, "GEAR_SN"));
+            Save();
+            reply.Ack["CHANGED_GEAR_SLOT"] = slot.DeepClone();
+        }
+
         /// <summary>test/testChangeMoney: GOLD_DELTA and CASH_DELTA added to the profile's GOLD and CASH.</summary>
         public void ChangeMoney(JsonObject req, Reply reply)
         {

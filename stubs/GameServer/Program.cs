@@ -118,6 +118,7 @@ namespace GameServer
             else if (p == "clan/rejectclanmember") player.RejectClanMember(req, reply);
             else if (p == "clan/expelclanmember" || p == "clan/delegateclanmaster") player.ChangeClanMember(req, reply, p == "clan/expelclanmember");
             else if (p == "clan/requestgetclanchatlist" || p == "clan/requestsendclanchat") player.ClanChat(req, reply, p == "clan/requestsendclanchat");
+            else if (p == "gameitem/requestupdategearslot" || p == "gameitem/requestreleasegearslot") player.GearSlot(req, reply, p == "gameitem/requestreleasegearslot");
             else player.Stored(path, reply);
         }
 

@@ -21,7 +21,7 @@ namespace Champion.Tests
 		}
 
 		[Fact]
-		public void AMessagesGloveLeadsToGearManagementWhereEquipMovesTheMark()
+		public void AMessagesGloveLeadsToGearManagementWhereEquipAndUnequipMoveTheMark()
 		{
 			FromTheStart.NewPlayer();
 			Assert.True(FromTheStart.Run(() => Shown("GuestLogin")));
@@ -41,6 +41,15 @@ namespace Champion.Tests
 			Champion.Start.Screen.Click("Slot2");
 			Assert.True(FromTheStart.Run(() => Shown("98_99_30002/Gear/Equipped")));
 			Assert.False(Shown("99_99_30001/Gear/Equipped"));
+
+			Champion.Start.Screen.Click("99_99_30003");
+			Champion.Start.Screen.Click("Equip");
+			Champion.Start.Screen.Click("Slot3");
+			Assert.True(FromTheStart.Run(() => Shown("99_99_30003/Gear/Equipped")));
+			Champion.Start.Screen.Click("99_99_30003");
+			Champion.Start.Screen.Click("Unequip");
+			Assert.True(FromTheStart.Run(() => !Shown("99_99_30003/Gear/Equipped")));
+			Assert.True(Shown("98_99_30002/Gear/Equipped"));
 			EngineLoop.Clear();
 		}
 	}
