@@ -309,6 +309,17 @@ namespace GameServer
             MyClan(reply);
         }
 
+        /// <summary>Clan/ChangeClanName: the player's clan takes CLAN_NAME.</summary>
+        public void RenameClan(JsonObject req, Reply reply)
+        {
+            var clan = state["CLAN"] as JsonObject;
+            if (clan == null) { reply.Fail(1, "no clan"); return; }
+            clan["CLAN_INFO"]["Name"] = Text(Find(req, "CLAN_NAME")).Trim();
+            Save();
+            MyClan(reply);
+            reply.Ack["USER_DATA"] = ProfileCopy();
+        }
+
         /// <summary>Clan/SearchClan: the recommended clan (the "ACKS" Clan/GetClanRecommendList) of that CLAN_NAME, else none.</summary>
         public void SearchClan(JsonObject req, Reply reply)
         {

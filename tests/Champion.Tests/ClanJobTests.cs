@@ -179,7 +179,7 @@ namespace Champion.Tests
 	
 
 		[Fact]
-		public void TheMastersManagementPanelKeepsAOneLetterRenameOffAndAcceptsAWaitingPlayer()
+		public void TheMastersManagementPanelRenamesTheClanAndAcceptsAWaitingPlayer()
 		{
 			StartAtMyClan();
 			Champion.Start.Screen.Click("Join/Manage");
@@ -190,8 +190,9 @@ namespace Champion.Tests
 			Assert.False(Champion.Start.Screen.Find("ClanNameChangePopup/Submit").GetComponent<UIButton>().isEnabled);
 			Champion.Start.Screen.Type("ClanNameChangePopup/Name", "Champions");
 			Assert.True(Champion.Start.Screen.Find("ClanNameChangePopup/Submit").GetComponent<UIButton>().isEnabled);
-			Champion.Start.Screen.Click("ClanNameChangePopup/Close");
+			Champion.Start.Screen.Click("ClanNameChangePopup/Submit");
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanNameChangePopup") == null));
+			Assert.True(FromTheStart.Run(() => Labels("Tabs/Info") == "Champions|Welcome to the clan!"));
 			Champion.Start.Screen.Click("WaitTab");
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanManagementWaitItem0") != null));
 			Assert.Equal("Southpaw", Labels("ClanManagementWaitItem0/Name"));
