@@ -32,6 +32,8 @@ public class GameManager : MonoSingleton<GameManager>
 
 	/// <summary>The last Game/requestGameData, kept for PCDataManager.ResetCharacter.</summary>
 	public Intent cachedInitGameData { get; set; }
+	/// <summary>The parts of the game that achievements open (ContentsUnlockTable), checked once the player's data is in.</summary>
+	readonly ContentsUnlock contentsUnlock = new ContentsUnlock();
 
 	public bool GearModifyDisabled { get; private set; }
 
@@ -175,6 +177,7 @@ public class GameManager : MonoSingleton<GameManager>
 			i => MonoSingleton<OutGameTutorialManager>.instance.Init(i),
 			i => MonoSingleton<EventManager>.instance.Init(i),
 			i => MonoSingleton<AchievementManager>.instance.Init(i),
+			i => contentsUnlock.Init(),   // after the achievements it reads
 		};
 		foreach (Action<Intent> init in inits)
 			Hand(init, it);
@@ -281,9 +284,10 @@ public class GameManager : MonoSingleton<GameManager>
 		return MonoSingleton<GameModeManager>.instance.Get(modeName) as T;
 	}
 
-	/// <summary>Lets the panels and mode see content unlocked since the scene was entered.</summary>
+	/// <summary>Rechecks the parts still locked, and lets the panels and mode see content unlocked since the scene was entered.</summary>
 	public void RefreshContentsUnlock()
 	{
+		contentsUnlock.Refresh();
 		if (UIPanelManager.available)
 			UIPanelManager.instance.RefreshCurPanel();
 	}

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Evdebex.MatchRound;
 using Screen = Champion.Start.Screen;
@@ -37,6 +38,29 @@ namespace Champion.Tests
 			Assert.Equal("Champion league: locked", hub[0]);
 			Assert.StartsWith("Season ends in ", hub[1]);
 			Assert.Equal("No event league now", hub[2]);
+			EngineLoop.Clear();
+		}
+
+		[Fact]
+		public void TheChampionLeagueIsUnlockedOnTheHubByItsAchievementOfContentsUnlockTable()
+		{
+			// achievement 102 rewarded: ContentsUnlockTable's LeaguePlayerSearch row opens the champion league
+			string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N") + ".json");
+			System.IO.File.WriteAllText(data, System.IO.File.ReadAllText(System.IO.Path.Combine(Champion.Start.FirstScene.RepoRoot, "stubs", "GameServer", "player.json"))
+				.Replace("\"AchievementID\": 103,", "\"AchievementID\": 102, \"StatusValue\": 5, \"IsRewarded\": true }, { \"AchievementID\": 103,"));
+			int port = FromTheStart.StartServer(data);
+			PlayerPrefs.DeleteAll();
+			FromTheStart.Start(port);
+			Assert.True(FromTheStart.Run(() => Screen.Find("GuestLogin") != null));
+			Screen.Click("GuestLogin");
+			Assert.True(FromTheStart.Run(() => Screen.Find("MainPanel") != null));
+			Assert.True(Champion.Game.ContentsUnlock.IsUnlock("LeaguePlayerSearch"));
+			Assert.False(Champion.Game.ContentsUnlock.IsUnlock("EventDifficultySelectMode"));
+			// back at the hub (the ranking has come meanwhile) it shows the player's grade
+			Screen.Click("Profile");
+			Assert.True(FromTheStart.Run(() => Screen.Find("ProfilePanel") != null));
+			Screen.Click("Back");
+			Assert.True(FromTheStart.Run(() => Labels("MainPanel").Contains("Champion league: Bronze")));
 			EngineLoop.Clear();
 		}
 
