@@ -127,7 +127,7 @@ namespace Champion.Tests
 		}
 
 		[Fact]
-		public void CostumeShopsMakeupRefusesAHairBeyondTheStarsThenBuysOneWithin()
+		public void CostumeShopsMakeupWearsAnOwnedHairRefusesOneBeyondTheStarsAndBuysOneWithin()
 		{
 			FromTheStart.NewPlayer();
 			Assert.True(FromTheStart.Run(() => Shown("GuestLogin")));
@@ -139,7 +139,12 @@ namespace Champion.Tests
 			Assert.True(FromTheStart.Run(() => Shown("AvatarDecoPanel/Makeup") && !Shown("TrainingPanel")));
 			Champion.Start.Screen.Click("AvatarDecoPanel/Makeup");
 			Assert.True(FromTheStart.Run(() => Shown("OutfitPanel/ItemList") && Shown("CostumeListItem1")));
-			Assert.True(Showing("Owned 0 / 2") && Showing("[Hair]"));
+			Assert.True(Showing("Owned 1 / 3") && Showing("[Hair]"));
+
+			Champion.Start.Screen.Click("CostumeListItem2");
+			Assert.True(Showing("Buzz Cut") && Showing("Wear"));
+			Champion.Start.Screen.Click("Wear");
+			Assert.True(FromTheStart.Run(() => Showing("Worn") && !Showing("Wear")));
 
 			Champion.Start.Screen.Click("CostumeListItem1");
 			Assert.True(Showing("Afro") && Showing("500"));
