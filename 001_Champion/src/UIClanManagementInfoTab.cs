@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Clan management tab with the clan's name and notice; its buttons open the name and mark change
-/// popups, which refresh this tab (their PARENT) after a change.
+/// popups, which refresh this tab after a change (the name popup through its PARENT, the mark popup through SUCCESS).
 /// </summary>
 public class UIClanManagementInfoTab : UITabActivity
 {
@@ -31,6 +31,7 @@ public class UIClanManagementInfoTab : UITabActivity
     {
         Intent intent = new Intent();
         intent.AddIntentData("PARENT", this);
+        intent.AddIntentData("SUCCESS", (System.Action)OnRefresh);
         UIPopupUtil.ShowPopup(popupName, intent, true);
     }
 }

@@ -309,12 +309,12 @@ namespace GameServer
             MyClan(reply);
         }
 
-        /// <summary>Clan/ChangeClanName: the player's clan takes CLAN_NAME.</summary>
-        public void RenameClan(JsonObject req, Reply reply)
+        /// <summary>Clan/ChangeClanName and Clan/ChangeSymbolMark: the player's clan takes CLAN_NAME (its Name) or SYMBOL_MARK_ID.</summary>
+        public void ChangeClanInfo(JsonObject req, Reply reply, string field, string key)
         {
             var clan = state["CLAN"] as JsonObject;
             if (clan == null) { reply.Fail(1, "no clan"); return; }
-            clan["CLAN_INFO"]["Name"] = Text(Find(req, "CLAN_NAME")).Trim();
+            clan["CLAN_INFO"][field] = Text(Find(req, key)).Trim();
             Save();
             MyClan(reply);
             reply.Ack["USER_DATA"] = ProfileCopy();

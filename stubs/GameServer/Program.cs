@@ -116,7 +116,8 @@ namespace GameServer
             else if (p == "clan/getclanjoinrecvlist") player.ClanJoinRequests(reply);
             else if (p == "clan/acceptclanmember") player.AcceptClanMember(req, reply);
             else if (p == "clan/rejectclanmember") player.RejectClanMember(req, reply);
-            else if (p == "clan/changeclanname") player.RenameClan(req, reply);
+            else if (p == "clan/changeclanname") player.ChangeClanInfo(req, reply, "Name", "CLAN_NAME");
+            else if (p == "clan/changesymbolmark") player.ChangeClanInfo(req, reply, "SymbolMarkId", "SYMBOL_MARK_ID");
             else if (p == "clan/expelclanmember" || p == "clan/delegateclanmaster") player.ChangeClanMember(req, reply, p == "clan/expelclanmember");
             else if (p == "clan/requestgetclanchatlist" || p == "clan/requestsendclanchat") player.ClanChat(req, reply, p == "clan/requestsendclanchat");
             else if (p == "gameitem/requestupdategearslot" || p == "gameitem/requestreleasegearslot") player.GearSlot(req, reply, p == "gameitem/requestreleasegearslot");

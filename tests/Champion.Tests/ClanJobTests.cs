@@ -31,7 +31,7 @@ namespace Champion.Tests
 			string data = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N") + ".json");
 			JsonNode state = JsonNode.Parse(File.ReadAllText(Path.Combine(FirstScene.RepoRoot, "stubs", "GameServer", "player.json")));
 			state["GAME_DATA"]["USER_DATA"]["CLAN_IDX"] = 1001;
-			state["CLAN"] = JsonNode.Parse("{\"CLAN_INFO\":{\"ClanIdx\":1001,\"MasterMemberIdx\":" + master + ",\"MasterMembmerName\":\"Rookie\",\"Name\":\"Champs\","
+			state["CLAN"] = JsonNode.Parse("{\"CLAN_INFO\":{\"ClanIdx\":1001,\"MasterMemberIdx\":" + master + ",\"MasterMembmerName\":\"Rookie\",\"Name\":\"Champs\",\"SymbolMarkId\":\"clanmark1\","
 				+ "\"Notice\":\"Welcome to the clan!\",\"MemberCount\":" + (1 + others.Split(new[] { '{' }).Length - 1) + "},"
 				+ "\"CLAN_MEMBER_LIST\":[{\"MemberIdx\":100001,\"Name\":\"Rookie\"}" + others + "]}");
 			if (rewards)
@@ -179,7 +179,7 @@ namespace Champion.Tests
 	
 
 		[Fact]
-		public void TheMastersManagementPanelRenamesTheClanAndAcceptsAWaitingPlayer()
+		public void TheMastersManagementPanelRenamesTheClanChangesItsEmblemAndAcceptsAWaitingPlayer()
 		{
 			StartAtMyClan();
 			Champion.Start.Screen.Click("Join/Manage");
@@ -193,6 +193,14 @@ namespace Champion.Tests
 			Champion.Start.Screen.Click("ClanNameChangePopup/Submit");
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanNameChangePopup") == null));
 			Assert.True(FromTheStart.Run(() => Labels("Tabs/Info") == "Champions|Welcome to the clan!"));
+			Champion.Start.Screen.Click("MarkChange");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanMarkChangePopup") != null));
+			Assert.NotNull(Champion.Start.Screen.Find("0/Before"));
+			Assert.False(Champion.Start.Screen.Find("ClanMarkChangePopup/Change").GetComponent<UIButton>().isEnabled);
+			Champion.Start.Screen.Click("Marks/2");
+			Champion.Start.Screen.Click("ClanMarkChangePopup/Change");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanMarkChangePopup") == null));
+			Assert.Equal("clanmark3", MonoSingleton<ClanManager>.instance.clanInfo.SymbolMarkId);
 			Champion.Start.Screen.Click("WaitTab");
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanManagementWaitItem0") != null));
 			Assert.Equal("Southpaw", Labels("ClanManagementWaitItem0/Name"));
