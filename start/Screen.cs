@@ -44,7 +44,7 @@ namespace Champion.Start
                 go.GetComponent<UIButtonMessage>() != null;
         }
 
-        /// <summary>The first active object of that name under the UI roots (a path "A/B" narrows it).</summary>
+        /// <summary>The first active object of that name under the UI roots (a path "A/B" or "A/B/C" narrows it).</summary>
         public static GameObject Find(string name)
         {
             foreach (UIRoot root in UIRoot.list.ToArray())
@@ -56,11 +56,20 @@ namespace Champion.Start
             return null;
         }
 
+        /// <summary>The object's name with the names of its parents above it, levels names in all ("A/B/C").</summary>
+        static string PathOf(Transform t, int levels)
+        {
+            string path = t.name;
+            for (Transform p = t.parent; p != null && --levels > 0; p = p.parent)
+                path = p.name + "/" + path;
+            return path;
+        }
+
         static GameObject Find(Transform t, string name)
         {
             if (!t.gameObject.activeInHierarchy)
                 return null;
-            if (t.name == name || (name.Contains("/") && (t.parent != null ? t.parent.name + "/" + t.name : t.name) == name))
+            if (t.name == name || (name.Contains("/") && PathOf(t, name.Split('/').Length) == name))
                 return t.gameObject;
             for (int i = 0; i < t.childCount; i++)
             {

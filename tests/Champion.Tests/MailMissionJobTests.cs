@@ -50,10 +50,29 @@ namespace Champion.Tests
 
 			Champion.Start.Screen.Click("Mission");
 			Assert.True(FromTheStart.Run(() => Shown("MissionListItem2")));
-			Assert.True(Shown("MissionListItem0/Claim/Ready") && Shown("MissionListItem1/Claim/InProgress") && Shown("MissionListItem2/Done"));
+			Assert.True(Shown("MissionListItem0/Claim/Ready") && Shown("MissionListItem1/Claim/InProgress") && Shown("MissionListItem3/Done"));
 			Champion.Start.Screen.Click("MissionListItem0/Claim");
 			Assert.True(FromTheStart.Run(() => Labels().Count(t => t == "Done") == 2));
 			Assert.True(Shown("MissionListItem0/Claim/InProgress"));
+			EngineLoop.Clear();
+		}
+
+		[Fact]
+		public void ALeagueCountMissionInProgressShowsItsCollection()
+		{
+			FromTheStart.NewPlayer();
+			Assert.True(FromTheStart.Run(() => Shown("GuestLogin")));
+			Champion.Start.Screen.Click("GuestLogin");
+			Assert.True(FromTheStart.Run(() => Shown("MainPanel")));
+			Champion.Start.Screen.Click("Mission");
+			Assert.True(FromTheStart.Run(() => Shown("MissionListItem2")));
+
+			// the third row, "Collect the hairstyles": its collection, AchievementTable's AchievementCollect 104, is two costumes
+			Champion.Start.Screen.Click("MissionListItem2/Claim/InProgress");
+			Assert.True(FromTheStart.Run(() => Shown("UIMissionCollectPopup/Costumes/List/CostumeListItem1")));
+			Champion.Start.Screen.Click("CostumeListItem1");
+			Assert.True(FromTheStart.Run(() => Shown("UIMissionCollectPopup/Info")));
+			Assert.Contains("Afro", Labels());
 			EngineLoop.Clear();
 		}
 	}
