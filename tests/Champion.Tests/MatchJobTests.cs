@@ -64,6 +64,34 @@ namespace Champion.Tests
 			EngineLoop.Clear();
 		}
 
+		[Fact]
+		public void LastWeeksLeagueResultIsShownByTheMenusPopupQueue()
+		{
+			// the server has last week's ranking and reward (DivisionLeague/RequestPrevReward)
+			string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N") + ".json");
+			System.IO.File.WriteAllText(data, System.IO.File.ReadAllText(System.IO.Path.Combine(Champion.Start.FirstScene.RepoRoot, "stubs", "GameServer", "player.json"))
+				.Replace("\"ACKS\": {", "\"ACKS\": { \"DivisionLeague/RequestPrevReward\": { \"USER_DATA\": {}, \"PREV_WEEK_IDX\": 1, "
+					+ "\"PREV_REWARD\": [ { \"REWARD_ITEM_TYPE\": \"G\", \"REWARD_ITEM_ID\": 0, \"REWARD_AMOUNT\": 1000 } ], \"PREV_RANKING\": [ "
+					+ "{ \"MEMBER_IDX\": 100002, \"DIVISION\": 1, \"SCORE\": 1400, \"USER_NAME\": \"IronFist\" }, "
+					+ "{ \"MEMBER_IDX\": 100001, \"DIVISION\": 1, \"SCORE\": 1100, \"USER_NAME\": \"Rookie\" } ] },"));
+			int port = FromTheStart.StartServer(data);
+			PlayerPrefs.DeleteAll();
+			FromTheStart.Start(port);
+			Assert.True(FromTheStart.Run(() => Screen.Find("GuestLogin") != null));
+			Screen.Click("GuestLogin");
+			Assert.True(FromTheStart.Run(() => Screen.Find("MainPanel") != null));
+			// back at the menu (the answer has come meanwhile) the queue shows the league's closing
+			Screen.Click("Profile");
+			Assert.True(FromTheStart.Run(() => Screen.Find("ProfilePanel") != null));
+			Screen.Click("Back");
+			Assert.True(FromTheStart.Run(() => Screen.Find("LeagueClosedPopup") != null));
+			Assert.Equal(new[] { "Last week: Bronze", "IronFist", "1400", "[Rookie]", "1100" }, Labels("LeagueClosedPopup"));
+			Screen.Click("LeagueClosedPopup/OK");
+			Assert.True(FromTheStart.Run(() => Screen.Find("LeagueClosedPopup") == null));
+			Assert.False(MonoSingleton<DivisionLeagueManager>.instance.IsPossiblePrevAward);
+			EngineLoop.Clear();
+		}
+
 		/// <summary>The picked opponent's wait screen (OpponentSearchPanel), then its Start: the program's stamina check
 		/// passes for the match type the wait mode set, the server starts the match, the fight mode's rounds run to the
 		/// knock-out (the player gives no command) and the result screen shows how it ended.</summary>
