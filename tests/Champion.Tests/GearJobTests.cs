@@ -52,5 +52,30 @@ namespace Champion.Tests
 			Assert.True(Shown("98_99_30002/Gear/Equipped"));
 			EngineLoop.Clear();
 		}
+
+		[Fact]
+		public void TheArmorTabListsTheArmourAndEquipsAGuardInTheGuardSlot()
+		{
+			FromTheStart.NewPlayer();
+			Assert.True(FromTheStart.Run(() => Shown("GuestLogin")));
+			Champion.Start.Screen.Click("GuestLogin");
+			Assert.True(FromTheStart.Run(() => Shown("MainPanel") && Shown("MessagePreview")));
+			Champion.Start.Screen.Click("MessagePreview");
+			Assert.True(FromTheStart.Run(() => Shown("GameMessageListItem0")));
+			Champion.Start.Screen.Click("GameMessageListItem0");
+			Assert.True(FromTheStart.Run(() => Shown("GearDetailPopup/OK")));
+			Champion.Start.Screen.Click("GearDetailPopup/OK");
+			Assert.True(FromTheStart.Run(() => Shown("GearManagementPanel/ArmorTab")));
+			Champion.Start.Screen.Click("MessagePopup/Close");
+
+			Champion.Start.Screen.Click("GearManagementPanel/ArmorTab");
+			Assert.True(FromTheStart.Run(() => Shown("99_99_31001") && Shown("Slot6")));
+			Assert.False(Shown("Slot2"));
+			Champion.Start.Screen.Click("99_99_31001");
+			Champion.Start.Screen.Click("Equip");
+			Champion.Start.Screen.Click("Slot6");
+			Assert.True(FromTheStart.Run(() => Shown("99_99_31001/Gear/Equipped")));
+			EngineLoop.Clear();
+		}
 	}
 }

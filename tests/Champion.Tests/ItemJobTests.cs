@@ -92,14 +92,14 @@ namespace Champion.Tests
 			Champion.Start.Screen.Click("Expand");
 			Assert.True(FromTheStart.Run(() => Shown("CommonCostPopup") && Showing("100")));
 			Champion.Start.Screen.Click("CommonCostPopup/Pay");
-			Assert.True(FromTheStart.Run(() => Showing("3/55") && Showing("Inventory expanded")));
+			Assert.True(FromTheStart.Run(() => Showing("4/55") && Showing("Inventory expanded")));
 			Champion.Start.Screen.Click("CommonPopup/OkButton");
 
 			Champion.Start.Screen.Click("Expand");
 			Assert.True(FromTheStart.Run(() => Shown("CommonCostPopup") && Showing("200")));
 			Champion.Start.Screen.Click("CommonCostPopup/Pay");
 			Assert.True(FromTheStart.Run(() => Shown("CommonRequireResourcePopup")));
-			Assert.True(Showing("3/55"));
+			Assert.True(Showing("4/55"));
 			EngineLoop.Clear();
 		}
 			[Fact]
