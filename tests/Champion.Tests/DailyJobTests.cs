@@ -39,6 +39,12 @@ namespace Champion.Tests
 			Assert.Contains("Bronze Box", Labels("RewardBoxPopup"));
 			Champion.Start.Screen.Click("RewardBoxPopup/Open");
 			Assert.True(FromTheStart.Run(() => Labels("BoxSlot1") == "Free"));
+
+			// the started box's time cut: OpenNow opens it at once through TimeBox/RequestTimeBoxOpen
+			Champion.Start.Screen.Click("BoxSlot1");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("RewardBoxPopup/OpenNow") != null));
+			Champion.Start.Screen.Click("RewardBoxPopup/OpenNow");
+			Assert.True(FromTheStart.Run(() => Labels("RewardBoxOpenPopup") == "Bronze Box"));
 			EngineLoop.Clear();
 		}
 
