@@ -75,5 +75,23 @@ namespace Champion.Tests
 			Assert.Contains("Afro", Labels());
 			EngineLoop.Clear();
 		}
+
+		[Fact]
+		public void TheOtherTabsAllListsTheWeeklyMissions()
+		{
+			FromTheStart.NewPlayer();
+			Assert.True(FromTheStart.Run(() => Shown("GuestLogin")));
+			Champion.Start.Screen.Click("GuestLogin");
+			Assert.True(FromTheStart.Run(() => Shown("MainPanel")));
+			Champion.Start.Screen.Click("Mission");
+			Assert.True(FromTheStart.Run(() => Shown("OtherTab")));
+
+			// All calls MissionOtherTab.SetTab(0, MissionTab.Main) with its tabID: the weekly mission 201 of AchievementTable
+			Champion.Start.Screen.Click("OtherTab");
+			Champion.Start.Screen.Click("All");
+			Assert.True(FromTheStart.Run(() => Shown("Other/List/MissionListItem0")));
+			Assert.Contains("Win 10 bouts this week", Labels());
+			EngineLoop.Clear();
+		}
 	}
 }
