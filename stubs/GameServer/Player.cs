@@ -135,6 +135,25 @@ namespace GameServer
             return true;
         }
 
+        /// <summary>Mail/DownloadMailList: the "ACKS" mail, less the mails deleted.</summary>
+        public void MailList(Reply reply)
+        {
+            Stored("Mail/DownloadMailList", reply);
+            var deleted = (state["DELETED_MAILS"] as JsonArray ?? new JsonArray()).Select(Long).ToList();
+            var list = reply.Ack["MAIL_LIST"] as JsonArray;
+            if (list != null)
+                foreach (JsonNode m in list.Where(m => deleted.Contains(Long(Find(m, "MailIdx")))).ToList()) list.Remove(m);
+        }
+
+        /// <summary>Mail/DeleteMail: the mail MAIL_IDX leaves the list.</summary>
+        public void DeleteMail(JsonObject req, Reply reply)
+        {
+            var deleted = state["DELETED_MAILS"] as JsonArray;
+            if (deleted == null) state["DELETED_MAILS"] = deleted = new JsonArray();
+            deleted.Add(Long(Find(req, "MAIL_IDX")));
+            Save();
+        }
+
         public void UserData(Reply reply)
         {
             reply.Ack["USER_DATA"] = ProfileCopy();

@@ -108,6 +108,8 @@ namespace GameServer
             else if (p == "userdata/changeusername") player.ChangeName(req, reply);
             else if (p == "userdata/downloaduserdata") player.UserData(reply);
             else if (p == "test/testchangemoney") player.ChangeMoney(req, reply);
+            else if (p == "mail/downloadmaillist") player.MailList(reply);
+            else if (p == "mail/deletemail") player.DeleteMail(req, reply);
             else if (p == "clan/createclan") player.CreateClan(req, reply);
             else if (p == "clan/getmyclaninfo") player.MyClan(reply);
             else if (p == "clan/joinclanmember") player.JoinClan(req, reply);

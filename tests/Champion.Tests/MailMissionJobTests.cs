@@ -93,5 +93,26 @@ namespace Champion.Tests
 			Assert.Contains("Win 10 bouts this week", Labels());
 			EngineLoop.Clear();
 		}
+
+		[Fact]
+		public void AnAdminMailWithoutARewardIsDeletedOnceAgreed()
+		{
+			FromTheStart.NewPlayer();
+			Assert.True(FromTheStart.Run(() => Shown("GuestLogin")));
+			Champion.Start.Screen.Click("GuestLogin");
+			Assert.True(FromTheStart.Run(() => Shown("MainPanel")));
+			Champion.Start.Screen.Click("Mail");
+			Assert.True(FromTheStart.Run(() => Shown("More")));
+
+			Champion.Start.Screen.Click("More");
+			Assert.True(FromTheStart.Run(() => Shown("MailAgreedPopup")));
+			Assert.Contains("Rounds are now three minutes long.", Labels());
+			Champion.Start.Screen.Click("OK");   // off until Agree
+			Assert.True(Shown("MailAgreedPopup"));
+			Champion.Start.Screen.Click("Agree");
+			Champion.Start.Screen.Click("OK");
+			Assert.True(FromTheStart.Run(() => !Shown("MailAgreedPopup") && !Labels().Contains("Boxing Federation") && Labels().Contains("Promoter")));
+			EngineLoop.Clear();
+		}
 	}
 }
