@@ -31,8 +31,8 @@ namespace Champion.Tests
 			Champion.Start.Screen.Click("GuestLogin");
 			Assert.True(FromTheStart.Run(() => Shown("MainPanel") && Shown("MessagePreview")));
 			Champion.Start.Screen.Click("MessagePreview");
-			Assert.True(FromTheStart.Run(() => Shown("GameMessageListItem0")));
-			Champion.Start.Screen.Click("GameMessageListItem0");
+			Assert.True(FromTheStart.Run(() => Shown("GameMessageListItem1")));
+			Champion.Start.Screen.Click("GameMessageListItem1");
 			Assert.True(FromTheStart.Run(() => Shown("GearDetailPopup/OK")));
 			Champion.Start.Screen.Click("GearDetailPopup/OK");
 			Assert.True(FromTheStart.Run(() => Shown("GearManagementPanel") && Shown("99_99_30001")));
