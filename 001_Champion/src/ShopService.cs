@@ -10,7 +10,8 @@ using TelteRex.Util;
 
 /// <summary>
 /// The shop's sale list (Shop/RequestShopProductList, kept until reset), purchases
-/// (Shop/RequestPurchaseShopProduct) and the CRM sale and subscription state of the profile.
+/// (Shop/RequestPurchaseShopProduct, whose BOX_ITEM_LIST goes into the inventory) and the CRM sale and
+/// subscription state of the profile.
 /// </summary>
 public static class ShopService
 {
@@ -130,6 +131,7 @@ public static class ShopService
 						productInfo.rotation = rotation;
 				}
 				RefreshPeriodProduct(ack);
+				TimeBoxService.ApplyRewardBox(ack);
 				MonoSingleton<PCDataManager>.instance.RefreshProfile(ack, true);
 			}
 			else if (showFailure)

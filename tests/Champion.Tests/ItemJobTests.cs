@@ -156,6 +156,7 @@ namespace Champion.Tests
 			Assert.True(Showing("Mohawk") && Showing("100"));
 			Champion.Start.Screen.Click("Buy");
 			Assert.True(FromTheStart.Run(() => Showing("Purchase completed") && !Showing("100")));
+			Assert.True(Showing("Owned 2 / 3") && Showing("Wear"));
 			EngineLoop.Clear();
 		}
 	}
