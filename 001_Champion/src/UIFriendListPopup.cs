@@ -26,7 +26,7 @@ public class UIFriendListPopup : UITabPopupActivity
 
 	private void OnShowGiftPoint()
 	{
-		SetTab(2, null);
+		SetTab(2, new Intent());
 	}
 
 	private void RefreshUI()

@@ -66,6 +66,23 @@ namespace Champion.Tests
 		}
 
 		[Fact]
+		public void TheFriendPopupsGiftPointTabListsTheServersPointMails()
+		{
+			FromTheStart.NewPlayer();
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
+			Champion.Start.Screen.Click("GuestLogin");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MainPanel") != null));
+			Champion.Start.Screen.Click("Friend");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("GiftPointTab") != null));
+			// The tab hands its panel a parcel (Mail/DownloadFriendPointMailList answers from player.json).
+			Champion.Start.Screen.Click("GiftPointTab");
+			Assert.True(FromTheStart.Run(() => Labels().Contains("+10 points")));
+			Assert.Contains("Rocky Jab", Labels());
+			Assert.Contains("1 gifts waiting", Labels());
+			EngineLoop.Clear();
+		}
+
+		[Fact]
 		public void APlayerWithEveryTimeBoxSlotFullIsAskedForAReviewOnce()
 		{
 			string data = Path.Combine(Path.GetTempPath(), "fullboxes-" + Guid.NewGuid().ToString("N") + ".json");
