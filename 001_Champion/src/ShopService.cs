@@ -239,10 +239,7 @@ public static class ShopService
 		if (sales.Count == 0)
 			return;
 		int productId = sales[0].crm_id;
-		Intent it = new Intent();
-		it["PRODUCT_ID"] = productId;
-		it["CLICK_BUY_BUTTON"] = new UIShopProductCRM.OnClickAction(packageId => RequestPurchaseShopProduct(productId, null, packageId, 1, true));
-		UIPopupUtil.ShowPopup("UICRMPackPopup", it, isAsync);
+		UIPopupUtil.ShowCRMSlotPopup(productId, packageId => RequestPurchaseShopProduct(productId, null, packageId, 1, true), isAsync);
 	}
 
 	public static bool IsAdReady()

@@ -232,12 +232,12 @@ public static class UIPopupUtil
 		ShowPopup("GloveResultPopup", it);
 	}
 
-	public static void ShowCRMSlotPopup(int productId, UIShopProductCRM.OnClickAction onBuy)
+	public static void ShowCRMSlotPopup(int productId, UIShopProductCRM.OnClickAction onBuy, bool isAsync = false)
 	{
 		Intent it = new Intent();
 		it["PRODUCT_ID"] = productId;
 		it["CLICK_BUY_BUTTON"] = onBuy;
-		ShowPopup("UICRMPackPopup", it);
+		ShowPopup("UICRMPackPopup", it, isAsync);
 	}
 
 	public static void ShowInAppPopup(int inAppId)

@@ -135,22 +135,33 @@ namespace GameServer
             return true;
         }
 
+        /// <summary>The "ACKS" entry for a path with the rows of its list whose id is one of those given left out.</summary>
+        void StoredWithout(string path, string list, string id, ICollection<long> ids, Reply reply)
+        {
+            Stored(path, reply);
+            var rows = reply.Ack[list] as JsonArray;
+            if (rows != null)
+                foreach (JsonNode row in rows.Where(r => ids.Contains(Long(Find(r, id)))).ToList()) rows.Remove(row);
+        }
+
+        /// <summary>The array under key in o, made empty there when it has none.</summary>
+        static JsonArray ArrayIn(JsonObject o, string key)
+        {
+            var a = o[key] as JsonArray;
+            if (a == null) o[key] = a = new JsonArray();
+            return a;
+        }
+
         /// <summary>Mail/DownloadMailList: the "ACKS" mail, less the mails deleted.</summary>
         public void MailList(Reply reply)
         {
-            Stored("Mail/DownloadMailList", reply);
-            var deleted = (state["DELETED_MAILS"] as JsonArray ?? new JsonArray()).Select(Long).ToList();
-            var list = reply.Ack["MAIL_LIST"] as JsonArray;
-            if (list != null)
-                foreach (JsonNode m in list.Where(m => deleted.Contains(Long(Find(m, "MailIdx")))).ToList()) list.Remove(m);
+            StoredWithout("Mail/DownloadMailList", "MAIL_LIST", "MailIdx", (state["DELETED_MAILS"] as JsonArray ?? new JsonArray()).Select(Long).ToList(), reply);
         }
 
         /// <summary>Mail/DeleteMail: the mail MAIL_IDX leaves the list.</summary>
         public void DeleteMail(JsonObject req, Reply reply)
         {
-            var deleted = state["DELETED_MAILS"] as JsonArray;
-            if (deleted == null) state["DELETED_MAILS"] = deleted = new JsonArray();
-            deleted.Add(Long(Find(req, "MAIL_IDX")));
+            ArrayIn(state, "DELETED_MAILS").Add(Long(Find(req, "MAIL_IDX")));
             Save();
         }
 
@@ -272,12 +283,9 @@ namespace GameServer
         /// <summary>Clan/GetClanJoinRecvList: the "ACKS" requests to join, less those already members of the player's clan or rejected.</summary>
         public void ClanJoinRequests(Reply reply)
         {
-            Stored("Clan/GetClanJoinRecvList", reply);
             var members = (Find(state["CLAN"], "CLAN_MEMBER_LIST") as JsonArray ?? new JsonArray()).Select(m => Long(Find(m, "MemberIdx")))
                 .Concat((Find(state["CLAN"], "REJECTED") as JsonArray ?? new JsonArray()).Select(Long)).ToList();
-            var list = reply.Ack["JOIN_LIST"] as JsonArray;
-            if (list != null)
-                foreach (JsonNode j in list.Where(j => members.Contains(Long(Find(j, "FromMemberIdx")))).ToList()) list.Remove(j);
+            StoredWithout("Clan/GetClanJoinRecvList", "JOIN_LIST", "FromMemberIdx", members, reply);
         }
 
         /// <summary>Clan/AcceptClanMember: the requester TARGET_MEMBER_IDX (of Clan/GetClanJoinRecvList) becomes a member of the
@@ -301,9 +309,7 @@ namespace GameServer
         {
             var clan = state["CLAN"] as JsonObject;
             if (clan == null) { reply.Fail(1, "no clan"); return; }
-            var rejected = clan["REJECTED"] as JsonArray;
-            if (rejected == null) clan["REJECTED"] = rejected = new JsonArray();
-            rejected.Add(Long(Find(req, "TARGET_MEMBER_IDX")));
+            ArrayIn(clan, "REJECTED").Add(Long(Find(req, "TARGET_MEMBER_IDX")));
             Save();
         }
 
@@ -360,8 +366,7 @@ namespace GameServer
         /// messages ("CLAN_CHAT") after it; a sent MESSAGE is added first.</summary>
         public void ClanChat(JsonObject req, Reply reply, bool send)
         {
-            var mine = state["CLAN_CHAT"] as JsonArray;
-            if (mine == null) state["CLAN_CHAT"] = mine = new JsonArray();
+            var mine = ArrayIn(state, "CLAN_CHAT");
             if (send)
             {
                 long member = Long(Account["MEMBER_IDX"]);
@@ -372,8 +377,7 @@ namespace GameServer
                 Save();
             }
             Stored("Clan/RequestGetClanChatList", reply);
-            var list = reply.Ack["CHAT_LIST_RESULT"] as JsonArray;
-            if (list == null) reply.Ack["CHAT_LIST_RESULT"] = list = new JsonArray();
+            var list = ArrayIn(reply.Ack, "CHAT_LIST_RESULT");
             foreach (JsonNode m in mine) list.Add(m.DeepClone());
         }
 
@@ -381,8 +385,7 @@ namespace GameServer
         /// slot SLOT_IDX of GAME_DATA's EQUIPPED_GEAR_SLOT; the answer carries the slot.</summary>
         public void GearSlot(JsonObject req, Reply reply, bool release)
         {
-            var slots = Data["EQUIPPED_GEAR_SLOT"] as JsonArray;
-            if (slots == null) Data["EQUIPPED_GEAR_SLOT"] = slots = new JsonArray();
+            var slots = ArrayIn(Data, "EQUIPPED_GEAR_SLOT");
             long idx = Long(Find(req, "SLOT_IDX"));
             var slot = slots.OfType<JsonObject>().FirstOrDefault(o => Long(o["SlotIdx"]) == idx);
             if (slot == null) slots.Add(slot = new JsonObject { ["SlotIdx"] = idx, ["MainSlot"] = false });
