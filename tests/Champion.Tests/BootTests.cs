@@ -27,8 +27,7 @@ namespace Champion.Tests
 		[Fact]
 		public void NewPlayerReachesTheMainMenuThenLogsInAgainAndSeesTheNetworkErrorWithoutServer()
 		{
-			string data = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N") + ".json");
-			File.Copy(Path.Combine(FirstScene.RepoRoot, "stubs", "GameServer", "player.json"), data);
+			string data = FromTheStart.DataFile();
 			int port = FromTheStart.StartServer(data);
 			PlayerPrefs.DeleteAll();
 

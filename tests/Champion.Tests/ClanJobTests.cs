@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 using Champion.SceneManagement;
@@ -18,30 +17,22 @@ namespace Champion.Tests
 	[Collection("Engine")]
 	public class ClanJobTests
 	{
-		static string Labels(string under)
-		{
-			GameObject root = Champion.Start.Screen.Find(under);
-			return root == null ? "" : string.Join("|", root.GetComponentsInChildren<UILabel>().Where(l => !string.IsNullOrEmpty(l.text)).Select(l => l.text));
-		}
-
 		/// <summary>A new player (member 100001) whose server data already holds the clan Champs (1001) with the given master,
 		/// and the given other members, at the clan screen.</summary>
 		static void StartAtMyClan(long master = 100001, string others = "", bool rewards = false)
 		{
-			string data = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N") + ".json");
-			JsonNode state = JsonNode.Parse(File.ReadAllText(Path.Combine(FirstScene.RepoRoot, "stubs", "GameServer", "player.json")));
-			state["GAME_DATA"]["USER_DATA"]["CLAN_IDX"] = 1001;
-			state["CLAN"] = JsonNode.Parse("{\"CLAN_INFO\":{\"ClanIdx\":1001,\"MasterMemberIdx\":" + master + ",\"MasterMembmerName\":\"Rookie\",\"Name\":\"Champs\",\"SymbolMarkId\":\"clanmark1\","
-				+ "\"Notice\":\"Welcome to the clan!\",\"MemberCount\":" + (1 + others.Split(new[] { '{' }).Length - 1) + "},"
-				+ "\"CLAN_MEMBER_LIST\":[{\"MemberIdx\":100001,\"Name\":\"Rookie\"}" + others + "]}");
-			if (rewards)
-				state["ACKS"]["Clan/GetMyClanInfo"]["CLAN_REWARD"] = JsonNode.Parse("{\"HasDailyReward\":true,\"HasDonationReward\":true,\"LastDonationPoint\":150}");
-			File.WriteAllText(data, state.ToJsonString());
-			PlayerPrefs.DeleteAll();
-			FromTheStart.Start(FromTheStart.StartServer(data));
-			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
-			Champion.Start.Screen.Click("GuestLogin");
-			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MainPanel") != null));
+			string data = FromTheStart.DataFile(text =>
+			{
+				JsonNode state = JsonNode.Parse(text);
+				state["GAME_DATA"]["USER_DATA"]["CLAN_IDX"] = 1001;
+				state["CLAN"] = JsonNode.Parse("{\"CLAN_INFO\":{\"ClanIdx\":1001,\"MasterMemberIdx\":" + master + ",\"MasterMembmerName\":\"Rookie\",\"Name\":\"Champs\",\"SymbolMarkId\":\"clanmark1\","
+					+ "\"Notice\":\"Welcome to the clan!\",\"MemberCount\":" + (1 + others.Split(new[] { '{' }).Length - 1) + "},"
+					+ "\"CLAN_MEMBER_LIST\":[{\"MemberIdx\":100001,\"Name\":\"Rookie\"}" + others + "]}");
+				if (rewards)
+					state["ACKS"]["Clan/GetMyClanInfo"]["CLAN_REWARD"] = JsonNode.Parse("{\"HasDailyReward\":true,\"HasDonationReward\":true,\"LastDonationPoint\":150}");
+				return state.ToJsonString();
+			});
+			FromTheStart.ToMainMenu(data);
 			MonoSingleton<GameManager>.instance.Goto(GameSceneType.ClanMainMode.ToString());
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanMemberListItem0") != null));
 		}
@@ -49,13 +40,10 @@ namespace Champion.Tests
 		[Fact]
 		public void ClanMainShowsRecommendedClansAndCreatesAClanWithAProperName()
 		{
-			FromTheStart.NewPlayer();
-			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
-			Champion.Start.Screen.Click("GuestLogin");
-			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MainPanel") != null));
+			FromTheStart.ToMainMenu();
 			MonoSingleton<GameManager>.instance.Goto(GameSceneType.ClanMainMode.ToString());
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanListItem1") != null));
-			Assert.Equal("Iron Fists|Daily sparring, all welcome|12/30|Night Owls|Late fighters only|7/30", Labels("Recommend/List"));
+			Assert.Equal("Iron Fists|Daily sparring, all welcome|12/30|Night Owls|Late fighters only|7/30", FromTheStart.Labels("Recommend/List"));
 
 			Champion.Start.Screen.Click("CreateClan");
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanCreatePopup") != null));
@@ -67,8 +55,8 @@ namespace Champion.Tests
 			Champion.Start.Screen.Click("ClanCreatePopup/OK");
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanMemberListItem0") != null));
 			Assert.Null(Champion.Start.Screen.Find("ClanCreatePopup"));
-			Assert.StartsWith("Champs|1/30|", Labels("Join/Info"));
-			Assert.Equal("Rookie", Labels("ClanMemberListItem0").Split('|')[0]);
+			Assert.StartsWith("Champs|1/30|", FromTheStart.Labels("Join/Info"));
+			Assert.Equal("Rookie", FromTheStart.Labels("ClanMemberListItem0").Split('|')[0]);
 			EngineLoop.Clear();
 		}
 	
@@ -94,17 +82,14 @@ namespace Champion.Tests
 		[Fact]
 		public void ARecommendedClansInfoRefusesAJoinBelowItsConditionAndJoinsAnOpenClan()
 		{
-			FromTheStart.NewPlayer();
-			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
-			Champion.Start.Screen.Click("GuestLogin");
-			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MainPanel") != null));
+			FromTheStart.ToMainMenu();
 			MonoSingleton<GameManager>.instance.Goto(GameSceneType.ClanMainMode.ToString());
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanListItem1") != null));
 			Champion.Start.Screen.Click("ClanListItem1");
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanInfoPopup") != null));
-			Assert.Equal("Night Owls|Late fighters only|7/30|Slugger", Labels("ClanInfoPopup"));
+			Assert.Equal("Night Owls|Late fighters only|7/30|Slugger", FromTheStart.Labels("ClanInfoPopup"));
 			Champion.Start.Screen.Click("Join");
-			Assert.True(FromTheStart.Run(() => Labels("CommonPopup").StartsWith("Can't join")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Labels("CommonPopup").StartsWith("Can't join")));
 			Champion.Start.Screen.Click("OkButton");
 			Champion.Start.Screen.Click("ClanInfoPopup/Close");
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanInfoPopup") == null));
@@ -113,8 +98,8 @@ namespace Champion.Tests
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanInfoPopup") != null));
 			Champion.Start.Screen.Click("Join");
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanMemberListItem1") != null));
-			Assert.StartsWith("Welcome", Labels("CommonPopup"));
-			Assert.StartsWith("Iron Fists|13/30|", Labels("Join/Info"));
+			Assert.StartsWith("Welcome", FromTheStart.Labels("CommonPopup"));
+			Assert.StartsWith("Iron Fists|13/30|", FromTheStart.Labels("Join/Info"));
 			Assert.Equal(new[] { "IronFist", "Rookie" }, Champion.Start.Screen.Find("Members/List").GetComponentsInChildren<UILabel>()
 				.Where(l => l.name == "Name").Select(l => l.text));
 			EngineLoop.Clear();
@@ -127,8 +112,8 @@ namespace Champion.Tests
 			StartAtMyClan();
 			Champion.Start.Screen.Click("Join/RankTab");
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanRankListItem2") != null));
-			Assert.Equal("#1|Golden Gloves|52000 pts|Top of the ring|30/30", Labels("ClanRankListItem0"));
-			Assert.Equal(new[] { "#2", "#3" }, new[] { "ClanRankListItem1/Rank", "ClanRankListItem2/Rank" }.Select(n => Labels(n)));
+			Assert.Equal("#1|Golden Gloves|52000 pts|Top of the ring|30/30", FromTheStart.Labels("ClanRankListItem0"));
+			Assert.Equal(new[] { "#2", "#3" }, new[] { "ClanRankListItem1/Rank", "ClanRankListItem2/Rank" }.Select(n => FromTheStart.Labels(n)));
 			EngineLoop.Clear();
 		}
 	
@@ -153,7 +138,7 @@ namespace Champion.Tests
 			StartAtMyClan();
 			Champion.Start.Screen.Click("MyClanInfo");
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanInfoPopup") != null));
-			Assert.Equal("Champs|Welcome to the clan!|1/30|Rookie", Labels("ClanInfoPopup"));
+			Assert.Equal("Champs|Welcome to the clan!|1/30|Rookie", FromTheStart.Labels("ClanInfoPopup"));
 			Assert.Null(Champion.Start.Screen.Find("ClanInfoPopup/Join"));
 			EngineLoop.Clear();
 		}
@@ -162,10 +147,7 @@ namespace Champion.Tests
 		[Fact]
 		public void ClanSearchNeedsTwoToSixteenCharactersAndShowsTheFoundClan()
 		{
-			FromTheStart.NewPlayer();
-			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
-			Champion.Start.Screen.Click("GuestLogin");
-			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MainPanel") != null));
+			FromTheStart.ToMainMenu();
 			MonoSingleton<GameManager>.instance.Goto(GameSceneType.ClanMainMode.ToString());
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanListItem1") != null));
 			Champion.Start.Screen.Type("Recommend/Search", "N");
@@ -173,7 +155,7 @@ namespace Champion.Tests
 			Champion.Start.Screen.Type("Recommend/Search", "night owls");
 			Champion.Start.Screen.Click("SearchButton");
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanInfoPopup") != null));
-			Assert.StartsWith("Night Owls|", Labels("ClanInfoPopup"));
+			Assert.StartsWith("Night Owls|", FromTheStart.Labels("ClanInfoPopup"));
 			EngineLoop.Clear();
 		}
 	
@@ -183,7 +165,7 @@ namespace Champion.Tests
 		{
 			StartAtMyClan();
 			Champion.Start.Screen.Click("Join/Manage");
-			Assert.True(FromTheStart.Run(() => Labels("Tabs/Info") == "Champs|Welcome to the clan!"));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Labels("Tabs/Info") == "Champs|Welcome to the clan!"));
 			Champion.Start.Screen.Click("NameChange");
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanNameChangePopup") != null));
 			Champion.Start.Screen.Type("ClanNameChangePopup/Name", "C");
@@ -192,7 +174,7 @@ namespace Champion.Tests
 			Assert.True(Champion.Start.Screen.Find("ClanNameChangePopup/Submit").GetComponent<UIButton>().isEnabled);
 			Champion.Start.Screen.Click("ClanNameChangePopup/Submit");
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanNameChangePopup") == null));
-			Assert.True(FromTheStart.Run(() => Labels("Tabs/Info") == "Champions|Welcome to the clan!"));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Labels("Tabs/Info") == "Champions|Welcome to the clan!"));
 			Champion.Start.Screen.Click("MarkChange");
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanMarkChangePopup") != null));
 			Assert.NotNull(Champion.Start.Screen.Find("0/Before"));
@@ -203,9 +185,9 @@ namespace Champion.Tests
 			Assert.Equal("clanmark3", MonoSingleton<ClanManager>.instance.clanInfo.SymbolMarkId);
 			Champion.Start.Screen.Click("WaitTab");
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanManagementWaitItem0") != null));
-			Assert.Equal("Southpaw", Labels("ClanManagementWaitItem0/Name"));
+			Assert.Equal("Southpaw", FromTheStart.Labels("ClanManagementWaitItem0/Name"));
 			Champion.Start.Screen.Click("ClanManagementWaitItem0/Accept");
-			Assert.True(FromTheStart.Run(() => Labels("Wait/Members") == "2/30"));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Labels("Wait/Members") == "2/30"));
 			Assert.Null(Champion.Start.Screen.Find("ClanManagementWaitItem0"));
 			Champion.Start.Screen.Click("MasterTab");
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanManagementMasterItem1") != null));
@@ -225,13 +207,13 @@ namespace Champion.Tests
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanManagementWaitItem0") != null));
 			Champion.Start.Screen.Click("ClanManagementWaitItem0/Reject");
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanManagementWaitItem0") == null));
-			Assert.Equal("3/30", Labels("Wait/Members"));
+			Assert.Equal("3/30", FromTheStart.Labels("Wait/Members"));
 			Champion.Start.Screen.Click("MasterTab");
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanManagementMasterItem2") != null));
 			Champion.Start.Screen.Click("Buttons/Expel");
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("CommonPopup") != null));
 			Champion.Start.Screen.Click("OkButton");
-			Assert.True(FromTheStart.Run(() => Labels("Master/Members") == "2/30"));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Labels("Master/Members") == "2/30"));
 			Assert.Equal(new[] { "Rookie", "Hooker" }, Champion.Start.Screen.Find("Master/List").GetComponentsInChildren<UILabel>()
 				.Where(l => l.name == "Name").Select(l => l.text));
 			Champion.Start.Screen.Click("Buttons/ChangeMaster");

@@ -13,34 +13,25 @@ namespace Champion.Tests
 	[Collection("Engine")]
 	public class FightJobTests
 	{
-		static string Labels(string under)
-		{
-			GameObject root = Champion.Start.Screen.Find(under);
-			return root == null ? "" : string.Join("|", root.GetComponentsInChildren<UILabel>().Where(l => !string.IsNullOrEmpty(l.text)).Select(l => l.text));
-		}
-
 		[Fact]
 		public void AnArcadeBoutIsFoughtToItsResultScreen()
 		{
-			FromTheStart.NewPlayer();
-			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
-			Champion.Start.Screen.Click("GuestLogin");
-			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MainPanel") != null));
+			FromTheStart.ToMainMenu();
 			Champion.Start.Screen.Click("Arcade");
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("Spot1/NpcItem(Clone)") != null));
 			Champion.Start.Screen.Click("Spot1/NpcItem(Clone)");
 			Champion.Start.Screen.Click("Fight");
-			Assert.True(FromTheStart.Run(() => Labels("OpponentSearchPanel").Contains("Tommy Hands")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Labels("OpponentSearchPanel").Contains("Tommy Hands")));
 			Champion.Start.Screen.Click("Start");
 
-			Assert.True(FromTheStart.Run(() => Labels("RoundPanel").Contains("100")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Labels("RoundPanel").Contains("100")));
 			Assert.Equal(MatchType.ARCADE, GameManager.instance.matchType);
 			Assert.True(FromTheStart.Run(() => GameManager.instance.isKO) || FromTheStart.Run(() => GameManager.instance.isKO));
 			Assert.Same(GameManager.player, GameManager.instance.downPlayer);
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MatchResultPanel/Next") != null));
 			Assert.False(GameManager.instance.isPlayerWin);
-			Assert.StartsWith("LOSE|WIN|KO loss in round ", Labels("MatchResultPanel"));
-			Assert.Contains("+30 EXP", Labels("MatchResultPanel"));
+			Assert.StartsWith("LOSE|WIN|KO loss in round ", FromTheStart.Labels("MatchResultPanel"));
+			Assert.Contains("+30 EXP", FromTheStart.Labels("MatchResultPanel"));
 
 			Champion.Start.Screen.Click("Next");
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MainPanel") != null));

@@ -17,10 +17,7 @@ namespace Champion.Tests
 		[Fact]
 		public void MainMenuFriendListsTheServersFriendsAndAConfirmedGiftReachesTheServer()
 		{
-			FromTheStart.NewPlayer();
-			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
-			Champion.Start.Screen.Click("GuestLogin");
-			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MainPanel") != null));
+			FromTheStart.ToMainMenu();
 			Champion.Start.Screen.Click("Friend");
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("FriendListItem1") != null));
 			GameObject list = Champion.Start.Screen.Find("FriendListPopup");

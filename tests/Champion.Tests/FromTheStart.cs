@@ -1,11 +1,13 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using Champion.Start;
 using UnityEngine;
+using Xunit;
 
 namespace Champion.Tests
 {
@@ -28,10 +30,7 @@ namespace Champion.Tests
 		public static int StartServer(string data = null)
 		{
 			if (data == null)
-			{
-				data = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N") + ".json");
-				File.Copy(Path.Combine(FirstScene.RepoRoot, "stubs", "GameServer", "player.json"), data);
-			}
+				data = DataFile();
 			int port = FreePort();
 			string res = Path.Combine(FirstScene.RepoRoot, "001_Champion", "Resources", "res");
 			new Thread(() => GameServer.Program.Main(new[] { port.ToString(), res, data })) { IsBackground = true }.Start();
@@ -46,12 +45,52 @@ namespace Champion.Tests
 			FirstScene.Build();
 		}
 
-		/// <summary>A new player's first start (no stored device data) against a fresh server stand-in.</summary>
-		public static void NewPlayer()
+		/// <summary>A copy of a shipped data file of the server stand-in (stubs/GameServer/file), its text changed by edit when given.</summary>
+		public static string DataFile(Func<string, string> edit = null, string file = "player.json")
 		{
-			int port = StartServer();
+			string data = Path.Combine(Path.GetTempPath(), Path.GetFileNameWithoutExtension(file) + "-" + Guid.NewGuid().ToString("N") + ".json");
+			string text = File.ReadAllText(Path.Combine(FirstScene.RepoRoot, "stubs", "GameServer", file));
+			File.WriteAllText(data, edit == null ? text : edit(text));
+			return data;
+		}
+
+		/// <summary>A new player's first start (no stored device data) against a fresh server stand-in (on data when given).</summary>
+		public static void NewPlayer(string data = null)
+		{
+			int port = StartServer(data);
 			PlayerPrefs.DeleteAll();
 			Start(port);
+		}
+
+		/// <summary>A new player's first start, logged in as a guest.</summary>
+		public static void GuestLogin(string data = null)
+		{
+			NewPlayer(data);
+			Assert.True(Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
+			Champion.Start.Screen.Click("GuestLogin");
+		}
+
+		/// <summary>A new player's first start, at the main menu.</summary>
+		public static void ToMainMenu(string data = null)
+		{
+			GuestLogin(data);
+			Assert.True(Run(() => Champion.Start.Screen.Find("MainPanel") != null));
+		}
+
+		/// <summary>The texts of the labels under that object, "|" between them.</summary>
+		public static string Labels(string under)
+		{
+			GameObject root = Champion.Start.Screen.Find(under);
+			return root == null ? "" : string.Join("|", root.GetComponentsInChildren<UILabel>().Where(l => !string.IsNullOrEmpty(l.text)).Select(l => l.text));
+		}
+
+		/// <summary>Whether the object shows: a name, or a name and a path under it ("A/B/C").</summary>
+		public static bool Shown(string path)
+		{
+			string[] parts = path.Split(new[] { '/' }, 2);
+			GameObject go = Champion.Start.Screen.Find(parts[0]);
+			Transform t = go == null || parts.Length == 1 ? (go != null ? go.transform : null) : go.transform.Find(parts[1]);
+			return t != null && t.gameObject.activeInHierarchy;
 		}
 
 		/// <summary>Steps frames until cond holds; the server answers in real time, so it waits up to 30 s.</summary>

@@ -11,14 +11,6 @@ namespace Champion.Tests
 	[Collection("Engine")]
 	public class ItemJobTests
 	{
-		static bool Shown(string path)
-		{
-			string[] parts = path.Split(new[] { '/' }, 2);
-			GameObject go = Champion.Start.Screen.Find(parts[0]);
-			Transform t = go == null || parts.Length == 1 ? (go != null ? go.transform : null) : go.transform.Find(parts[1]);
-			return t != null && t.gameObject.activeInHierarchy;
-		}
-
 		static bool Showing(string text)
 		{
 			return Object.FindObjectsOfType<UILabel>().Any(l => l.text == text && l.gameObject.activeInHierarchy);
@@ -26,16 +18,14 @@ namespace Champion.Tests
 
 		static void ToGearManagement()
 		{
-			FromTheStart.NewPlayer();
-			Assert.True(FromTheStart.Run(() => Shown("GuestLogin")));
-			Champion.Start.Screen.Click("GuestLogin");
-			Assert.True(FromTheStart.Run(() => Shown("MainPanel") && Shown("MessagePreview")));
+			FromTheStart.ToMainMenu();
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("MessagePreview")));
 			Champion.Start.Screen.Click("MessagePreview");
-			Assert.True(FromTheStart.Run(() => Shown("GameMessageListItem1")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("GameMessageListItem1")));
 			Champion.Start.Screen.Click("GameMessageListItem1");
-			Assert.True(FromTheStart.Run(() => Shown("GearDetailPopup/OK")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("GearDetailPopup/OK")));
 			Champion.Start.Screen.Click("GearDetailPopup/OK");
-			Assert.True(FromTheStart.Run(() => Shown("GearManagementPanel") && Shown("99_99_30001")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("GearManagementPanel") && FromTheStart.Shown("99_99_30001")));
 			Champion.Start.Screen.Click("MessagePopup/Close");
 		}
 
@@ -45,19 +35,19 @@ namespace Champion.Tests
 			ToGearManagement();
 			Champion.Start.Screen.Click("99_99_30001");
 			Champion.Start.Screen.Click("Upgrade");
-			Assert.True(FromTheStart.Run(() => Shown("GearUpgradePanel") && Shown("98_99_30002") && Shown("99_99_30003")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("GearUpgradePanel") && FromTheStart.Shown("98_99_30002") && FromTheStart.Shown("99_99_30003")));
 			Assert.True(Showing("Red Glove") && Showing("Lv.1"));
 
 			Champion.Start.Screen.Click("98_99_30002");
 			Assert.True(Showing("9000 G"));
 			Champion.Start.Screen.Click("Upgrade");
-			Assert.True(FromTheStart.Run(() => Shown("CommonPopup") && Showing("Not enough gold")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("CommonPopup") && Showing("Not enough gold")));
 			Champion.Start.Screen.Click("CommonPopup/CancelButton");
 			Champion.Start.Screen.Click("98_99_30002");
 
 			Champion.Start.Screen.Click("99_99_30003");
 			Champion.Start.Screen.Click("Upgrade");
-			Assert.True(FromTheStart.Run(() => Showing("Lv.2") && !Shown("99_99_30003")));
+			Assert.True(FromTheStart.Run(() => Showing("Lv.2") && !FromTheStart.Shown("99_99_30003")));
 			Assert.True(Showing("4500"));
 			EngineLoop.Clear();
 		}
@@ -67,21 +57,21 @@ namespace Champion.Tests
 		{
 			ToGearManagement();
 			Champion.Start.Screen.Click("Sell");
-			Assert.True(FromTheStart.Run(() => Shown("GearSellPanel") && Shown("98_99_30002") && Shown("99_99_30003")));
-			Assert.False(Shown("99_99_30001"));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("GearSellPanel") && FromTheStart.Shown("98_99_30002") && FromTheStart.Shown("99_99_30003")));
+			Assert.False(FromTheStart.Shown("99_99_30001"));
 
 			Champion.Start.Screen.Click("DismantleTab");
-			Assert.True(Shown("98_99_30002"));
-			Assert.False(Shown("99_99_30003"));
+			Assert.True(FromTheStart.Shown("98_99_30002"));
+			Assert.False(FromTheStart.Shown("99_99_30003"));
 			Champion.Start.Screen.Click("98_99_30002");
 			Assert.True(FromTheStart.Run(() => Showing("10")));
 			Champion.Start.Screen.Click("Dismantle");
-			Assert.True(FromTheStart.Run(() => !Shown("98_99_30002")));
+			Assert.True(FromTheStart.Run(() => !FromTheStart.Shown("98_99_30002")));
 
 			Champion.Start.Screen.Click("SellTab");
 			Champion.Start.Screen.Click("99_99_30003");
 			Champion.Start.Screen.Click("Sell");
-			Assert.True(FromTheStart.Run(() => !Shown("99_99_30003") && Showing("5300")));
+			Assert.True(FromTheStart.Run(() => !FromTheStart.Shown("99_99_30003") && Showing("5300")));
 			EngineLoop.Clear();
 		}
 
@@ -90,15 +80,15 @@ namespace Champion.Tests
 		{
 			ToGearManagement();
 			Champion.Start.Screen.Click("Expand");
-			Assert.True(FromTheStart.Run(() => Shown("CommonCostPopup") && Showing("100")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("CommonCostPopup") && Showing("100")));
 			Champion.Start.Screen.Click("CommonCostPopup/Pay");
 			Assert.True(FromTheStart.Run(() => Showing("4/55") && Showing("Inventory expanded")));
 			Champion.Start.Screen.Click("CommonPopup/OkButton");
 
 			Champion.Start.Screen.Click("Expand");
-			Assert.True(FromTheStart.Run(() => Shown("CommonCostPopup") && Showing("200")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("CommonCostPopup") && Showing("200")));
 			Champion.Start.Screen.Click("CommonCostPopup/Pay");
-			Assert.True(FromTheStart.Run(() => Shown("CommonRequireResourcePopup")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("CommonRequireResourcePopup")));
 			Assert.True(Showing("4/55"));
 			EngineLoop.Clear();
 		}
@@ -107,38 +97,36 @@ namespace Champion.Tests
 		{
 			ToGearManagement();
 			Champion.Start.Screen.Click("Materials");
-			Assert.True(FromTheStart.Run(() => Shown("GradeUpMaterialPopup") && Showing("Glove Tape") && Showing("x1")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("GradeUpMaterialPopup") && Showing("Glove Tape") && Showing("x1")));
 			Champion.Start.Screen.Click("GradeUpMaterialPopup/Close");
 			Champion.Start.Screen.Click("99_99_30003");
 			Champion.Start.Screen.Click("GradeUp");
-			Assert.True(FromTheStart.Run(() => Shown("GearGradeUpPanel") && Showing("1/3 short")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("GearGradeUpPanel") && Showing("1/3 short")));
 			Champion.Start.Screen.Click("GradeUp");
 			for (int i = 0; i < 100; i++) { EngineLoop.Step(); System.Threading.Thread.Sleep(10); }
-			Assert.False(Shown("GearGradeUpEffectPanel"));
+			Assert.False(FromTheStart.Shown("GearGradeUpEffectPanel"));
 
 			Champion.Start.Screen.Click("Back");
-			Assert.True(FromTheStart.Run(() => Shown("GearManagementPanel") && Shown("99_99_30001")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("GearManagementPanel") && FromTheStart.Shown("99_99_30001")));
 			Champion.Start.Screen.Click("99_99_30001");
 			Champion.Start.Screen.Click("GradeUp");
-			Assert.True(FromTheStart.Run(() => Shown("GearGradeUpPanel") && Showing("1/1")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("GearGradeUpPanel") && Showing("1/1")));
 			Champion.Start.Screen.Click("GradeUp");
-			Assert.True(FromTheStart.Run(() => Shown("GearGradeUpEffectPanel") && Showing("4000")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("GearGradeUpEffectPanel") && Showing("4000")));
 			EngineLoop.Clear();
 		}
 
 		[Fact]
 		public void CostumeShopsMakeupWearsAnOwnedHairRefusesOneBeyondTheStarsAndBuysOneWithin()
 		{
-			FromTheStart.NewPlayer();
-			Assert.True(FromTheStart.Run(() => Shown("GuestLogin")));
-			Champion.Start.Screen.Click("GuestLogin");
-			Assert.True(FromTheStart.Run(() => Shown("MainPanel") && Shown("Training")));
+			FromTheStart.ToMainMenu();
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("Training")));
 			Champion.Start.Screen.Click("Training");
-			Assert.True(FromTheStart.Run(() => Shown("TrainingPanel/CostumeShop")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("TrainingPanel/CostumeShop")));
 			Champion.Start.Screen.Click("TrainingPanel/CostumeShop");
-			Assert.True(FromTheStart.Run(() => Shown("AvatarDecoPanel/Makeup") && !Shown("TrainingPanel")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("AvatarDecoPanel/Makeup") && !FromTheStart.Shown("TrainingPanel")));
 			Champion.Start.Screen.Click("AvatarDecoPanel/Makeup");
-			Assert.True(FromTheStart.Run(() => Shown("OutfitPanel/ItemList") && Shown("CostumeListItem1")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("OutfitPanel/ItemList") && FromTheStart.Shown("CostumeListItem1")));
 			Assert.True(Showing("Owned 1 / 3") && Showing("[Hair]"));
 
 			Champion.Start.Screen.Click("CostumeListItem2");
@@ -149,7 +137,7 @@ namespace Champion.Tests
 			Champion.Start.Screen.Click("CostumeListItem1");
 			Assert.True(Showing("Afro") && Showing("500"));
 			Champion.Start.Screen.Click("Buy");
-			Assert.True(FromTheStart.Run(() => Shown("CommonRequireResourcePopup")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("CommonRequireResourcePopup")));
 			Champion.Start.Screen.Click("CommonRequireResourcePopup/Close");
 
 			Champion.Start.Screen.Click("CostumeListItem0");

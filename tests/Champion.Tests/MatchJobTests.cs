@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using Evdebex.MatchRound;
 using Screen = Champion.Start.Screen;
@@ -15,14 +14,6 @@ namespace Champion.Tests
 	[Collection("Engine")]
 	public class MatchJobTests
 	{
-		static void MainMenu()
-		{
-			FromTheStart.NewPlayer();
-			Assert.True(FromTheStart.Run(() => Screen.Find("GuestLogin") != null));
-			Screen.Click("GuestLogin");
-			Assert.True(FromTheStart.Run(() => Screen.Find("MainPanel") != null));
-		}
-
 		static string[] Labels(string under)
 		{
 			GameObject root = Screen.Find(under);
@@ -32,7 +23,7 @@ namespace Champion.Tests
 		[Fact]
 		public void TheMainMenuHubShowsTheLockedChampionLeagueItsSeasonEndAndNoEventLeague()
 		{
-			MainMenu();
+			FromTheStart.ToMainMenu();
 			string[] hub = Labels("MainPanel");
 			Assert.Equal(3, hub.Length);
 			Assert.Equal("Champion league: locked", hub[0]);
@@ -45,15 +36,9 @@ namespace Champion.Tests
 		public void TheChampionLeagueIsUnlockedOnTheHubByItsAchievementOfContentsUnlockTable()
 		{
 			// achievement 102 rewarded: ContentsUnlockTable's LeaguePlayerSearch row opens the champion league
-			string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N") + ".json");
-			System.IO.File.WriteAllText(data, System.IO.File.ReadAllText(System.IO.Path.Combine(Champion.Start.FirstScene.RepoRoot, "stubs", "GameServer", "player.json"))
+			string data = FromTheStart.DataFile(text => text
 				.Replace("\"AchievementID\": 103,", "\"AchievementID\": 102, \"StatusValue\": 5, \"IsRewarded\": true }, { \"AchievementID\": 103,"));
-			int port = FromTheStart.StartServer(data);
-			PlayerPrefs.DeleteAll();
-			FromTheStart.Start(port);
-			Assert.True(FromTheStart.Run(() => Screen.Find("GuestLogin") != null));
-			Screen.Click("GuestLogin");
-			Assert.True(FromTheStart.Run(() => Screen.Find("MainPanel") != null));
+			FromTheStart.ToMainMenu(data);
 			Assert.True(Champion.Game.ContentsUnlock.IsUnlock("LeaguePlayerSearch"));
 			Assert.False(Champion.Game.ContentsUnlock.IsUnlock("EventDifficultySelectMode"));
 			// back at the hub (the ranking has come meanwhile) it shows the player's grade
@@ -68,18 +53,12 @@ namespace Champion.Tests
 		public void LastWeeksLeagueResultIsShownByTheMenusPopupQueue()
 		{
 			// the server has last week's ranking and reward (DivisionLeague/RequestPrevReward)
-			string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N") + ".json");
-			System.IO.File.WriteAllText(data, System.IO.File.ReadAllText(System.IO.Path.Combine(Champion.Start.FirstScene.RepoRoot, "stubs", "GameServer", "player.json"))
+			string data = FromTheStart.DataFile(text => text
 				.Replace("\"ACKS\": {", "\"ACKS\": { \"DivisionLeague/RequestPrevReward\": { \"USER_DATA\": {}, \"PREV_WEEK_IDX\": 1, "
 					+ "\"PREV_REWARD\": [ { \"REWARD_ITEM_TYPE\": \"G\", \"REWARD_ITEM_ID\": 0, \"REWARD_AMOUNT\": 1000 } ], \"PREV_RANKING\": [ "
 					+ "{ \"MEMBER_IDX\": 100002, \"DIVISION\": 1, \"SCORE\": 1400, \"USER_NAME\": \"IronFist\" }, "
 					+ "{ \"MEMBER_IDX\": 100001, \"DIVISION\": 1, \"SCORE\": 1100, \"USER_NAME\": \"Rookie\" } ] },"));
-			int port = FromTheStart.StartServer(data);
-			PlayerPrefs.DeleteAll();
-			FromTheStart.Start(port);
-			Assert.True(FromTheStart.Run(() => Screen.Find("GuestLogin") != null));
-			Screen.Click("GuestLogin");
-			Assert.True(FromTheStart.Run(() => Screen.Find("MainPanel") != null));
+			FromTheStart.ToMainMenu(data);
 			// back at the menu (the answer has come meanwhile) the queue shows the league's closing
 			Screen.Click("Profile");
 			Assert.True(FromTheStart.Run(() => Screen.Find("ProfilePanel") != null));
@@ -113,7 +92,7 @@ namespace Champion.Tests
 		[Fact]
 		public void ARankerInThePlayersBandIsPickedFromTheRankingAndFoughtToTheResult()
 		{
-			MainMenu();
+			FromTheStart.ToMainMenu();
 			Screen.Click("Ranking");
 			Assert.True(FromTheStart.Run(() => Screen.Find("ChampionLeagueListItem0/RankerMatch") != null));
 			Assert.Null(Screen.Find("ChampionLeagueListItem1/RankerMatch"));
@@ -124,7 +103,7 @@ namespace Champion.Tests
 		[Fact]
 		public void AFriendIsPickedForAFriendlyMatchFromTheFriendListAndFoughtToTheResult()
 		{
-			MainMenu();
+			FromTheStart.ToMainMenu();
 			Screen.Click("Friend");
 			Assert.True(FromTheStart.Run(() => Screen.Find("FriendListItem0/Match") != null));
 			Screen.Click("FriendListItem0/Match");
@@ -134,7 +113,7 @@ namespace Champion.Tests
 		[Fact]
 		public void AnAttackerInTheDefenceRecordIsPickedForRevengeAndFoughtToTheResult()
 		{
-			MainMenu();
+			FromTheStart.ToMainMenu();
 			Screen.Click("DefenseRecord");
 			Assert.True(FromTheStart.Run(() => Labels("DefenseRecordListItem0/Revenge").Contains("Revenge")));
 			Screen.Click("DefenseRecordListItem0/Revenge");
@@ -144,7 +123,7 @@ namespace Champion.Tests
 		[Fact]
 		public void TheRevengeWaitScreensLeaderboardListsTheDivisionTheTopRankersAndTheKnockoutRanking()
 		{
-			MainMenu();
+			FromTheStart.ToMainMenu();
 			Screen.Click("DefenseRecord");
 			Assert.True(FromTheStart.Run(() => Screen.Find("DefenseRecordListItem0/Revenge") != null));
 			Screen.Click("DefenseRecordListItem0/Revenge");

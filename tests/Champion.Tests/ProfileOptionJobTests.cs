@@ -23,18 +23,10 @@ namespace Champion.Tests
 			return UnityEngine.Object.FindObjectsOfType<UILabel>().Where(l => l.gameObject.activeInHierarchy).Select(l => l.text).ToArray();
 		}
 
-		void StartAtMainMenu()
-		{
-			FromTheStart.NewPlayer();
-			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
-			Champion.Start.Screen.Click("GuestLogin");
-			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MainPanel") != null));
-		}
-
 		[Fact]
 		public void ProfileShowsThePlayersNameAndLevel()
 		{
-			StartAtMainMenu();
+			FromTheStart.ToMainMenu();
 			Champion.Start.Screen.Click("Profile");
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ProfilePanel") != null));
 			Assert.True(FromTheStart.Run(() => Labels().Contains("Rookie") && Labels().Contains("Lv.1")));
@@ -45,7 +37,7 @@ namespace Champion.Tests
 		[Fact]
 		public void OptionPopupStoresTheVibrationToggleAndSoundStep()
 		{
-			StartAtMainMenu();
+			FromTheStart.ToMainMenu();
 			Champion.Start.Screen.Click("Option");
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("OptionPopup") != null));
 			EngineLoop.RunFrames(5);   // the tab takes input once its saved values are shown
@@ -62,7 +54,7 @@ namespace Champion.Tests
 		[Fact]
 		public void OptionTabsNotificationsOffAccountIdRefusedLinkAndWithdrawBackToTheLogin()
 		{
-			StartAtMainMenu();
+			FromTheStart.ToMainMenu();
 			Champion.Start.Screen.Click("Option");
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("OptionPopup") != null));
 			Champion.Start.Screen.Click("NotificationTabButton");

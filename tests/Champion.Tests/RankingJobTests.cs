@@ -21,10 +21,7 @@ namespace Champion.Tests
 		[Fact]
 		public void MainMenuRankingShowsTheDivisionRankersAndTheTopRankingTab()
 		{
-			FromTheStart.NewPlayer();
-			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
-			Champion.Start.Screen.Click("GuestLogin");
-			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MainPanel") != null));
+			FromTheStart.ToMainMenu();
 			Champion.Start.Screen.Click("Ranking");
 			Assert.True(FromTheStart.Run(() => Labels("ChampionLeaguePopup").Contains("Slugger")));
 			Assert.Equal("Bronze My rank: 2|IronFist|1,500 pts|Rookie|1,200 pts|Slugger|900 pts", Labels("ChampionLeaguePopup"));

@@ -22,33 +22,17 @@ namespace Champion.Tests
 			return root == null ? "" : string.Join("|", root.GetComponentsInChildren<UILabel>().Where(l => !string.IsNullOrEmpty(l.text) && !l.text.Contains("[ERROR]")).Select(l => l.text));
 		}
 
-		static bool Shown(string path)
-		{
-			string[] parts = path.Split(new[] { '/' }, 2);
-			GameObject go = Champion.Start.Screen.Find(parts[0]);
-			Transform t = go == null || parts.Length == 1 ? (go != null ? go.transform : null) : go.transform.Find(parts[1]);
-			return t != null && t.gameObject.activeInHierarchy;
-		}
-
-		static void ToTheMainMenu()
-		{
-			FromTheStart.NewPlayer();
-			Assert.True(FromTheStart.Run(() => Shown("GuestLogin")));
-			Champion.Start.Screen.Click("GuestLogin");
-			Assert.True(FromTheStart.Run(() => Shown("MainPanel")));
-		}
-
 		[Fact]
 		public void ADefenceRecordsReplayPlaysFromTheMainMenuAndItsCheaterReportIsReceived()
 		{
-			ToTheMainMenu();
+			FromTheStart.ToMainMenu();
 			Champion.Start.Screen.Click("DefenseRecord");
 			Assert.True(FromTheStart.Run(() => Labels("DefenseRecordListItem0").Contains("IronFist")));
 			Champion.Start.Screen.Click("DefenseRecordListItem0/Replay");
-			Assert.True(FromTheStart.Run(() => Shown("OpponentSearchPanel/Replay") && !Shown("DefenseRecordPopup")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("OpponentSearchPanel/Replay") && !FromTheStart.Shown("DefenseRecordPopup")));
 			Champion.Start.Screen.Click("OpponentSearchPanel/Replay");
 			// The end it records: the viewer knocked out (0), the attacker at 80, in round 1.
-			Assert.True(FromTheStart.Run(() => Shown("RoundPanel/KO") && Labels("RoundPanel").StartsWith("0|80|Round 1|")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("RoundPanel/KO") && Labels("RoundPanel").StartsWith("0|80|Round 1|")));
 
 			Champion.Start.Screen.Click("Replay/Report");
 			Assert.True(FromTheStart.Run(() => Labels("CommonPopup").Contains("Report this player")));
@@ -56,14 +40,14 @@ namespace Champion.Tests
 			Assert.True(FromTheStart.Run(() => Labels("CommonPopup").Contains("Your report has been received.")));
 			// Its OK goes back to the replay, which the report had paused.
 			Champion.Start.Screen.Click("CommonPopup/OkButton");
-			Assert.True(FromTheStart.Run(() => !Shown("CommonPopup") && !((NewReplayMode)MonoSingleton<GameManager>.instance.curGameMode).paused));
+			Assert.True(FromTheStart.Run(() => !FromTheStart.Shown("CommonPopup") && !((NewReplayMode)MonoSingleton<GameManager>.instance.curGameMode).paused));
 			EngineLoop.Clear();
 		}
 
 		[Fact]
 		public void AReplayPlaysBackThroughItsEventsToTheEndItRecords()
 		{
-			ToTheMainMenu();
+			FromTheStart.ToMainMenu();
 			string err = null;
 			NewReplayData data = NewReplayData.LoadReplayJson(File.ReadAllText(Path.Combine(FirstScene.RepoRoot,
 				"001_Champion", "Resources", "res", "replay", "7001.json")), ref err);
@@ -72,7 +56,7 @@ namespace Champion.Tests
 			float end = data.records.Last().fireTime;
 
 			MonoSingleton<NewReplayManager>.instance.LoadReplay(data);
-			Assert.True(FromTheStart.Run(() => Shown("OpponentSearchPanel/Replay")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("OpponentSearchPanel/Replay")));
 			Champion.Start.Screen.Click("OpponentSearchPanel/Replay");
 			Assert.True(FromTheStart.Run(() => MonoSingleton<GameManager>.instance.isNewReplayPlaying && NewReplayTime.totalTime >= end));
 			for (int i = 0; i < 120; i++)
@@ -84,7 +68,7 @@ namespace Champion.Tests
 			Assert.Equal(stopped, NewReplayTime.totalTime);
 			Assert.Equal(viewerHP, GameManager.player.curHP);
 			Assert.Equal(attackerHP, GameManager.enemy.curHP);
-			Assert.True(Shown("RoundPanel/KO"));
+			Assert.True(FromTheStart.Shown("RoundPanel/KO"));
 			EngineLoop.Clear();
 		}
 

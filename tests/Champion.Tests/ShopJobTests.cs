@@ -1,6 +1,4 @@
-using System;
 using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -18,28 +16,18 @@ namespace Champion.Tests
 	[Collection("Engine")]
 	public class ShopJobTests
 	{
-		static string Labels(string under)
-		{
-			GameObject root = Champion.Start.Screen.Find(under);
-			return root == null ? "" : string.Join("|", root.GetComponentsInChildren<UILabel>().Where(l => !string.IsNullOrEmpty(l.text)).Select(l => l.text));
-		}
-
 		[Fact]
 		public void MainMenuShopShowsTheServersProductsAndAnUnpaidPurchaseShowsTheErrorPopup()
 		{
 			ShopService.ResetShopProductData();
-			FromTheStart.NewPlayer();
-
-			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
-			Champion.Start.Screen.Click("GuestLogin");
-			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MainPanel") != null));
+			FromTheStart.ToMainMenu();
 			Champion.Start.Screen.Click("Shop");
-			Assert.True(FromTheStart.Run(() => Labels("ShopPanel").Contains("Gold Chest")));
-			Assert.EndsWith("|Handful of Stars|x100|1|Bag of Stars|x550|5|Gold Pouch|x1000|50|Gold Chest|x12000|500|Silver|Silver Box|A time box, open at once|300|Bronze|Bronze Box|A time box, open at once|1000|Champion Pass|50 Stars a day for 30 days|5", Labels("ShopPanel"));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Labels("ShopPanel").Contains("Gold Chest")));
+			Assert.EndsWith("|Handful of Stars|x100|1|Bag of Stars|x550|5|Gold Pouch|x1000|50|Gold Chest|x12000|500|Silver|Silver Box|A time box, open at once|300|Bronze|Bronze Box|A time box, open at once|1000|Champion Pass|50 Stars a day for 30 days|5", FromTheStart.Labels("ShopPanel"));
 
 			Champion.Start.Screen.Click("Buy");
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("CommonPopup") != null));
-			Assert.Contains("code 98601", Labels("CommonPopup"));
+			Assert.Contains("code 98601", FromTheStart.Labels("CommonPopup"));
 			EngineLoop.Clear();
 		}
 
@@ -47,17 +35,14 @@ namespace Champion.Tests
 		public void ABoxDearerThanThePlayersStarsIsRefused()
 		{
 			ShopService.ResetShopProductData();
-			FromTheStart.NewPlayer();
-			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
-			Champion.Start.Screen.Click("GuestLogin");
-			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MainPanel") != null));
+			FromTheStart.ToMainMenu();
 			Champion.Start.Screen.Click("Shop");
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("BoxBuy") != null));
 
 			Champion.Start.Screen.Click("BoxBuy");
-			Assert.True(FromTheStart.Run(() => Labels("RewardBoxPopup").Contains("Silver Box")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Labels("RewardBoxPopup").Contains("Silver Box")));
 			Champion.Start.Screen.Click("Open");
-			Assert.True(FromTheStart.Run(() => Labels("CommonPopup").Contains("Not enough Stars")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Labels("CommonPopup").Contains("Not enough Stars")));
 			EngineLoop.Clear();
 		}
 
@@ -65,19 +50,16 @@ namespace Champion.Tests
 		public void GoldBoughtWithStarsShowsTheNewMoneyAndADearerPackIsRefused()
 		{
 			ShopService.ResetShopProductData();
-			FromTheStart.NewPlayer();
-			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
-			Champion.Start.Screen.Click("GuestLogin");
-			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MainPanel") != null));
+			FromTheStart.ToMainMenu();
 			Champion.Start.Screen.Click("Shop");
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ShopProductGOLD(Clone)/Buy") != null));
 
 			Champion.Start.Screen.Click("ShopProductGOLD(Clone)/Buy");
-			Assert.True(FromTheStart.Run(() => Labels("UI Root").Contains("6000|50")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Labels("UI Root").Contains("6000|50")));
 
 			// the Gold Chest (500 Stars), the second gold pack
 			Champion.Start.Screen.Find("ShopPanel").GetComponentsInChildren<UIShopProductGold>()[1].OnClickBuyItem();
-			Assert.True(FromTheStart.Run(() => Labels("CommonPopup").Contains("Not enough Stars")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Labels("CommonPopup").Contains("Not enough Stars")));
 			EngineLoop.Clear();
 		}
 
@@ -85,10 +67,7 @@ namespace Champion.Tests
 		public void TheLobbysStarButtonOpensTheInAppPanel()
 		{
 			ShopService.ResetShopProductData();
-			FromTheStart.NewPlayer();
-			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
-			Champion.Start.Screen.Click("GuestLogin");
-			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MainPanel") != null));
+			FromTheStart.ToMainMenu();
 			Champion.Start.Screen.Click("StarPlus");
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("InAppPanel") != null));
 			Assert.True(FromTheStart.Run(() => ShopService.GetShopProductList(Evdebex.Shop.ShopCategory.BOX).Count == 2));
@@ -99,20 +78,17 @@ namespace Champion.Tests
 		public void TheRotationShopsProductOpensItsPopupAndItsPurchaseIsAnsweredUnpaid()
 		{
 			ShopService.ResetShopProductData();
-			FromTheStart.NewPlayer();
-			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
-			Champion.Start.Screen.Click("GuestLogin");
-			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MainPanel") != null));
+			FromTheStart.ToMainMenu();
 			Champion.Start.Screen.Click("Shop");
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("RotationItem") != null));
-			Assert.StartsWith("Shop|Glove Tape|x5|500|", Labels("ShopPanel"));
+			Assert.StartsWith("Shop|Glove Tape|x5|500|", FromTheStart.Labels("ShopPanel"));
 
 			Champion.Start.Screen.Click("RotationItem");
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ShopRotationPopup") != null));
 			// one for 500, the three left for 500 + 1000 + 1500 (ConstantTable RotationProductPriceUpHandler 1)
-			Assert.Equal("Glove Tape|Glove Tape|x5|3|500|3|3000", Labels("ShopRotationPopup"));
+			Assert.Equal("Glove Tape|Glove Tape|x5|3|500|3|3000", FromTheStart.Labels("ShopRotationPopup"));
 			Champion.Start.Screen.Click("Buttons/Buy");
-			Assert.True(FromTheStart.Run(() => Labels("CommonPopup").Contains("code 98601")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Labels("CommonPopup").Contains("code 98601")));
 			EngineLoop.Clear();
 		}
 
@@ -120,20 +96,15 @@ namespace Champion.Tests
 		public void AnOpenCRMSaleShowsItsPackPopupAtTheMenuAndAPacksPurchaseIsAnsweredUnpaid()
 		{
 			// The shipped player bought the sale already; this one has not.
-			string data = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N") + ".json");
-			File.WriteAllText(data, File.ReadAllText(Path.Combine(FirstScene.RepoRoot, "stubs", "GameServer", "player.json")).Replace("\"buy\": true", "\"buy\": false"));
-			int port = FromTheStart.StartServer(data);
-			PlayerPrefs.DeleteAll();
-			FromTheStart.Start(port);
-			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
-			Champion.Start.Screen.Click("GuestLogin");
+			string data = FromTheStart.DataFile(text => text.Replace("\"buy\": true", "\"buy\": false"));
+			FromTheStart.GuestLogin(data);
 
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("UICRMPackPopup") != null));
-			Assert.Equal("Starter Pack|Pick one, today only|Gold Pack|10,000 gold|10|Star Pack|500 Stars|10", Labels("UICRMPackPopup"));
+			Assert.Equal("Starter Pack|Pick one, today only|Gold Pack|10,000 gold|10|Star Pack|500 Stars|10", FromTheStart.Labels("UICRMPackPopup"));
 			Champion.Start.Screen.Click("Pack2/Buy");
-			Assert.True(FromTheStart.Run(() => Labels("CommonPopup").Contains("code 98601")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Labels("CommonPopup").Contains("code 98601")));
 			// the queue's next popup: the open sales and their time left, the sale's row again opening its packs
-			Assert.StartsWith("Starter Pack|Pick one, today only|", Labels("CountDownShopAlarmPopup/Sales"));
+			Assert.StartsWith("Starter Pack|Pick one, today only|", FromTheStart.Labels("CountDownShopAlarmPopup/Sales"));
 			EngineLoop.Clear();
 		}
 
@@ -141,16 +112,13 @@ namespace Champion.Tests
 		public void ASubscriptionNotRunningIsForSaleAndItsPurchaseIsAnsweredUnpaid()
 		{
 			ShopService.ResetShopProductData();
-			FromTheStart.NewPlayer();
-			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
-			Champion.Start.Screen.Click("GuestLogin");
-			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MainPanel") != null));
+			FromTheStart.ToMainMenu();
 			Champion.Start.Screen.Click("Shop");
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("Subscribe") != null));
 			Assert.True(Champion.Start.Screen.Find("Subscribe").GetComponent<Champion.UI.UICustomButton>().isEnabled);
 
 			Champion.Start.Screen.Click("Subscribe");
-			Assert.True(FromTheStart.Run(() => Labels("CommonPopup").Contains("code 98601")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Labels("CommonPopup").Contains("code 98601")));
 			EngineLoop.Clear();
 		}
 	}

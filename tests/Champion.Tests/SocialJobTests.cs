@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using Champion.Start;
 using TelteRex;
@@ -22,13 +21,7 @@ namespace Champion.Tests
 		/// <summary>A player who has made no character yet (stubs/GameServer/newplayer.json) starts as a guest.</summary>
 		static void StartWithoutCharacter()
 		{
-			string data = Path.Combine(Path.GetTempPath(), "newplayer-" + Guid.NewGuid().ToString("N") + ".json");
-			File.Copy(Path.Combine(FirstScene.RepoRoot, "stubs", "GameServer", "newplayer.json"), data);
-			int port = FromTheStart.StartServer(data);
-			PlayerPrefs.DeleteAll();
-			FromTheStart.Start(port);
-			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
-			Champion.Start.Screen.Click("GuestLogin");
+			FromTheStart.GuestLogin(FromTheStart.DataFile(null, "newplayer.json"));
 		}
 
 		[Fact]
@@ -68,10 +61,7 @@ namespace Champion.Tests
 		[Fact]
 		public void TheFriendPopupsGiftPointTabListsTheServersPointMails()
 		{
-			FromTheStart.NewPlayer();
-			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
-			Champion.Start.Screen.Click("GuestLogin");
-			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MainPanel") != null));
+			FromTheStart.ToMainMenu();
 			Champion.Start.Screen.Click("Friend");
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("GiftPointTab") != null));
 			// The tab hands its panel a parcel (Mail/DownloadFriendPointMailList answers from player.json).
@@ -85,16 +75,10 @@ namespace Champion.Tests
 		[Fact]
 		public void APlayerWithEveryTimeBoxSlotFullIsAskedForAReviewOnce()
 		{
-			string data = Path.Combine(Path.GetTempPath(), "fullboxes-" + Guid.NewGuid().ToString("N") + ".json");
-			File.WriteAllText(data, File.ReadAllText(Path.Combine(FirstScene.RepoRoot, "stubs", "GameServer", "player.json"))
+			string data = FromTheStart.DataFile(text => text
 				.Replace("\"box3_id\": 0, \"box3_state\": 1", "\"box3_id\": 1, \"box3_state\": 2")
 				.Replace("\"box4_id\": 0, \"box4_state\": 1", "\"box4_id\": 1, \"box4_state\": 2"));
-			int port = FromTheStart.StartServer(data);
-			PlayerPrefs.DeleteAll();
-			FromTheStart.Start(port);
-			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
-			Champion.Start.Screen.Click("GuestLogin");
-			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MainPanel") != null));
+			FromTheStart.ToMainMenu(data);
 			// The boxes come after the menu is first shown (TimeBox/RequestTimeBoxInfo); back at the menu the prompt is queued.
 			Assert.True(FromTheStart.Run(() => ReviewController.CheckShow()));
 			Champion.Start.Screen.Click("Profile");

@@ -26,26 +26,12 @@ namespace Champion.Tests
 			return UnityEngine.Object.FindObjectsOfType<UILabel>().Select(l => l.text).ToArray();
 		}
 
-		static bool Shown(string name)
-		{
-			GameObject go = Champion.Start.Screen.Find(name);
-			return go != null && go.activeInHierarchy;
-		}
-
-		static void StartAtMainMenu()
-		{
-			FromTheStart.NewPlayer();
-			Assert.True(FromTheStart.Run(() => Shown("GuestLogin")));
-			Champion.Start.Screen.Click("GuestLogin");
-			Assert.True(FromTheStart.Run(() => Shown("MainPanel")));
-		}
-
 		[Fact]
 		public void TrainingShowsTheCoachsStatsAndStartsATraining()
 		{
-			StartAtMainMenu();
+			FromTheStart.ToMainMenu();
 			Champion.Start.Screen.Click("Training");
-			Assert.True(FromTheStart.Run(() => Shown("TrainingPanel") && Labels().Contains("Jab Power")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("TrainingPanel") && Labels().Contains("Jab Power")));
 			Assert.Contains("Hook Power", Labels());
 			Assert.Contains("Mickey", Labels());
 			Champion.Start.Screen.Click("Gold");
@@ -54,11 +40,11 @@ namespace Champion.Tests
 			Assert.True(FromTheStart.Run(() => Labels().Contains("Not enough Stars")));
 			Champion.Start.Screen.Click("CommonRequireResourcePopup/Close");
 			Champion.Start.Screen.Click("Cancel");
-			Assert.True(FromTheStart.Run(() => Shown("TrainingInstantCompletePopup")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("TrainingInstantCompletePopup")));
 			Champion.Start.Screen.Click("OkButton");
-			Assert.True(FromTheStart.Run(() => Shown("TrainingListItme_POWER_JAB") && !Shown("Working")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("TrainingListItme_POWER_JAB") && !FromTheStart.Shown("Working")));
 			Champion.Start.Screen.Click("TrainingListItme_POWER_JAB/Star"); // the level bought now, for 2 Stars
-			Assert.True(FromTheStart.Run(() => Shown("TrainingResultPopup")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("TrainingResultPopup")));
 			Assert.Contains("Jab Power trained", Labels());
 			Assert.Contains("Lv 2", Labels());
 			EngineLoop.Clear();
@@ -67,20 +53,20 @@ namespace Champion.Tests
 		[Fact]
 		public void TrainingHiresACoachForGoldAndCollectsAFinishedTraining()
 		{
-			StartAtMainMenu();
+			FromTheStart.ToMainMenu();
 			Champion.Start.Screen.Click("Training");
-			Assert.True(FromTheStart.Run(() => Shown("TrainingPanel")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("TrainingPanel")));
 			Champion.Start.Screen.Click("HealthTab");
-			Assert.True(FromTheStart.Run(() => Shown("EmployButton") && Labels().Contains("Doc")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("EmployButton") && Labels().Contains("Doc")));
 			Champion.Start.Screen.Click("EmployButton");
-			Assert.True(FromTheStart.Run(() => Shown("StatAvailablePopup")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("StatAvailablePopup")));
 			Assert.Contains("Let's get to work!", Labels());
-			Assert.True(Shown("TrainingListItme_HEALTH") && !Shown("EmployButton"));
+			Assert.True(FromTheStart.Shown("TrainingListItme_HEALTH") && !FromTheStart.Shown("EmployButton"));
 			Champion.Start.Screen.Click("Training");
 			Champion.Start.Screen.Click("ResistTab"); // Rocco's training of Jab Resistance is done
-			Assert.True(FromTheStart.Run(() => Shown("Reward") && Labels().Contains("Take your reward.")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("Reward") && Labels().Contains("Take your reward.")));
 			Champion.Start.Screen.Click("Reward");
-			Assert.True(FromTheStart.Run(() => Shown("TrainingResultPopup")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("TrainingResultPopup")));
 			Assert.Contains("Jab Resistance trained", Labels());
 			Assert.Contains("Tougher already!", Labels());
 			EngineLoop.Clear();
@@ -89,10 +75,10 @@ namespace Champion.Tests
 		[Fact]
 		public void SkillShopRefusesADearSkillBuysOneEquipsItOpensASlotAndResets()
 		{
-			StartAtMainMenu();
+			FromTheStart.ToMainMenu();
 			Champion.Start.Screen.Click("Skill");
-			Assert.True(FromTheStart.Run(() => Shown("SkillShopPanel")));
-			Assert.True(Shown("Skill101") && Shown("Skill102") && Shown("Skill201"));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("SkillShopPanel")));
+			Assert.True(FromTheStart.Shown("Skill101") && FromTheStart.Shown("Skill102") && FromTheStart.Shown("Skill201"));
 			for (int i = 0; i < 5; i++)
 				EngineLoop.Step(); // the tree items take their clicks from their Start
 			Champion.Start.Screen.Click("Skill102");
@@ -100,66 +86,66 @@ namespace Champion.Tests
 			Champion.Start.Screen.Click("PurchaseButton");
 			Assert.True(FromTheStart.Run(() => Labels().Contains("Not enough skill points")));
 			Champion.Start.Screen.Click("CloseButton");
-			Assert.True(FromTheStart.Run(() => !Shown("CommonPopup")));
+			Assert.True(FromTheStart.Run(() => !FromTheStart.Shown("CommonPopup")));
 			Champion.Start.Screen.Click("Skill101");
 			Assert.True(FromTheStart.Run(() => Labels().Contains("2 SP")));
 			Champion.Start.Screen.Click("PurchaseButton");
-			Assert.True(FromTheStart.Run(() => Shown("SkillAcquiredPopup")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("SkillAcquiredPopup")));
 			Assert.Contains("Active Quick Jab", Labels());
 			Champion.Start.Screen.Click("SkillAcquiredPopup/OK");
 			Champion.Start.Screen.Click("Skill101"); // owned now: its detail page equips it
-			Assert.True(FromTheStart.Run(() => Shown("EquipButton") && Labels().Contains("Equip")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("EquipButton") && Labels().Contains("Equip")));
 			Champion.Start.Screen.Click("EquipButton");
-			Assert.True(FromTheStart.Run(() => Labels().Contains("Unequip") && Shown("Equipped")));
+			Assert.True(FromTheStart.Run(() => Labels().Contains("Unequip") && FromTheStart.Shown("Equipped")));
 			Champion.Start.Screen.Click("Lock"); // the second slot, 50 Stars
-			Assert.True(FromTheStart.Run(() => Shown("SkillSlotPurchasePopup")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("SkillSlotPurchasePopup")));
 			Champion.Start.Screen.Click("Buy");
-			Assert.True(FromTheStart.Run(() => !Shown("SkillSlotPurchasePopup") && !Shown("Lock")));
+			Assert.True(FromTheStart.Run(() => !FromTheStart.Shown("SkillSlotPurchasePopup") && !FromTheStart.Shown("Lock")));
 			Champion.Start.Screen.Click("JabReset");
-			Assert.True(FromTheStart.Run(() => Shown("CommonCostPopup")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("CommonCostPopup")));
 			Champion.Start.Screen.Click("Pay");
-			Assert.True(FromTheStart.Run(() => !Shown("CommonCostPopup") && Shown("Lock"))); // the answer's slots: one
+			Assert.True(FromTheStart.Run(() => !FromTheStart.Shown("CommonCostPopup") && FromTheStart.Shown("Lock"))); // the answer's slots: one
 			Champion.Start.Screen.Click("Skill101"); // no longer owned: its purchase page again
-			Assert.True(FromTheStart.Run(() => Shown("Purchase") && Labels().Contains("2 SP")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("Purchase") && Labels().Contains("2 SP")));
 			EngineLoop.Clear();
 		}
 
 		[Fact]
 		public void SkillPreviewShowsTheSkillPlaysItAndGoesBack()
 		{
-			StartAtMainMenu();
+			FromTheStart.ToMainMenu();
 			Champion.Start.Screen.Click("Skill");
-			Assert.True(FromTheStart.Run(() => Shown("SkillShopPanel")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("SkillShopPanel")));
 			for (int i = 0; i < 5; i++)
 				EngineLoop.Step();
 			Champion.Start.Screen.Click("Skill101");
-			Assert.True(FromTheStart.Run(() => Shown("PreviewButton")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("PreviewButton")));
 			Champion.Start.Screen.Click("PreviewButton");
-			Assert.True(FromTheStart.Run(() => Shown("SkillPreviewPanel") && Labels().Contains("Quick Jab")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("SkillPreviewPanel") && Labels().Contains("Quick Jab")));
 			Assert.Contains("A fast jab.", Labels());
 			Assert.True(FromTheStart.Run(() => GameManager.player.curAttack != null)); // the boxer throws the Quick Jab
 			Champion.Start.Screen.Click("SkillPreviewPanel/Back");
-			Assert.True(FromTheStart.Run(() => Shown("SkillShopPanel") && !Shown("SkillPreviewPanel")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("SkillShopPanel") && !FromTheStart.Shown("SkillPreviewPanel")));
 			EngineLoop.Clear();
 		}
 
 		[Fact]
 		public void SkillCoachIsReachedShortOfPointsAndTrainsAtOnce()
 		{
-			StartAtMainMenu();
+			FromTheStart.ToMainMenu();
 			Champion.Start.Screen.Click("Skill");
-			Assert.True(FromTheStart.Run(() => Shown("SkillShopPanel")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("SkillShopPanel")));
 			for (int i = 0; i < 5; i++)
 				EngineLoop.Step();
 			Champion.Start.Screen.Click("Skill102");
 			Champion.Start.Screen.Click("PurchaseButton");
 			Assert.True(FromTheStart.Run(() => Labels().Contains("Not enough skill points")));
 			Champion.Start.Screen.Click("OkButton"); // go and train
-			Assert.True(FromTheStart.Run(() => Shown("SkillCoachPanel") && Labels().Contains("3 trainings left")));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("SkillCoachPanel") && Labels().Contains("3 trainings left")));
 			Champion.Start.Screen.Click("TrainNow");
 			Assert.True(FromTheStart.Run(() => Labels().Contains("Training done: 10 SP earned")));
 			Champion.Start.Screen.Click("Complete");
-			Assert.True(FromTheStart.Run(() => Labels().Contains("2 trainings left") && Shown("Wait")));
+			Assert.True(FromTheStart.Run(() => Labels().Contains("2 trainings left") && FromTheStart.Shown("Wait")));
 			Assert.Equal(13, MonoSingleton<PCDataManager>.instance.SkillPoint);
 			EngineLoop.Clear();
 		}

@@ -12,25 +12,16 @@ namespace Champion.Tests
 	[Collection("Engine")]
 	public class TutorialSelectJobTests
 	{
-		static string Labels(string under)
-		{
-			GameObject root = Champion.Start.Screen.Find(under);
-			return root == null ? "" : string.Join("|", root.GetComponentsInChildren<UILabel>().Where(l => !string.IsNullOrEmpty(l.text)).Select(l => l.text));
-		}
-
 		[Fact]
 		public void MainMenuTutorialListsThePracticeTutorialsAndStartsThePickedOne()
 		{
-			FromTheStart.NewPlayer();
-			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("GuestLogin") != null));
-			Champion.Start.Screen.Click("GuestLogin");
-			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MainPanel") != null));
+			FromTheStart.ToMainMenu();
 			Champion.Start.Screen.Click("Tutorial");
-			Assert.True(FromTheStart.Run(() => Labels("TutorialSelectPanel").Contains("Coach Rita")));
-			Assert.Equal("Practice|Sparring Sam|Coach Rita|Sparring Sam|Win the bout", Labels("TutorialSelectPanel"));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Labels("TutorialSelectPanel").Contains("Coach Rita")));
+			Assert.Equal("Practice|Sparring Sam|Coach Rita|Sparring Sam|Win the bout", FromTheStart.Labels("TutorialSelectPanel"));
 
 			Champion.Start.Screen.Click("Npc1");
-			Assert.Equal("Practice|Sparring Sam|Coach Rita|Coach Rita|Win the bout", Labels("TutorialSelectPanel"));
+			Assert.Equal("Practice|Sparring Sam|Coach Rita|Coach Rita|Win the bout", FromTheStart.Labels("TutorialSelectPanel"));
 			Champion.Start.Screen.Click("Start");
 			Assert.True(FromTheStart.Run(() => GameManager.instance.matchType == MatchType.TUTORIAL));
 			Assert.Equal(2, Npc.instance.selected.npcID);
