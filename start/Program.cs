@@ -4,6 +4,9 @@
 //   click <name>         a click on the named object (a path "Parent/Child" narrows it)
 //   type <name> <text>   types into the input on (or under) the named object and submits it
 //   wait <frames>        lets that many frames pass before the next command
+//   press <button> [axis|up]  the named button of the engine's input settings (Jab, Hook, Uppercut, Evade, Block,
+//                        Clinch, MegaPunch) down for the next frame, its axis at the value given (above 0 the right
+//                        side, else the left); "up" releases it instead. press Escape: the back key, down for a frame
 //   quit
 using System;
 using System.Collections.Concurrent;
@@ -66,6 +69,10 @@ namespace Champion.Start
                     if (parts.Length < 3 || !Screen.Type(parts[1], parts[2]))
                         Console.WriteLine("no such input on screen");
                     return 1;
+                case "press":
+                    if (parts.Length < 2 || !Press(parts[1], parts.Length > 2 ? parts[2] : null))
+                        Console.WriteLine("press <button> [axis|up], or press Escape");
+                    return 1;
                 case "wait":
                     int frames;
                     return parts.Length > 1 && int.TryParse(parts[1], out frames) ? frames : 30;
@@ -73,10 +80,27 @@ namespace Champion.Start
                     EngineLoop.quitRequested = true;
                     break;
                 default:
-                    Console.WriteLine("commands: show, click <name>, type <name> <text>, wait <frames>, quit");
+                    Console.WriteLine("commands: show, click <name>, type <name> <text>, press <button> [axis|up], wait <frames>, quit");
                     break;
             }
             return 0;
+        }
+
+        /// <summary>presses a key (a KeyCode name) or a named button, as a keyboard does, for the next frame</summary>
+        static bool Press(string name, string arg)
+        {
+            KeyCode key;
+            if (arg == null && Enum.TryParse(name, false, out key) && Enum.IsDefined(typeof(KeyCode), key) && !char.IsDigit(name[0]))
+            {
+                Input.PressKey(key);
+                return true;
+            }
+            float axis = 0f;
+            bool up = arg == "up";
+            if (arg != null && !up && !float.TryParse(arg, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out axis))
+                return false;
+            Input.Press(name, axis, up);
+            return true;
         }
     }
 }

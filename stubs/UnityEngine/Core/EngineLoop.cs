@@ -1,7 +1,8 @@
 // The engine's player loop, which the program's start and the tests drive (this is the one name added to the
 // engine's namespace). Step() runs one frame: scene loads, Start, FixedUpdate, Update, Invoke, coroutines,
-// LateUpdate, WaitForEndOfFrame resumptions, then the destroys that are due. Lifecycle methods of MonoBehaviours are
-// found by name (public or not), as the engine does; an exception in one is logged and the frame goes on.
+// LateUpdate, WaitForEndOfFrame resumptions, the destroys that are due, then the keys and buttons pressed for the
+// frame are cleared. Lifecycle methods of MonoBehaviours are found by name (public or not), as the engine does;
+// an exception in one is logged and the frame goes on.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -82,6 +83,7 @@ namespace UnityEngine
             foreach (var d in destroys.ToArray())
                 if (Time.time >= d.Value) { destroys.Remove(d); DestroyNow(d.Key); }
             sceneObjs.RemoveAll(g => g.isDestroyed);
+            Input.EndFrame();
         }
 
         /// <summary>for tests: destroys every object in the scenes now (OnDisable/OnDestroy run, DontDestroyOnLoad
