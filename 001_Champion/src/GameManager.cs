@@ -574,10 +574,13 @@ public class GameManager : MonoSingleton<GameManager>
 			mode.GameResultEvent();
 	}
 
-	/// <summary>The player gave up (the quit popup): the match ends now as the player's loss.</summary>
+	/// <summary>The player gave up (the quit popup): the match ends now as the player's loss, recorded as the
+	/// player's surrender (gameResultAttribute.isSurrender, which the result request and screen read).</summary>
 	public void ForceForgiveGame()
 	{
 		Surrending = true;
+		if (player != null)
+			player.gameResultAttribute.isSurrender = true;
 		Resume(false);
 		if (roundSystem != null)
 			roundSystem.OnEndGame();

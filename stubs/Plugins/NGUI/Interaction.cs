@@ -504,13 +504,18 @@ public class UIEventTrigger : MonoBehaviour
 {
     public static UIEventTrigger current;
 
+    public List<EventDelegate> onPress = new List<EventDelegate>();
+    public List<EventDelegate> onRelease = new List<EventDelegate>();
     public List<EventDelegate> onClick = new List<EventDelegate>();
 
-    void OnClick()
+    void OnPress(bool pressed) { Execute(pressed ? onPress : onRelease); }
+    void OnClick() { Execute(onClick); }
+
+    void Execute(List<EventDelegate> list)
     {
         if (current != null) return;
         current = this;
-        try { EventDelegate.Execute(onClick); }
+        try { EventDelegate.Execute(list); }
         finally { current = null; }
     }
 }
