@@ -26,6 +26,11 @@ namespace Champion.Tests
 			return UnityEngine.Object.FindObjectsOfType<UILabel>().Select(l => l.text).ToArray();
 		}
 
+		static bool SlotOpen(int slotIndex)
+		{
+			return UnityEngine.Object.FindObjectsOfType<UISkillTreeSlot>().Any(s => s.slotIndex == slotIndex && !s.isLock);
+		}
+
 		[Fact]
 		public void TrainingShowsTheCoachsStatsAndStartsATraining()
 		{
@@ -78,7 +83,7 @@ namespace Champion.Tests
 			FromTheStart.ToMainMenu();
 			Champion.Start.Screen.Click("Skill");
 			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("SkillShopPanel")));
-			Assert.True(FromTheStart.Shown("Skill101") && FromTheStart.Shown("Skill102") && FromTheStart.Shown("Skill201"));
+			Assert.True(FromTheStart.Shown("Skill101") && FromTheStart.Shown("Skill102")); // the Jab tab's (Skill201 is on the Hook tab)
 			for (int i = 0; i < 5; i++)
 				EngineLoop.Step(); // the tree items take their clicks from their Start
 			Champion.Start.Screen.Click("Skill102");
@@ -100,11 +105,11 @@ namespace Champion.Tests
 			Champion.Start.Screen.Click("Lock"); // the second slot, 50 Stars
 			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("SkillSlotPurchasePopup")));
 			Champion.Start.Screen.Click("Buy");
-			Assert.True(FromTheStart.Run(() => !FromTheStart.Shown("SkillSlotPurchasePopup") && !FromTheStart.Shown("Lock")));
+			Assert.True(FromTheStart.Run(() => !FromTheStart.Shown("SkillSlotPurchasePopup") && SlotOpen(3)));
 			Champion.Start.Screen.Click("JabReset");
 			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("CommonCostPopup")));
 			Champion.Start.Screen.Click("Pay");
-			Assert.True(FromTheStart.Run(() => !FromTheStart.Shown("CommonCostPopup") && FromTheStart.Shown("Lock"))); // the answer's slots: one
+			Assert.True(FromTheStart.Run(() => !FromTheStart.Shown("CommonCostPopup") && !SlotOpen(3))); // the answer's slots: one
 			Champion.Start.Screen.Click("Skill101"); // no longer owned: its purchase page again
 			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("Purchase") && Labels().Contains("2 SP")));
 			EngineLoop.Clear();
