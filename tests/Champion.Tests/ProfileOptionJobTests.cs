@@ -81,5 +81,24 @@ namespace Champion.Tests
 			Assert.False(GameService.hasGameToken);
 			EngineLoop.Clear();
 		}
+
+		[Fact]
+		public void NotificationTypeCannotBeTurnedOnWhileAllIsOff()
+		{
+			FromTheStart.ToMainMenu();
+			Champion.Start.Screen.Click("Option");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("OptionPopup") != null));
+			Champion.Start.Screen.Click("NotificationTabButton");
+			EngineLoop.RunFrames(5);
+			Champion.Start.Screen.Click("Notification/SkillTraining");
+			Assert.False(TelteRex.MaldivesNotification.Instance.IsAllowedNotification(Evdebex.Notification.NotificationTypes.SKILL_TRAIN_DONE));
+			Champion.Start.Screen.Click("Notification/SkillTraining");
+			Assert.True(TelteRex.MaldivesNotification.Instance.IsAllowedNotification(Evdebex.Notification.NotificationTypes.SKILL_TRAIN_DONE));
+			Champion.Start.Screen.Click("Notification/All");
+			Champion.Start.Screen.Click("Notification/DefenceResult");   // OnDefenceResultChanged pushes it back off
+			Assert.False(Champion.Start.Screen.Find("Notification/DefenceResult").GetComponent<UIToggle>().value);
+			Assert.False(TelteRex.MaldivesNotification.Instance.IsAllowedNotification(Evdebex.Notification.NotificationTypes.DEFENCE_RESULT));
+			EngineLoop.Clear();
+		}
 	}
 }
