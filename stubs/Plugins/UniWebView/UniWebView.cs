@@ -1,6 +1,6 @@
 // Stand-in for the UniWebView plugin (global UniWebView component, UniWebViewEdgeInsets, UniWebViewHelper): there is
-// no browser here and no page is fetched, so a load reports failure through OnLoadComplete at once. The view keeps
-// its settings, URL and shown state.
+// no browser here and no page is fetched, so a load reports failure through OnLoadComplete on the next frame (the
+// plugin's answer comes back from the browser, never inside Load). The view keeps its settings, URL and shown state.
 using UnityEngine;
 
 public class UniWebViewEdgeInsets
@@ -36,17 +36,24 @@ public class UniWebView : MonoBehaviour
     public bool zoomEnable;
     public UniWebViewEdgeInsets insets = new UniWebViewEdgeInsets(0, 0, 0, 0);
     public string currentUrl { get; private set; }
-    private bool shown, useWideViewPort;
+    private bool shown, useWideViewPort, loading;
 
     public void SetUseWideViewPort(bool use) { useWideViewPort = use; }
 
     public void Load(string url)
     {
         currentUrl = url;
+        loading = true;
+    }
+
+    void Update()
+    {
+        if (!loading) return;
+        loading = false;
         if (OnLoadComplete != null) OnLoadComplete(this, false, "No web view is available");
     }
 
-    public void Stop() { }
+    public void Stop() { loading = false; }
 
     public void GoBack() { }
 
