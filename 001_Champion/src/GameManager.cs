@@ -303,9 +303,10 @@ public class GameManager : MonoSingleton<GameManager>
 		TelteRexController.Instance.Restart();
 	}
 
+	/// <summary>At the intro tutorial's end (IntroTutorialManager.Finish, which has reset the match and lifted the key restriction):
+	/// no restart, as the tutorial goes on from here to its outro and character creation (Finished), whose end goes to the menu.</summary>
 	public static void EndTutorialSystemReset()
 	{
-		MonoSingleton<GameManager>.instance.StartCoroutine(SystemReset());
 	}
 
 	public static void Quit()
