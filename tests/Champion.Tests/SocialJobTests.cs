@@ -40,8 +40,22 @@ namespace Champion.Tests
 		{
 			StartWithoutCharacter();
 			Assert.True(FromTheStart.Run(() => MonoSingleton<GameManager>.instance.sceneManager.SceneName == "IntroTutorialMode"));
-			// The intro tutorial's end goes to character creation, as TutorialFightMode does after its outro.
-			MonoSingleton<GameManager>.instance.Goto("CharacterCreate");
+			// The tutorial fight after the cut-scene: each step takes only the command it asks for, twice (pressed until the step
+			// moves on: a press spent on recovering from a groggy state does not count); the last one's end plays the outro, then character creation.
+			Champion.Start.Screen.Click("Skip");
+			IntroTutorialManager tutorial = MonoSingleton<IntroTutorialManager>.instance;
+			foreach (string step in new[] { "JabReview Jab_L 1", "JabReview Jab_L 2", "HookReview Hook_L 1", "HookReview Hook_L 2" })
+			{
+				Func<string> now = () => tutorial.use ? tutorial.currentinGameTutorial.name + " " + tutorial.currentinGameTutorial.GetComponent<PlayMakerFSM>().ActiveStateName : "";
+				Assert.True(FromTheStart.Run(() => now() == step));
+				Assert.True(FromTheStart.Run(() =>
+				{
+					if (!GameManager.player.CheckState(Evdebex.InGame.BoxerState.Attack))
+						Input.Press(step.Split(' ')[0] == "JabReview" ? "Jab" : "Hook", 0f, false);
+					return now() != step;
+				}));
+			}
+			Assert.True(FromTheStart.Run(() => MonoSingleton<GameManager>.instance.sceneManager.SceneName == "TutorialOutro"));
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("Contents/Nickname") != null));
 			UIInput nickname = Champion.Start.Screen.Find("Contents/Nickname").GetComponent<UIInput>();
 			Assert.True(FromTheStart.Run(() => nickname.value.Length > 0));   // Character/RequestRecommendNickname
