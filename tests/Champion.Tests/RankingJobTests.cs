@@ -15,7 +15,7 @@ namespace Champion.Tests
 		static string Labels(string under)
 		{
 			GameObject root = Champion.Start.Screen.Find(under);
-			return root == null ? "" : string.Join("|", root.GetComponentsInChildren<UILabel>().Where(l => !string.IsNullOrEmpty(l.text) && !l.text.Contains("[ERROR]") && l.name != "Info").Select(l => l.text));
+			return root == null ? "" : string.Join("|", root.GetComponentsInChildren<UILabel>().Where(l => !string.IsNullOrEmpty(l.text) && l.name != "Info").Select(l => l.text));
 		}
 
 		[Fact]
@@ -24,7 +24,7 @@ namespace Champion.Tests
 			FromTheStart.ToMainMenu();
 			Champion.Start.Screen.Click("Ranking");
 			Assert.True(FromTheStart.Run(() => Labels("ChampionLeaguePopup").Contains("Slugger")));
-			Assert.Equal("Bronze My rank: 2|IronFist|1,500 pts|Rookie|1,200 pts|Slugger|900 pts", Labels("ChampionLeaguePopup"));
+			Assert.Equal("Bronze My rank: 2|IronFist|1,500 pts|No message yet.|Rookie|1,200 pts|No message yet.|Slugger|900 pts|No message yet.|100 Gold|Challenge ranks 1 to 3|Ranker match points|0", Labels("ChampionLeaguePopup"));
 
 			Champion.Start.Screen.Click("TopRankingTabButton");
 			Champion.Start.Screen.Click("Bronze");
