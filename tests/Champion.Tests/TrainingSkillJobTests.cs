@@ -116,6 +116,31 @@ namespace Champion.Tests
 		}
 
 		[Fact]
+		public void SkillAbilityLevelsAreRefusedShortOfPointsAndBoughtWithinThem()
+		{
+			FromTheStart.ToMainMenu(FromTheStart.DataFile(text => text.Replace("\"PURCHASED_SKILLS\": []",
+				"\"PURCHASED_SKILLS\": [ { \"Skill_ID\": 501, \"AbilityLevel_1\": 0, \"AbilityLevel_2\": 0, \"AbilityLevel_3\": 0 } ]")));
+			Champion.Start.Screen.Click("Skill");
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("StanceTab")));
+			Champion.Start.Screen.Click("StanceTab");
+			for (int i = 0; i < 5; i++)
+				EngineLoop.Step();
+			Champion.Start.Screen.Click("Skill501");
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("Detail/Abilities/Ability1/Buy")));
+			Champion.Start.Screen.Click("Buy");
+			Champion.Start.Screen.Click("Buy"); // two levels planned: 1 + 3 SP against the player's 3
+			Assert.Equal("4", FromTheStart.Labels("Detail/Upgrade").Trim());
+			Champion.Start.Screen.Click("Upgrade");
+			Assert.True(FromTheStart.Run(() => Labels().Contains("Not enough skill points")));
+			Champion.Start.Screen.Click("CloseButton");
+			Champion.Start.Screen.Click("CancelLevels");
+			Champion.Start.Screen.Click("Buy"); // one level, 1 SP
+			Champion.Start.Screen.Click("Upgrade");
+			Assert.True(FromTheStart.Run(() => Labels().Contains("Lv 2") && Labels().Contains("3 SP")));
+			EngineLoop.Clear();
+		}
+
+		[Fact]
 		public void SkillPreviewShowsTheSkillPlaysItAndGoesBack()
 		{
 			FromTheStart.ToMainMenu();
