@@ -147,5 +147,28 @@ namespace Champion.Tests
 			Assert.True(Showing("Owned 2 / 3") && Showing("Wear"));
 			EngineLoop.Clear();
 		}
+
+		[Fact]
+		public void CostumeSetIsWornOnlyOnceAllOfItIsOwned()
+		{
+			foreach (bool whole in new[] { false, true })
+			{
+				FromTheStart.ToMainMenu(FromTheStart.DataFile(text => !whole ? text : text.Replace("{ \"sn\": 711, \"id\": 60001, \"ITEM_VALUE\": 1 }",
+					"{ \"sn\": 711, \"id\": 60001, \"ITEM_VALUE\": 1 }, { \"sn\": 712, \"id\": 60002, \"ITEM_VALUE\": 1 }")));
+				Assert.True(FromTheStart.Run(() => FromTheStart.Shown("Training")));
+				Champion.Start.Screen.Click("Training");
+				Assert.True(FromTheStart.Run(() => FromTheStart.Shown("TrainingPanel/CostumeShop")));
+				Champion.Start.Screen.Click("TrainingPanel/CostumeShop");
+				Assert.True(FromTheStart.Run(() => FromTheStart.Shown("AvatarDecoPanel/Makeup") && !FromTheStart.Shown("TrainingPanel")));
+				Champion.Start.Screen.Click("AvatarDecoPanel/Makeup");
+				Assert.True(FromTheStart.Run(() => FromTheStart.Shown("OutfitPanel/Tab0")));
+				Champion.Start.Screen.Click("OutfitPanel/Tab0");
+				Assert.True(FromTheStart.Run(() => FromTheStart.Shown("CostumeListItem0")));
+				Champion.Start.Screen.Click("CostumeListItem0");
+				Assert.True(FromTheStart.Run(() => Showing("Champion Robe") && FromTheStart.Shown("WearSet")));
+				Assert.Equal(whole, Champion.Start.Screen.Find("WearSet").GetComponent<Champion.UI.UICustomButton>().isEnabled); // the set is worn only whole
+				EngineLoop.Clear();
+			}
+		}
 	}
 }

@@ -504,7 +504,18 @@ public class UIEventTrigger : MonoBehaviour
 {
     public static UIEventTrigger current;
 
+    public List<EventDelegate> onPress = new List<EventDelegate>();
+    public List<EventDelegate> onRelease = new List<EventDelegate>();
     public List<EventDelegate> onClick = new List<EventDelegate>();
+
+    /// A press runs onPress, its release onRelease (a tap delivers both, one after the other).
+    void OnPress(bool pressed)
+    {
+        if (current != null) return;
+        current = this;
+        try { EventDelegate.Execute(pressed ? onPress : onRelease); }
+        finally { current = null; }
+    }
 
     void OnClick()
     {
