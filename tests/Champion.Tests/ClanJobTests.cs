@@ -80,6 +80,22 @@ namespace Champion.Tests
 	
 
 		[Fact]
+		public void TheChatInputIsClearedWhenSelectedAndShowsItsPromptWhenLeft()
+		{
+			StartAtMyClan();
+			Champion.Start.Screen.Click("ChatOpen");
+			Assert.Equal("Write a message", FromTheStart.Labels("Chat/Input"));
+			Champion.Start.Screen.Find("Chat/Input").GetComponent<UIInput>().value = "Hel";
+			Champion.Start.Screen.Click("Chat/Input");   // OnInputSelect
+			Assert.Equal("", Champion.Start.Screen.Find("Chat/Input").GetComponent<UIInput>().value);
+			Champion.Start.Screen.Find("Chat/Input").GetComponent<UIInput>().value = "Hello";   // OnInputChat
+			Assert.Equal("Hello", FromTheStart.Labels("Chat/Input"));
+			Champion.Start.Screen.Click("Chat/List");   // OnChatInputDeselect
+			Assert.Equal("Write a message", FromTheStart.Labels("Chat/Input"));
+			EngineLoop.Clear();
+		}
+
+		[Fact]
 		public void ARecommendedClansInfoRefusesAJoinBelowItsConditionAndJoinsAnOpenClan()
 		{
 			FromTheStart.ToMainMenu();

@@ -505,12 +505,22 @@ public class UIEventTrigger : MonoBehaviour
     public static UIEventTrigger current;
 
     public List<EventDelegate> onClick = new List<EventDelegate>();
+    public List<EventDelegate> onSelect = new List<EventDelegate>();
+    public List<EventDelegate> onDeselect = new List<EventDelegate>();
 
     void OnClick()
     {
         if (current != null) return;
         current = this;
         try { EventDelegate.Execute(onClick); }
+        finally { current = null; }
+    }
+
+    void OnSelect(bool selected)
+    {
+        if (current != null) return;
+        current = this;
+        try { EventDelegate.Execute(selected ? onSelect : onDeselect); }
         finally { current = null; }
     }
 }
