@@ -507,9 +507,12 @@ public class UIEventTrigger : MonoBehaviour
     public List<EventDelegate> onPress = new List<EventDelegate>();
     public List<EventDelegate> onRelease = new List<EventDelegate>();
     public List<EventDelegate> onClick = new List<EventDelegate>();
+    public List<EventDelegate> onSelect = new List<EventDelegate>();
+    public List<EventDelegate> onDeselect = new List<EventDelegate>();
 
     void OnPress(bool pressed) { Execute(pressed ? onPress : onRelease); }
     void OnClick() { Execute(onClick); }
+    void OnSelect(bool selected) { Execute(selected ? onSelect : onDeselect); }
 
     void Execute(List<EventDelegate> list)
     {
