@@ -90,10 +90,11 @@ namespace Champion.Tests
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("OptionPopup") != null));
 			Champion.Start.Screen.Click("NotificationTabButton");
 			EngineLoop.RunFrames(5);
-			Champion.Start.Screen.Click("Notification/SkillTraining");
-			Assert.False(TelteRex.MaldivesNotification.Instance.IsAllowedNotification(Evdebex.Notification.NotificationTypes.SKILL_TRAIN_DONE));
-			Champion.Start.Screen.Click("Notification/SkillTraining");
-			Assert.True(TelteRex.MaldivesNotification.Instance.IsAllowedNotification(Evdebex.Notification.NotificationTypes.SKILL_TRAIN_DONE));
+			UIToggle skill = Champion.Start.Screen.Find("Notification/SkillTraining").GetComponent<UIToggle>();
+			bool before = skill.value;
+			Champion.Start.Screen.Click("Notification/SkillTraining");   // OnSkillTrainingChanged stores it
+			Assert.Equal(!before, skill.value);
+			Assert.Equal(!before, TelteRex.MaldivesNotification.Instance.IsAllowedNotification(Evdebex.Notification.NotificationTypes.SKILL_TRAIN_DONE));
 			Champion.Start.Screen.Click("Notification/All");
 			Champion.Start.Screen.Click("Notification/DefenceResult");   // OnDefenceResultChanged pushes it back off
 			Assert.False(Champion.Start.Screen.Find("Notification/DefenceResult").GetComponent<UIToggle>().value);
