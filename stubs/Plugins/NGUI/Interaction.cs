@@ -500,17 +500,24 @@ public class UIEventListener : MonoBehaviour
     public static UIEventListener Get(GameObject go) { return NGUITools.AddMissingComponent<UIEventListener>(go); }
 }
 
+/// The press, release and click lists the editor set, run on those messages.
 public class UIEventTrigger : MonoBehaviour
 {
     public static UIEventTrigger current;
 
     public List<EventDelegate> onClick = new List<EventDelegate>();
+    public List<EventDelegate> onPress = new List<EventDelegate>();
+    public List<EventDelegate> onRelease = new List<EventDelegate>();
 
-    void OnClick()
+    void OnClick() { Fire(onClick); }
+
+    void OnPress(bool pressed) { Fire(pressed ? onPress : onRelease); }
+
+    void Fire(List<EventDelegate> list)
     {
         if (current != null) return;
         current = this;
-        try { EventDelegate.Execute(onClick); }
+        try { EventDelegate.Execute(list); }
         finally { current = null; }
     }
 }
