@@ -103,7 +103,7 @@ namespace Champion.Tests
 			Assert.True(FromTheStart.Run(() => FromTheStart.Labels("Tickets") == "10 tickets"));
 
 			UICamera.Click(UnityEngine.Object.FindObjectsOfType<UITabButton>().Single(b => b._buttonText[0].text == "Welcome Week").gameObject);
-			Assert.Equal("Ticket Rush|[Welcome Week]|Come 3 days for a prize|12/1/2026 - 1/1/2099|2/3 days|Day 1|x300|Attended|Day 2|x600|Today|Day 3|x10|x50", FromTheStart.Labels("EventPopup"));
+			Assert.Equal("Ticket Rush|[Welcome Week]|Come 3 days for a prize|12/1/2026 - 1/1/2099|2/3 days|Day 1|x300|300 Gold|Attended|Day 2|x600|600 Gold|Today|Day 3|x10|x50", FromTheStart.Labels("EventPopup"));
 			EngineLoop.Clear();
 		}
 	}

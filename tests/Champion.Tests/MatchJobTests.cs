@@ -64,7 +64,7 @@ namespace Champion.Tests
 			Assert.True(FromTheStart.Run(() => Screen.Find("ProfilePanel") != null));
 			Screen.Click("Back");
 			Assert.True(FromTheStart.Run(() => Screen.Find("LeagueClosedPopup") != null));
-			Assert.Equal(new[] { "Last week: Bronze", "IronFist", "1400", "[Rookie]", "1100" }, Labels("LeagueClosedPopup"));
+			Assert.Equal(new[] { "Last week: Bronze", "IronFist", "1400", "[Rookie]", "1100", "100 Gold" }, Labels("LeagueClosedPopup"));
 			Screen.Click("LeagueClosedPopup/OK");
 			Assert.True(FromTheStart.Run(() => Screen.Find("LeagueClosedPopup") == null));
 			Assert.False(MonoSingleton<DivisionLeagueManager>.instance.IsPossiblePrevAward);
