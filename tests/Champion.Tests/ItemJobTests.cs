@@ -53,6 +53,22 @@ namespace Champion.Tests
 		}
 
 		[Fact]
+		public void UpgradeByRarityPicksOnlyThatRaritysPlainNoneGear()
+		{
+			ToGearManagement();
+			Champion.Start.Screen.Click("99_99_30001");
+			Champion.Start.Screen.Click("Upgrade");
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("GearUpgradePanel") && FromTheStart.Shown("GearUpgradePanel/Rarities/Common")));
+			for (int i = 0; i < 5; i++)
+				EngineLoop.Step(); // the rarity toggles take their clicks from their Start
+			Champion.Start.Screen.Click("GearUpgradePanel/Rarities/Rare"); // the Blue Glove: PremiumGear Normal, not picked
+			Assert.True(Showing("Materials 0/5"));
+			Champion.Start.Screen.Click("GearUpgradePanel/Rarities/Common"); // the Green Glove: PremiumGear None
+			Assert.True(Showing("Materials 1/5") && Showing("500 G"));
+			EngineLoop.Clear();
+		}
+
+		[Fact]
 		public void DismantleListsOnlyGearWithMaxOptionsAndSellListsOnlyUnequippedGear()
 		{
 			ToGearManagement();
