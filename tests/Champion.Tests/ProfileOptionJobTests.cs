@@ -85,6 +85,7 @@ namespace Champion.Tests
 		[Fact]
 		public void NotificationTypeCannotBeTurnedOnWhileAllIsOff()
 		{
+			TelteRex.MaldivesNotification.Instance.InitNotifications(null);   // a new process's settings: another test may have changed them
 			FromTheStart.ToMainMenu();
 			Champion.Start.Screen.Click("Option");
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("OptionPopup") != null));
