@@ -10,8 +10,9 @@ using UnityEngine;
 
 /// <summary>
 /// Loads the server-side data tables (every IDataTable class whose container is for the client)
-/// from their XML files, each on its own thread through CustomTableLoader. A table whose file
-/// is absent is skipped with a message. A local build reads plain files from localTablePath;
+/// from their XML files, each on its own thread through CustomTableLoader (a table whose Build
+/// reads other tables once those are built). A table whose file is absent is skipped with a
+/// message. A local build reads plain files from localTablePath;
 /// otherwise the files unpacked by the resource patch are read, decrypted with its key.
 /// </summary>
 public class ContainerLoader : MonoSingleton<ContainerLoader>
@@ -20,6 +21,9 @@ public class ContainerLoader : MonoSingleton<ContainerLoader>
 
 	/// <summary>Tables the game loads on first use (Load(table, done)), not at start.</summary>
 	private static readonly string[] OnDemandTables = { "GearUpgradeTable", "BannedWordTable" };
+
+	/// <summary>Tables whose Build reads other tables (ArcadeNpcTable: NpcMissionTable, CostumeSetPresetTable), read once the rest are built.</summary>
+	private static readonly string[] DependentTables = { "ArcadeNpcTable" };
 
 	public static bool isLocalBuild { get; set; }
 
@@ -49,16 +53,20 @@ public class ContainerLoader : MonoSingleton<ContainerLoader>
 	{
 		_resourceKey = resourceKey;
 		List<CustomTableLoader> loaders = new List<CustomTableLoader>();
-		foreach (IDataTable table in AllTables())
+		foreach (bool dependent in new[] { false, true })
 		{
-			if (_loaded.Contains(table) || Array.IndexOf(OnDemandTables, table.GetType().Name) >= 0)
-				continue;
-			CustomTableLoader loader = Begin(table, null);
-			if (loader != null)
-				loaders.Add(loader);
+			foreach (IDataTable table in AllTables())
+			{
+				if (_loaded.Contains(table) || Array.IndexOf(OnDemandTables, table.GetType().Name) >= 0
+					|| (Array.IndexOf(DependentTables, table.GetType().Name) >= 0) != dependent)
+					continue;
+				CustomTableLoader loader = Begin(table, null);
+				if (loader != null)
+					loaders.Add(loader);
+			}
+			while (loaders.Exists(l => !l.Done))
+				yield return null;
 		}
-		while (loaders.Exists(l => !l.Done))
-			yield return null;
 
 		StringBuilder errors = new StringBuilder();
 		foreach (CustomTableLoader loader in loaders)

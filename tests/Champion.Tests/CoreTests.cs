@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using Evdebex.Mail;
 using Evdebex.Shop;
@@ -60,6 +61,24 @@ namespace Champion.Tests
 			loader.Load(ShopTable.Instance, () => answered = true);
 			Assert.True(answered);
 			Assert.False(loader.IsLoaded(ShopTable.Instance));
+		}
+
+		[Fact]
+		public void ContainerLoaderBuildsArcadeNpcTableAfterTheMissionTableItReads()
+		{
+			// The NPCs' file as shipped; a long mission table, read well after them, holding their mission ids.
+			string dir = Path.Combine(Path.GetTempPath(), "tables-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			File.Copy(Path.Combine(Champion.Start.FirstScene.RepoRoot, "001_Champion", "Resources", "XML", "ArcadeNpcTable.xml"), Path.Combine(dir, "ArcadeNpcTable.xml"));
+			File.WriteAllText(Path.Combine(dir, "NpcMissionTable.xml"), "<NpcMissionTable><NpcMission>" + string.Concat(Enumerable.Range(1, 50000).Select(i =>
+				"<Data NpcMission_Idx=\"" + i + "\" Mission_Type=\"Win\" Reward_Type=\"GOLD\" />")) + "</NpcMission></NpcMissionTable>");
+			ContainerLoader.isLocalBuild = true;
+			ContainerLoader.localTablePath = dir;
+			bool done = false;
+			EngineLoop.Clear();
+			ContainerLoader.instance.StartCoroutine(Then(ContainerLoader.instance.Load("unused-key"), () => done = true));
+			Assert.True(Run(() => done));
+			Assert.NotNull(Evdebex.Npc.ArcadeNpcTable.Instance.GetNpcData(101));
 		}
 
 		static System.Collections.IEnumerator Then(System.Collections.IEnumerator first, Action after)
