@@ -70,11 +70,13 @@ namespace Champion.Tests
 			Champion.Start.Screen.Click("GuestLogin");
 		}
 
-		/// <summary>A new player's first start, at the main menu.</summary>
+		/// <summary>A new player's first start, at the main menu with the division ranking it asks for (DivisionLeagueManager.Init), which
+		/// the server answers in real time, at times a frame after the panel shows; the league popup reads it once, as it opens.</summary>
 		public static void ToMainMenu(string data = null)
 		{
 			GuestLogin(data);
-			Assert.True(Run(() => Champion.Start.Screen.Find("MainPanel") != null));
+			Assert.True(Run(() => Champion.Start.Screen.Find("MainPanel") != null && MonoSingleton<DivisionLeagueManager>.available
+				&& MonoSingleton<DivisionLeagueManager>.instance.curRanking != null));
 		}
 
 		/// <summary>The texts of the labels under that object, "|" between them.</summary>
