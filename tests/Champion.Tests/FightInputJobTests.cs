@@ -15,13 +15,7 @@ namespace Champion.Tests
 	{
 		static void ToBout(string data)
 		{
-			FromTheStart.ToMainMenu(data);
-			Champion.Start.Screen.Click("Arcade");
-			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("Spot1/NpcItem(Clone)") != null));
-			Champion.Start.Screen.Click("Spot1/NpcItem(Clone)");
-			Champion.Start.Screen.Click("Fight");
-			Assert.True(FromTheStart.Run(() => FromTheStart.Labels("OpponentSearchPanel").Contains("Tommy Hands")));
-			Champion.Start.Screen.Click("Start");
+			FromTheStart.ToArcadeBout(data);
 			Assert.True(FromTheStart.Run(() => GameManager.rounding && InputManager.instance.IsCharControlInputActivation));
 		}
 

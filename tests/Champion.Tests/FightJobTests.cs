@@ -16,13 +16,7 @@ namespace Champion.Tests
 		[Fact]
 		public void AnArcadeBoutIsFoughtToItsResultScreen()
 		{
-			FromTheStart.ToMainMenu();
-			Champion.Start.Screen.Click("Arcade");
-			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("Spot1/NpcItem(Clone)") != null));
-			Champion.Start.Screen.Click("Spot1/NpcItem(Clone)");
-			Champion.Start.Screen.Click("Fight");
-			Assert.True(FromTheStart.Run(() => FromTheStart.Labels("OpponentSearchPanel").Contains("Tommy Hands")));
-			Champion.Start.Screen.Click("Start");
+			FromTheStart.ToArcadeBout();
 
 			Assert.True(FromTheStart.Run(() => FromTheStart.Labels("RoundPanel").Contains("100")));
 			Assert.Equal(MatchType.ARCADE, GameManager.instance.matchType);

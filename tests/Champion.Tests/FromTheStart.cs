@@ -79,6 +79,18 @@ namespace Champion.Tests
 				&& MonoSingleton<DivisionLeagueManager>.instance.curRanking != null));
 		}
 
+		/// <summary>A new player's start, from the main menu through the arcade map's first NPC to the bout's Start.</summary>
+		public static void ToArcadeBout(string data = null)
+		{
+			ToMainMenu(data);
+			Champion.Start.Screen.Click("Arcade");
+			Assert.True(Run(() => Champion.Start.Screen.Find("Spot1/NpcItem(Clone)") != null));
+			Champion.Start.Screen.Click("Spot1/NpcItem(Clone)");
+			Champion.Start.Screen.Click("Fight");
+			Assert.True(Run(() => Labels("OpponentSearchPanel").Contains("Tommy Hands")));
+			Champion.Start.Screen.Click("Start");
+		}
+
 		/// <summary>The texts of the labels under that object, "|" between them.</summary>
 		public static string Labels(string under)
 		{

@@ -11,6 +11,17 @@ namespace Champion.Tests
 	[Collection("Engine")]
 	public class ItemJobTests
 	{
+		/// <summary>From the main menu: the Training panel's costume shop, then its Makeup screen.</summary>
+		static void ToMakeup()
+		{
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("Training")));
+			Champion.Start.Screen.Click("Training");
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("TrainingPanel/CostumeShop")));
+			Champion.Start.Screen.Click("TrainingPanel/CostumeShop");
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("AvatarDecoPanel/Makeup") && !FromTheStart.Shown("TrainingPanel")));
+			Champion.Start.Screen.Click("AvatarDecoPanel/Makeup");
+		}
+
 		static bool Showing(string text)
 		{
 			return Object.FindObjectsOfType<UILabel>().Any(l => l.text == text && l.gameObject.activeInHierarchy);
@@ -136,12 +147,7 @@ namespace Champion.Tests
 		public void CostumeShopsMakeupWearsAnOwnedHairRefusesOneBeyondTheStarsAndBuysOneWithin()
 		{
 			FromTheStart.ToMainMenu();
-			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("Training")));
-			Champion.Start.Screen.Click("Training");
-			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("TrainingPanel/CostumeShop")));
-			Champion.Start.Screen.Click("TrainingPanel/CostumeShop");
-			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("AvatarDecoPanel/Makeup") && !FromTheStart.Shown("TrainingPanel")));
-			Champion.Start.Screen.Click("AvatarDecoPanel/Makeup");
+			ToMakeup();
 			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("OutfitPanel/ItemList") && FromTheStart.Shown("CostumeListItem1")));
 			Assert.True(Showing("Owned 1 / 3") && Showing("[Hair]"));
 
@@ -171,12 +177,7 @@ namespace Champion.Tests
 			{
 				FromTheStart.ToMainMenu(FromTheStart.DataFile(text => !whole ? text : text.Replace("{ \"sn\": 711, \"id\": 60001, \"ITEM_VALUE\": 1 }",
 					"{ \"sn\": 711, \"id\": 60001, \"ITEM_VALUE\": 1 }, { \"sn\": 712, \"id\": 60002, \"ITEM_VALUE\": 1 }")));
-				Assert.True(FromTheStart.Run(() => FromTheStart.Shown("Training")));
-				Champion.Start.Screen.Click("Training");
-				Assert.True(FromTheStart.Run(() => FromTheStart.Shown("TrainingPanel/CostumeShop")));
-				Champion.Start.Screen.Click("TrainingPanel/CostumeShop");
-				Assert.True(FromTheStart.Run(() => FromTheStart.Shown("AvatarDecoPanel/Makeup") && !FromTheStart.Shown("TrainingPanel")));
-				Champion.Start.Screen.Click("AvatarDecoPanel/Makeup");
+				ToMakeup();
 				Assert.True(FromTheStart.Run(() => FromTheStart.Shown("OutfitPanel/Tab0")));
 				Champion.Start.Screen.Click("OutfitPanel/Tab0");
 				Assert.True(FromTheStart.Run(() => FromTheStart.Shown("CostumeListItem0")));
