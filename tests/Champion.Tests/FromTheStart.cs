@@ -91,6 +91,20 @@ namespace Champion.Tests
 			Champion.Start.Screen.Click("Start");
 		}
 
+		/// <summary>A new player's start, at gear management as the program reaches it (the message preview's glove message, its OK), the message popup closed.</summary>
+		public static void ToGearManagement()
+		{
+			ToMainMenu();
+			Assert.True(Run(() => Shown("MessagePreview")));
+			Champion.Start.Screen.Click("MessagePreview");
+			Assert.True(Run(() => Shown("GameMessageListItem1")));
+			Champion.Start.Screen.Click("GameMessageListItem1");
+			Assert.True(Run(() => Shown("GearDetailPopup/OK")));
+			Champion.Start.Screen.Click("GearDetailPopup/OK");
+			Assert.True(Run(() => Shown("GearManagementPanel") && Shown("99_99_30001")));
+			Champion.Start.Screen.Click("MessagePopup/Close");
+		}
+
 		/// <summary>The texts of the labels under that object, "|" between them.</summary>
 		public static string Labels(string under)
 		{

@@ -46,15 +46,7 @@ namespace Champion.Tests
 		[Fact]
 		public void TheArmorTabListsTheArmourAndEquipsAGuardInTheGuardSlot()
 		{
-			FromTheStart.ToMainMenu();
-			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("MessagePreview")));
-			Champion.Start.Screen.Click("MessagePreview");
-			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("GameMessageListItem1")));
-			Champion.Start.Screen.Click("GameMessageListItem1");
-			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("GearDetailPopup/OK")));
-			Champion.Start.Screen.Click("GearDetailPopup/OK");
-			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("GearManagementPanel/ArmorTab")));
-			Champion.Start.Screen.Click("MessagePopup/Close");
+			FromTheStart.ToGearManagement();
 
 			Champion.Start.Screen.Click("GearManagementPanel/ArmorTab");
 			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("99_99_31001") && FromTheStart.Shown("Slot6")));

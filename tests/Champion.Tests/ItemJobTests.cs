@@ -27,23 +27,10 @@ namespace Champion.Tests
 			return Object.FindObjectsOfType<UILabel>().Any(l => l.text == text && l.gameObject.activeInHierarchy);
 		}
 
-		static void ToGearManagement()
-		{
-			FromTheStart.ToMainMenu();
-			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("MessagePreview")));
-			Champion.Start.Screen.Click("MessagePreview");
-			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("GameMessageListItem1")));
-			Champion.Start.Screen.Click("GameMessageListItem1");
-			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("GearDetailPopup/OK")));
-			Champion.Start.Screen.Click("GearDetailPopup/OK");
-			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("GearManagementPanel") && FromTheStart.Shown("99_99_30001")));
-			Champion.Start.Screen.Click("MessagePopup/Close");
-		}
-
 		[Fact]
 		public void UpgradeRefusesAMaterialBeyondTheGoldThenLevelsUpWithOneWithin()
 		{
-			ToGearManagement();
+			FromTheStart.ToGearManagement();
 			Champion.Start.Screen.Click("99_99_30001");
 			Champion.Start.Screen.Click("Upgrade");
 			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("GearUpgradePanel") && FromTheStart.Shown("98_99_30002") && FromTheStart.Shown("99_99_30003")));
@@ -66,7 +53,7 @@ namespace Champion.Tests
 		[Fact]
 		public void UpgradeByRarityPicksOnlyThatRaritysPlainNoneGear()
 		{
-			ToGearManagement();
+			FromTheStart.ToGearManagement();
 			Champion.Start.Screen.Click("99_99_30001");
 			Champion.Start.Screen.Click("Upgrade");
 			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("GearUpgradePanel") && FromTheStart.Shown("GearUpgradePanel/Rarities/Common")));
@@ -82,7 +69,7 @@ namespace Champion.Tests
 		[Fact]
 		public void DismantleListsOnlyGearWithMaxOptionsAndSellListsOnlyUnequippedGear()
 		{
-			ToGearManagement();
+			FromTheStart.ToGearManagement();
 			Champion.Start.Screen.Click("Sell");
 			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("GearSellPanel") && FromTheStart.Shown("98_99_30002") && FromTheStart.Shown("99_99_30003")));
 			Assert.False(FromTheStart.Shown("99_99_30001"));
@@ -105,7 +92,7 @@ namespace Champion.Tests
 		[Fact]
 		public void InventoryExpansionBuysTheNextStepThenRefusesTheOneBeyondTheCash()
 		{
-			ToGearManagement();
+			FromTheStart.ToGearManagement();
 			Champion.Start.Screen.Click("Expand");
 			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("CommonCostPopup") && Showing("100")));
 			Champion.Start.Screen.Click("CommonCostPopup/Pay");
@@ -122,7 +109,7 @@ namespace Champion.Tests
 			[Fact]
 		public void GradeUpListsTheMaterialsStaysOffShortOfThemAndGradesUpAGloveThatHasThem()
 		{
-			ToGearManagement();
+			FromTheStart.ToGearManagement();
 			Champion.Start.Screen.Click("Materials");
 			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("GradeUpMaterialPopup") && Showing("Glove Tape") && Showing("x1")));
 			Champion.Start.Screen.Click("GradeUpMaterialPopup/Close");
