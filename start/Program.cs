@@ -1,7 +1,7 @@
 // The program's start: builds the first scene as the engine would load it, runs the frame loop, and reads commands
 // on stdin that stand for the screen and the finger:
 //   show                 the active panels and popups, their labels' text and buttons
-//   click <name>         a click on the named object (a path "Parent/Child" narrows it)
+//   click <name>         a click on the named object (a path "Parent/Child" narrows it; "Name#2": the second)
 //   type <name> <text>   types into the input on (or under) the named object and submits it
 //   wait <frames>        lets that many frames pass before the next command
 //   press <button> [axis|up]  the named button of the engine's input settings (Jab, Hook, Uppercut, Evade, Block,

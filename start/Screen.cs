@@ -44,12 +44,18 @@ namespace Champion.Start
                 go.GetComponent<UIButtonMessage>() != null;
         }
 
-        /// <summary>The first active object of that name under the UI roots (a path "A/B" or "A/B/C" narrows it).</summary>
+        /// <summary>The first active object of that name under the UI roots (a path "A/B" or "A/B/C" narrows it;
+        /// "Name#2" is the second of that name).</summary>
         public static GameObject Find(string name)
         {
+            int hash = name.LastIndexOf('#'), nth;
+            if (hash <= 0 || !int.TryParse(name.Substring(hash + 1), out nth))
+                nth = 1;
+            else
+                name = name.Substring(0, hash);
             foreach (UIRoot root in UIRoot.list.ToArray())
             {
-                GameObject go = Find(root.transform, name);
+                GameObject go = Find(root.transform, name, ref nth);
                 if (go != null)
                     return go;
             }
@@ -65,15 +71,15 @@ namespace Champion.Start
             return path;
         }
 
-        static GameObject Find(Transform t, string name)
+        static GameObject Find(Transform t, string name, ref int nth)
         {
             if (!t.gameObject.activeInHierarchy)
                 return null;
-            if (t.name == name || (name.Contains("/") && PathOf(t, name.Split('/').Length) == name))
+            if ((t.name == name || (name.Contains("/") && PathOf(t, name.Split('/').Length) == name)) && --nth == 0)
                 return t.gameObject;
             for (int i = 0; i < t.childCount; i++)
             {
-                GameObject go = Find(t.GetChild(i), name);
+                GameObject go = Find(t.GetChild(i), name, ref nth);
                 if (go != null)
                     return go;
             }

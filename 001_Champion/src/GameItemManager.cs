@@ -1182,6 +1182,7 @@ public class GameItemManager : MonoSingleton<GameItemManager>
         {
             case CostumeType.HAIR:
                 return (int)ConstantTable.Items[ConstantsType.DEFAULT_HAIR_ITEM];
+            case CostumeType.FACE:
             case CostumeType.FaceItem:
                 return (int)ConstantTable.Items[ConstantsType.DEFAULT_FACE_ITEM];
             case CostumeType.Glove:

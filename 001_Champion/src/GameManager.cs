@@ -177,6 +177,7 @@ public class GameManager : MonoSingleton<GameManager>
 			i => MonoSingleton<OutGameTutorialManager>.instance.Init(i),
 			i => MonoSingleton<EventManager>.instance.Init(i),
 			i => MonoSingleton<AchievementManager>.instance.Init(i),
+			i => FirebaseInviteTool.instance.Init(i),
 			i => contentsUnlock.Init(),   // after the achievements it reads
 		};
 		foreach (Action<Intent> init in inits)

@@ -19,9 +19,11 @@ namespace Champion.Tests
 		}
 
 		/// <summary>A player who has made no character yet (stubs/GameServer/newplayer.json) starts as a guest.</summary>
-		static void StartWithoutCharacter()
+		static string StartWithoutCharacter()
 		{
-			FromTheStart.GuestLogin(FromTheStart.DataFile(null, "newplayer.json"));
+			string data = FromTheStart.DataFile(null, "newplayer.json");
+			FromTheStart.GuestLogin(data);
+			return data;
 		}
 
 		[Fact]
@@ -36,9 +38,9 @@ namespace Champion.Tests
 		}
 
 		[Fact]
-		public void NewPlayerCreatesTheCharacterAndATakenNicknameIsRefused()
+		public void NewPlayerPicksAFaceAndCreatesTheCharacterAndATakenNicknameIsRefused()
 		{
-			StartWithoutCharacter();
+			string data = StartWithoutCharacter();
 			Assert.True(FromTheStart.Run(() => MonoSingleton<GameManager>.instance.sceneManager.SceneName == "IntroTutorialMode"));
 			// The tutorial fight after the cut-scene: each step takes only the command it asks for, twice (pressed until the step
 			// moves on: a press spent on recovering from a groggy state does not count); the last one's end plays the outro, then character creation.
@@ -59,6 +61,11 @@ namespace Champion.Tests
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("Contents/Nickname") != null));
 			UIInput nickname = Champion.Start.Screen.Find("Contents/Nickname").GetComponent<UIInput>();
 			Assert.True(FromTheStart.Run(() => nickname.value.Length > 0));   // Character/RequestRecommendNickname
+			// The picker starts on the default face (ConstantTable DEFAULT_FACE_ITEM); the second one's pick shows its name and gauges.
+			Assert.True(FromTheStart.Run(() => Labels().Contains("Classic")));   // once the intro cut-scene shows the contents
+			Champion.Start.Screen.Click("CostumePickerItem(Clone)#2");
+			Assert.Equal("Rugged", Champion.Start.Screen.Find("Contents/Face/Ethnicity").GetComponent<UILabel>().text);
+			Assert.Equal("5", Champion.Start.Screen.Find("Contents/Face/Damage").GetComponent<UILabel>().text);
 
 			Champion.Start.Screen.Type("Contents/Nickname", "Champion");
 			Champion.Start.Screen.Click("Submit");
@@ -69,6 +76,7 @@ namespace Champion.Tests
 			Champion.Start.Screen.Click("Submit");
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MainPanel") != null));
 			Assert.Equal("NewBoxer", MonoSingleton<PCDataManager>.instance.userName);
+			Assert.Matches("\"FACE_ID\": *10012", System.IO.File.ReadAllText(data));
 			EngineLoop.Clear();
 		}
 
