@@ -80,18 +80,36 @@ public class ApiEmailController : MonoSingleton<ApiEmailController>
 
 		if (request.request.isError)
 		{
-			// On a network error the callback is not invoked; the coroutine waits until either
-			// popup button is pressed.
+			// On a network error the coroutine waits until either popup button is pressed,
+			// then sends the request again unless the game is being reset.
 			yield return ShowRetryPopup();
 			if (GameManager.systemReset)
 			{
 				yield break;
 			}
+			Send(CloneRequest(request.request), request.onResponse);
 		}
 		else
 		{
 			ParseResponse(request);
 		}
+	}
+
+	static UnityWebRequest CloneRequest(UnityWebRequest source)
+	{
+		UploadHandler upload = null;
+		if (source.uploadHandler != null && source.uploadHandler.data != null)
+		{
+			upload = new UploadHandlerRaw(source.uploadHandler.data);
+			upload.contentType = source.uploadHandler.contentType;
+		}
+		UnityWebRequest copy = new UnityWebRequest(source.url, source.method, new DownloadHandlerBuffer(), upload);
+		string contentType = source.GetRequestHeader("Content-Type");
+		if (!string.IsNullOrEmpty(contentType))
+		{
+			copy.SetRequestHeader("Content-Type", contentType);
+		}
+		return copy;
 	}
 
 	IEnumerator ShowRetryPopup()
