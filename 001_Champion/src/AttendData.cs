@@ -71,8 +71,8 @@ public class AttendData : MonoBehaviour
     }
 
     public void showToDay(bool bActive) {
-        // The argument is ignored; the highlight is only ever switched on, never off.
-        goSelectToDay.SetActive(true);
+        // The argument switches the highlight on or off.
+        goSelectToDay.SetActive(bActive);
     }
     /// <summary>
     /// Clears all three markers first so a later call fully replaces the earlier state; INVALID
