@@ -293,12 +293,12 @@ public class BasicAwardAction : MonoBehaviour
 				
 				int rankerCount = Mathf.Min(_awardRankers.Count, 3);
 				// If no third character could be created, chars has only 2 entries while
-				// rankerCount is 3, and chars[2] in the loop is out of range.
+				// rankerCount is 3, so the loop stops at the end of chars.
 				if (rankerCount > 2 && TryCreateCharacter()) {
 					chars.Add(_thirdCharacter);
 				}
 				
-				for (int i = 0; i < rankerCount; i++) {
+				for (int i = 0; i < rankerCount && i < chars.Count; i++) {
 					EquipCostume(chars[i], GetRankerCostumeList(i + 1));
 					EquipGlove(chars[i], GetRankerGearItem(i + 1));
 					chars[i].Idle(string.Format("Award_{0}st", i+1));
