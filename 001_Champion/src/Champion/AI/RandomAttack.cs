@@ -163,7 +163,7 @@ namespace Champion.AI {
 
 
 			// When no usable configured preference exists, it is derived from the target's skills.
-			// If the target is also unset, preference stays null when passed on.
+			// If the target is also unset, preference stays null and the current weights are kept.
 			if(preference == null || !preference.isAvailable) {
 				if(target != null) {
 					System.Collections.Generic.List<BaseSkillItem> skillList = target.skillSystem.GetAllSkillItem();
@@ -171,7 +171,9 @@ namespace Champion.AI {
 				}
 			}
 
-			SetDefaultWeight(preference);
+			if(preference != null) {
+				SetDefaultWeight(preference);
+			}
 		}
 
 		/// <summary>
