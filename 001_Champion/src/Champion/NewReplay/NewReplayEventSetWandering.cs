@@ -37,7 +37,7 @@ namespace Champion.NewReplay
 
         public override NewReplayRecordEvent ToRecord()
         {
-            return new NewReplayRecordEvent((int)NewReplayEventType.SetMovingHold, fireTime,
+            return new NewReplayRecordEvent((int)NewReplayEventType.SetWandering, fireTime,
                 BoolToInt(isPlayer), BoolToInt(wandering));
         }
 
