@@ -621,9 +621,8 @@ public class WanderSystem : CharacterComponent, RoundEventHandler, MatchEventHan
 		// Any contact stops both fighters before the direction and the count are updated.
 		StopAll();
 
-		// The side is taken from the colliding object's forward direction, not from the point of
-		// contact.
-		collisionDir = GetCollisionDirection(target.TM.forward, collision.transform.forward);
+		// The side is taken from the point of contact.
+		collisionDir = GetCollisionDirection(target.TM.forward, Vector3.ProjectOnPlane(collision.contacts[0].point - target.TM.position, Vector3.up));
 		collisionCount = Mathf.Clamp(collisionCount + 1, 0, 4);
         isCollision = true;
 	}

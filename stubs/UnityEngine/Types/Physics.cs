@@ -1,5 +1,5 @@
 // Stand-in for the engine's physics objects (UnityEngine.Collider, BoxCollider, SphereCollider, Rigidbody,
-// Collision). There is no physics here: shapes keep their sizes, bodies never move, nothing collides.
+// Collision, ContactPoint). There is no physics here: shapes keep their sizes, bodies never move, nothing collides.
 namespace UnityEngine
 {
     public class Collider : Component
@@ -29,5 +29,11 @@ namespace UnityEngine
         public Collider collider { get; internal set; }
         public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
         public Transform transform { get { return collider != null ? collider.transform : null; } }
+        public ContactPoint[] contacts { get; internal set; } = new ContactPoint[0];
+    }
+
+    public struct ContactPoint
+    {
+        public Vector3 point { get; internal set; }
     }
 }

@@ -39,6 +39,11 @@ namespace UnityEngine
         {
             return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
         }
+        public static Vector3 ProjectOnPlane(Vector3 v, Vector3 normal)
+        {
+            float n = Dot(normal, normal);
+            return n < 1E-15f ? v : v - normal * (Dot(v, normal) / n);
+        }
         public static float Angle(Vector3 from, Vector3 to)
         {
             float d = Mathf.Sqrt(from.sqrMagnitude * to.sqrMagnitude);

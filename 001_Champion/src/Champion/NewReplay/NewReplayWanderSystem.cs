@@ -489,7 +489,7 @@ namespace Champion.NewReplay
         {
             // Both fighters halt on contact before the side is recorded.
             StopAll();
-            collisionDir = GetCollisionDirection(target.TM.forward, collision.transform.forward);
+            collisionDir = GetCollisionDirection(target.TM.forward, Vector3.ProjectOnPlane(collision.contacts[0].point - target.TM.position, Vector3.up));
             // Count kept within 0 to 4 so unmatched enter or exit calls cannot drift it out of
             // range.
             collisionCount = (int)Mathf.Clamp((collisionCount + 1), 0, 4);
