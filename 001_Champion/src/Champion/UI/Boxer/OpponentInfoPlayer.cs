@@ -41,6 +41,8 @@ namespace Champion.UI.Boxer
 			this._opponentData.skills = null;
 			this._opponentData.vipInfo = null;
 			this._opponentData.armor = null;
+			this._opponentData.clanSkills = null;
+			this._opponentData.clanSkillSlot = null;
 			if (this.topInfo != null)
 			{
 				this.topInfo.Set(-1L);
@@ -53,6 +55,7 @@ namespace Champion.UI.Boxer
 
 		public override void InitUserData(MatchType matchType)
 		{
+			this.InitData();
 			switch (matchType)
 			{
 			case MatchType.REPLAY:
@@ -88,8 +91,8 @@ namespace Champion.UI.Boxer
 			case MatchType.KNOCKOUT:
 			{
 				MatchUserProfile playerProfile2 = MonoSingleton<KnockoutManager>.instance.playerProfile;
-				// Without a knockout profile the fields are left as they were and the previews are
-				// still rebuilt from them by InitPreview.
+				// Without a knockout profile the fields keep the values set by InitData and the
+				// previews are still rebuilt from them by InitPreview.
 				if (playerProfile2 != null)
 				{
 					this._opponentData.character = GameManager.player;
@@ -137,8 +140,8 @@ namespace Champion.UI.Boxer
 				{
 					this.topInfo.Set(MonoSingleton<PCDataManager>.instance.MEMBER_IDX);
 				}
-				// Clan skills are set only when present, so without a clan the earlier values
-				// stay.
+				// Clan skills are set only when present, so without a clan the values cleared by
+				// InitData stay.
 				if (MonoSingleton<ClanManager>.instance.clanSkillItemList != null)
 				{
 					this._opponentData.clanSkills = MonoSingleton<ClanManager>.instance.clanSkillItemList;
