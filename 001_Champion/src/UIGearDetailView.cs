@@ -124,7 +124,10 @@ public class UIGearDetailView : MonoBehaviour
 
         // Re-reads the glove by serial each time so the view reflects server-side changes such as
         // level, experience or the protection flag.
-        glove = MonoSingleton<GameItemManager>.instance.GetGearItemFromSn(this.gloveSn);
+        GearItem found = MonoSingleton<GameItemManager>.instance.GetGearItemFromSn(this.gloveSn);
+        if (found == null)
+            return;
+        glove = found;
         gearData = GameItemTable.Instance.GetGear(glove.id);
 
         GearItem item = glove;

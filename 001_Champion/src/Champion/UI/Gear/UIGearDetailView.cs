@@ -154,7 +154,10 @@ namespace Champion.UI.Gear
 
 			// Re-fetched on every refresh so changes made elsewhere to the same serial number show
 			// up here.
-			this.glove		= MonoSingleton<GameItemManager>.instance.GetGearItemFromSn(gloveSn.Value);
+			GearItem found	= MonoSingleton<GameItemManager>.instance.GetGearItemFromSn(gloveSn.Value);
+			if(found == null)
+				return;
+			this.glove		= found;
 			this.gearData   = GameItemTable.Instance.GetGear(glove.id);
 
             if (this._gearIcon != null) 
