@@ -122,6 +122,13 @@ namespace Champion.UI.Gear
 
             // Set fills this list. Clearing it first keeps entries from an earlier open from
             // replaying.
+            for( int i = 0; i < this._playGearOption.Count; ++i )
+            {
+                if( null != this._playGearOption[i].effect )
+                {
+                    GameObject.Destroy( this._playGearOption[i].effect );
+                }
+            }
             this._playGearOption.Clear();
             this._gearlistItem.init(this.gearItemData);
             // Set also hides every option slot, so the reveal below starts from a blank panel.
@@ -146,6 +153,13 @@ namespace Champion.UI.Gear
 
             // Locks are matched by option display name, so every slot whose name equals a locked
             // name gets the lock mark.
+            for( int j = 0; j < items.Length; ++j )
+            {
+                if( null != items[j] )
+                {
+                    items[j].SetLockMark( false );
+                }
+            }
             for( int i = 0; i < this.listLock.Count; ++i )
             {
                 if( String.IsNullOrEmpty( this.listLock[i] ) )
