@@ -199,9 +199,9 @@ namespace Champion.UI.Gear
 				GearItemData gearData = ((BaseTable<int, GearItemData, GearItemContainer, GearItemTable>)BaseTable<int, GearItemData, GearItemContainer, GearItemTable>.Instance).Get(itemId);
 
 				gearItems[i].Set(gearData);
-				// targetGear is never cleared when paging, so rarity and maxLevel keep coming from
-				// the first set's first item.
-				if(targetGear == null)
+				// targetGear is taken afresh for each set, so rarity and maxLevel come from the
+				// current set's first resolved item.
+				if(i == 0 || targetGear == null)
 					targetGear = gearData;
 			}
 		}
