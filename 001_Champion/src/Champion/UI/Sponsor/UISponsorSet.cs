@@ -176,6 +176,7 @@ namespace Champion.UI.Sponsor
             // Gear that is not in the item table or is not gear is dropped, so the item count can
             // be lower than CollectList.
             Collections.Clear();
+            playings.Clear();
 
             var collectionData = AchievementManager.GetCollectionData(SetData.AchievementId);
             if (collectionData != null && collectionData.CollectList != null)
