@@ -63,6 +63,8 @@ namespace DG.Tweening
 
         public Tweener SetEase(Ease ease) { return this; }
 
+        public Tweener SetTarget(object target) { return this; }
+
         public Tweener SetOptions(bool snapping) { return this; }
 
         // Takes the callbacks of a TweenParams; they run at once, as the tween has finished.

@@ -64,7 +64,7 @@ namespace Champion.UI
 
                 // With a startDelay of 0.5 and a duration of 1, the lines fill during 0.5–1.5,
                 // 1.5–2.5 and so on.
-                tweener = DOVirtual.Float(0, 1, duration, (float p) => { line.fillAmount = p; });
+                tweener = DOVirtual.Float(0, 1, duration, (float p) => { line.fillAmount = p; }).SetTarget(line);
 
                 if (delay > 0)
                 {
@@ -116,8 +116,8 @@ namespace Champion.UI
                     }
                     line.fillAmount = amount;
 
-                    // The fill tweens are created through DOVirtual and have no target set, so
-                    // killing by line may not stop them.
+                    // The fill tweens are created through DOVirtual with their line set as the
+                    // target, so killing by line stops them.
                     DOTween.Kill(line, false);
                 }
             }
