@@ -281,9 +281,13 @@ namespace Champion.UI
 
             if (isUpdated)
             {
-                // The amount must parse as a long; the "current/max" text from UpdateAP would fail
-                // here once its value changes.
-                numScoring.Play(long.Parse(amountText),speed);
+                // Only an amount that parses as a long is counted up; the "current/max" text from
+                // UpdateAP is shown as it is.
+                long amount;
+                if (long.TryParse(amountText, out amount))
+                {
+                    numScoring.Play(amount, speed);
+                }
 
                 // Alarm update
                 if (alarm != null)
