@@ -26,8 +26,8 @@ namespace Champion.UI
 
         void OnDestroy()
         {
-            // Clears the static handle so Active reads false after the blocker is destroyed.
-            Instance = null;
+            // Clears the static handle so Active reads false after the current blocker is destroyed.
+            if (Instance == this) Instance = null;
         }
     }
 }
