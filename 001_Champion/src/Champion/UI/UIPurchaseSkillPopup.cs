@@ -281,6 +281,12 @@ namespace Champion.UI
                 bool isSuccess = result.isSuccess;
                 if (isSuccess)
                 {
+                    this._parentPanel.RefreshUI();
+                    this.OnExit();
+                }
+                else
+                {
+                    UIPopupShortcut.CreateServerRequestFailed(result, null, 0);
                 }
             });
         }
