@@ -93,6 +93,7 @@ namespace Champion.UI
 					yield return YieldInstructionCache.WaitForSecondsRealtime(waitTime);
 				}
 			} while (expireTime.Value.IsExpired() == false);
+			expireTime = null;
 
 			if (Finished != null)
 			{
