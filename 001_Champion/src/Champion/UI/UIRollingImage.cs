@@ -47,6 +47,7 @@ namespace Champion.UI
 			{
 				CreateRollingListItem(item);
 			}
+			Play();
 		}
 
 		private void CreateRollingListItem(string textureName)
