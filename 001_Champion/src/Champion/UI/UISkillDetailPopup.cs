@@ -231,9 +231,6 @@ namespace Champion.UI
         /// </summary>
         public void OnImmediatelyClick()
         {
-            // data is read without a null check in the branch below, so the skill id has to exist
-            // in SkillManager.
-            var data = SkillManager.instance.GetSkillItemData(skillId);
             if (this.skill == null)
                 return;
 
@@ -259,7 +256,7 @@ namespace Champion.UI
                 UIPopupUtil.ShowCommonPopup(BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem("Popup_Skill_Management_GoTraining_Title"),
                     BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem("Popup_Skill_Management_GoTraining_Desc"), true, ok);
             }
-            else if (data.Skill_Type != SkillType.ACTIVE && data.Skill_Type != SkillType.PASSIVE && data.Skill_Type != SkillType.EXTRA)
+            else
             {
                 // Sends all three abilities in one request, including those with a count of zero;
                 // the UI is updated only when the server reports success.
