@@ -143,6 +143,13 @@ namespace  Champion.UI
                 UIManager.instance.Add((IBackable)this);
             }
         }
+        private void OnEnable()
+        {
+            if ( dirtyFlag != DirtyFlag.None )
+            {
+                StartCoroutine("UpdateDirties");
+            }
+        }
         private void OnDestroy()
         {
             if (Application.isPlaying)
