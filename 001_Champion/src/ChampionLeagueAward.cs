@@ -198,14 +198,13 @@ public class ChampionLeagueAward : BasicAwardAction
 	{
 		if (!MonoSingleton<DivisionLeagueManager>.available) return;
 		
-		List<DivisionLeagueAwardData> awardList = DivisionLeagueManager.instance.AwardList;
+		List<LeagueAwardData> awardList = _awardRankers;
 		if (awardList == null || _currentRank > awardList.Count) {
 			return;
 		}
 
-		// This uses the manager's unsorted AwardList while _currentRank follows the sorted
-		// _awardRankers, so the two orders have to match.
-		DivisionLeagueAwardData data = awardList[_currentRank - 1];
+		// This uses the sorted _awardRankers, the same order that _currentRank follows.
+		DivisionLeagueAwardData data = awardList[_currentRank - 1] as DivisionLeagueAwardData;
 		
 		GameObject effect = GetEffect(data);
 		
