@@ -352,7 +352,11 @@ public class ChampionLeaguePreview : MonoBehaviour, IMatchPreview
 			// The effect is only added when this panel started the search itself. The mark is
 			// shown for any event-bot result.
 			if (_showEffect)
+			{
+				GameObjectUtils.SafeDestroy(_effectInstance);
 				_effectInstance = GameObjectUtils.AttatchObject(transform.parent, _eventMatchEffect);
+			}
+			GameObjectUtils.SafeDestroy(_markInstance);
 			_markInstance = GameObjectUtils.AttatchObject(transform.parent, _eventMatchMark);
 		}
 		else

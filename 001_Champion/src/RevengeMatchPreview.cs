@@ -132,6 +132,7 @@ public class RevengeMatchPreview : MonoBehaviour, IMatchPreview
 			// attached.
 			if (_showEffect)
 				_effectInstance = GameObjectUtils.AttatchObject(transform.parent, _eventMatchEffect);
+			GameObjectUtils.SafeDestroy(_markInstance);
 			_markInstance = GameObjectUtils.AttatchObject(transform.parent, _eventMatchMark);
 		}
 		else
