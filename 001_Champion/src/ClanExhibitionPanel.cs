@@ -792,10 +792,10 @@ public class ClanExhibitionPanel : UIPanelActivity
                     if (clanChatUI != null && clanChatUI.gameObject.activeSelf)
                     {
                         clanChatUI.Initalization(clanChatList);
-                        if (MonoSingleton<ClanManager>.instance.isNewClanChatMessage)
-                        {
-                            clanChatNewMark.cachedGameObject.SetActive(true);
-                        }
+                    }
+                    else if (MonoSingleton<ClanManager>.instance.isNewClanChatMessage)
+                    {
+                        clanChatNewMark.cachedGameObject.SetActive(true);
                     }
                 });
 
