@@ -182,6 +182,8 @@ public class ClinchSystem : CharacterComponent, RoundEventHandler, MatchEventHan
         // A groggy opponent is released from groggy when a clinch starts or becomes enabled.
         OpponentGroggyStop();
 
+        ProcClinchDebuff();
+
         // The block is only reserved for the side that did not start the clinch. It needs a
         // positive duration, so Constants.ClinchDuration must be set above zero.
         isReservationClinchBlock = (false == isHitter && clinchTime > 0f && GameLogicFunc.CheckClinchBlock(target));
