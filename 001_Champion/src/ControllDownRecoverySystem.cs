@@ -354,7 +354,7 @@ public sealed class ControllDownRecoverySystem : DownRecoverySystem
 			UIManager.instance.Notify("OnPlayerDownRecoveryFinish");
 			MonoSingleton<NewReplayManager>.instance.Record(new NewReplayEventOnPlayerDownRecoveryFinish(GameTime.totalTime, GameManager.IsPlayer(target)));
 		}
-		base.RecoveryCompleted();
+		base.RecoveryCompleted(vipExecute);
 	}
 
 	public override void ApplyForceDownRecovery(bool isFullRecovery)
