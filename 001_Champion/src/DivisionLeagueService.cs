@@ -88,10 +88,13 @@ public class DivisionLeagueService
                     
                     // Dictionary keys are division numbers starting at 1, so a divisionMax of 3
                     // yields keys 1, 2 and 3.
+                    var allRanks = ack["RANKING_DATA"].ParseArray<DivisionTopRankingProfileData>();
                     for (int i = 1; i <= divisionMax; i++)
                     {
                         DivisionTopRanking topRank = new DivisionTopRanking();
-                        topRank.AddRange(ack["RANKING_DATA"].ParseArray<DivisionTopRankingProfileData>());
+                        int start = (i - 1) * usersMax;
+                        if (start < allRanks.Count)
+                            topRank.AddRange(allRanks.GetRange(start, Mathf.Min(usersMax, allRanks.Count - start)));
                         rankList.Add(i, topRank);
                     }
                 }
