@@ -159,8 +159,7 @@ public class DownRecoverySystem : CharacterComponent, MatchEventHandler
 
 	/// <summary>
 	/// Ends the rollup once its goal is met: DP has caught up with HP when increasing, or HP has
-	/// reached zero when decreasing. Records Idle every frame the rollup runs, even when it
-	/// continues.
+	/// reached zero when decreasing. Records Idle once, when the rollup ends.
 	/// </summary>
 	private void CheckRollupState()
 	{
@@ -177,7 +176,10 @@ public class DownRecoverySystem : CharacterComponent, MatchEventHandler
 			{
 				_isRollup = false;
 			}
-			MonoSingleton<NewReplayManager>.instance.Record(new NewReplayEventUpdateDownRecoveryState(GameTime.totalTime, GameManager.IsPlayer(target), NewReplayDownRecoverySystem.State.Idle, 0f));
+			if (!_isRollup)
+			{
+				MonoSingleton<NewReplayManager>.instance.Record(new NewReplayEventUpdateDownRecoveryState(GameTime.totalTime, GameManager.IsPlayer(target), NewReplayDownRecoverySystem.State.Idle, 0f));
+			}
 		}
 	}
 
