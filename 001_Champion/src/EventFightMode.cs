@@ -61,8 +61,8 @@ public class EventFightMode : FightMode
                 return;
             }
 
-            // isFirstClear is only read here, so the result always gets its default value of
-            // false.
+            // isFirstClear is set when the server returns clear progress for this result.
+            isFirstClear = clear_progress != null && clear_progress.Count > 0;
             MonoSingleton<GameManager>.instance.PrepareGameResult(ModeId, 0, matchResult, isFirstClear);
             MonoSingleton<PlayLogManager>.instance.RefreshPlayLog(logList);
         });
