@@ -182,13 +182,13 @@ public class FirebaseInviteTool : UnityEngine.MonoBehaviour
         return DynamicLinks.GetShortLinkAsync(components, options).ContinueWith(task => {
             if (task.IsCanceled)
             {
-                LogManager.instance.UserAction("INVITE_LINK_SEND");
-                shareLink(task.Result.Url.ToString());
+                Debug.LogError("GetShortLinkAsync was canceled.");
+                return default(ShortDynamicLink);
             }
             else if (task.IsFaulted)
             {
-                LogManager.instance.UserAction("INVITE_LINK_SEND");
-                shareLink(task.Result.Url.ToString());
+                Debug.LogError("GetShortLinkAsync encountered an error: " + task.Exception);
+                return default(ShortDynamicLink);
             }
             else
             {
