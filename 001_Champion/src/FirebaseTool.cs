@@ -39,7 +39,7 @@ public static class FirebaseTool {
             isChecking = true;
             onCheckAndFixDependenciesSuccess = onAvailable;
 
-            FirebaseApp.CheckDependenciesAsync().ContinueWith(task =>
+            FirebaseApp.CheckAndFixDependenciesAsync().ContinueWith(task =>
             {
                 isChecking = false;
                 dependencyStatus = task.Result;
