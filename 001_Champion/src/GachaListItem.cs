@@ -351,7 +351,14 @@ public class GachaListItem : MonoBehaviour
 
         // Runs once the discount has expired or the label is gone, so the shop can reload discount
         // data.
+        TimerLabel = null;
         IxbenixsGacha.Instance.RefreshDiscountDataList();
+    }
+
+    // Unity stops coroutines when the object is disabled, so the handle no longer refers to a running timer.
+    void OnDisable()
+    {
+        TimerLabel = null;
     }
 
     void RefreshDiscountLabel()
