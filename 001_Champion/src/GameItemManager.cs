@@ -2053,7 +2053,7 @@ public class GameItemManager : MonoSingleton<GameItemManager>
         {
             if (MonoSingleton<PhotoMatchManager>.instance.isPlayerUseMyCharacter == false)
             {
-                var glove = GetGearItem(_ConanGearItemId.Value);
+                var glove = GetGearItem(conanGearItemId);
 
                 if (glove != null)
                 {
@@ -2982,7 +2982,7 @@ public class GameItemManager : MonoSingleton<GameItemManager>
             {
                 GearOption option = equipedGlove.Options[i];
 
-                if ((type == GearOptionGroupType.SUB && option == null) ||
+                if ((option == null) ||
                     (option.GroupType == GearOptionGroupType.NONE))
                 {
                     if (option == null)
@@ -3000,7 +3000,7 @@ public class GameItemManager : MonoSingleton<GameItemManager>
         {
             GearOption gloveOption = targetGlove.Options[n];
 
-            if ((type == GearOptionGroupType.SUB && gloveOption == null) || (gloveOption.GroupType == GearOptionGroupType.NONE))
+            if ((gloveOption == null) || (gloveOption.GroupType == GearOptionGroupType.NONE))
             {
                 if (gloveOption == null)
                     continue;
