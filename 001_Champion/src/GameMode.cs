@@ -240,10 +240,10 @@ public class GameMode : MonoBehaviour, Champion.IBackable, Champion.IBackupable
 		ResetWaitMotion(target);
 
 		var wait_time = MonoSingleton<Constants>.instance._ExhibitionIdleDuration;
-		if (GameManager.player != null && (target & BoxerTargetType.PC) == target)
+		if (GameManager.player != null && (target & BoxerTargetType.PC) != 0)
 			playerCoroutine = StartCoroutine(OnExhibitionMotion(GameManager.player, wait_time));
 
-		if (GameManager.enemy != null && (target & BoxerTargetType.NPC) == target)
+		if (GameManager.enemy != null && (target & BoxerTargetType.NPC) != 0)
 			enemyCoroutine = StartCoroutine(OnExhibitionMotion(GameManager.enemy, wait_time));
 	}
 
