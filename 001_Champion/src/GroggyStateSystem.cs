@@ -196,7 +196,7 @@ public class GroggyStateSystem : CharacterComponent, RoundEventHandler, MatchEve
       }
 
       SetBulletTime(false);
-      GameManager.instance.OnReplayListener(_target, ACTION_TYPE.GroggyEnd, string.Empty);
+      GameManager.instance.OnReplayListener(GameManager.IsPlayer(_target) ? GameManager.enemy : GameManager.player, ACTION_TYPE.GroggyEnd, string.Empty);
     }
   }
 
