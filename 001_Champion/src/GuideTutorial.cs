@@ -22,9 +22,9 @@ public class GuideTutorial : MonoBehaviour
 
     public bool isEmpty
     { 
-        // This throws if Init returned early, either because the match was not Normal or because
+        // Counts as empty if Init returned early, either because the match was not Normal or because
         // no NPC was selected, since _applyTutorials is then null.
-        get { return _applyTutorials.Length == 0; }
+        get { return _applyTutorials == null || _applyTutorials.Length == 0; }
     }
 
     public GuideTutorialData CurShowTutorial
