@@ -132,9 +132,9 @@ public class HealthClubManager : MonoSingleton<HealthClubManager>
 
 	public StatData GetCurCharStat()
 	{
-		// Returns the stored instance, so changes by the caller affect the cache.
+		// Returns the stored instance when a stored character is equipped, so changes by the caller affect the cache.
 		int faceid = GetCurEquipFaceID();
-		return _dicCharStats[faceid];
+		return GetStatData(faceid);
 	}
 
 	public int GetCurCharStatLevel(StatType type)
