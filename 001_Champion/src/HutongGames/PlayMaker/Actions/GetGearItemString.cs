@@ -41,9 +41,13 @@ namespace HutongGames.PlayMaker.Actions
 					sn = inven[i].sn;
 				}
 			}
-			if (!IsGearItemListString.Value)
+			if (sortItem == null)
 			{
-				// With no gear, sortItem stays null here.
+				resultString.Value = string.Empty;
+			}
+			else if (!IsGearItemListString.Value)
+			{
+				// At least one gear was found here, so sortItem is set.
 				resultString.Value = sortItem.itemID.ToString();
 			}
 			else
