@@ -397,6 +397,7 @@ namespace HutongGames.PlayMaker.Actions
 
 		public override void OnEnter()
 		{
+			isActionCheckStart = false;
 			string[] enables = null;
 			if (enableUINames != null && enableUINames.Length > 0)
 			{
