@@ -116,7 +116,7 @@ public class InputManager : MonoSingleton<InputManager>
     GameObject[] _storedTrail = new GameObject[10];
     void MoveTrail(Touch t)
     {
-        if (_storedTrail.Length >= t.fingerId)
+        if (t.fingerId >= _storedTrail.Length)
             return;
 
         if(_storedTrail[t.fingerId] == null)
