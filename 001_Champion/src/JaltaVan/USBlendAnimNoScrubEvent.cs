@@ -32,7 +32,12 @@ namespace JaltaVan
 
 		public override void ProcessEvent(float deltaTime)
 		{
-			base.GetComponent<Animation>().CrossFade(this.blendedAnimation.name);
+			Animation component = base.AffectedObject.GetComponent<Animation>();
+			if (!component)
+			{
+				return;
+			}
+			component.CrossFade(this.blendedAnimation.name);
 		}
 
 		public override void StopEvent()
