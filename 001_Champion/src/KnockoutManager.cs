@@ -592,11 +592,10 @@ public class KnockoutManager : MonoSingleton<KnockoutManager>
 				{
 					this.commonInfo = commonInfo;
 				}
-				if (knockoutInfo == null)
+				if (knockoutInfo != null)
 				{
-					knockoutInfo = new KnockOutPlayerInfo();
+					knockoutInfo.like_value = likeFlag;
 				}
-				knockoutInfo.like_value = likeFlag;
 				// The count shown for the liked ranker is raised locally, not fetched again. This
 				// assumes top3RankerKnockoutInfoList is loaded and that like is one of 1, 2 or 4.
 				int index = LikeFlagToIndex(like);
