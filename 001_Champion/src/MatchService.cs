@@ -354,9 +354,9 @@ public class MatchService
                 if (changeWeek == false)
                 {
                     gameResult = JsonMapper.ToObject<MatchResult>(ack["MATCH_RESULT"].ToJson());
-                    // The server value is overwritten with the local remaining round time,
-                    // truncated to a whole number by the cast.
-                    gameResult.PlayedRoundTime = (long)GameTime.leftRoundTime;
+                    // The server value is overwritten with the local played round time,
+                    // rounded up to a whole number as in the match analytics.
+                    gameResult.PlayedRoundTime = (long)Mathf.CeilToInt(GameTime.totalRoundTime);
                     // The profile is refreshed before leader score is read below, so curTrophy
                     // reflects the post-match value.
                     PCDataManager.instance.RefreshProfile(ack, true);
