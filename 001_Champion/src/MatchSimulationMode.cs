@@ -72,6 +72,7 @@ public class MatchSimulationMode : FightMode {
     private void InitSimulation(List<NewReplayData> initialRound) {
         simulations = new Queue<NewReplayData>(initialRound);
         simulationCount = 0;
+        winners.Clear();
     }
 
     private void NextSimulation() {
