@@ -4,6 +4,7 @@ using Champion.UI;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using JaltaVan;
 
@@ -95,12 +96,11 @@ public abstract class MegaPunchHandler
 
 		currentProductionIndex = 0;
 		currentAttackIndex = 0;
-		isSuccess = false;
-
 		if (isPlayingSkippableSequence) // megapunch 연출 스킵
 			OnSkippableSequenceFinished();
 
 		ProcApplyResult();
+		isSuccess = false;
 
 		// Once round time reaches zero, the background is restored by force even if the opponent
 		// asks to keep it.
@@ -366,7 +366,7 @@ public abstract class MegaPunchHandler
 			// 0.
 			float value = 1.0f;
 			if (!string.IsNullOrEmpty(damage))
-				float.TryParse(damage, out value);
+				float.TryParse(damage, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
 
 			// This is the last damage step when no Damage production follows the current index.
 			bool lastProduction = Find(MegaPunchProductionType.Damage, currentProductionIndex) == null;
