@@ -60,6 +60,8 @@ public class MegaPunchNonControl : MegaPunchHandler
 				Stop();
 				return;
 			}
+
+			return;
 		}
 
 		isAttacking = false;

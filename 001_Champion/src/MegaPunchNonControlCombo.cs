@@ -118,6 +118,8 @@ public class MegaPunchNonControlCombo : MegaPunchHandler
                 Stop();
                 return;
             }
+
+            return;
         }
 
         // Super armor drops once the last swing resolves, whatever the result.
