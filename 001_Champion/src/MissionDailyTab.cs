@@ -92,11 +92,7 @@ public class MissionDailyTab : UITabActivity
         {
             if (result.isSuccess)
             {
-                var achievement = MonoSingleton<AchievementManager>.instance.GetAchievement(ID);
-                if (achievement.data.Rewards != null || achievement.data.Rewards.Count >= 0)
-                {
-                    RefreshUI();
-                }
+                RefreshUI();
             }
         });
     }
