@@ -90,9 +90,12 @@ public class MissionOtherTab : UITabActivity
 
         if (list.Count > 0)
         {
-            // An empty result leaves _curMissions as it was, so the previous list keeps being
-            // shown.
+            // An empty result clears _curMissions, so the list view is emptied too.
             _curMissions = AchievementManager.SortMissionList(list);
+        }
+        else
+        {
+            _curMissions = list;
         }
         ShowMissionList();
 
@@ -101,7 +104,7 @@ public class MissionOtherTab : UITabActivity
 
     protected void ShowMissionList()
     {
-        if (_curMissions == null || _curMissions.Count == 0 || _currentType == -1)
+        if (_curMissions == null || _currentType == -1)
             return;
 
         if (_scrollview != null)
