@@ -502,7 +502,9 @@ public class NewReplayManager : MonoSingleton<NewReplayManager>
             true,
             () =>
             {
-                (MonoSingleton<GameManager>.instance.curGameMode as NewReplayMode).Resume();
+                NewReplayMode replayMode = MonoSingleton<GameManager>.instance.curGameMode as NewReplayMode;
+                if (replayMode != null)
+                    replayMode.Resume();
             }
             );
     }
