@@ -124,6 +124,8 @@ namespace NorveVan
 
             _retryCount--;
 
+            var retryUrl = url;
+
             if (www != null)
             {
                 www.Dispose();
@@ -131,7 +133,7 @@ namespace NorveVan
             }
 
 
-            www = new WWW(url);
+            www = new WWW(retryUrl);
         }
         #endregion
     }
