@@ -29,11 +29,13 @@ using UnityEngine;
 #region PUBLIC MEMBER FUNCTION
 
 	/// <summary>
-	/// Only stores the data; neither InitVipEquip nor InitArmorEquip is called from here.
+	/// Stores the data and sets up the VIP and armor equipment slots.
 	/// </summary>
 	public void Init(stOpponentData opponentData)
 		{
 			this.opponentData = opponentData;
+			InitVipEquip();
+			InitArmorEquip();
 		}
 
 		void InitVipEquip()
@@ -41,7 +43,7 @@ using UnityEngine;
 			VipInfo vipInfo = opponentData.vipInfo;
 			if (vipInfo == null)	return;
 
-			vipData					= BaseTable<int, VipData, VipContainer, VipTable>.Items[vipInfo.Vip_ID];
+			vipData					= BaseTable<int, VipData, VipContainer, VipTable>.Instance.Get(vipInfo.Vip_ID);
 			if(vipData == null)		return;
 
 			string path				= MonoSingleton<Constants>.instance.GetPrefabPath(eUISourceType.LISTITEM, "OpponentEquipListItem");
@@ -61,7 +63,7 @@ using UnityEngine;
 			UIOpponentGloveListItem listItem		= null;
 			int itemCount	= 0;
 
-			var gearItems	= opponentData.armor;
+			var gearItems	= opponentData.armor ?? new List<GearItem>();
 			for (int i = 0; i < gearItems.Count; ++i)
 			{
 				GearItemData itemData		= GetGearItemData(gearItems[i].id);
