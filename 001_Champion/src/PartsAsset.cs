@@ -808,7 +808,11 @@ public class PartsAsset : MonoBehaviour
 
 		if (this.materialParts.TryGetValue(root, out dictionary) == true)
 		{
-			dictionary.TryGetValue(partsName, out materials);
+			Material[] found = null;
+			if (dictionary.TryGetValue(partsName, out found) == true)
+			{
+				materials = found;
+			}
 		}
 
 		return materials;
