@@ -91,32 +91,30 @@ public class ProfilePictureService
         // behaviour is enabled.
         if (runtime == null)
         {
-            DownloadUITexture(texture, url, encrypt, null);
+            DownloadUITexture(texture, url, encrypt, result, bTween);
             return;
         }
 
         if (runtime.enabled)
         {
-            DownloadUITexture(texture, url, encrypt, null);
+            DownloadUITexture(texture, url, encrypt, result, bTween);
         }
     }
 
     public static void SetProfilePicture(Texture2D texture, string url, bool encrypt, MonoBehaviour runtime, TextureDownloader.OnActionResult result = null, bool bTween = true)
     {
-        texture = MonoSingleton<Constants>.instance.defaultThumbnail as Texture2D;
-
         if (url == "defaultprofile")
             url = null;
 
         if (runtime == null)
         {
-            DownloadTexture2D(texture, url, encrypt, null);
+            DownloadTexture2D(texture, url, encrypt, result);
             return;
         }
 
         if (runtime.enabled)
         {
-            DownloadTexture2D(texture, url, encrypt, null);
+            DownloadTexture2D(texture, url, encrypt, result);
         }
     }
 
