@@ -17,6 +17,8 @@ public class RenderTextureHelper : MonoBehaviour
 
     public Texture Texture {get; private set;}
 
+    RenderTexture createdTexture;    // このコンポーネントが生成したRenderTexture
+
     [SerializeField]
     Camera targetCamera;    // RenderTextureの生成元
 
@@ -75,7 +77,8 @@ public class RenderTextureHelper : MonoBehaviour
         {
             // An existing target texture is kept, so width, height, depth and format then have no
             // effect.
-            targetCamera.targetTexture = CreateTexture();
+            createdTexture = CreateTexture();
+            targetCamera.targetTexture = createdTexture;
         }
 
         // レンダーテクスチャ参照用の変数に登録
@@ -93,6 +96,17 @@ public class RenderTextureHelper : MonoBehaviour
     void OnDestroy()
     {
         instances.Remove(ID);
+
+        if (createdTexture != null)
+        {
+            if (targetCamera != null && targetCamera.targetTexture == createdTexture)
+            {
+                targetCamera.targetTexture = null;
+            }
+            createdTexture.Release();
+            Destroy(createdTexture);
+            createdTexture = null;
+        }
     }
 
     /// <summary>
