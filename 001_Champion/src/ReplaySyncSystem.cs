@@ -210,7 +210,10 @@ public partial class ReplaySyncSystem: MonoBehaviour
 
         if (replayEvent.ActionType == ACTION_TYPE.ROUNDEND)
         {
-            OnEventCallFunction(currentReplayList[endIndex]);
+            if (endIndex != currentIndex)
+            {
+                OnEventCallFunction(currentReplayList[endIndex]);
+            }
             OnEventCallFunction(currentReplayList[currentIndex]);
             currentFrame = endIndex + 1;
   
