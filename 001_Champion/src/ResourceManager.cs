@@ -81,6 +81,7 @@ public class ResourceManager : MonoSingleton<ResourceManager>, IMemoryHandler
                         AssetBundleRequest assetRequest = bundleRequest.assetBundle.LoadAssetAsync(path);
                         yield return assetRequest;
                         asset = assetRequest.asset;
+                        bundle.Unload(false);
                     }
                 }
             }
@@ -99,7 +100,14 @@ public class ResourceManager : MonoSingleton<ResourceManager>, IMemoryHandler
             this.loadingCallbacks.TryGetValue(path, out callbacks);
             if (callbacks != null)
             {
-                callbacks(path, asset);
+                try
+                {
+                    callbacks(path, asset);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
             }
             this.loadingCallbacks.Remove(path);
         }
@@ -494,6 +502,7 @@ public class ResourceManager : MonoSingleton<ResourceManager>, IMemoryHandler
                 return null;
             }
             string fullPath = Path.Combine(assetBundlesPath, hashString);
+            prepareLoad(hashString);
             return AssetBundle.LoadFromFileAsync(fullPath);
         }
 
