@@ -244,10 +244,10 @@ public class RevengeMatchManager : MonoSingleton<RevengeMatchManager>
         int timeZone = MonoSingleton<PCDataManager>.instance.TimeZone;
         DateTime today = DateTime.UtcNow.AddMinutes(timeZone);
         TimeSpan dataResetTerm = Evdebex.GameCustomData.GameCustomTable.Instance.GetDataResetTerm() + new TimeSpan(0, timeZone, 0);
-        // Start and end are both local midnight, and dataResetTerm is computed but not used, so
-        // only a match stamped exactly at midnight matches.
+        // The window runs from local midnight to the last tick of the local day; dataResetTerm is
+        // computed but not used.
         DateTime searchStart = new DateTime(today.Year, today.Month, today.Day);
-        DateTime searchEnd = new DateTime(today.Year, today.Month, today.Day);
+        DateTime searchEnd = new DateTime(today.Year, today.Month, today.Day).AddDays(1).AddTicks(-1);
         List<MatchLogItem> checkList = MonoSingleton<RevengeMatchManager>.instance.OffenseLog.FindAll(
             x =>
             {
