@@ -65,6 +65,7 @@ public class RimColorController : MonoBehaviour {
 				var controller = usingStack.Pop ();
 				if (usingSet.Contains (controller)) {
 					nextController = controller;
+					usingStack.Push (controller);
 					break;
 				}
 			}
