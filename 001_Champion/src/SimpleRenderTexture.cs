@@ -29,6 +29,7 @@ public class SimpleRenderTexture : MonoBehaviour
     private bool restoreActive;
 
     private GameObject target;
+    private bool ownsTarget;
 
     public void Attach(bool changeLayers = false)
     {
@@ -38,6 +39,7 @@ public class SimpleRenderTexture : MonoBehaviour
             // Instantiate Selected Model
             GameObject obj = Instantiate(targetModel) as GameObject;
             Attach(obj, changeLayers);
+            ownsTarget = true;
         }
     }
 
@@ -47,6 +49,7 @@ public class SimpleRenderTexture : MonoBehaviour
             return;
 
         target = obj;
+        ownsTarget = false;
 
         // Store Default Transforms
         restorePos = target.transform.localPosition;
@@ -96,6 +99,10 @@ public class SimpleRenderTexture : MonoBehaviour
 
         // Restores the saved layer on the whole hierarchy, even when Attach did not change layers.
         ChangeObjectLayers();
+
+        if (ownsTarget)
+            Destroy(target);
+        ownsTarget = false;
 
         target = null;
     }
