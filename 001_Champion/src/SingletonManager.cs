@@ -77,7 +77,8 @@ public class SingletonManager : MonoBehaviour
             }
 
             // Find out all object in current scene.
-            MonoSingleton[] currentExistingISingleton = FindObjectsOfType(monoSingleton.GetType()) as MonoSingleton[];
+            MonoSingleton[] currentExistingISingleton = Array.ConvertAll<UnityEngine.Object, MonoSingleton>(
+                FindObjectsOfType(monoSingleton.GetType()), o => (MonoSingleton)o);
             MonoSingleton obsoleteISingleton = null;
             if (currentExistingISingleton.Length == 0)
             {
