@@ -86,6 +86,7 @@ public class SkillPreviewMode : GameMode
 		SetActiveWandering(true);
 		GameManager.player.onAttackResult -= OnPreviewAttackResult;
 		StopAllCoroutines();
+		CancelInvoke("Play");
 	}
 	
 	/// <summary>
@@ -132,6 +133,8 @@ public class SkillPreviewMode : GameMode
 	void RandomPlay()
 	{
 		curAttack = GetRandomAttack();
+		if(curAttack == null)
+			curAttack = GetAttack(SideType.Left) ?? GetAttack(SideType.Right);
 
 		sequenceName = curAttack.GetSequenceName(fakeResult);
 		SequenceManager.instance.Preload(sequenceName);
