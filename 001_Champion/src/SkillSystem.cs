@@ -179,9 +179,9 @@ public class SkillSystem : CharacterComponent, RoundEventHandler, Champion.IPrel
     // 변수 설정 및 버프리스트 추가
     protected void AddBuff(BaseBuff newBuff) {
         buffList.Add(newBuff);
-        // buffTable and buffGroups are plain dictionaries, so Add throws if another active buff
-        // already has the same main ability type or group. CheckDuplicate guards the group only.
-        buffTable.Add(newBuff.MainAbilityType, newBuff);
+        // buffTable keeps the latest buff for each main ability type. buffGroups Add throws if
+        // another active buff already has the same group, which CheckDuplicate guards.
+        buffTable[newBuff.MainAbilityType] = newBuff;
         buffGroups.Add(newBuff.GroupId, newBuff);
 
         if (CheckActivateClinchDebuffType(newBuff)) {
@@ -239,7 +239,15 @@ public class SkillSystem : CharacterComponent, RoundEventHandler, Champion.IPrel
         // Given to each buff as its remover, so a buff's OnExit is expected to call back here.
         // That is why RemoveBuffs and RemoveBuffFromType only call OnExit.
         buffList.Remove(removeBuff);
-        buffTable.Remove(removeBuff.MainAbilityType);
+        BaseBuff tableBuff;
+        if (buffTable.TryGetValue(removeBuff.MainAbilityType, out tableBuff) && tableBuff == removeBuff) {
+            buffTable.Remove(removeBuff.MainAbilityType);
+            // Another active buff of the same main ability type takes the entry back.
+            BaseBuff other = buffList.FindLast(b => b.MainAbilityType == removeBuff.MainAbilityType);
+            if (other != null) {
+                buffTable[removeBuff.MainAbilityType] = other;
+            }
+        }
         buffGroups.Remove(removeBuff.GroupId);
 
         if (onBuff != null) {
@@ -482,9 +490,12 @@ public class SkillSystem : CharacterComponent, RoundEventHandler, Champion.IPrel
             return;
         }
 
-        // A skill added again under the same id replaces the stored item, but its abilities are
-        // added a second time to the maps and cached sums.
+        // A skill added again under the same id first has the stored item removed, so its
+        // abilities are not added a second time to the maps and cached sums.
         bool isOverlap = IsExistSkill(newSkill.Skill_ID);
+        if (isOverlap) {
+            RemoveSkill(newSkill.Skill_ID);
+        }
         _skills[newSkill.Skill_ID] = newSkill;
 
         // 어빌리티를 사용하는 스킬의 경우 저장
