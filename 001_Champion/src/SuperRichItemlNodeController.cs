@@ -282,15 +282,15 @@ public class SuperRichItemlNodeController : MonoBehaviour
         string mode = _isLoadingScene ? SuperRichItemlNode.SuperRichLoading : MonoSingleton<PCDataManager>.instance.GetCurEquipHouseScene();
         string animationName = string.Format("{0}_pc", mode);
 
-        // The pose is played on the player object, not on the opponent copy made above.
-        AnimationHelper helper = GameManager.player.GetComponentInChildren<AnimationHelper>();
+        // The pose is played on the opponent copy made above.
+        AnimationHelper helper = _playerObject.GetComponentInChildren<AnimationHelper>();
         if (helper != null)
         {
             helper.Play(animationName, false);
         }
         else
         {
-            Animation anim = GameManager.player.GetComponentInChildren<Animation>();
+            Animation anim = _playerObject.GetComponentInChildren<Animation>();
             if (anim != null)
             {
                 anim.Play(animationName);
