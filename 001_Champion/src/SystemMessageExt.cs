@@ -39,7 +39,7 @@ public static class SystemMessageExt
                     var gachaMsgData = BaseTable<eSystemMessageType, SystemMessageData, SystemMessageContainer, SystemMessageTable>.Instance.GetMessageData(systemMsgType, gachaNpcId);
                     if (null == gachaMsgData) return string.Empty;
                     return BaseTable<LangId, Dic, StringContainer, StringTable>.Instance.Format(gachaMsgData.StringID, gachaUserName,
-                        BaseTable<LangId, Dic, StringContainer, StringTable>.Instance.Format("Common_Arcade_Npc_{0}", gachaNpcId));
+                        BaseTable<LangId, Dic, StringContainer, StringTable>.Instance.GetItem(string.Format("Common_Arcade_Npc_{0}", gachaNpcId)));
 
                 case eSystemMessageType.ChallengeSuccess:
                 case eSystemMessageType.FriendShipPop:
