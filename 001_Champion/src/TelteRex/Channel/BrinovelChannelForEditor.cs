@@ -153,8 +153,8 @@ namespace TelteRex.Channel
 		}
 
 		/// <summary>
-		/// Counts friends whose last invite falls in the window from the previous reset boundary up
-		/// to today's boundary. Times are shifted to local time using the timezone offset in
+		/// Counts friends whose last invite falls in the window from the most recent reset boundary up
+		/// to the next one. Times are shifted to local time using the timezone offset in
 		/// minutes.
 		/// </summary>
 		public override int GetTodayInviteCount()
@@ -171,6 +171,10 @@ namespace TelteRex.Channel
 			todayLimitTime = new DateTime(localNow.Year, localNow.Month, localNow.Day, 
 				                     0, 0, 0);
 			todayLimitTime = todayLimitTime.Add(dataResetTime);
+			if (localNow >= todayLimitTime)
+			{
+				todayLimitTime = todayLimitTime.AddDays(1);
+			}
 
 			yesterdayLimitTime = todayLimitTime.AddDays(-1);
 
