@@ -129,17 +129,19 @@ namespace TelteRex.Channel
 		/// <summary>
 		/// Counts friends whose last invite falls in the current reset window. GetTimezone(false)
 		/// is used as minutes. Example: offset 540 and reset term 5h at UTC 02:00 gives local
-		/// 11:00. The window end is local midnight + 540min + 5h = 14:00, and the start is 14:00
-		/// the day before.
+		/// 11:00. The window end is local midnight + 540min + 5h = 14:00 (UTC midnight + 5h), and the
+		/// start is 14:00 the day before; from 14:00 local on, the window is a day later.
 		/// </summary>
 		public override int GetTodayInviteCount()
 		{
 			DateTime localNow = CommonUtil.UTCNow.AddMinutes(CommonUtil.GetTimezone(false));
 			// The timezone is added to local midnight as well as the reset term, so the window
-			// edge moves by both.
+			// edge is the reset term after UTC midnight.
 			TimeSpan resetOffset = new TimeSpan(0, CommonUtil.GetTimezone(false), 0) + CustomDataTable.Instance.GetDataResetTerm();
 
 			DateTime periodEnd = new DateTime(localNow.Year, localNow.Month, localNow.Day, 0, 0, 0).Add(resetOffset);
+			if (periodEnd <= localNow)
+				periodEnd = periodEnd.AddDays(1);
 			DateTime periodStart = periodEnd.AddDays(-1);
 
 			int inviteCount = 0;
