@@ -130,7 +130,8 @@ namespace TelteRex.Channel
 		/// <summary>
 		/// Counts friends whose last invite falls in the current reset window. GetTimezone(false)
 		/// is used as minutes. Example: offset 540 and reset term 5h at UTC 02:00 gives local
-		/// 11:00. The window is 14:00 the day before up to 14:00 local.
+		/// 11:00. The window is 14:00 the day before up to 14:00 local (UTC midnight + 5h); from
+		/// 14:00 local on, it is a day later.
 		/// </summary>
 		public override int GetTodayInviteCount()
 		{
@@ -138,6 +139,8 @@ namespace TelteRex.Channel
 			TimeSpan resetOffset = new TimeSpan(0, CommonUtil.GetTimezone(false), 0) + CustomDataTable.Instance.GetDataResetTerm();
 
 			DateTime periodEnd = new DateTime(localNow.Year, localNow.Month, localNow.Day, 0, 0, 0).Add(resetOffset);
+			if (periodEnd <= localNow)
+				periodEnd = periodEnd.AddDays(1);
 			DateTime periodStart = periodEnd.AddDays(-1);
 
 			int inviteCount = 0;
