@@ -281,9 +281,9 @@ namespace TelteRex
 			//로그인에 실패했다면...
 			if (ChannelingState == State.Channeling_Failed)
 			{
-				// The state falls back to Init, not Invalid, so a later StartChanneling skips
-				// ChannelingInit and goes straight to login.
-				ChannelingState = State.Channeling_Init;
+				// The state falls back to Invalid, so a later StartChanneling runs
+				// ChannelingInit again before login.
+				ChannelingState = State.Channeling_Invalid;
 				// 리스너가 있다면 리턴...
 				if (resultListener != null)
 				{
@@ -513,20 +513,19 @@ namespace TelteRex
 		/// </summary>
 		private static void OnSendMessageDone(MaldivesResult send_result)
 		{
-			// The listener is cleared after it is invoked, so a late real reply after a timeout,
+			// The listener is cleared before it is invoked, so a late real reply after a timeout,
 			// or the reverse, reaches the listener only once.
 			if (ChannelingState == State.Channeling_SendMessage)
 				ChannelingState = State.Channeling_Available;
-			if (onSendMessage != null)
-			{
-				onSendMessage(send_result);
-				onSendMessage = null;
-			}
+			MaldivesChannelComponent.OnActionResult listener = onSendMessage;
+			onSendMessage = null;
 			if (timeoutCoroutine != null)
 			{
 				TelteRexController.Instance.StopCoroutine(timeoutCoroutine);
 				timeoutCoroutine = null;
 			}
+			if (listener != null)
+				listener(send_result);
 		}
 		/// <summary>
 		/// on send message timeout
