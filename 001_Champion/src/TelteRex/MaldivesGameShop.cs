@@ -128,6 +128,7 @@ namespace TelteRex
 				return;
 			}
 			
+			isBusy = true;
 			// issue use request
 			GameItemService.RequestConsumeGameItem( itemSn, consumeCount, (result, inven) => {
 				isBusy = false;
@@ -145,6 +146,7 @@ namespace TelteRex
 				return;
 			}
 			
+			isBusy = true;
 			// issue use request
 			GameItemService.RequestUseItemByCash( productId, consumeCount, (result, inven) => {
 				isBusy = false;
