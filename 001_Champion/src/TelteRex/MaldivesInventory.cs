@@ -445,6 +445,8 @@ namespace TelteRex
       }
 
       ItemContainer container = GetContainer(newItem.id);
+      if (container == null)
+        return;
       InventoryItem findInventoryItem = container.Find(newItem.sn) as InventoryItem;
       if (findInventoryItem == null)
       {
