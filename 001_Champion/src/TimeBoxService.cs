@@ -447,10 +447,10 @@ public class TimeBoxService {
 		var list = TimeBoxData.GetTimeBoxList();
 		if ( list != null ) {
 			foreach (var timeBox in list) {
-				// Stops the whole pass at the first box not in the Open state, so boxes after it
-				// in the list are not updated in this call.
+				// Skips any box not in the Open state; boxes after it in the list are still
+				// updated in this call.
 				if (!timeBox.CheckState(TimeBoxSlotState.Open))
-					return;
+					continue;
 
 				timeBox.Update(CommonUtil.UTCNow);
 
