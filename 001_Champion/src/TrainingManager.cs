@@ -745,6 +745,7 @@ public class TrainingManager : MonoSingleton<TrainingManager>
                 target_id = status.Coach_ID;
 
                 this.RefreshCoachStatus( status );
+                this.RegisterNotification();
             }
 
             if( result != null )
@@ -819,9 +820,9 @@ public class TrainingManager : MonoSingleton<TrainingManager>
 
                 target_id = status.Coach_ID;
 
-                // The finished coach no longer needs a timed alert, so the pending wait is
-                // stopped.
-                this.UnregisterNotification();
+                // The finished coach no longer needs a timed alert, so the wait is restarted
+                // from the remaining working coaches.
+                this.RegisterNotification();
 
                 AchievementManager.OnRefreshSkillTraining();
                 AchievementManager.OnAlarm();
