@@ -90,6 +90,8 @@ public class UIAdvancedScoringSlider : MonoBehaviour {
 
 		if (maxSprite != null) maxSprite.gameObject.SetActive(false);
 		Slider.gameObject.SetActive(true);
+		maxValue = endValue[0];
+		uiCurValue = curValue;
 		RefreshUI();
 		StopAllCoroutines();
 	}
@@ -140,7 +142,7 @@ public class UIAdvancedScoringSlider : MonoBehaviour {
 				// the slide stops there.
 				if (endValue.Count - 1 > curIndex) {
 					if (OnIndexChanged != null    )
-						OnIndexChanged.Invoke(curLv + curIndex, curLv + curIndex + 1);
+						OnIndexChanged.Invoke(isChangeCurLv ? curLv : curLv + curIndex, (isChangeCurLv ? curLv : curLv + curIndex) + 1);
 					totalLv = curIndex;
 					maxValue = endValue[++curIndex];
 					if (isChangeCurLv) {
@@ -185,7 +187,7 @@ public class UIAdvancedScoringSlider : MonoBehaviour {
 		if (label_maxLv != null) label_maxLv.DoRefresh(maxLv);
 		if (label_maxValue != null) label_maxValue.DoRefresh(maxValue);
 
-		// maxValue is zero until Slide starts, so calling this before Play divides by zero.
+		// maxValue is zero until Init or Slide sets it, so calling this before either divides by zero.
 		Slider.value = uiCurValue / maxValue;
 	}
 
