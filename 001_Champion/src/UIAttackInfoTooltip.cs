@@ -139,8 +139,8 @@ public class UIAttackInfoTooltip : MonoBehaviour
 	/// </summary>
 	private void SetAttackResult(AttackResult result)
 	{
-		// Hit and MegaPunch both show the MegaPunch text and skip every other check.
-		if (result.type == AttackResultType.Hit || result.type == AttackResultType.MegaPunch)
+		// MegaPunch shows the MegaPunch text and skips every other check.
+		if (result.type == AttackResultType.MegaPunch)
 		{
 			this.attackResultValue.text = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.Format("Scene_SkillPractice_LastDamageBox_Guide_ValueColor", new object[]
 			{
