@@ -65,6 +65,8 @@ public class UIBoxingStarNotificationOptionTab : UITabActivity
 			nightNotificationObj = null;
 		}
 		
+		isInitialized = false;
+
 		// The master toggle maps to ALL; SetNotification skips ALL so it is applied once, before
 		// the per-type toggles.
 		toggles = new Dictionary<UIToggle, NotificationTypes>();
