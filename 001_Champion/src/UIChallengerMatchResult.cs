@@ -53,11 +53,14 @@ public class UIChallengerMatchResult : UIPanelActivity
             // prefab.
             _targetStolenAnim._spawnPrefab = GetParticle(isSocialmatch);
 
-            // OnPlayEnd is added to both sequencers on every call and never removed here, so each
-            // Replay adds another subscription and a later finish fires OnProductionEnd once per
-            // earlier call.
+            // OnPlayEnd is removed before it is added, and added only once when both fields share
+            // a sequencer, so a finish fires OnProductionEnd once however often Play is called.
+            _sequence.PlaybackFinished -= OnPlayEnd;
             _sequence.PlaybackFinished += OnPlayEnd;
-            _socialSequence.PlaybackFinished += OnPlayEnd;
+            if(_socialSequence != _sequence) {
+                _socialSequence.PlaybackFinished -= OnPlayEnd;
+                _socialSequence.PlaybackFinished += OnPlayEnd;
+            }
 
             // Both sequencers are rewound even though only one plays, so a switch between social
             // and normal play never resumes from a stale time.
@@ -80,8 +83,12 @@ public class UIChallengerMatchResult : UIPanelActivity
 
             _targetStolenAnim._spawnPrefab = friend_Point_particle;
 
+            _sequence.PlaybackFinished -= OnPlayEnd;
             _sequence.PlaybackFinished += OnPlayEnd;
-            _socialSequence.PlaybackFinished += OnPlayEnd;
+            if(_socialSequence != _sequence) {
+                _socialSequence.PlaybackFinished -= OnPlayEnd;
+                _socialSequence.PlaybackFinished += OnPlayEnd;
+            }
 
             _socialSequence.SetPlaybackTime(0);
             _sequence.SetPlaybackTime(0);
@@ -346,7 +353,7 @@ public class UIChallengerMatchResult : UIPanelActivity
             if(IsUnexpectedMissionClear) {
                 // The bonus is added to the delta only, because LeaderScore already includes it;
                 // the start value then drops by the bonus as well.
-                _TrophyPointDelta += MatchService.unexpectedMissionChangedLeaderScore.Value;
+                _TrophyPointDelta += MatchService.unexpectedMissionChangedLeaderScore.GetValueOrDefault();
             }
 
             // 보너스가 없는 순수 점수.
@@ -585,7 +592,7 @@ public class UIChallengerMatchResult : UIPanelActivity
 
         // 우발적 보스전 승리.
         if(IsUnexpectedMissionClear) {
-            scoringGold += (int) MatchService.unexpectedMissionLootedGold.Value;
+            scoringGold += (int) MatchService.unexpectedMissionLootedGold.GetValueOrDefault();
         }
 
         if (_prevMatchResultMode != GameType.RankerMatchFightMode)
