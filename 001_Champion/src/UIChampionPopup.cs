@@ -100,8 +100,11 @@ public class UIChampionPopup : UITabPopup
 		intent["TAB"] = curTabIdx;
 		// The sub-tab is saved one lower than SelectTabIndex, so the restoring side is expected to
 		// add one back.
-		intent["SUB_TAB"] = currentTab.TabPanel.SelectTabIndex - 1;
-		intent["SELECT_INDEX"] = currentTab.TabPanel.SelectItemIndex;
+		if (currentTab != null)
+		{
+			intent["SUB_TAB"] = currentTab.TabPanel.SelectTabIndex - 1;
+			intent["SELECT_INDEX"] = currentTab.TabPanel.SelectItemIndex;
+		}
 		return intent;
 	}
 

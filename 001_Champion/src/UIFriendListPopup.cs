@@ -47,7 +47,8 @@ public class UIFriendListPopup : UITabPopupActivity
 		intent["TAB"] = curTabIdx;
 		// The selected index is saved so the list panel can scroll back to it after the popup is
 		// restored.
-		intent["SELECT_INDEX"] = currentTab.TabPanel.SelectItemIndex;
+		if (currentTab != null)
+			intent["SELECT_INDEX"] = currentTab.TabPanel.SelectItemIndex;
 		return intent;
 	}
 }

@@ -116,7 +116,8 @@ public class UISocialPopup : UITabPopupActivity
         // Stores the current tab so a restored popup reopens on it through the TAB key in
         // OnCreate.
         intent["TAB"] = curTabIdx;
-        intent["SELECT_INDEX"] = currentTab.TabPanel.SelectItemIndex;
+        if (currentTab != null)
+            intent["SELECT_INDEX"] = currentTab.TabPanel.SelectItemIndex;
         return intent;
     }
 }
