@@ -321,6 +321,11 @@ public class UIClanMainPanel : UIPanelActivity
         {
             ClanManager.instance.RequestClanBoxReward((result, rewardItem) =>
             {
+                if (!result.isSuccess || rewardItem == null)
+                {
+                    return;
+                }
+
                 int donationLevel = BaseTable<int, DailyClanRewardData, ClanRewardContainer, ClanRewardTable>.Instance
                     .GetDonationLevel(ClanManager.instance.clanRewardInfo.LastDonationPoint);
                 int donationRewardID = BaseTable<int, DailyClanRewardData, ClanRewardContainer, ClanRewardTable>.Instance
