@@ -53,7 +53,7 @@ public class UIClanManagementWaitTab : UITabActivity
 		int num2 = 0;
 
 		// Index stays 0 when the earlier member is not found, which also means no scroll below.
-		for (int i = 0; i < _list.Count; i++)
+		for (int i = 0; _list != null && i < _list.Count; i++)
 		{
 			if (_list[i].FromMemberIdx == _beforeMemberIdx)
 			{
@@ -73,7 +73,7 @@ public class UIClanManagementWaitTab : UITabActivity
 
 		// Scroll only when the list overflows the visible rows and the target is not already the
 		// first row.
-		if (_list.Count > num3 && num2 != 0)
+		if (_list != null && _list.Count > num3 && num2 != 0)
 		{
 			_scrollView.MoveTo(num2);
 		}
