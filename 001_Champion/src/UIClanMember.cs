@@ -167,7 +167,7 @@ public class UIClanMember : MonoBehaviour
 
 	void RefreshTrainingState()
 	{
-		UINoticeState trainingNoticeState = trainingNotice.GetComponentInChildren<UINoticeState>();
+		UINoticeState trainingNoticeState = trainingNotice.GetComponentInChildren<UINoticeState>(true);
 		if (trainingNoticeState == null)
 		{
 			return;
@@ -524,6 +524,8 @@ public class UIClanMember : MonoBehaviour
 					// 10, 15, 20, 20... The value resets only when the coroutine restarts.
 					warStartCheckTime = Mathf.Min(warStartCheckTime + 5, 20.0f);
 				}
+				else
+					yield return new WaitForSeconds(5);
 			}
 			else
 				yield return new WaitForSeconds(5);
