@@ -23,6 +23,11 @@ public class UIClanNotificationIcon : MonoBehaviour
         Refresh();
     }
 
+    private void OnDestroy()
+    {
+        list.Remove(this);
+    }
+
     public static void Refresh()
     {
         var cm = ClanManager.instance;
