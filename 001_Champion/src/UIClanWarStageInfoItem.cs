@@ -107,10 +107,9 @@ public class UIClanWarStageInfoItem : MonoBehaviour
                     clanWinPointItems[i].SelectClanWinPointAnimation(ClanWinPointAnimationType.PING_PONG);
                 }
 
-                // Only indices above the previously shown count may animate; with a stored value
-                // of 3 and a score of 6, indices 4 and 5 animate while index 3 does not, because
-                // the test is strict.
-                if (i > backupPrevWinPoint)
+                // Only indices at or above the previously shown count may animate; with a stored
+                // value of 3 and a score of 6, indices 3, 4 and 5 animate.
+                if (i >= backupPrevWinPoint)
                 {
                     switch (clanWinPointShowType)
                     {
