@@ -134,10 +134,10 @@ public class UICoachSystem : MonoBehaviour
             MonoSingleton<TrainingManager>.instance.GetScriptState() == TrainingManager.CoachScriptState.STAT_WORK)
         {
             textRefreshTimer += Time.fixedDeltaTime;
-            if (textRefreshTimer >= 1f)
+            if (textRefreshTimer >= 1f && _status != null)
             {
                 // The task value is cast to a StatType, so this assumes the running task is a stat
-                // task and that a status exists.
+                // task.
                 string str = StringTableExtension.GetStatName(BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance, (Evdebex.Stat.StatType)_status.TaskValue);
                 string scriptTemp = string.Format(MonoSingleton<TrainingManager>.instance.GetCurrentScript(), str, BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetRemainTimeString(_status.GetRemainTime()));
                 _coachTalk.text = string.Format(BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem("Scene_Coach_SpeechBubble_BaseTextColor"), scriptTemp);
