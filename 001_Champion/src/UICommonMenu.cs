@@ -520,7 +520,7 @@ public class UICommonMenu : MonoBehaviour
 			UICustomButton button = communitysButtons[i];
 			// Only buttons whose state differs from the requested one are changed. When showing, a
 			// button stays hidden unless its COMMUNITY_BTN0n_CLICK string is non-empty.
-			if ( button.gameObject.activeSelf == show )
+			if ( button.gameObject.activeSelf != show )
 			{
 				button.gameObject.SetActive( CheckCommunityButtons( i + 1, show ) );
 			}
