@@ -55,6 +55,7 @@ public class UICustomCenterOnChild : MonoBehaviour
 
     void OnEnable()
     {
+        Start();
         Recenter();  
     }
 
