@@ -40,7 +40,7 @@ public class UICustomCenterOnClick : MonoBehaviour
         {
             // Figure out the difference between the panel's transform and this object
             SpringPanel.Begin(mPanel.cachedGameObject,
-                mPanel.cachedTransform.InverseTransformPoint(transform.position), 6f);
+                -mPanel.cachedTransform.InverseTransformPoint(transform.position), 6f);
         }
     }
 }
