@@ -208,8 +208,8 @@ public class UICustomGrid : UIWidgetContainer
                     isLastTarget = false;
 
                     // Example: cellWidth 200 and a wide cell 400 wide at row 2 gives an offset of
-                    // 400 and row 2 for the next cell, placing it at 400*2+400 = 1200, past the
-                    // wide cell's right edge at 800.
+                    // 400 and row 2 for the next cell, placing it at 200*2+400 = 800, at the
+                    // wide cell's right edge.
                     lastLeadingCellPos += (arrangement == Arrangement.Horizontal) ? targetCellInfo.cellWidth : targetCellInfo.cellHeight;
 
                     // 인덱스 참조 수행 이유: row가 -1이 되므로.
@@ -218,10 +218,10 @@ public class UICustomGrid : UIWidgetContainer
                     switch (arrangement)
                     {
                         case Arrangement.Horizontal:
-                            pos = new Vector3(targetCellInfo.cellWidth * rowIndex + lastLeadingCellPos, -targetCellInfo.cellHeight * lineIndex, scLastZPos);
+                            pos = new Vector3(cellWidth * rowIndex + lastLeadingCellPos, -cellHeight * lineIndex, scLastZPos);
                             break;
                         case Arrangement.Vertical:
-                            pos = new Vector3(targetCellInfo.cellWidth * lineIndex, -targetCellInfo.cellHeight * rowIndex - lastLeadingCellPos, scLastZPos);
+                            pos = new Vector3(cellWidth * lineIndex, -cellHeight * rowIndex - lastLeadingCellPos, scLastZPos);
                             break;
                     }
                 }
@@ -313,10 +313,10 @@ public class UICustomGrid : UIWidgetContainer
                     switch (arrangement)
                     {
                         case Arrangement.Horizontal:
-                            pos = new Vector3(targetCellInfo.cellWidth * rowIndex + lastLeadingCellPos, -targetCellInfo.cellHeight * lineIndex, scLastZPos);
+                            pos = new Vector3(cellWidth * rowIndex + lastLeadingCellPos, -cellHeight * lineIndex, scLastZPos);
                             break;
                         case Arrangement.Vertical:
-                            pos = new Vector3(targetCellInfo.cellWidth * lineIndex, -targetCellInfo.cellHeight * rowIndex - lastLeadingCellPos, scLastZPos);
+                            pos = new Vector3(cellWidth * lineIndex, -cellHeight * rowIndex - lastLeadingCellPos, scLastZPos);
                             break;
                     }
                 }
