@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Evdebex;
 using Champion;
@@ -30,10 +31,12 @@ public class UICutscenePanel : UIPanelActivity
 
 			if(paramSplitter.Length >= 2)
 			{
-				// TryParse writes 0 on failure, so this default is overwritten even when the text
+				// The seconds text is read with the invariant culture; the default stays when the text
 				// does not parse.
 				var stayTime = 2.2f; // Default
-				float.TryParse(paramSplitter[1], out stayTime);
+				float parsedTime;
+				if (float.TryParse(paramSplitter[1], NumberStyles.Float, CultureInfo.InvariantCulture, out parsedTime))
+					stayTime = parsedTime;
 
 				Dialog.Show(caption, stayTime);
 			}
