@@ -17,6 +17,8 @@ public class UIEventDifficultySelectPanel : UIPanelActivity
 
     protected Dictionary<byte, UIEventDifficultySelectItem> _items = new Dictionary<byte, UIEventDifficultySelectItem>();
 
+    protected object _initLeagueInfo;
+
     [SerializeField]
 	protected UIScrollView _scrollView;
     [SerializeField]
@@ -33,8 +35,18 @@ public class UIEventDifficultySelectPanel : UIPanelActivity
     {
 		base.OnEnter();
 
-        // The item set is not rebuilt, so a league chosen later with different difficulties keeps
-        // the old items and titles.
+        // The item set is rebuilt when a different league is selected than the one it was built for.
+        if (_init && !ReferenceEquals(_initLeagueInfo, MonoSingleton<EventLeagueManager>.instance.selectedEventLeagueInfo))
+        {
+            foreach (var v in _items)
+            {
+                v.Value.transform.parent = null;
+                Destroy(v.Value.gameObject);
+            }
+            _items.Clear();
+            _init = false;
+        }
+
         if (_init)
         {
             foreach (var v in _items)
@@ -67,6 +79,7 @@ public class UIEventDifficultySelectPanel : UIPanelActivity
     private void Init()
     {
         var info = MonoSingleton<EventLeagueManager>.instance.selectedEventLeagueInfo;
+        _initLeagueInfo = info;
         foreach (var v in info.DifficultyInfo)
         {
             var itemInstance = GameObjectUtils.AttatchObject(_grid.transform, _itemPrefab);
