@@ -279,11 +279,11 @@ public class UIEventPopup : UIPopupActivity
     {
         UITabPanelActivity tabPanel = GetComponent<UITabPanelActivity>();
 
-        // The ordered query is never enumerated, so the tabs keep the list's original order.
+        // Tabs are built in exposure order, then by end date.
         var orderQuery = lEventList
             .OrderBy(t => t.exposure_order)
             .ThenBy(t => t.end_date);
         
-        EventListTabSetData(tabPanel, lEventList);
+        EventListTabSetData(tabPanel, orderQuery.ToList());
     }
 }
