@@ -134,6 +134,7 @@ public class UIFacebookSharePopup : UIPopupActivity, IResponse
 			return;
 		}
 		rewardRequested = true;
+		published = true;
 
 		SetWait(false);
 		RequestReward();
