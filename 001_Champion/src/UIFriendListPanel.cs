@@ -72,6 +72,10 @@ public class UIFriendListPanel : UITabActivity
 		// marked built and left empty.
 		if (RestUserList == null && _checkBtn.IsChecked)
 		{
+			if (_scrollView != null)
+			{
+				_scrollView.Initialization(0, OnScrolling);
+			}
 			friendListInited = true;
 			return;
 		}
