@@ -47,10 +47,11 @@ public class UIFriendPointMailListItem : MonoBehaviour
 
 	public void CreateMailItem(MailData mailData, UIRecyclingScrollView scrollView)
 	{
+		bool sameMail = _createListItem && Mail == mailData;
 		Mail = mailData;
-		// Mail is stored even when the item is already built, so profile and remaining time follow
-		// the newest data while labels stay as first drawn.
-		if (Mail == null || _createListItem)
+		// Mail is stored even when the item is already built; labels stay as first drawn only while
+		// the same mail is passed again, and a recycled item is redrawn for its new mail.
+		if (Mail == null || sameMail)
 		{
 			return;
 		}
