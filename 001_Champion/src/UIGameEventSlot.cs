@@ -113,7 +113,7 @@ public class UIGameEventSlot : MonoBehaviour
                 {
                     _finishFunction(this.Data);
                 }
-                yield return null;
+                yield break;
             }
             TimeSpan time = _eventInfo.GetRemainTime();
 
