@@ -138,10 +138,9 @@ public class UIGearExchangePanel : UIPanelActivity
         }
 
         Intent popupResult = new Intent();
-        // Both MAIN_GLOVE and SUB_GLOVE are set to curItem; curMaterial is not passed to the
-        // popup.
+        // MAIN_GLOVE is set to curItem and SUB_GLOVE to curMaterial.
         popupResult["MAIN_GLOVE"] = curItem;
-        popupResult["SUB_GLOVE"] = curItem;
+        popupResult["SUB_GLOVE"] = curMaterial;
         popupResult["RESULT_GEAR"] = resultGear;
         popupResult["EQUIP"] = equip;
         UIPopupUtil.ShowPopup("ExchangeResultPopup", popupResult);
@@ -149,6 +148,8 @@ public class UIGearExchangePanel : UIPanelActivity
         // material is chosen.
         curItem = resultGear;
         _tryBtn.isEnabled = false;
+        curMaterial = null;
+        RefreshMaterialGearsData();
 
     }
 
