@@ -14,15 +14,14 @@ public class UIGearExchangeResultPopup : GloveActionResult
     {
         base.OnCreate(it);
 
-        // The result glove's serial is used directly; the result intent must carry a GearItem
-        // under this key.
+        // Without a GearItem under this key the detail view is not shown.
         _resultGear = it["RESULT_GEAR"] as GearItem;
         if (_resultGear != null)
         {
             _resultGearData = GameItemTable.Instance.GetGear(_resultGear.id);
             
         }
-        if (_view != null)
+        if (_view != null && _resultGear != null)
         {
             _view.OnShow(_resultGear.sn, UIGearDetailView.eSelect.NONE);
             
@@ -32,7 +31,8 @@ public class UIGearExchangeResultPopup : GloveActionResult
     {
         Intent it = new Intent();
         // Passes the result serial back so the management screen can select the new glove.
-        it.AddIntentData("ItemSn", _resultGear.sn);
+        if (_resultGear != null)
+            it.AddIntentData("ItemSn", _resultGear.sn);
         MonoSingleton<GameManager>.instance.Back(GameType.GearManagementMode.ToString(), it);
     }
 }

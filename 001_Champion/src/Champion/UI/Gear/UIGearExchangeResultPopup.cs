@@ -33,13 +33,14 @@ namespace Champion.UI.Gear
 		}
 
 		/// <summary>
-		/// Returns to GearManagementMode with the result's sn so that screen can select it; this
-		/// assumes RESULT_GEAR was a GearItem.
+		/// Returns to GearManagementMode with the result's sn, when there is one, so that screen can
+		/// select it.
 		/// </summary>
 		public override void OnClose()
 		{
 			Intent it = new Intent();
-            it.AddIntentData("ItemSn", _resultGear.sn);
+            if (_resultGear != null)
+                it.AddIntentData("ItemSn", _resultGear.sn);
 
             MonoSingleton<GameManager>.instance.Back("GearManagementMode", it);
 		}
