@@ -560,14 +560,14 @@ public class UIGearManagePanel : MonoBehaviour
 		
 		GearManagementMode gearModifyMode = (GearManagementMode)MonoSingleton<GameModeManager>.instance.FindModeByType(GameType.GearManagementMode);
 		// When both modes are on, the modify mode menu setting wins because it is read last. The
-		// isOn check runs before the null check, so a null mode fails here.
-		if (gearModifyMode.isOn && gearModifyMode != null)
+		// null check runs before the isOn check, so a missing mode is skipped here.
+		if (gearModifyMode != null && gearModifyMode.isOn)
 		{
 			getMode = gearModifyMode.menuMode;	
 		}
 		
 		GearModifyMode gearModifyMode2 = (GearModifyMode)MonoSingleton<GameModeManager>.instance.FindModeByType(GameType.GearModifyMode);
-		if (gearModifyMode2.isOn && gearModifyMode2 != null)
+		if (gearModifyMode2 != null && gearModifyMode2.isOn)
 		{
 			getMode = gearModifyMode2.menuMode;	
 		}	
@@ -672,13 +672,13 @@ public class UIGearManagePanel : MonoBehaviour
         eMenuMode getMode = eMenuMode.GLOVE_MODE;
 
         GearManagementMode gearModifyMode = (GearManagementMode)MonoSingleton<GameModeManager>.instance.FindModeByType(GameType.GearManagementMode);
-        if (gearModifyMode.isOn && gearModifyMode != null)
+        if (gearModifyMode != null && gearModifyMode.isOn)
         {
             getMode = gearModifyMode.menuMode;
         }
 
         GearModifyMode gearModifyMode2 = (GearModifyMode)MonoSingleton<GameModeManager>.instance.FindModeByType(GameType.GearModifyMode);
-        if (gearModifyMode2.isOn && gearModifyMode2 != null)
+        if (gearModifyMode2 != null && gearModifyMode2.isOn)
         {
             getMode = gearModifyMode2.menuMode;
         }
