@@ -92,8 +92,8 @@ public class UIGearOptionItem : MonoBehaviour
     }
 
 	/// <summary>
-	/// Shows an option whose value is not yet known: the name is built but only the unknown value
-	/// text is written to a label.
+	/// Shows an option whose value is not yet known: the name and the unknown value text are
+	/// written to the labels.
 	/// </summary>
 	public void Set(GearOption option)
 	{
@@ -115,6 +115,7 @@ public class UIGearOptionItem : MonoBehaviour
 		var unknownValue = BaseTable<LangId, Dictionary<string, string>, Evdebex.StringTable.StringContainer, Evdebex.StringTable.StringTable>
 			.Instance.GetItem("Common_GlovesStatsValue_ExpressWay_Unknown");
 
+		SetOptionName(optionName, colorId);
 		SetOptionValue(unknownValue, colorId);
 
         var tooltipTrigger = gameObject.GetComponentInChildren<UIOptionAppearInfo>();
