@@ -84,6 +84,7 @@ public class UIGiftInAppPopup : UIPopupActivity
         CreateFriendList();
         // Cleared before the null check so no earlier name stays on screen.
         friendNameText = string.Empty;
+        friendMemberIdx = null;
 
 		if (itemData == null)
 			return;
