@@ -36,11 +36,14 @@ public class UIGloveDictionaryPanel : UIPanelActivity
     {
         base.OnEnter();
 
-        if (_createItemlist == true)
-            return;
-
         if (_dragView != null)
             CameraExtension.instance.SetCameraDragTarget(_dragView);
+
+        if (_createItemlist == true)
+        {
+            OnRefresh();
+            return;
+        }
 
         _gloveDetailView.OnClose();
         
