@@ -419,6 +419,9 @@ public class UIGearUpgradePanel : UIPanelActivity
 	/// </summary>
 	public void OnDetailButtonClick()
 	{
+		if (lastSelected == null)
+			return;
+
 		var data = GameItemTable.Instance.GetItemData(lastSelected.id) as GearItemData;
 		
 		Intent intent = new Intent();

@@ -264,6 +264,9 @@ public class UIGloveLevelUpPanel : UITabActivity
     {
         // selectedMaterial is null until something has been clicked and again after an upgrade
         // completes.
+        if (selectedMaterial == null)
+            return;
+
         GearItemData data = GameItemTable.Instance.GetItemData(selectedMaterial.id) as GearItemData;
         Intent intent = new Intent();
         intent.AddIntentData("ITEM_DATA", data);
