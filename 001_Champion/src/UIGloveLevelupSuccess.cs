@@ -229,9 +229,9 @@ public class UIGloveLevelupSuccess : MonoBehaviour
                 {
                     SetAnimTarget(container.gameObject, _VarNameOptionAnimTarget);
                     
-                    // The old value is taken by using the previous item's level as the level
-                    // index, and this needs prevItem to be non-null.
-                    int oldValue = option.GetValueFromLevelIndex(prevItem.level);
+                    // The old value is taken from the previous item's option level index, and
+                    // this needs prevItem to be non-null.
+                    int oldValue = option.GetValueFromLevelIndex(prevItem.GetOptionLevelIndex(option));
 
                     container.Set(option, value, oldValue);
 
