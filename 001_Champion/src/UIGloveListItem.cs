@@ -48,7 +48,7 @@ public class UIGloveListItem : MonoBehaviour
 		item = itemInfo;
 		// Target and item are stored before the null check, so Reset can still use the item after
 		// a failed Init.
-		itemData = GameItemTable.Instance.GetItemData(itemInfo.id) as GearItemData;
+		itemData = itemInfo != null ? GameItemTable.Instance.GetItemData(itemInfo.id) as GearItemData : null;
 
 		if (_target == null || item == null || itemData == null) return;
 
@@ -154,6 +154,8 @@ public class UIGloveListItem : MonoBehaviour
 		if (limitBreakCount <= 0)
 		{
 			limitUpgrade.cachedGameObject.SetActive(false);
+			if (limitUpgradeEffect != null)
+				limitUpgradeEffect.cachedGameObject.SetActive(false);
 			return;
 		}
 
