@@ -107,6 +107,7 @@ public class UIGloveOptionItem : MonoBehaviour
         }
         string optionValue = BaseTable<Evdebex.StringTable.LangId, System.Collections.Generic.Dictionary<string, string>, Evdebex.StringTable.StringContainer, Evdebex.StringTable.StringTable>.Instance.GetItem("Common_GlovesStatsValue_ExpressWay_Unknown");
 
+        SetOptionName(optionName);
         SetOptionValue(optionValue, optionValueFormatStringId);
 
         // This looks only under this item, and it is skipped when no such child exists.
