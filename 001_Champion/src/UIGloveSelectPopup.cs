@@ -90,15 +90,16 @@ public class UIGloveSelectPopup : UIPopupActivity
         int consumeItemId = 0, gruopId = 0;
         GearSelectGroupData groupData;
         // The groupData it returns can be null when a lookup fails, and the scroll view setup
-        // below dereferences it without a check.
-        GetGroupData(out consumeItemId, out gruopId, out groupData);
+        // below then shows an empty list.
+        if (!GetGroupData(out consumeItemId, out gruopId, out groupData))
+            groupData = null;
 
         _purchaseTitleLabel.text = StringTable.Instance.GetItem(string.Format("Scene_GlovesSelectProduct_GlovesSelectGuide_ConsumeItemID_{0}", consumeItemId));
         
         // The scroll view recycles rows, so this callback refills a reused row for each index.
-        _scrollView.Initialization(groupData.GearsIDList.Count, (item, index) => 
+        _scrollView.Initialization(groupData != null ? groupData.GearsIDList.Count : 0, (item, index) => 
         {
-            if (item == null || item.target == null)
+            if (item == null || item.target == null || groupData == null)
                 return;
 
             UIGloveShopListItem script = item.target.GetComponent<UIGloveShopListItem>();
