@@ -78,7 +78,7 @@ public class UIGloveSlotData {
 	}
 
 	/// <summary>
-	/// Resets visibility so a reused slot shows nothing stale. _limitEffect, the type parts and the
+	/// Resets visibility so a reused slot shows nothing stale. The type parts and the
 	/// name are not hidden here.
 	/// </summary>
 	public void InitObject() {
@@ -86,6 +86,7 @@ public class UIGloveSlotData {
 		if (_rarity != null) _rarity.cachedGameObject.SetActive(false);
 		if (_rarityBg != null) _rarityBg.cachedGameObject.SetActive(false);
 		if (_limit != null) _limit.cachedGameObject.SetActive(false);
+		if (_limitEffect != null) _limitEffect.cachedGameObject.SetActive(false);
 		if (_disable != null) _disable.cachedGameObject.SetActive(false);
 		if (_level != null) _level.cachedGameObject.SetActive(false);
 		if (_levelOutline != null) _levelOutline.cachedGameObject.SetActive(false);
