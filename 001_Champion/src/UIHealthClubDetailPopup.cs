@@ -207,7 +207,7 @@ public class UIHealthClubDetailPopup : UIPopupActivity
 			// field keeps whatever value it had before.
 			costTrainingGoodsData = BaseTable<int, TrainingCharcterData, GymContainer, GymTable>.Instance.GetTrainingGoodsData(sportingGoodsData.goods_id,
 				sportingGoodsData.goods_level+1);//돈 나갈 데이터 셋팅
-			if(costTrainingGoodsData != null)
+			if(isBuy && costTrainingGoodsData != null)
 			{
 				price = costTrainingGoodsData.CostValue;
 				sale = costTrainingGoodsData.DiscountHandler;
