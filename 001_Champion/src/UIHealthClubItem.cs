@@ -173,8 +173,10 @@ public class UIHealthClubItem : MonoBehaviour
 		SetPercentString((int)perc);
 
 		double synergy = table.GetSynergyPercentage(mainPanel.GetSlots(), sportingGoods.goods_id);
-		// A synergy of exactly zero shows neither marker. Both markers were hidden in
-		// SetSportingGoods only, so a slot that is refreshed again keeps any marker shown earlier.
+		// A synergy of exactly zero shows neither marker. Both markers are hidden first, so a
+		// slot that is refreshed again does not keep a marker shown earlier.
+		objAddPercentage.SetActive(false);
+		objDownPercentage.SetActive(false);
 		if(synergy > 0)
 		{
 			objAddPercentage.SetActive(true);
