@@ -231,9 +231,9 @@ public class UIHealthClubPanel : UIPanelActivity
         equipGoodsScrollView.enabled = false;
         targetTapani.depth = depthBG + 3;
 
-        // Uses targetPanel without a null check; it must be set by OnMyGoodsScrolling for index 0
-        // before the tutorial starts.
-        MoveTapani(targetPanel.transform);
+        // targetPanel is set by OnMyGoodsScrolling for index 0; the tap animation is not moved
+        // while it is unset.
+        MoveTapani(targetPanel != null ? targetPanel.transform : null);
     }
 
     public void Tutorial2()
