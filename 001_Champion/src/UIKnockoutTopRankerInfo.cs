@@ -73,7 +73,7 @@ public class UIKnockoutTopRankerInfo : MonoBehaviour
 			likeButtonStyle.Select("off");
 			likeButton.normalSprite = likeButton.tweenTarget.GetComponent<UISprite>().spriteName;
 		}
-		likeCount.DoRefresh(rankerInfo.like_cnt);
+		likeCount.DoRefresh((rankerInfo == null) ? 0 : rankerInfo.like_cnt);
 	}
 
 	public void SetFx(bool on)
