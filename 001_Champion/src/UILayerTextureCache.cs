@@ -37,12 +37,14 @@ public static class UILayerTextureCache {
 
     public static void RemoveUIPanelLayer(string sPanelLayerKey){
         // Throws KeyNotFoundException if the layer was never added.
+        sPanelLayerKey = sPanelLayerKey.Replace("(Clone)", string.Empty);
         _dicUIPanelLayerCache[sPanelLayerKey].Clear();
         _dicUIPanelLayerCache.Remove(sPanelLayerKey);
     }
 
     public static void AddTextureCache(string sPanelLayerKey, string sCacheTextureKey, Texture texture){
         // The layer must already exist, and a texture key already in it makes Add throw.
+        sPanelLayerKey = sPanelLayerKey.Replace("(Clone)", string.Empty);
         _dicUIPanelLayerCache[sPanelLayerKey].Add(sCacheTextureKey, texture);
     }
 
@@ -51,6 +53,7 @@ public static class UILayerTextureCache {
         Texture tex = null;
 
         // A missing layer is registered here first.
+        sPanelLayerKey = sPanelLayerKey.Replace("(Clone)", string.Empty);
         if (!_dicUIPanelLayerCache.ContainsKey(sPanelLayerKey)) {
             AddUIPanelLayer(sPanelLayerKey);
         }
