@@ -199,8 +199,8 @@ public class UILeaderBoard : UIPanelActivity
 
 	public override void OnExit()
 	{
-		// Only the tab whose top-ranker profile was backed up is restored; otherwise the replay
-		// backup taken in OnEnter is restored.
+		// The last tab's backed-up top-ranker profile is restored, then the replay backup taken in
+		// OnEnter is restored.
 		switch (lastProfileTabID)
 		{
 		case TabID.Total_Tab:
@@ -212,9 +212,10 @@ public class UILeaderBoard : UIPanelActivity
 			break;
 
 		default:
-			ReplayService.RestoreUserProfile();
 			break;
 		}
+		ReplayService.RestoreUserProfile();
+		lastProfileTabID = TabID.Division_Tab;
 
 		//부모.OnExit
 		base.OnExit();
@@ -222,9 +223,9 @@ public class UILeaderBoard : UIPanelActivity
 
 	private void SetTotalRankProfile()
 	{
-		DivisionTopRanking totalRank = topRanking[TOTAL_RANK];
+		DivisionTopRanking totalRank = null;
 
-		if (totalRank.Count > 0)
+		if (topRanking != null && topRanking.TryGetValue(TOTAL_RANK, out totalRank) && totalRank != null && totalRank.Count > 0)
 		{
 			long topRankerId = totalRank[0].MEMBER_IDX;
 
