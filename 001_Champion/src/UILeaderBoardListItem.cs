@@ -135,7 +135,7 @@ public class UILeaderBoardListItem : MonoBehaviour
 
         memberIdx = topRank.MEMBER_IDX;
 
-        // rankData is not set on this path, while SetListItem's SetTierImage reads rankData.Score.
+        // rankData is not set on this path, so SetListItem's SetTierImage leaves the tier image as it is.
         SetListItem( topRank.TODAY_RANK, topRank.THUMBNAIL_URL, topRank.COUNTRY, topRank.USER_NAME, topRank.SCORE );
     }
 
@@ -346,7 +346,7 @@ public class UILeaderBoardListItem : MonoBehaviour
 
     private void SetTierImage()
     {
-        if (tierTexture != null)
+        if (tierTexture != null && this.rankData != null)
         {
             // Tier comes from the score in rankData.
             TierData data = BaseTable<int, TierData, TierContainer, TierTable>.Instance.GetBoxData((int)this.rankData.Score, 0);
