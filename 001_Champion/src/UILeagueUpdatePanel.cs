@@ -266,7 +266,7 @@ public class UILeagueUpdatePanel : UIPanelActivity
 
     /// <summary>
     /// When the local player is not in awardList, data stays null and rank stays InvalidRank. The
-    /// character then keeps its current outfit, and CurShowIndex is left unchanged.
+    /// character then wears the player's own glove and costumes, and no belt effect is shown.
     /// </summary>
     private void ForceSettingMyInfo()
     {
@@ -354,9 +354,9 @@ public class UILeagueUpdatePanel : UIPanelActivity
         {
             if (i < characters.Count)
             {
-                // Only GameManager.player receives this idle call, for each podium slot; the other
-                // characters get their outfit from CharacterSetting.
-                GameManager.player.Idle(string.Format("Award_{0}st", i));
+                // Each podium character receives the award pose for its slot and gets its outfit
+                // from CharacterSetting.
+                characters[i].Idle(string.Format("Award_{0}st", i + 1));
                 this.CharacterSetting(characters[i], this.awardList[i], false);
             }
         }
@@ -496,6 +496,11 @@ public class UILeagueUpdatePanel : UIPanelActivity
                 num = this._effectActiveDelay[num2];
             }
         }
+        else
+        {
+            MonoSingleton<GameItemManager>.instance.ApplyGlove(target, MonoSingleton<GameItemManager>.instance.GetMainGlove());
+            GameItemManager.ApplyCostumes(target, MonoSingleton<GameItemManager>.instance.equipCostumeList);
+        }
         if (showBeltEffect)
         {
             if (this.effects != null)
@@ -507,7 +512,10 @@ public class UILeagueUpdatePanel : UIPanelActivity
             }
             // Cancels any pending belt effect first, so quick browsing shows only the latest one.
             base.CancelInvoke("ShowBeltEffect");
-            base.Invoke("ShowBeltEffect", num);
+            if (data != null)
+            {
+                base.Invoke("ShowBeltEffect", num);
+            }
         }
     }
 
