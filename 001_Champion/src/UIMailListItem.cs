@@ -101,7 +101,7 @@ public class UIMailListItem : MonoBehaviour
 			yield return null;
 		}
 		yield return YieldInstructionCache.WaitForSeconds(0.25f);
-		senderTexture.SetProfilePicture(this, Mail.SenderProfileImgUrl);
+		senderTexture.SetProfilePicture(this, cachedThumbnailUrl);
 	}
 
 	/// <summary>
