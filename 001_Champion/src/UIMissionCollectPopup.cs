@@ -135,7 +135,7 @@ public class UIMissionCollectPopup : UIPopupActivity
         var validID = data.CollectList[0];
         var category = GameItemTable.Instance.GetItemData(validID);
 
-        if (data == null)
+        if (category == null)
             return -1;
 
         if (category.category == GameItemCategory.GLOVE)
