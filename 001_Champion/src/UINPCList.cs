@@ -86,6 +86,7 @@ public class UINPCList : MonoBehaviour
 
         onNavigateDone = doneAction;
         targetGroup = group;
+        navigating = true;
 
         if (selectedGroup == group)
         {
@@ -131,14 +132,12 @@ public class UINPCList : MonoBehaviour
     }
 
     /// <summary>
-    /// The callback is invoked before state is cleared, so a doneAction that calls Navigate again
-    /// still finds navigating set.
+    /// State is cleared before the callback is invoked, so a doneAction that calls Navigate again
+    /// starts the next navigation.
     /// </summary>
     void OnNavigateDone()
     {
-        if (onNavigateDone != null)
-            onNavigateDone();
-
+        System.Action doneAction = onNavigateDone;
         onNavigateDone = null;
         navigating = false;
         if (needUnlockInput)
@@ -146,6 +145,9 @@ public class UINPCList : MonoBehaviour
             _worldMap.LockInputs(false);
             needUnlockInput = false;
         }
+
+        if (doneAction != null)
+            doneAction();
     }
     /// <summary>
     /// If the NPC is not in the shown group at the current difficulty, the selection is cleared
