@@ -51,8 +51,9 @@ public class UINoticeBoradEvent : UITabActivity
             int retryCount = Settings<NetworkSettings>.Instance.RetryCountMax;
 
             webview.backButtonEnable = UseBackButton;
-            // Every entry and init adds another key handler; only OnClose removes one, so repeated
-            // visits can fire the handler more than once.
+            // Entry and init each remove any earlier key handler before adding one, so only one stays
+            // registered until OnClose removes it.
+            webview.OnReceivedKey -= OnWebviewReceivedKeyCode;
             webview.OnReceivedKey += OnWebviewReceivedKeyCode;
 
             webview.LoadPage(cachedURL, timeout, retryCount, OnLoadComplete);
@@ -89,6 +90,7 @@ public class UINoticeBoradEvent : UITabActivity
             int retryCount = Settings<NetworkSettings>.Instance.RetryCountMax;
 
             webview.backButtonEnable = UseBackButton;
+            webview.OnReceivedKey -= OnWebviewReceivedKeyCode;
             webview.OnReceivedKey += OnWebviewReceivedKeyCode;
             webview.LoadPage(cachedURL, timeout, retryCount, OnLoadComplete);
         }
