@@ -92,6 +92,8 @@ public class UINpcGroup : MonoBehaviour
             int npcId = groupData.NpcIdxList[i];
 
             NpcCharacterData data = Npc.instance.GetNpcData(npcId);
+            if (_npcs[i] == null)
+                continue;
             _npcs[i].Init(this, data, ((i + 1) == groupData.NpcIdxList.Length));
         }
 
