@@ -39,11 +39,12 @@ public class UIOmegaSetPanel : UIPanelActivity
             Intent intent = GameManager.instance.GetContext();
             if (intent != null && intent.Contains("SEASON_SET"))
             {
-                // The context value is used as the scroll index and also passed to the popup as a
-                // set id.
-                int scrollIndex = (int)intent["SEASON_SET"];
+                // The context value is a set id; its row index is looked up for the scroll and the
+                // id is passed to the popup.
+                int setId = (int)intent["SEASON_SET"];
+                int scrollIndex = gearSets.FindIndex(data => data.ID == setId);
                 scrollView.AutoScroll(scrollIndex, 3f);
-                OnOpenGearSetPopup(scrollIndex);
+                OnOpenGearSetPopup(setId);
             }
             else
             {
