@@ -25,8 +25,8 @@ public class UIOpponentGloveView : MonoBehaviour
         if (itemData == null && item != null)
             _itemData = itemData = Evdebex.GameItem.GameItemTable.Instance.GetItemData(item.id) as Evdebex.GameItem.GearItemData;
 
-        // The view stays in its current active state when both the item and its data are missing.
-        if (item == null && itemData == null)
+        // The view stays in its current active state when the item data is missing.
+        if (itemData == null)
             return;
 
         gameObject.SetActive(true);
@@ -49,7 +49,7 @@ public class UIOpponentGloveView : MonoBehaviour
             var maxExp = (long)Evdebex.Xml.BaseTable<Evdebex.Constants.ConstantsType, double, Evdebex.Constants.ConstantContainer, Evdebex.Constants.ConstantTable>.Items[Evdebex.Constants.ConstantsType.CTYPE_GREAR_MAX_LIMITBREAK_EXP];
             // At or above the current max upgrade level, the bar is shown full; for example with a
             // max of 1000, exp shows 1000/1000 whatever the stored Exp.
-            var exp = _item.level >= Evdebex.Common.CommonLogicFunc.GetGearCurMaxUpgradeLevel(_item) ? maxExp : _item.Exp;
+            var exp = _item == null ? 0 : _item.level >= Evdebex.Common.CommonLogicFunc.GetGearCurMaxUpgradeLevel(_item) ? maxExp : _item.Exp;
             scoringExp.Init(exp, 0, maxExp);
         }
 
