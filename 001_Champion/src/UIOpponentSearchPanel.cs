@@ -29,7 +29,8 @@ public class UIOpponentSearchPanel : UIPanelActivity
     public override void Refresh()
     {
         // Refresh rebuilds the panel by exiting and entering again, which closes every preview and
-        // both boxer views first.
+        // both boxer views first. The panel stays open, so the replay profile is kept.
+        startMatch = true;
         OnExit();
         OnEnter();
     }
