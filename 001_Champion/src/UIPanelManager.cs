@@ -303,7 +303,7 @@ public class UIPanelManager : MonoSingleton<UIPanelManager>, IMemoryHandler, IPa
 			GameObject prefab = asset as GameObject;
 			UIPanelActivity panelActivity = LoadPanel(panelName, prefab);
 			
-			if (panelActivity != null && preserve)
+			if (panelActivity != null && preserve && preserves != null)
 			{
 				preserves.Add(panelActivity);
 			}
@@ -332,7 +332,8 @@ public class UIPanelManager : MonoSingleton<UIPanelManager>, IMemoryHandler, IPa
 			return null;
 		}
 
-		return LoadPanel(panelName).gameObject;
+		UIPanelActivity loaded = LoadPanel(panelName);
+		return loaded != null ? loaded.gameObject : null;
 	}
 
 
@@ -638,10 +639,13 @@ public class UIPanelManager : MonoSingleton<UIPanelManager>, IMemoryHandler, IPa
 			current = null;
 		}
 
-		preserves.Remove(panel);
+		if (preserves != null)
+		{
+			preserves.Remove(panel);
+		}
 
 		panels.Remove(panelName);
-		GameObjectUtils.SafeDestroy(panel.gameObject);
+		GameObjectUtils.SafeDestroy(GetPanelObject(panel));
 	}
 
 	/// <summary>
@@ -680,10 +684,20 @@ public class UIPanelManager : MonoSingleton<UIPanelManager>, IMemoryHandler, IPa
 				continue;
 			}
 
-			GameObjectUtils.SafeDestroy(panel.gameObject);
+			GameObjectUtils.SafeDestroy(GetPanelObject(panel));
 			panels.Remove(removeTarget);
 			removeCount += 1;
 		}
+	}
+
+	private GameObject GetPanelObject(UIPanelActivity panel)
+	{
+		Transform t = panel.transform;
+		while (root != null && t.parent != null && t.parent != root)
+		{
+			t = t.parent;
+		}
+		return (root != null && t.parent == root) ? t.gameObject : panel.gameObject;
 	}
 
 	void UiPanelRemoves()
