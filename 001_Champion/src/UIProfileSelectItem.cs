@@ -102,6 +102,10 @@ public class UIProfileSelectItem : MonoBehaviour {
         {
 			UIProfileSelectPopup.equipItem = this;
         }
+        else if (UIProfileSelectPopup.equipItem == this)
+        {
+			UIProfileSelectPopup.equipItem = null;
+        }
 
 	}
 
@@ -142,17 +146,15 @@ public class UIProfileSelectItem : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Does nothing until some cell has registered as equipped, otherwise moves the equipped mark
-	/// from that cell to this one.
+	/// Moves the equipped mark from the registered cell, if any, to this one.
 	/// </summary>
 	public void Equip()
 	{
-        if(UIProfileSelectPopup.equipItem == null)
+        if(UIProfileSelectPopup.equipItem != null)
         {
-        	return;	
+			UIProfileSelectPopup.equipItem.DeEquip();
         }
         
-		UIProfileSelectPopup.equipItem.DeEquip();
         UIProfileSelectPopup.equipItem = this;
 		objEquipment.SetActive(true);
 

@@ -189,7 +189,12 @@ public class UIProfileSelectPopup : UIPopupActivity {
 	{
 		UIProfileSelectItem profileItem = item.GetComponent<UIProfileSelectItem>();
 		if(profileItem)
+		{
 			profileItem.Set(ProfileItemTable.Items.ElementAt(index).Value);
+			// A reused selected row now shows another entry, so the buttons follow that entry.
+			if(profileItem == selectedItem)
+				RefreshBtn();
+		}
 	}
 	#endregion
 }
