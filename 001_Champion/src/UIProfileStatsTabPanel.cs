@@ -249,9 +249,9 @@ public class UIProfileStatsTabPanel : UITabActivity
 			member_idx = (long)Parcel["MEMBER_IDX"];
 		}
 
-		// Items are rebuilt only when the profile shown changes. Reopening the same member's
+		// Items are built when none exist and rebuilt when the profile shown changes. Reopening the same member's
 		// profile reuses existing rows and only refreshes them.
-		if(member_idx != _member_idx)
+		if(member_idx != _member_idx || statItemList.Count == 0)
 		{
 			if(statItemList.Count > 0)
 			{
