@@ -692,8 +692,9 @@ public class UIPurchaseCostume : MonoBehaviour
             isCompleteSet = MonoSingleton<GameItemManager>.instance.IsCompleteSetCostume(costumeSet);
         }
 
-        // productData is only assigned when a product exists, so a costume with no product keeps
-        // the value from an earlier Init call.
+        // productData is cleared first and only assigned when a product exists, so a costume with
+        // no product has no shop data.
+        productData = null;
         CostumeProductData product = CostumeProductTable.Instance.Get(item.itemID);
         if (product != null)
         {
