@@ -108,6 +108,10 @@ public sealed class UIRatioGraph : MonoBehaviour
                 float num = this.totalRatio / 100f * 360f;
                 data.ratioSprite.transform.localEulerAngles = new Vector3(0f, 0f, -num);
             }
+            else
+            {
+                data.ratioSprite.transform.localEulerAngles = new Vector3(0f, 0f, 0f);
+            }
             component.fillAmount = 0f;
             component.depth = 10;
             component.color = data.color;
@@ -122,6 +126,7 @@ public sealed class UIRatioGraph : MonoBehaviour
                 // Label angle: 360 × total / 100 minus ratio, then back half a ratio, so the angle
                 // mixes degrees with percent units.
                 float num2 = 360f * this.totalRatio / 100f - data.ratio;
+                data.ratioLabel.transform.localPosition = new Vector3(0f, 80f, 0f);
                 data.ratioLabel.transform.RotateAround(base.transform.position, new Vector3(0f, 0f, 1f), -1f * (num2 - data.ratio / 2f));
                 data.ratioLabel.transform.localEulerAngles = new Vector3(0f, 0f, 0f);
                 data.ratioLabel.GetComponentInChildren<UILabel>().depth = 11;
