@@ -324,10 +324,6 @@ public class UIRewardBoxOpenPopup : UIBoxOpenPopupBase
 	// 장비 아이템 연출
 	private void SetGearReward(GearItemData gearData, bool newMark)
 	{
-		// The caller's flag is overwritten, so the sponsor lookup further down does not run from
-		// this path and the sponsor panel stays hidden for gear shown here.
-		newMark = false;
-
 		string spriteName = null;
 
 		// 표시 이름
