@@ -1499,11 +1499,13 @@ public class UIRoundPanel : UIPanelActivity {
 	}
 	
 	private void DownRecovery(bool isCash, long value) {
-		// A recovery is only requested when CheckMoney passes. When it fails, nothing here resumes
-		// the game.
+		// A recovery is only requested when CheckMoney passes. When it fails, the game is resumed
+		// here.
 		if (UIPopupShortcut.CheckMoney(value, isCash)) {
 			showRecoeryButton = false;
 			RequestInstantRecovery(false);
+		} else {
+			MonoSingleton<GameManager>.instance.Resume(false);
 		}
 	}
 
