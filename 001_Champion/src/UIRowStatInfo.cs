@@ -47,9 +47,9 @@ public class UIRowStatInfo : MonoBehaviour
         if (extraLevel > 0)
         {
             // With bonus levels the label gets the value at training plus extra levels, the bonus
-            // part, and the value at max level; the bonus subtracts the stored stat value num
-            // rather than comparing against the training-only value.
-            return instance.Format("Scene_Profile_StatsTap_Stats_StatsValue_GlovesMirroredColor", CommonLogicFunc.GetStatLevelToValue(type, trainingLevel + extraLevel), CommonLogicFunc.GetStatLevelToValue(type, extraLevel) - num, CommonLogicFunc.GetStatLevelToValue(type, maxStatLevel));
+            // part, and the value at max level; the bonus is the difference against the
+            // training-only value.
+            return instance.Format("Scene_Profile_StatsTap_Stats_StatsValue_GlovesMirroredColor", CommonLogicFunc.GetStatLevelToValue(type, trainingLevel + extraLevel), CommonLogicFunc.GetStatLevelToValue(type, trainingLevel + extraLevel) - CommonLogicFunc.GetStatLevelToValue(type, trainingLevel), CommonLogicFunc.GetStatLevelToValue(type, maxStatLevel));
         }
         return instance.Format("Scene_Profile_StatsTap_Stats_StatsValue_BaseColor", CommonLogicFunc.GetStatLevelToValue(type, trainingLevel), CommonLogicFunc.GetStatLevelToValue(type, maxStatLevel));
     }
