@@ -188,6 +188,7 @@ public class UIShopOrder : MonoBehaviour, ISerializationCallbackReceiver
     private void RemoveProductAll()
     {
         productList.Clear();
+        slotTotalWidth = 0;
         if (grid != null)
         {
             List<Transform> childList = grid.GetChildList();
@@ -268,8 +269,8 @@ public class UIShopOrder : MonoBehaviour, ISerializationCallbackReceiver
                     {
                         num++;
                     }
-                    // The status lookup is read even when null; only buy is null-checked above.
-                    if (shopData.productID == item.productID && cRMConditionInfo2.IsExpired())
+                    // The status lookup is read only when present.
+                    if (shopData.productID == item.productID && cRMConditionInfo2 != null && cRMConditionInfo2.IsExpired())
                     {
                         return true;
                     }
@@ -277,7 +278,7 @@ public class UIShopOrder : MonoBehaviour, ISerializationCallbackReceiver
             }
             // The event category closes once every event product is bought, which also holds when
             // the list is empty.
-            if (num == crmEventData.Count)
+            if (crmEventData != null && num == crmEventData.Count)
             {
                 return true;
             }
@@ -473,6 +474,7 @@ public class UIShopOrder : MonoBehaviour, ISerializationCallbackReceiver
                 // A successful reset clears the old slots before building the new ones from the
                 // returned product info.
                 RemoveProductAll();
+                expiredDateTime = productInfo.GetExpireDateTime(shopCategory);
                 CreateSlot(productInfo);
                 RefreshUI();
             }
