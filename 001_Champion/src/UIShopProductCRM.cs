@@ -95,6 +95,9 @@ public class UIShopProductCRM : UIShopProductBase {
 			}
 		}
 		
+		if(data == null || info == null)
+			return;
+
 		// The remaining-count badge appears only for products sold more than once, and never on
 		// the review server.
 		bool isShowAddCount = !GameService.IsReviewServer && data.AddSaleCount > 1;
