@@ -36,6 +36,7 @@ public class UIShopTab : UITabActivity
 	private GameObject grid;
 
 	private bool isInitialized = false;
+	private bool isRequesting = false;
 	private string _animation;
 
 	private List<ShopOrderData> orderDataList = new List<ShopOrderData>();
@@ -89,6 +90,7 @@ public class UIShopTab : UITabActivity
 
 	private void OnResultRequestShopProductData(MaldivesResult result, ShopService.ShopProductInfo productInfo)
 	{
+		isRequesting = false;
 		if (result.isSuccess)
 		{
 			if (productInfo != null)
@@ -278,7 +280,11 @@ public class UIShopTab : UITabActivity
 	{
 		if (!isInitialized)
 		{
-			ShopService.RequestShopProductData(OnResultRequestShopProductData);
+			if (!isRequesting)
+			{
+				isRequesting = true;
+				ShopService.RequestShopProductData(OnResultRequestShopProductData);
+			}
 		}
 		else
 		{
