@@ -467,14 +467,16 @@ public class UISkillCoachPanel : UIPanelActivity
 
   public void OnTopRightUIRefresh()
   {
-    // Round trip through a string; a zero point value would divide by zero below.
-    string point = tm.GetTrainingItem().GetPoint.ToString();
+    // Round trip through a string; with no further training item or a zero point value the limit
+    // shows zero.
+    SkillTrainingItemData item = tm.GetTrainingItem();
+    string point = item != null ? item.GetPoint.ToString() : "0";
     int pointValue = Convert.ToInt32(point);
 
     _coachLevel.text = string.Format(StringTable.Instance.GetItem("Scene_Skill_Training_CoachLevel"), status.CurrentLevel);
     // Remaining points divided by points per training gives trainings left, for example 120 / 20 =
     // 6.
-    _currentGetPoint.text = string.Format(StringTable.Instance.GetItem("Scene_Skill_Training_TrainingLimit"), GetCurrentGetSkillPoint() / pointValue);
+    _currentGetPoint.text = string.Format(StringTable.Instance.GetItem("Scene_Skill_Training_TrainingLimit"), pointValue > 0 ? GetCurrentGetSkillPoint() / pointValue : 0);
   }
 
   /// <summary>
