@@ -107,7 +107,7 @@ public class UISlideLabel : MonoBehaviour
 	protected	virtual	void		NextText()
 	{
 		// Wraps around to the first entry after the last one.
-		if( ++_currectTextIndex == _outPutStringIDs.Count)
+		if( ++_currectTextIndex >= _outPutStringIDs.Count)
 		{
 			_currectTextIndex = 0;
 		}
