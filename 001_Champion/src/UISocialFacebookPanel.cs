@@ -276,6 +276,7 @@ public class UISocialFacebookPanel : UITabActivity
         // behind it.
         for (int i = 0; i < _rewardInfos.Length; ++i)
         {
+            if (null == _rewardInfos[i]._rewardItem) { continue; }
             _rewardInfos[i].UpdateRewardMark();
         }
         UIPopupUtil.ShowRewardPopup(item, true);
