@@ -71,7 +71,7 @@ public class UISocialFindFriendsTab : UITabActivity
 
 				// An invite can come from either the recommended list or the search result; only
 				// the one that matches is removed or hidden.
-				if(friendList.Contains(inviteInfo) == true)
+				if(friendList != null && friendList.Contains(inviteInfo) == true)
 				{
 					friendList.Remove(inviteInfo);
 
