@@ -382,6 +382,13 @@ public class UISocialFriendsTab : UITabActivity
 	{
 		ISocialPlatform platform = CustomSocial.Get(PlatformType.Facebook);
 
+		if (success == false || platform.friends == null)
+		{
+			SetFriendList(new List<SocialFriendInfo>(), true);
+			list.SetActive(true);
+			return;
+		}
+
 		List<string> platformIdList = new List<string>();
 
 		// Up to twice GetSocialFacebookListCount Facebook ids are sent, giving headroom for ones
