@@ -76,6 +76,11 @@ public class UIStaffInfo : MonoBehaviour
 
     void OnLoadModel(string path, UnityEngine.Object asset)
     {
+        // A load finishing after another staff was chosen must not replace that staff's model.
+        if (path != item.Modeling)
+        {
+            return;
+        }
         // Detach before Destroy so the render texture never holds a destroyed object.
         if (currentModel != null)
         {
