@@ -147,11 +147,10 @@ public class UIStaffPanel : UIPanelActivity
         foreach (var item in scrollView.Items)
         {
             var listItem = item.GetComponent<StaffListItem>();
-            // This returns rather than continues, so rows after the first one without a
-            // StaffListItem keep their old overlay.
+            // A row lacking a StaffListItem is skipped and the rest still get their overlay.
             if (listItem == null)
             {
-                return;
+                continue;
             }
 
             listItem.SetSelectOverlay(productItem);
@@ -176,11 +175,10 @@ public class UIStaffPanel : UIPanelActivity
         foreach (var item in scrollView.Items)
         {
             var listItem = item.GetComponent<StaffListItem>();
-            // As in OnSelectStaff, the first row lacking a StaffListItem stops the loop and the
-            // rest are not refreshed.
+            // A row lacking a StaffListItem is skipped and the rest are still refreshed.
             if (listItem == null)
             {
-                return;
+                continue;
             }
 
             listItem.Refresh();
