@@ -331,6 +331,7 @@ public class UIStorytelling : MonoBehaviour, IResponse, IBackable
                 // Returning right after Remove keeps the foreach from going on over the changed
                 // list.
                 actorPool.Remove(cre);
+                cre.id = id;
                 cre.ActorGameObject.transform.position = _actorParents[idx].transform.position;
                 return cre;
             }
