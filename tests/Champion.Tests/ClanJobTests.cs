@@ -19,7 +19,7 @@ namespace Champion.Tests
 	{
 		/// <summary>A new player (member 100001) whose server data already holds the clan Champs (1001) with the given master,
 		/// and the given other members, at the clan screen.</summary>
-		static void StartAtMyClan(long master = 100001, string others = "", bool rewards = false)
+		static void StartAtMyClan(long master = 100001, string others = "", bool rewards = false, string donationAck = null)
 		{
 			string data = FromTheStart.DataFile(text =>
 			{
@@ -30,6 +30,8 @@ namespace Champion.Tests
 					+ "\"CLAN_MEMBER_LIST\":[{\"MemberIdx\":100001,\"Name\":\"Rookie\"}" + others + "]}");
 				if (rewards)
 					state["ACKS"]["Clan/GetMyClanInfo"]["CLAN_REWARD"] = JsonNode.Parse("{\"HasDailyReward\":true,\"HasDonationReward\":true,\"LastDonationPoint\":150}");
+				if (donationAck != null)
+					state["ACKS"]["Clan/RequestDonationReward"] = JsonNode.Parse(donationAck);
 				return state.ToJsonString();
 			});
 			FromTheStart.ToMainMenu(data);
@@ -257,6 +259,29 @@ namespace Champion.Tests
 			Champion.Start.Screen.Click("DonationBox");
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("DonationBox") == null));
 			Assert.False(MonoSingleton<ClanManager>.instance.clanRewardInfo.HasDonationReward);
+			EngineLoop.Clear();
+		}
+
+		[Fact]
+		public void ADonationBoxAnsweredWithoutARewardListLeavesTheDonationGaugeShown()
+		{
+			StartAtMyClan(rewards: true, donationAck: "{}");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("DonationBox") != null));
+			Champion.Start.Screen.Click("DonationBox");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("DonationBox") == null));
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("ClanMainPanel/_objDonation")));
+			EngineLoop.Clear();
+		}
+
+		[Fact]
+		public void TheWaitTabIsEnteredWithoutAnError()
+		{
+			StartAtMyClan();
+			Champion.Start.Screen.Click("Join/Manage");
+			Assert.True(FromTheStart.Run(() => FromTheStart.Labels("Tabs/Info") == "Champs|Welcome to the clan!"));
+			Champion.Start.Screen.Click("WaitTab");
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("ClanManagementWaitItem0") != null));
+			Assert.DoesNotContain(EngineLoop.errors, e => e.StackTrace != null && e.StackTrace.Contains("UIClanManagementWaitTab"));
 			EngineLoop.Clear();
 		}
 	}
