@@ -101,6 +101,21 @@ namespace Champion.Tests
 		}
 
 		[Fact]
+		public void ARankerTheLogShowsAttackedTodayCannotBeChallengedAgain()
+		{
+			// the match log also holds a ranker match (MODE_TYPE 10, an offence) on IronFist an hour ago
+			string now = System.DateTime.UtcNow.AddMinutes(-System.Math.Min(60, System.DateTime.UtcNow.TimeOfDay.TotalMinutes)).ToString("yyyy-MM-ddTHH:mm:ss");
+			string data = FromTheStart.DataFile(text => text.Replace("\"MATCH_LOG_DATA\": [",
+				"\"MATCH_LOG_DATA\": [ { \"MATCH_SN\": 7002, \"TARGET_MEMBER_IDX\": 100002, \"MATCH_DATE\": \"" + now
+				+ "\", \"MODE_TYPE\": 10, \"MATCH_TYPE\": 3, \"WIN\": true, \"PLAYED_ROUND_TIME\": 60, \"LEADER_SCORE\": 12, \"MEMBER_NAME\": \"IronFist\" },"));
+			FromTheStart.ToMainMenu(data);
+			Screen.Click("Ranking");
+			Assert.True(FromTheStart.Run(() => Screen.Find("ChampionLeagueListItem0/RankerMatch") != null));
+			Assert.False(Screen.Find("ChampionLeagueListItem0/RankerMatch").GetComponent<TCImageButton>().isEnabled);
+			EngineLoop.Clear();
+		}
+
+		[Fact]
 		public void AFriendIsPickedForAFriendlyMatchFromTheFriendListAndFoughtToTheResult()
 		{
 			FromTheStart.ToMainMenu();
