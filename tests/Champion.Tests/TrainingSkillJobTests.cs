@@ -160,6 +160,31 @@ namespace Champion.Tests
 		}
 
 		[Fact]
+		public void LeavingTheSkillPreviewWhileAPunchIsDueThrowsNoPunchInTheShop()
+		{
+			FromTheStart.ToMainMenu();
+			Champion.Start.Screen.Click("Skill");
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("SkillShopPanel")));
+			for (int i = 0; i < 5; i++)
+				EngineLoop.Step();
+			Champion.Start.Screen.Click("Skill101");
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("PreviewButton")));
+			Champion.Start.Screen.Click("PreviewButton");
+			GameMode preview = null;
+			Assert.True(FromTheStart.Run(() => (preview = MonoSingleton<GameModeManager>.instance.GetGameModeOfType(GameType.SkillPreview)) != null
+				&& preview.IsInvoking("Play"))); // the next Quick Jab is due in 0.5 to 1 s
+			Champion.Start.Screen.Click("SkillPreviewPanel/Back");
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("SkillShopPanel") && !FromTheStart.Shown("SkillPreviewPanel")));
+			Assert.True(FromTheStart.Run(() => GameManager.player.curAttack == null));
+			for (int i = 0; i < 45; i++)
+			{
+				EngineLoop.Step();
+				Assert.Null(GameManager.player.curAttack);
+			}
+			EngineLoop.Clear();
+		}
+
+		[Fact]
 		public void SkillCoachIsReachedShortOfPointsAndTrainsAtOnce()
 		{
 			FromTheStart.ToMainMenu();
