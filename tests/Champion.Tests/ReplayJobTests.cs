@@ -45,6 +45,23 @@ namespace Champion.Tests
 		}
 
 		[Fact]
+		public void AReplayThatCannotBeDownloadedIsToldAndItsOKGoesBackToTheRecords()
+		{
+			FromTheStart.ToMainMenu(FromTheStart.DataFile(text => text.Replace("/res/replay/7001.json", "/res/replay/7999.json")));
+			Champion.Start.Screen.Click("DefenseRecord");
+			Assert.True(FromTheStart.Run(() => Labels("DefenseRecordListItem0").Contains("IronFist")));
+			Champion.Start.Screen.Click("DefenseRecordListItem0/Replay");
+			Assert.True(FromTheStart.Run(() => Labels("CommonPopup").Contains("This replay cannot be loaded.")));
+			// Its OK closes the popup without error while the defence records' screen, no replay, is active.
+			EngineLoop.errors.Clear();
+			Champion.Start.Screen.Click("CommonPopup/OkButton");
+			Assert.True(FromTheStart.Run(() => !FromTheStart.Shown("CommonPopup")));
+			Assert.Empty(EngineLoop.errors);
+			Assert.True(FromTheStart.Shown("DefenseRecordPopup"));
+			EngineLoop.Clear();
+		}
+
+		[Fact]
 		public void AReplayPlaysBackThroughItsEventsToTheEndItRecords()
 		{
 			FromTheStart.ToMainMenu();
