@@ -67,6 +67,26 @@ namespace Champion.Tests
 		}
 
 		[Fact]
+		public void UpgradesDetailBeforeAnyMaterialIsPickedOpensNothingAndThrowsNothing()
+		{
+			FromTheStart.ToGearManagement();
+			Champion.Start.Screen.Click("99_99_30001");
+			Champion.Start.Screen.Click("Upgrade");
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("GearUpgradePanel/Detail") && FromTheStart.Shown("99_99_30003")));
+			int errors = EngineLoop.errors.Count;
+			Champion.Start.Screen.Click("GearUpgradePanel/Detail"); // no material picked yet
+			for (int i = 0; i < 10; i++)
+				EngineLoop.Step();
+			Assert.Equal(errors, EngineLoop.errors.Count);
+			Assert.False(FromTheStart.Shown("UIGloveDetailPopup"));
+
+			Champion.Start.Screen.Click("99_99_30003");
+			Champion.Start.Screen.Click("GearUpgradePanel/Detail");
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("UIGloveDetailPopup")));
+			EngineLoop.Clear();
+		}
+
+		[Fact]
 		public void DismantleListsOnlyGearWithMaxOptionsAndSellListsOnlyUnequippedGear()
 		{
 			FromTheStart.ToGearManagement();
