@@ -178,6 +178,20 @@ namespace Champion.Tests
 		}
 
 		[Fact]
+		public void ACostumeNotSoldShowsNoPriceAfterOneThatIs()
+		{
+			// A player without the Buzz Cut, which no costume product sells.
+			FromTheStart.ToMainMenu(FromTheStart.DataFile(text => text.Replace("{ \"sn\": 702, \"id\": 50003, \"ITEM_VALUE\": 1 }, ", "")));
+			ToMakeup();
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("OutfitPanel/ItemList") && FromTheStart.Shown("CostumeListItem2")));
+			Champion.Start.Screen.Click("CostumeListItem0");
+			Assert.True(Showing("Mohawk") && Showing("50") && FromTheStart.Shown("Buy"));
+			Champion.Start.Screen.Click("CostumeListItem2");
+			Assert.True(Showing("Buzz Cut") && !Showing("50") && !FromTheStart.Shown("Buy"));
+			EngineLoop.Clear();
+		}
+
+		[Fact]
 		public void CostumeSetIsWornOnlyOnceAllOfItIsOwned()
 		{
 			foreach (bool whole in new[] { false, true })

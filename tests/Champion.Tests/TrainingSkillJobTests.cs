@@ -204,5 +204,24 @@ namespace Champion.Tests
 			Assert.Equal(13, MonoSingleton<PCDataManager>.instance.SkillPoint);
 			EngineLoop.Clear();
 		}
+
+		[Fact]
+		public void SkillCoachPastTheLastTrainingShowsItsMasterView()
+		{
+			FromTheStart.ToMainMenu(FromTheStart.DataFile(text => text.Replace(
+				"{ \"Coach_ID\": 0, \"TaskState\": 1, \"TaskValue\": -1, \"CurrentLevel\": 1, \"reservedTrainExp\": 0, \"currentTrainingID\": 0 }",
+				"{ \"Coach_ID\": 0, \"TaskState\": 1, \"TaskValue\": -1, \"CurrentLevel\": 1, \"reservedTrainExp\": 0, \"currentTrainingID\": 3 }")));
+			Champion.Start.Screen.Click("Skill");
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("SkillShopPanel")));
+			for (int i = 0; i < 5; i++)
+				EngineLoop.Step();
+			Champion.Start.Screen.Click("Skill102");
+			Champion.Start.Screen.Click("PurchaseButton");
+			Assert.True(FromTheStart.Run(() => Labels().Contains("Not enough skill points")));
+			Champion.Start.Screen.Click("OkButton");
+			// Its three trainings done, no next coach level: no training is left to give.
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("SkillCoachPanel/Master") && Labels().Contains("0 trainings left")));
+			EngineLoop.Clear();
+		}
 	}
 }
