@@ -140,8 +140,8 @@ namespace Champion.Tests
 			EngineLoop.Clear();
 		}
 
-		[Fact]
-		public void SkillPreviewShowsTheSkillPlaysItAndGoesBack()
+		/// <summary>The skill shop's page of Skill101 and its PreviewButton, from the start.</summary>
+		static void ToSkillPreview()
 		{
 			FromTheStart.ToMainMenu();
 			Champion.Start.Screen.Click("Skill");
@@ -151,6 +151,12 @@ namespace Champion.Tests
 			Champion.Start.Screen.Click("Skill101");
 			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("PreviewButton")));
 			Champion.Start.Screen.Click("PreviewButton");
+		}
+
+		[Fact]
+		public void SkillPreviewShowsTheSkillPlaysItAndGoesBack()
+		{
+			ToSkillPreview();
 			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("SkillPreviewPanel") && Labels().Contains("Quick Jab")));
 			Assert.Contains("A fast jab.", Labels());
 			Assert.True(FromTheStart.Run(() => GameManager.player.curAttack != null)); // the boxer throws the Quick Jab
@@ -162,14 +168,7 @@ namespace Champion.Tests
 		[Fact]
 		public void LeavingTheSkillPreviewWhileAPunchIsDueThrowsNoPunchInTheShop()
 		{
-			FromTheStart.ToMainMenu();
-			Champion.Start.Screen.Click("Skill");
-			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("SkillShopPanel")));
-			for (int i = 0; i < 5; i++)
-				EngineLoop.Step();
-			Champion.Start.Screen.Click("Skill101");
-			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("PreviewButton")));
-			Champion.Start.Screen.Click("PreviewButton");
+			ToSkillPreview();
 			GameMode preview = null;
 			Assert.True(FromTheStart.Run(() => (preview = MonoSingleton<GameModeManager>.instance.GetGameModeOfType(GameType.SkillPreview)) != null
 				&& preview.IsInvoking("Play"))); // the next Quick Jab is due in 0.5 to 1 s
