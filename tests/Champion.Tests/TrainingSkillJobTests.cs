@@ -183,10 +183,10 @@ namespace Champion.Tests
 			EngineLoop.Clear();
 		}
 
-		[Fact]
-		public void SkillCoachIsReachedShortOfPointsAndTrainsAtOnce()
+		/// <summary>The skill coach, reached as the program reaches it: Skill102 short of skill points, and the popup's OK.</summary>
+		static void ToSkillCoach(string data = null)
 		{
-			FromTheStart.ToMainMenu();
+			FromTheStart.ToMainMenu(data);
 			Champion.Start.Screen.Click("Skill");
 			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("SkillShopPanel")));
 			for (int i = 0; i < 5; i++)
@@ -195,6 +195,12 @@ namespace Champion.Tests
 			Champion.Start.Screen.Click("PurchaseButton");
 			Assert.True(FromTheStart.Run(() => Labels().Contains("Not enough skill points")));
 			Champion.Start.Screen.Click("OkButton"); // go and train
+		}
+
+		[Fact]
+		public void SkillCoachIsReachedShortOfPointsAndTrainsAtOnce()
+		{
+			ToSkillCoach();
 			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("SkillCoachPanel") && Labels().Contains("3 trainings left")));
 			Champion.Start.Screen.Click("TrainNow");
 			Assert.True(FromTheStart.Run(() => Labels().Contains("Training done: 10 SP earned")));
@@ -207,17 +213,9 @@ namespace Champion.Tests
 		[Fact]
 		public void SkillCoachPastTheLastTrainingShowsItsMasterView()
 		{
-			FromTheStart.ToMainMenu(FromTheStart.DataFile(text => text.Replace(
+			ToSkillCoach(FromTheStart.DataFile(text => text.Replace(
 				"{ \"Coach_ID\": 0, \"TaskState\": 1, \"TaskValue\": -1, \"CurrentLevel\": 1, \"reservedTrainExp\": 0, \"currentTrainingID\": 0 }",
 				"{ \"Coach_ID\": 0, \"TaskState\": 1, \"TaskValue\": -1, \"CurrentLevel\": 1, \"reservedTrainExp\": 0, \"currentTrainingID\": 3 }")));
-			Champion.Start.Screen.Click("Skill");
-			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("SkillShopPanel")));
-			for (int i = 0; i < 5; i++)
-				EngineLoop.Step();
-			Champion.Start.Screen.Click("Skill102");
-			Champion.Start.Screen.Click("PurchaseButton");
-			Assert.True(FromTheStart.Run(() => Labels().Contains("Not enough skill points")));
-			Champion.Start.Screen.Click("OkButton");
 			// Its three trainings done, no next coach level: no training is left to give.
 			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("SkillCoachPanel/Master") && Labels().Contains("0 trainings left")));
 			EngineLoop.Clear();
