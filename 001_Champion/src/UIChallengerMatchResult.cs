@@ -53,14 +53,7 @@ public class UIChallengerMatchResult : UIPanelActivity
             // prefab.
             _targetStolenAnim._spawnPrefab = GetParticle(isSocialmatch);
 
-            // OnPlayEnd is removed before it is added, and added only once when both fields share
-            // a sequencer, so a finish fires OnProductionEnd once however often Play is called.
-            _sequence.PlaybackFinished -= OnPlayEnd;
-            _sequence.PlaybackFinished += OnPlayEnd;
-            if(_socialSequence != _sequence) {
-                _socialSequence.PlaybackFinished -= OnPlayEnd;
-                _socialSequence.PlaybackFinished += OnPlayEnd;
-            }
+            ListenPlayEnd(OnPlayEnd);
 
             // Both sequencers are rewound even though only one plays, so a switch between social
             // and normal play never resumes from a stale time.
@@ -83,17 +76,25 @@ public class UIChallengerMatchResult : UIPanelActivity
 
             _targetStolenAnim._spawnPrefab = friend_Point_particle;
 
+            ListenPlayEnd(OnPlayEnd);
+
+            _socialSequence.SetPlaybackTime(0);
+            _sequence.SetPlaybackTime(0);
+
+            _sequence.Play();
+        }
+
+        /// <summary>
+        /// OnPlayEnd is removed before it is added, and added only once when both fields share a
+        /// sequencer, so a finish fires OnProductionEnd once however often Play is called.
+        /// </summary>
+        void ListenPlayEnd(USSequencer.PlaybackDelegate OnPlayEnd) {
             _sequence.PlaybackFinished -= OnPlayEnd;
             _sequence.PlaybackFinished += OnPlayEnd;
             if(_socialSequence != _sequence) {
                 _socialSequence.PlaybackFinished -= OnPlayEnd;
                 _socialSequence.PlaybackFinished += OnPlayEnd;
             }
-
-            _socialSequence.SetPlaybackTime(0);
-            _sequence.SetPlaybackTime(0);
-
-            _sequence.Play();
         }
 
         public void Stop()
