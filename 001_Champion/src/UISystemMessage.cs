@@ -96,14 +96,16 @@ public class UISystemMessage : MonoBehaviour
 
 	private void FixedUpdate()
 	{
-		// Runs on every fixed step after the end time, so the end handler fires again on each step
-		// until it is replaced or cleared.
+		// Runs on every fixed step after the end time; the end handler is cleared before it is
+		// called, so it fires once per message.
 		if (Time.fixedTime >= endTime)
 		{
 			show = false;
 			if (_endEventHandler != null)
 			{
-				_endEventHandler();
+				EndEventHandler handler = _endEventHandler;
+				_endEventHandler = null;
+				handler();
 			}
 		}
 	}
