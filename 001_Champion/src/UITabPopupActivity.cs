@@ -139,7 +139,7 @@ public class UITabPopupActivity : UIPopupActivity
 
     public override void OnClose()
     {
-        if (currentTab == null || currentTab.TabPanel == null) return;
+        if (curTabIdx < 0 || currentTab == null || currentTab.TabPanel == null) return;
         currentTab.TabPanel.SendMessage("OnClose");
     }
 
