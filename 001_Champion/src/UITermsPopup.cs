@@ -130,6 +130,9 @@ public class UITermsPopup : UIPopupActivity
             EtceteraAndroid.showAlert(title, context, confirm);
         }
 
+        if (this.onDone != null)
+            this.onDone(this.loadingSuccess);
+
         this.OnCancel();
     }
 }
