@@ -107,6 +107,7 @@ public class UITopRankingListItem : MonoBehaviour
         _logIndex = index;
         
         InitUserData();
+        LoadThumbnail();
         InitRankData();
         InitUIData();
     }
