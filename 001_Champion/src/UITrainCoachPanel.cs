@@ -539,11 +539,15 @@ public class UITrainCoachPanel : UITabActivity
 
         ResourceShortage.CheckHardCurrency(price, () =>
         {
-            // The block stays until the WorkRelease callback. If WorkDone's callback never fires,
-            // refreshes stay blocked.
+            // The block stays until the WorkRelease callback, or is lifted in WorkDone's callback
+            // when no release follows. If WorkDone's callback never fires, refreshes stay blocked.
             isRefreshBlock = true;
             MonoSingleton<TrainingManager>.instance.WorkDone( coach.Coach_ID, true, eWorkDoneType.STAR, (result, coach_ID) =>
             {
+                if (status == null || status.TaskState != eTaskType.WORKDONE)
+                {
+                    isRefreshBlock = false;
+                }
                 // Calls release whatever WorkDone's result was. OnReleaseTraining checks for
                 // WORKDONE itself.
                 OnReleaseTraining( eWorkDoneType.STAR );
