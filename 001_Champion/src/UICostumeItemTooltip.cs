@@ -30,7 +30,7 @@ public class UICostumeItemTooltip : MonoBehaviour
 
 		// The parent panel is looked up only when the instance is created, so later targets are
 		// assumed to sit under that same panel.
-		if(_instance == null)
+		if(_instance == null || !_instance.gameObject.activeInHierarchy)
 		{
             _parentPanel = NGUITools.FindInParents<UIPanel>(Target);
             _instance = GameObjectUtils.AttatchObject<UICostumeItemTooltip> (Target.transform, (GameObject)Resources.Load ("Prefabs/UI/UIItems/UICostumeTooltip"));
@@ -96,6 +96,9 @@ public class UICostumeItemTooltip : MonoBehaviour
 
 	public void OnDestroy()
 	{
+		if (_instance != null && _instance != this)
+			return;
+
 		// Clearing the statics lets the next OnTooltipStart build a fresh instance. _parentPanel
 		// is not cleared and keeps its old value.
 		_instance = null;

@@ -15,7 +15,7 @@ public class UIEventToolTip : MonoBehaviour
 	{
 		// Built once and reused; OnDisable destroys it and OnDestroy clears the reference so the
 		// next call builds a new one.
-		if(_instance == null)
+		if(_instance == null || !_instance.gameObject.activeInHierarchy)
 		{
 			_parentPanel = NGUITools.FindInParents<UIPanel>(target);
 			_instance = GameObjectUtils.AttatchObject<UIEventToolTip>(target.transform, Resources.Load ("Prefabs/UI/UIItems/UIEventToolTip") as GameObject);
@@ -54,6 +54,9 @@ public class UIEventToolTip : MonoBehaviour
 
 	public void OnDestroy()
 	{
+		if (_instance != null && _instance != this)
+			return;
+
 		_instance = null;
 	}
 

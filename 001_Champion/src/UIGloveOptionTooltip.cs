@@ -38,7 +38,7 @@ public class UIGloveOptionTooltip : MonoBehaviour
 
         // The prefab is loaded only when no instance exists. The parent panel is captured only
         // then, so a later target in another panel reuses the first panel's depth.
-        if (_instance == null)
+        if (_instance == null || !_instance.gameObject.activeInHierarchy)
         {
             _parentPanel = NGUITools.FindInParents<UIPanel>(Target);
 
@@ -103,6 +103,9 @@ public class UIGloveOptionTooltip : MonoBehaviour
 
     public void OnDestroy()
     {
+        if (_instance != null && _instance != this)
+            return;
+
         // The static references are cleared so the next press creates a new instance instead of
         // touching a destroyed one.
         _instance = null;

@@ -32,7 +32,7 @@ public class UISkillAbilityTooltip : MonoBehaviour
 			return;
 		}
 
-		if (_instance == null)
+		if (_instance == null || !_instance.gameObject.activeInHierarchy)
 		{
 			// Only built when no instance exists; OnDestroy clears the static fields so the next
 			// call builds a new one.
@@ -133,6 +133,9 @@ public class UISkillAbilityTooltip : MonoBehaviour
 
 	public void OnDestroy()
 	{
+		if (_instance != null && _instance != this)
+			return;
+
 		_instance = null;
 		_panelCache = null;
 	}

@@ -20,9 +20,9 @@ public class UIVipTooltip : MonoBehaviour
         _vipInfo = vipInfo;
         _vipData = vipInfo.data;
 
-        // Created only when no instance is alive. OnDisable destroys the instance, so every
-        // tooltip shown after OnTooltipEnd is built fresh.
-        if (_instance == null)
+        // Created when no instance is alive or the current one is hidden and awaiting destruction.
+        // OnDisable destroys the instance, so every tooltip shown after OnTooltipEnd is built fresh.
+        if (_instance == null || !_instance.gameObject.activeInHierarchy)
         {
             _parentPanel = NGUITools.FindInParents<UIPanel>(Target);
             _instance = GameObjectUtils.AttatchObject<UIVipTooltip>(Target.transform, Resources.Load("Prefabs/UI/UIItems/UIVipTooltip") as GameObject);
@@ -112,6 +112,9 @@ public class UIVipTooltip : MonoBehaviour
     /// </summary>
     public void OnDestroy()
     {
+        if (_instance != null && _instance != this)
+            return;
+
         _instance = null;
         _panelCache = null;
         _vipInfo = null;

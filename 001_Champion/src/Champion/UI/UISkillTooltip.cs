@@ -18,7 +18,7 @@ namespace Champion.UI
         public static void OnTooltipStart(GameObject target, int skillId)
         {
             if (target == null) return;
-            if (_instance == null)
+            if (_instance == null || !_instance.gameObject.activeInHierarchy)
             {
                 GameObject prefab = (GameObject)Resources.Load("Prefabs/UI/UIItems/UISkillTooltip");
                 _instance = GameObjectUtils.AttatchObject<UISkillTooltip>(target.transform, prefab);
