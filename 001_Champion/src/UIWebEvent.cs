@@ -34,8 +34,9 @@ public class UIWebEvent : UITabActivity
 			int retryCount = Settings<NetworkSettings>.Instance.RetryCountMax;
 
 			this.webview.backButtonEnable = this.UseBackButton;
-			// Adds the handler again without removing the one added in init, so key events can
-			// reach OnWebviewReceivedKeyCode more than once.
+			// Removes any existing subscription first so key events reach OnWebviewReceivedKeyCode
+			// only once.
+			this.webview.OnReceivedKey -= OnWebviewReceivedKeyCode;
 			this.webview.OnReceivedKey += OnWebviewReceivedKeyCode;
   
 			// 이하 메소드는 일정 시간 기다리다가 Timeout시 LoadPageFail 콜 유발, 실패횟슈만큼 retry(내부 처리) 
