@@ -359,6 +359,9 @@ public class UIWebviewWidget : UIWidget
     /// </summary>
     private IEnumerator CheckTimeOut(){
         yield return MonoBehaviorEx.WaitForRealSeconds(this, timeoutSeconds);
+        if(webview != null){
+            webview.Stop();
+        }
         this.OnLoadComplete(webview, false, "Request Timeout");
     }
     
@@ -402,7 +405,8 @@ public class UIWebviewWidget : UIWidget
                 return insets;
             }
  
-            int barHeight = fullScreenHeight - Screen.height;
+            float yRatio = (float)UniWebViewHelper.screenHeight / (float)Screen.height;
+            int barHeight = Mathf.FloorToInt((fullScreenHeight - Screen.height) * yRatio);
  
             return new UniWebViewEdgeInsets(insets.top, insets.left, insets.bottom + barHeight, insets.right);
         } catch (Exception) {
