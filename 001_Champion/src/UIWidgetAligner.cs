@@ -44,9 +44,12 @@ public class UIWidgetAligner : MonoBehaviour
         if (childs == null || childs.Count == 0)
             return;
         
+        if (!childs.Any(t => t.localSize.y != 0f))
+            return;
+
         float centerY = root.worldCenter.y;
-        // Children with zero height are skipped in the bounds; if all of them are zero, Min throws
-        // on an empty sequence.
+        // Children with zero height are skipped in the bounds; if all of them are zero, nothing is
+        // aligned.
         float minY = childs.Where(t => t.localSize.y != 0f).Min(t => t.worldCorners.Min(z => z.y));
         // Despite its name, minY becomes the midpoint of the lowest and highest corners. For
         // example, with bounds of -3 and 5 it is 1.
