@@ -151,7 +151,7 @@ public class VIPOptionSystem : IPreloadable
     /// </summary>
     public void Compile(GameObject owner, PreloadData preload)
     {
-        if (vipOption == null || vipOption.data == null || owner != target)
+        if (vipOption == null || vipOption.data == null || target == null || owner != target.gameObject)
             return;
 
         var data = vipOption.data;
