@@ -279,10 +279,9 @@ public sealed class VipManager : MonoSingleton<VipManager>, Champion.IPreloadabl
                     // sponsors that share the achievement stay set.
                     var notiType = Champion.Game.NotificationExtension.Sponsor.Type.Upgrade;
                     // Can be null when the table was never built or holds nothing under this
-                    // achievement, so the loop below assumes the upgrade was registered in
-                    // InitNotificationTargets.
+                    // achievement, so the loop below treats that case as having no targets.
                     var notiTargets = GetNotificationTarget(notiType, achievementId);
-                    foreach (var target in notiTargets)
+                    foreach (var target in notiTargets ?? new List<SponsorGrade>())
                     {
                         if (target.SponsorId == sponsorId)
                         {
