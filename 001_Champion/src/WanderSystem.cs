@@ -460,7 +460,11 @@ public class WanderSystem : CharacterComponent, RoundEventHandler, MatchEventHan
 	{
 		// This is recorded before the wall-behind check, so the replay logs the request even when
 		// no step happens.
-		MonoSingleton<NewReplayManager>.instance.Record(new Champion.NewReplay.NewReplayEventHitMove(GameTime.totalTime, GameManager.IsPlayer(target), isHitter, GetHitMoveOffsetDist()));
+		eState prevState = curState;
+		curState = isHitter ? eState.HIT_MOVE_FRONT : eState.HIT_MOVE_BACK;
+		float offsetDist = GetHitMoveOffsetDist();
+		curState = prevState;
+		MonoSingleton<NewReplayManager>.instance.Record(new Champion.NewReplay.NewReplayEventHitMove(GameTime.totalTime, GameManager.IsPlayer(target), isHitter, offsetDist));
 
 		// A fighter against a wall behind it takes no hit step.
 		if (collisionCount > 0 && 
@@ -471,7 +475,7 @@ public class WanderSystem : CharacterComponent, RoundEventHandler, MatchEventHan
 
 		curState = isHitter ? eState.HIT_MOVE_FRONT : eState.HIT_MOVE_BACK;
 		hitMoveInitPos = target.TM.position;
-		hitMoveDist = GetHitMoveOffsetDist();
+		hitMoveDist = offsetDist;
 	}
 
 	public bool CheckHitMove()
