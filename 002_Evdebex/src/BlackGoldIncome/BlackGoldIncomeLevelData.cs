@@ -46,7 +46,7 @@ namespace Evdebex.BlackGoldIncome
         {
             // Draws 1 to total inclusive and subtracts weights in order. With weights 2 and 3, a
             // draw of 1 or 2 gives the first entry and 3 to 5 the second.
-            int weight = new System.Random().Next(1, TotalRewardWeight + 1);
+            int weight = GameItem.GameItemRandomChoice.randomSeed.Next(1, TotalRewardWeight + 1);
             foreach (var data in PriceData)
             {
                 weight -= data.RewardWeight;

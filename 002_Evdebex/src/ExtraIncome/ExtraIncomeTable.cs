@@ -74,9 +74,7 @@ namespace Evdebex.ExtraIncome
 
 		public ExtraIncomePriceData PickReward()
 		{
-			// A new Random per call seeds from the clock, so calls close together can pick the
-			// same entry.
-			System.Random randomWeight = new System.Random();
+			System.Random randomWeight = GameItem.GameItemRandomChoice.randomSeed;
 			// Draws from 1 to the total inclusive and walks the list subtracting weights, e.g.
 			// weights 1,3 with a draw of 2 picks the second entry.
 			int randomNumber = randomWeight.Next(1, TotalRewardWeight + 1);
