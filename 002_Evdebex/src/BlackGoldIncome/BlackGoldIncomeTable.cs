@@ -52,7 +52,7 @@ namespace Evdebex.BlackGoldIncome
                         PriceData = new List<BlackGoldIncomePriceData>()
                     };
 
-                    for (int i = 0; i < item.PriceData.Count; i++)
+                    for (int i = 0; item.PriceData != null && i < item.PriceData.Count; i++)
                     {
                         inc.PriceData.Add(new BlackGoldIncomePriceData()
                         {
