@@ -26,9 +26,13 @@ namespace Evdebex.Common
                 //Item Clone
                 for (int i = index; i < length + index && i < array.Length; i++)
                 {
-                    // A null element is not ICloneable and goes to CloneObject, where
-                    // BinaryFormatter cannot serialize null and throws.
-                    if (array[i] is ICloneable)
+                    // A null element is not ICloneable and BinaryFormatter cannot serialize null,
+                    // so it is copied as null.
+                    if (array[i] == null)
+                    {
+                        subArray[i - index] = default(T);
+                    }
+                    else if (array[i] is ICloneable)
                     {
                         subArray[i - index] = (T)((ICloneable)array[i]).Clone();
                     }
