@@ -428,14 +428,14 @@ namespace Evdebex.DivisionLeague
 								index = ~index;
 						}
 
-						// The division is passed in as a score, and a null result throws when
-						// bServer reads RewardCondition.
-						var grade = Instance.GetDivisionGrade(division);
+						// The grade is looked up by division number; a missing grade gives no
+						// reward on the server.
+						var grade = items.ContainsKey(division) ? items[division] : null;
 
 						if (bServer)
 						{
 								// Only the server checks the play count needed by the grade.
-								if (index < 0 || index >= rewardList.Count || playcount < grade.RewardCondition)
+								if (index < 0 || index >= rewardList.Count || grade == null || playcount < grade.RewardCondition)
 								{
 										return new List<RewardItem>();
 								}
