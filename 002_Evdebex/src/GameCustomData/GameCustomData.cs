@@ -1,5 +1,6 @@
 using System;
 using System.Xml.Serialization;
+using System.Globalization;
 using Evdebex.Constants;
 
 namespace Evdebex.GameCustomData {
@@ -49,9 +50,9 @@ namespace Evdebex.GameCustomData {
         public double GetDouble() {
             double value;
 
-            // Double and float parsing follow the current culture, so the decimal separator
-            // depends on the machine.
-            if ( Double.TryParse(ItemValue, out value) ) {
+            // Double and float parsing use the invariant culture, so the decimal separator
+            // is always a dot on every machine.
+            if ( Double.TryParse(ItemValue, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value) ) {
                 return value;
             } else {
                 throw new InvalidCastException("type is not double");
@@ -61,7 +62,7 @@ namespace Evdebex.GameCustomData {
         public float GetFloat() {
             float value;
 
-            if ( float.TryParse(ItemValue, out value) ) {
+            if ( float.TryParse(ItemValue, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value) ) {
                 return value;
             } else {
                 throw new InvalidCastException("type is not float");
