@@ -200,7 +200,7 @@ namespace Evdebex.GameItem
         }
 
         /// <summary>
-        /// unlockTable is not cleared here, so it keeps its lists across a Release.
+        /// unlockTable is cleared here as well, so a later Build starts from empty lists.
         /// </summary>
         public override void Release()
         {
@@ -223,6 +223,10 @@ namespace Evdebex.GameItem
             if (null != activeItemsByTypes)
             {
                 activeItemsByTypes.Clear();
+            }
+            if (null != unlockTable)
+            {
+                unlockTable.Clear();
             }
         }
 
