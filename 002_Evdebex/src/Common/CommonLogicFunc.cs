@@ -589,7 +589,7 @@ namespace Evdebex.Common
             // Random.Next(1, 100) returns 1 to 99. TP_Effi_HD is the chance of applying the
             // TrainingMaxTP multiplier, not the multiplier itself. A value of 30 succeeds on 30 of
             // 99 rolls.
-            int rand = new Random().Next(1, 100);
+            int rand = GameItemRandomChoice.randomSeed.Next(1, 100);
             Coach.Coach coachInfo = BaseTable<int, CoachItemData, CoachContainer, CoachTable>.Instance.GetCoach(status.Coach_ID);
 
             return coachInfo.TrainingMinTP * (rand <= coachInfo.TP_Effi_HD ? coachInfo.TrainingMaxTP : 1); // TPEFFI 는 TP배율값이 아닌 배율을 적용 받을 확률임.

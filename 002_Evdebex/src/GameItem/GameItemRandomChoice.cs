@@ -27,7 +27,7 @@ namespace Evdebex.GameItem
             // When every weight is 0, any entry is picked with equal chance.
             if (totalProb == 0)
             {
-                int selectIdx = new Random().Next(0, dataArray.Count);
+                int selectIdx = randomSeed.Next(0, dataArray.Count);
                 return dataArray[selectIdx];
             }
 
@@ -87,8 +87,8 @@ namespace Evdebex.GameItem
                 return null;
             }
 
-            // A new Random is created per call instead of reusing randomSeed.
-            var selectIdx = new Random().Next(0, totalProb);
+            // The shared randomSeed generator is reused across calls.
+            var selectIdx = randomSeed.Next(0, totalProb);
 
             foreach (RandomItemData randomData in dataArray)
             {

@@ -424,7 +424,7 @@ namespace Evdebex.MatchBot
 				}
 			}
 
-			Random r = new Random();
+			Random r = GameItemRandomChoice.randomSeed;
 			// If no opponent falls in the range, randoms is empty and the indexing below throws.
 			int nIndex = r.Next(0, randoms.Count);
 			MatchBotData pickBotData = randoms[nIndex];

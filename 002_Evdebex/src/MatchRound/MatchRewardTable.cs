@@ -203,7 +203,7 @@ namespace Evdebex.MatchRound
 				groupMax += item.Value;
 			}
 
-			int randomValue = new System.Random().Next(0, groupMax + 1);
+			int randomValue = GameItemRandomChoice.randomSeed.Next(0, groupMax + 1);
 			foreach (var item in groups)
 			{
 				randomValue -= item.Value;

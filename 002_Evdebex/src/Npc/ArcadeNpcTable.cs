@@ -327,9 +327,7 @@ namespace Evdebex.Npc
             }
             else
             {
-                // A new Random per call is seeded from the clock, so calls in quick succession can
-                // return the same bot.
-                Random rand = new Random();
+                Random rand = GameItem.GameItemRandomChoice.randomSeed;
                 var order = rand.Next(0, botNpc.Length);
                 npcId = botNpc[order];
                 return true;

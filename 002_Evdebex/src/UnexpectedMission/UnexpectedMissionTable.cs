@@ -66,7 +66,7 @@ namespace Evdebex.UnexpectedMission
                 totalWeight += unexpectedMissionList[i].AppearRate;
             }
 
-            System.Random random = new System.Random();
+            System.Random random = GameItem.GameItemRandomChoice.randomSeed;
             // Draws from 1 to totalWeight inclusive. With rates 30 and 70, a draw of 1 to 30 picks
             // the first entry and 31 to 100 the second.
             int randomIdx = random.Next(1, totalWeight + 1);
