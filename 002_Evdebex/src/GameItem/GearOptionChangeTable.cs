@@ -136,7 +136,7 @@ namespace Evdebex.GameItem
             if (optionFixRate == null)
                 return price;
             // Rounded up, e.g. 100 × 1.25 = 125 and 99 × 1.1 = 108.9 gives 109.
-            return (int)System.Math.Ceiling(price * optionFixRate.PriceRate);
+            return (int)System.Math.Ceiling((decimal)price * (decimal)optionFixRate.PriceRate);
         }
 
         /// <summary>
@@ -150,7 +150,7 @@ namespace Evdebex.GameItem
             if (optionFixRate == null)
                 return ocoin;
             // Also rounded up, e.g. 50 × 1.5 = 75 and 33 × 1.5 = 49.5 gives 50.
-            return (int)System.Math.Ceiling(ocoin * optionFixRate.OCoinRate);
+            return (int)System.Math.Ceiling((decimal)ocoin * (decimal)optionFixRate.OCoinRate);
         }
 
         /// <summary>
