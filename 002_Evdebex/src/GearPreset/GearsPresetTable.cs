@@ -189,27 +189,27 @@ namespace Evdebex.GearPreset
 				if (Evdebex.GameItem.GearOptionTable.Instance.CheckOptionGroupType(groupId, GearOptionGroupType.FIXED))
 				{
 					// 고정 슬롯
-					gearItem.Option4_ID = OptionGroupIds != null && 0 < OptionGroupIds.Count ? GearOption.MakeOptionId(groupId, OptionIds[i]) : 0;
+					gearItem.Option4_ID = OptionIds != null && 0 < OptionIds.Count ? GearOption.MakeOptionId(groupId, OptionIds[i]) : 0;
 					gearItem.Option4_LvIdx = OptionLevels != null && 0 < OptionLevels.Count ? (byte)OptionLevels[i] : (byte)0;
 				}
 				else if (gearItem.Option1_ID == -1)
 				{
 					// 옵션1 슬롯
-					gearItem.Option1_ID = OptionGroupIds != null && 0 < OptionGroupIds.Count ? GearOption.MakeOptionId(groupId, OptionIds[i]) : 0;
+					gearItem.Option1_ID = OptionIds != null && 0 < OptionIds.Count ? GearOption.MakeOptionId(groupId, OptionIds[i]) : 0;
 					gearItem.Option1_LvIdx = OptionLevels != null && 0 < OptionLevels.Count ? (byte)OptionLevels[i] : (byte)0;
 
 				}
 				else if (gearItem.Option2_ID == -1)
 				{
 					// 옵션2 슬롯
-					gearItem.Option2_ID = OptionGroupIds != null && 0 < OptionGroupIds.Count ? GearOption.MakeOptionId(groupId, OptionIds[i]) : 0;
+					gearItem.Option2_ID = OptionIds != null && 0 < OptionIds.Count ? GearOption.MakeOptionId(groupId, OptionIds[i]) : 0;
 					gearItem.Option2_LvIdx = OptionLevels != null && 0 < OptionLevels.Count ? (byte)OptionLevels[i] : (byte)0;
 
 				}
 				else if (gearItem.Option3_ID == -1)
 				{
 					// 옵션3 슬롯
-					gearItem.Option3_ID = OptionGroupIds != null && 0 < OptionGroupIds.Count ? GearOption.MakeOptionId(groupId, OptionIds[i]) : 0;
+					gearItem.Option3_ID = OptionIds != null && 0 < OptionIds.Count ? GearOption.MakeOptionId(groupId, OptionIds[i]) : 0;
 					gearItem.Option3_LvIdx = OptionLevels != null && 0 < OptionLevels.Count ? (byte)OptionLevels[i] : (byte)0;
 				}
 			}
