@@ -249,6 +249,11 @@ namespace Evdebex.GearSet
             // this relies on Invalid being the enum default.
             TargetCategory category = TargetCategory.Invalid;
 
+            if (dirty)
+            {
+                Validate();
+            }
+
             categoryTable.TryGetValue(itemId, out category);
 
             return category;
@@ -296,9 +301,8 @@ namespace Evdebex.GearSet
         public int GetTargetItem(TargetCategory category)
         {
             SortedList<int, int> list = null;
-            // Reads the table without checking dirty, so it returns 0 until something has
-            // triggered the build.
-            targetItems.TryGetValue(category, out list);
+            // Reads through the property, which builds the tables on first use.
+            TargetItems.TryGetValue(category, out list);
 
             if(list != null && list.Count > 0)
             {
@@ -319,7 +323,7 @@ namespace Evdebex.GearSet
         public int GetTargetMinItem(TargetCategory category)
         {
             SortedList<int, int> list = null;
-            targetItems.TryGetValue(category, out list);
+            TargetItems.TryGetValue(category, out list);
 
             if (list != null && list.Count > 0)
             {
