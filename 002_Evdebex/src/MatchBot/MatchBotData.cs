@@ -558,6 +558,7 @@ namespace Evdebex.MatchBot
                         // Ids not found in the skill table are dropped from the result.
                         if(skillData == null)
                         {
+                            lvCnt += 3;
                             continue;
                         }
 
@@ -886,6 +887,7 @@ namespace Evdebex.MatchBot
                         // clan list.
                         if (skillData == null || !skillData.IsClanSkill())
                         {
+                            lvCnt += 3;
                             continue;
                         }
 

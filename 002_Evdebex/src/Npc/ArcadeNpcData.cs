@@ -384,6 +384,10 @@ namespace Evdebex.Npc
                                     AbilityLevel_3 = num3
                                 });
                             }
+                            else
+                            {
+                                num += 3;
+                            }
                         }
                         return this._skillCache;
                     }
