@@ -131,9 +131,8 @@ namespace Evdebex.MatchRound
 
 		private static bool isAppointGradeWin()
 		{
-			// Passes when the match ended by the round given in MissionValue, with MissionValue at
-			// least the round count.
-			return currentMission.MissionValue >= matchAnalyticsData.CurrentRoundCount;
+			// Passes when the match grade index is at least the grade given in MissionValue.
+			return result.TOTAL_RANK_INDEX >= currentMission.MissionValue;
 		}
 
 		private static bool isAppointRoundWin()
