@@ -70,16 +70,27 @@ namespace Evdebex.Packet
         {
             byte[] buffer = new byte[4];
 
-            // The return value of Stream.Read is not checked, so a short read leaves stale bytes
-            // in the buffer.
-            stream.Read(buffer, 0, 4);
+            // Each field is read in full, looping over short reads, before it is decoded.
+            ReadExact(stream, buffer, 4);
             _body_length = BitConverter.ToInt32(buffer, 0);
 
-            stream.Read(buffer, 0, 4);
+            ReadExact(stream, buffer, 4);
             _compress_length = BitConverter.ToInt32(buffer, 0);
 
-            stream.Read(buffer, 0, 4);
+            ReadExact(stream, buffer, 4);
             _hash_key = BitConverter.ToInt32(buffer, 0);
+        }
+
+        private static void ReadExact(Stream stream, byte[] buffer, int count)
+        {
+            int read = 0;
+            while (read < count)
+            {
+                int n = stream.Read(buffer, read, count - read);
+                if (n <= 0)
+                    throw new EndOfStreamException();
+                read += n;
+            }
         }
 
         public void Read(byte[] buffer, int offset)
