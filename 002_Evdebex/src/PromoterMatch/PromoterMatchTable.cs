@@ -188,12 +188,12 @@ namespace Evdebex.PromoterMatch
             // With a total rate below 100, the roll still covers 0..98, so the part of the range
             // past the total falls through to -1. Example: rates 30 and 40 give a 70 total, and
             // rolls 70..98 pick nothing. Next's upper bound is exclusive, so the roll never
-            // reaches 99 or totalrate - 1.
+            // reaches 99; otherwise it covers 0..totalrate - 1.
             int randNum = 0;
             if (totalrate < 100)
-                randNum = new System.Random().Next(0, 99);
+                randNum = GameItem.GameItemRandomChoice.randomSeed.Next(0, 99);
             else
-                randNum = new System.Random().Next(0, totalrate - 1);
+                randNum = GameItem.GameItemRandomChoice.randomSeed.Next(0, totalrate);
 
             // Cumulative pick: with rates 30 and 40, rolls 0..29 pick the first match and 30..69
             // pick the second.
