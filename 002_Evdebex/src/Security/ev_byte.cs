@@ -74,15 +74,13 @@ namespace Evdebex.Security
         public static ev_byte operator ++(ev_byte other)
         {
             byte value = other.Get();
-            other.Set(++value);
-            return other;
+            return new ev_byte(++value) { customMessage = other.customMessage };
         }
 
         public static ev_byte operator --(ev_byte other)
         {
             byte value = other.Get();
-            other.Set(--value);
-            return other;
+            return new ev_byte(--value) { customMessage = other.customMessage };
         }
 
         public static ev_byte operator +(ev_byte a, ev_byte b)

@@ -66,15 +66,13 @@ namespace Evdebex.Security
         public static ev_float operator ++(ev_float other)
         {
             float value = other.Get();
-            other.Set(++value);
-            return other;
+            return new ev_float(++value) { customMessage = other.customMessage };
         }
 
         public static ev_float operator --(ev_float other)
         {
             float value = other.Get();
-            other.Set(--value);
-            return other;
+            return new ev_float(--value) { customMessage = other.customMessage };
         }
 
         public static ev_float operator +(ev_float a, ev_float b)

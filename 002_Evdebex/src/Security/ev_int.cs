@@ -66,15 +66,13 @@ namespace Evdebex.Security
         public static ev_int operator ++(ev_int other)
         {
             int value = other.Get();
-            other.Set(++value);
-            return other;
+            return new ev_int(++value) { customMessage = other.customMessage };
         }
 
         public static ev_int operator --(ev_int other)
         {
             int value = other.Get();
-            other.Set(--value);
-            return other;
+            return new ev_int(--value) { customMessage = other.customMessage };
         }
 
         public static ev_int operator +(ev_int a, ev_int b)

@@ -76,22 +76,20 @@ namespace Evdebex.Security
         }
 
         /// <summary>
-        /// Set writes into the shared encoded objects, so the operand passed in and the returned
-        /// struct both carry the new value. Incrementing long.MaxValue wraps to long.MinValue in
+        /// The result gets a fresh pair of encoded objects, so the operand passed in and any
+        /// earlier copies keep their value. Incrementing long.MaxValue wraps to long.MinValue in
         /// the default unchecked context.
         /// </summary>
         public static ev_long operator ++(ev_long other)
         {
             long value = other.Get();
-            other.Set(++value);
-            return other;
+            return new ev_long(++value) { customMessage = other.customMessage };
         }
 
         public static ev_long operator --(ev_long other)
         {
             long value = other.Get();
-            other.Set(--value);
-            return other;
+            return new ev_long(--value) { customMessage = other.customMessage };
         }
 
 
