@@ -81,20 +81,22 @@ namespace Evdebex.Security
         }
 
         /// <summary>
-        /// 127 incremented wraps to -128. The change lands in the shared encoded objects.
+        /// 127 incremented wraps to -128. The result is stored in new encoded objects.
         /// </summary>
         public static ev_sbyte operator ++(ev_sbyte other)
         {
             sbyte value = other.Get();
-            other.Set(++value);
-            return other;
+            ev_sbyte result = new ev_sbyte(++value);
+            result.customMessage = other.customMessage;
+            return result;
         }
 
         public static ev_sbyte operator --(ev_sbyte other)
         {
             sbyte value = other.Get();
-            other.Set(--value);
-            return other;
+            ev_sbyte result = new ev_sbyte(--value);
+            result.customMessage = other.customMessage;
+            return result;
         }
 
 
