@@ -81,21 +81,18 @@ namespace Evdebex.Security
         }
 
         /// <summary>
-        /// 32767 incremented wraps to -32768, and the change is written into the shared encoded
-        /// objects.
+        /// 32767 incremented wraps to -32768, and the result is held in new encoded objects.
         /// </summary>
         public static ev_short operator ++(ev_short other)
         {
             short value = other.Get();
-            other.Set(++value);
-            return other;
+            return new ev_short(++value) { customMessage = other.customMessage };
         }
 
         public static ev_short operator --(ev_short other)
         {
             short value = other.Get();
-            other.Set(--value);
-            return other;
+            return new ev_short(--value) { customMessage = other.customMessage };
         }
 
 
