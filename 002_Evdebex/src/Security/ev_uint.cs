@@ -71,19 +71,17 @@ namespace Evdebex.Security
         public static ev_uint operator ++(ev_uint other)
         {
             uint value = other.Get();
-            other.Set(++value);
-            return other;
+            return new ev_uint(++value) { customMessage = other.customMessage };
         }
 
         /// <summary>
-        /// Decrementing 0 wraps to 4294967295 in the default unchecked context. The change lands in
-        /// the shared encoded objects.
+        /// Decrementing 0 wraps to 4294967295 in the default unchecked context. The result gets its
+        /// own encoded objects.
         /// </summary>
         public static ev_uint operator --(ev_uint other)
         {
             uint value = other.Get();
-            other.Set(--value);
-            return other;
+            return new ev_uint(--value) { customMessage = other.customMessage };
         }
 
 
