@@ -71,8 +71,9 @@ namespace Evdebex.Security
         public static ev_ulong operator ++(ev_ulong other)
         {
             ulong value = other.Get();
-            other.Set(++value);
-            return other;
+            ev_ulong result = new ev_ulong(++value);
+            result.customMessage = other.customMessage;
+            return result;
         }
 
         /// <summary>
@@ -82,8 +83,9 @@ namespace Evdebex.Security
         public static ev_ulong operator --(ev_ulong other)
         {
             ulong value = other.Get();
-            other.Set(--value);
-            return other;
+            ev_ulong result = new ev_ulong(--value);
+            result.customMessage = other.customMessage;
+            return result;
         }
 
 
