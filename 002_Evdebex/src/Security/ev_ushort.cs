@@ -109,23 +109,25 @@ namespace Evdebex.Security
         }
 
         /// <summary>
-        /// other is a copy, so the re-encoded copy is returned; the ushort wraps, so 65535 steps to
-        /// 0 and 0 steps down to 65535.
+        /// A newly encoded value is returned and other is left untouched; the ushort wraps, so 65535
+        /// steps to 0 and 0 steps down to 65535.
         /// </summary>
         public static ev_ushort operator ++(ev_ushort other)
         {
             ushort value = other.Get();
-            other.Set(++value);
+            ev_ushort result = new ev_ushort(++value);
+            result.customMessage = other.customMessage;
 
-            return other;
+            return result;
         }
 
         public static ev_ushort operator --(ev_ushort other)
         {
             ushort value = other.Get();
-            other.Set(--value);
+            ev_ushort result = new ev_ushort(--value);
+            result.customMessage = other.customMessage;
 
-            return other;
+            return result;
         }
 
         /// <summary>
