@@ -117,9 +117,9 @@ namespace Evdebex.Skill
         }
 
         /// <summary>
-        /// Uses the same column number 2 as AbilityLevel_1.
+        /// Uses column number 3, the one after AbilityLevel_1.
         /// </summary>
-        [DatabaseColumn(2), LitJson.JsonAttrib(Name="AbilityLevel_2")]
+        [DatabaseColumn(3), LitJson.JsonAttrib(Name="AbilityLevel_2")]
         public int AbilityLevel_2
         {
             get
@@ -132,7 +132,7 @@ namespace Evdebex.Skill
             }
         }
 
-        [LitJson.JsonAttrib(Name="AbilityLevel_3"), DatabaseColumn(3)]
+        [LitJson.JsonAttrib(Name="AbilityLevel_3"), DatabaseColumn(4)]
         public int AbilityLevel_3
         {
             get
