@@ -10,10 +10,9 @@ namespace Evdebex.Social
     public class RentalGloveData
     {
         /// <summary>
-        /// Shares the JSON name GloveOption1_ID with the next field. Only the database column 5
-        /// tells the two apart.
+        /// Serialized under the JSON name MainOption_ID; read from database column 5.
         /// </summary>
-        [DatabaseColumn(5), LitJson.JsonAttrib(Name="GloveOption1_ID")]
+        [DatabaseColumn(5), LitJson.JsonAttrib(Name="MainOption_ID")]
         public int MainOption_ID;
         [DatabaseColumn(7), LitJson.JsonAttrib(Name="GloveOption1_ID")]
         public int GloveOption1_ID;
