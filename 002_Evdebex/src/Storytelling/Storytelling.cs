@@ -73,14 +73,14 @@ namespace Evdebex.Storytelling
 		}
 
 		/// <summary>
-		/// Clearing the node list also empties the list held in StorytellingTable for this ID,
-		/// since both are the same instance.
+		/// Drops this dialogue's reference to the node list; the list held in StorytellingTable
+		/// for this ID is left intact.
 		/// </summary>
 		public void Reset()
 		{
 			if( storytellingNodes != null )
 			{
-				storytellingNodes.Clear();
+				storytellingNodes = null;
 			}
 			currentNodeIndex = 0;
 		}
