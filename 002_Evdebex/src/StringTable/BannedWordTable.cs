@@ -93,6 +93,11 @@ namespace Evdebex.StringTable
             string replaced = src;
             foreach (var item in this.words)
             {
+                if (string.IsNullOrEmpty(item))
+                {
+                    continue;
+                }
+
                 int startIndex = 0;
                 // 지워진 문자열의 길이는 지워진 위치를 기억한다.
                 do
