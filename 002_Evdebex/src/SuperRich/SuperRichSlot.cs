@@ -12,11 +12,11 @@ namespace Evdebex.SuperRich
         [JsonAttrib(Name = "equipped_house_item_id")]
         public int equipped_house_item_id = -1;
 
-        [DatabaseColumn(1)]
+        [DatabaseColumn(2)]
         [JsonAttrib(Name = "equipped_vehicle_item_id")]
         public int equipped_vehicle_item_id = -1;
 
-        [DatabaseColumn(1)]
+        [DatabaseColumn(3)]
         [JsonAttrib(Name = "equipped_staff_item_id")]
         public int equipped_staff_item_id = -1;
 
