@@ -186,7 +186,7 @@ namespace Evdebex.UserData
             /// </summary>
             public void Update(DateTime now)
             {
-                if (!CheckState(TimeBoxSlotState.Progress) || box_time < now)
+                if (!CheckState(TimeBoxSlotState.Progress) || box_time > now)
                     return;
 
                 box_state = (int)TimeBoxSlotState.WaitComplete;
