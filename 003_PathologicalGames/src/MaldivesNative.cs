@@ -86,8 +86,13 @@ public static class MaldivesNative
 
         public static string GetISOCountryCode() {
             string countryCode = string.Empty;
-            using (AndroidJavaObject tm = new AndroidJavaObject("android.telephony.TelephonyManager")) {
-                countryCode = tm.Call<string>("getNetworkCountryIso");
+            try {
+                if (Application.platform == RuntimePlatform.Android) {
+                    using (AndroidJavaObject tm = new AndroidJavaObject("android.telephony.TelephonyManager")) {
+                        countryCode = tm.Call<string>("getNetworkCountryIso");
+                    }
+                }
+            } catch(Exception e) {
             }
             return countryCode;
         }
