@@ -1,7 +1,9 @@
 using System;
+using System.Globalization;
 using System.IO;
 using Evdebex.Common;
 using Evdebex.Constants;
+using Evdebex.GameCustomData;
 using Evdebex.Skill;
 using Evdebex.Steal;
 using Evdebex.Xml;
@@ -72,6 +74,30 @@ namespace Champion.Tests
                 + "<Constant Type=\"StealRateHandler\" Value=\"1\" /><Constant Type=\"StealRateHandler\" Value=\"2\" />"
                 + "</Constants></ConstantTable>", ref message));
             Assert.Contains("Duplicate", message);
+        }
+
+        [Fact]
+        public void GameCustomRatesReadTheSameOnACommaDecimalDevice()
+        {
+            GameCustomTable.Instance.Release();
+            string message = "";
+            Assert.True(Build<GameCustomContainer>(GameCustomTable.Instance, "<GameCustomTable><GameCustom>"
+                + "<Data item_key=\"TC_ALBA_GOLD_RATE\" item_value=\"1.5\" item_value_type=\"float\" item_active=\"Y\" />"
+                + "</GameCustom></GameCustomTable>", ref message), message);
+            CultureInfo device = CultureInfo.CurrentCulture;
+            CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            comma.NumberFormat.NumberDecimalSeparator = ",";
+            comma.NumberFormat.NumberGroupSeparator = ".";
+            try
+            {
+                CultureInfo.CurrentCulture = comma;
+                Assert.Equal(1.5f, GameCustomTable.Instance.GetAlbaGoldRate());
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = device;
+                GameCustomTable.Instance.Release();
+            }
         }
 
         [Fact]
