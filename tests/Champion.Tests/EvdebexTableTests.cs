@@ -3,6 +3,7 @@ using System.Globalization;
 using System.IO;
 using Evdebex.Common;
 using Evdebex.Constants;
+using Evdebex.DivisionLeague;
 using Evdebex.GameCustomData;
 using Evdebex.Skill;
 using Evdebex.Steal;
@@ -124,6 +125,22 @@ namespace Champion.Tests
                 + "<Data Level=\"10\" StealableGoldPC=\"1\" StealableGoldNPC=\"1\" StealableGoldMIN=\"1\" />"
                 + "</StealData></StealTable>", ref message));
             Assert.Contains("Duplicate", message);
+        }
+
+        [Fact]
+        public void DivisionLeagueServerRewardAsksTheDivisionsOwnPlayCount()
+        {
+            DivisionLeagueTable.Instance.Release();
+            string message = "";
+            Assert.True(Build<DivisionLeagueContainer>(DivisionLeagueTable.Instance, "<DivisionLeagueTable><DivisionLeagueCreate>"
+                + "<Data DivisionGrade=\"1\" StartScore=\"0\" RewardCondition=\"0\" />"
+                + "<Data DivisionGrade=\"2\" StartScore=\"1000\" RewardCondition=\"10\" />"
+                + "</DivisionLeagueCreate><DivisionLeagueReward>"
+                + "<Data RewardCycle=\"1\" DivisionGrade=\"2\" RewardRange=\"10\" RewardPackageID=\"1\" />"
+                + "</DivisionLeagueReward></DivisionLeagueTable>", ref message), message);
+            // Division 2 asks 10 plays: with 3, the server gives the first place nothing.
+            Assert.Empty(DivisionLeagueTable.Instance.GetRewardItem(1, 2, 1, 3, true));
+            DivisionLeagueTable.Instance.Release();
         }
 
         const string SkillXmlHead = "<SkillTable><SkillData>";
