@@ -1,10 +1,12 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using Evdebex.Common;
 using Evdebex.Constants;
 using Evdebex.DivisionLeague;
 using Evdebex.GameCustomData;
+using Evdebex.MatchBot;
 using Evdebex.Skill;
 using Evdebex.Steal;
 using Evdebex.Xml;
@@ -174,6 +176,21 @@ namespace Champion.Tests
                 + "<Data Skill_ID=\"102\" Ability_01=\"13\" Ability_02=\"-1\" Ability_03=\"-1\" />"
                 + SkillXmlTail, ref message));
             Assert.Contains("Not Found Ability01(13)", message);
+            SkillTable.Instance.Release();
+        }
+
+        [Fact]
+        public void MatchBotSkillsKeepTheirLevelsPastAnUnknownSkill()
+        {
+            SkillTable.Instance.Release();
+            string message = "";
+            Assert.True(Build<SkillContainer>(SkillTable.Instance, SkillXmlHead
+                + "<Data Skill_ID=\"101\" Ability_01=\"11\" Ability_02=\"-1\" Ability_03=\"-1\" />"
+                + SkillXmlTail, ref message), message);
+
+            // Skill 999 is not in the table: its three levels are passed over, 101 takes 2, 0, 0.
+            var bot = new MatchBotData { _skillSet = "999,101", _skillSetLevel = "1,0,0,2,0,0" };
+            Assert.Equal(2, bot.skills.Single().AbilityLevel_1);
             SkillTable.Instance.Release();
         }
     }
