@@ -6,6 +6,7 @@ using Evdebex.Common;
 using Evdebex.Constants;
 using Evdebex.DivisionLeague;
 using Evdebex.GameCustomData;
+using Evdebex.GameItem;
 using Evdebex.MatchBot;
 using Evdebex.Skill;
 using Evdebex.Steal;
@@ -192,6 +193,22 @@ namespace Champion.Tests
             var bot = new MatchBotData { _skillSet = "999,101", _skillSetLevel = "1,0,0,2,0,0" };
             Assert.Equal(2, bot.skills.Single().AbilityLevel_1);
             SkillTable.Instance.Release();
+        }
+
+        [Fact]
+        public void GearOptionChangePriceIsRoundedUpFromTheExactProduct()
+        {
+            GearOptionChangeTable.Instance.Release();
+            string message = "";
+            Assert.True(Build<GearOptionChangeContainer>(GearOptionChangeTable.Instance, "<GearOptionChangeTable><GearOptionChange />"
+                + "<GearOptionFixRate><Data Grade=\"2\" PixOption=\"1\" PriceRate=\"1.1\" OCoinRate=\"1.1\" /></GearOptionFixRate>"
+                + "</GearOptionChangeTable>", ref message), message);
+
+            // 100 x 1.1 is 110, not the 111 that the double product's noise rounds up to.
+            GearOptionFixRate rate = GearOptionChangeTable.Instance.GetGearOptionFixRate(2, 1);
+            Assert.Equal(110, GearOptionChangeTable.Instance.CalcPrice(rate, 100));
+            Assert.Equal(110, GearOptionChangeTable.Instance.CalcOCoin(rate, 100));
+            GearOptionChangeTable.Instance.Release();
         }
     }
 }
