@@ -2,6 +2,7 @@ using System;
 using Evdebex.AI;
 using Evdebex.GameAuth;
 using Evdebex.GameItem;
+using Evdebex.Social;
 using Evdebex.UserData;
 using TelteRex.LitJson;
 using Xunit;
@@ -47,6 +48,14 @@ namespace Champion.Tests
             Assert.Equal(new DateTime(2020, 1, 2).Ticks, (long)itemJson["PURCHASED_DATETIME"]);
             Assert.False(itemJson.ContainsKey("PurchasedDateTime"));
             Assert.Equal(2, JsonMapper.ToObject<InventoryItem>(itemJson.ToJson()).ItemValue);
+        }
+
+        [Fact]
+        public void ARentalGloveReadsItsMainOptionApartFromItsFirstOption()
+        {
+            RentalGloveData glove = JsonMapper.ToObject<RentalGloveData>("{\"ITEM_ID\":300,\"MainOption_ID\":11,\"GloveOption1_ID\":21}");
+            Assert.Equal(11, glove.MainOption_ID);
+            Assert.Equal(21, glove.GloveOption1_ID);
         }
 
         [Fact]
