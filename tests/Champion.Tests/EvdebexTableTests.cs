@@ -10,6 +10,7 @@ using Evdebex.GameItem;
 using Evdebex.MatchBot;
 using Evdebex.Skill;
 using Evdebex.Steal;
+using Evdebex.StringTable;
 using Evdebex.Xml;
 using Xunit;
 
@@ -209,6 +210,21 @@ namespace Champion.Tests
             Assert.Equal(110, GearOptionChangeTable.Instance.CalcPrice(rate, 100));
             Assert.Equal(110, GearOptionChangeTable.Instance.CalcOCoin(rate, 100));
             GearOptionChangeTable.Instance.Release();
+        }
+
+        [Fact]
+        public void BannedWordTableWithAnEmptyEntryStillMasksText()
+        {
+            BannedWordTable.Instance.Release();
+            string message = "";
+            Assert.True(Build<BannedWordContainer>(BannedWordTable.Instance,
+                "<BannedWordTable><Items><Data>bad</Data><Data></Data></Items></BannedWordTable>", ref message), message);
+            string masked = null;
+            var masking = new System.Threading.Thread(() => masked = BannedWordTable.Instance.Replace("so bad")) { IsBackground = true };
+            masking.Start();
+            Assert.True(masking.Join(5000), "Replace did not end");
+            Assert.Equal("so ***", masked);
+            BannedWordTable.Instance.Release();
         }
     }
 }
