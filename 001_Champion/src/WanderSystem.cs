@@ -337,11 +337,11 @@ public class WanderSystem : CharacterComponent, RoundEventHandler, MatchEventHan
         target.TM.Translate(position);
 	}
 
-	float GetHitMoveOffsetDist()
+	float GetHitMoveOffsetDist(bool isHitter)
 	{
 		// The forward step uses the fighter's own attack; the step back uses the opponent's. Any
 		// other attack type gives 0.
-		Character c = (curState == eState.HIT_MOVE_FRONT) ? target : opponent;
+		Character c = isHitter ? target : opponent;
 		if (c != null && c.curAttack != null)
 		{
 			switch (c.curAttack.type)
@@ -460,10 +460,7 @@ public class WanderSystem : CharacterComponent, RoundEventHandler, MatchEventHan
 	{
 		// This is recorded before the wall-behind check, so the replay logs the request even when
 		// no step happens.
-		eState prevState = curState;
-		curState = isHitter ? eState.HIT_MOVE_FRONT : eState.HIT_MOVE_BACK;
-		float offsetDist = GetHitMoveOffsetDist();
-		curState = prevState;
+		float offsetDist = GetHitMoveOffsetDist(isHitter);
 		MonoSingleton<NewReplayManager>.instance.Record(new Champion.NewReplay.NewReplayEventHitMove(GameTime.totalTime, GameManager.IsPlayer(target), isHitter, offsetDist));
 
 		// A fighter against a wall behind it takes no hit step.
