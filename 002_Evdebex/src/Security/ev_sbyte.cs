@@ -86,17 +86,13 @@ namespace Evdebex.Security
         public static ev_sbyte operator ++(ev_sbyte other)
         {
             sbyte value = other.Get();
-            ev_sbyte result = new ev_sbyte(++value);
-            result.customMessage = other.customMessage;
-            return result;
+            return new ev_sbyte(++value) { customMessage = other.customMessage };
         }
 
         public static ev_sbyte operator --(ev_sbyte other)
         {
             sbyte value = other.Get();
-            ev_sbyte result = new ev_sbyte(--value);
-            result.customMessage = other.customMessage;
-            return result;
+            return new ev_sbyte(--value) { customMessage = other.customMessage };
         }
 
 

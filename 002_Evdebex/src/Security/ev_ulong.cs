@@ -71,9 +71,7 @@ namespace Evdebex.Security
         public static ev_ulong operator ++(ev_ulong other)
         {
             ulong value = other.Get();
-            ev_ulong result = new ev_ulong(++value);
-            result.customMessage = other.customMessage;
-            return result;
+            return new ev_ulong(++value) { customMessage = other.customMessage };
         }
 
         /// <summary>
@@ -83,9 +81,7 @@ namespace Evdebex.Security
         public static ev_ulong operator --(ev_ulong other)
         {
             ulong value = other.Get();
-            ev_ulong result = new ev_ulong(--value);
-            result.customMessage = other.customMessage;
-            return result;
+            return new ev_ulong(--value) { customMessage = other.customMessage };
         }
 
 

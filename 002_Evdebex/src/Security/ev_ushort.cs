@@ -115,19 +115,13 @@ namespace Evdebex.Security
         public static ev_ushort operator ++(ev_ushort other)
         {
             ushort value = other.Get();
-            ev_ushort result = new ev_ushort(++value);
-            result.customMessage = other.customMessage;
-
-            return result;
+            return new ev_ushort(++value) { customMessage = other.customMessage };
         }
 
         public static ev_ushort operator --(ev_ushort other)
         {
             ushort value = other.Get();
-            ev_ushort result = new ev_ushort(--value);
-            result.customMessage = other.customMessage;
-
-            return result;
+            return new ev_ushort(--value) { customMessage = other.customMessage };
         }
 
         /// <summary>
