@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// The game's sound: builds the audio controller from its prefab, plays each scene's music and
 /// ambience, and the named sounds the game asks for. The fight's cues (rounds, groggy, evade,
-/// mega punch...) are hooks the fight issue gives their sounds.
+/// mega punch...) are empty hooks that play nothing.
 /// </summary>
 public static class SoundManager
 {
