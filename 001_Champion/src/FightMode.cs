@@ -286,7 +286,7 @@ public abstract class FightMode : GameMode {
 			// The damage label is placed at the same off-screen point as the pool and initialised
 			// with 0 to warm it up.
 			tempObj.transform.position = new Vector3(3000f, 500f, 0f);
-			tempObj.SendMessage("Init", (int)0, SendMessageOptions.DontRequireReceiver);
+			tempObj.SendMessage("Init", 0, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 

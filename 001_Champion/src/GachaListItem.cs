@@ -341,7 +341,7 @@ public class GachaListItem : MonoBehaviour
 
         // The UnityEngine.Object cast makes the check use Unity's overloaded null, so the loop
         // also stops once the label has been destroyed.
-        while ((UnityEngine.Object)discountInfo != null && isDiscount == true)
+        while (discountInfo != null && isDiscount == true)
         {
             RefreshDiscountLabel();
             yield return YieldInstructionCache.WaitForSeconds(refreshTime);

@@ -70,7 +70,7 @@ public class UIKnockoutInfoSeasonRewardListItem : MonoBehaviour
 			}
 			// The grid is repositioned only after the visible icons change, so hidden icons leave
 			// no gaps.
-			if ((Object)rewardGrid != (Object)null)
+			if (rewardGrid != null)
 			{
 				rewardGrid.Reposition();
 			}

@@ -30,7 +30,7 @@ public class UIKnockoutInfoSeasonRewardPopup : UIPopupActivity
 	private void OnScrolling(UIRecyclingListItem item, int index)
 	{
 		UIKnockoutInfoSeasonRewardListItem component = item.GetComponent<UIKnockoutInfoSeasonRewardListItem>();
-		if (!((Object)component == (Object)null))
+		if (component != null)
 		{
 			// Only the item at index 0 gets the first-item highlight, so the tier that sorts first
 			// is the one marked.

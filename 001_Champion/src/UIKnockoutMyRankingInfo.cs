@@ -73,7 +73,7 @@ public class UIKnockoutMyRankingInfo : MonoBehaviour
 				rewardIcons[j].Set(rewardItems[j]);
 				((Component)rewardIcons[j]).gameObject.SetActive(value: true);
 			}
-			if ((Object)rewardGrid != (Object)null)
+			if (rewardGrid != null)
 			{
 				rewardGrid.Reposition();
 			}

@@ -67,7 +67,7 @@ public class UIKnockoutSeasonRewardPopup : UIPopupActivity
 				rewardIcons[j].Set(rewardItems[j]);
 				((Component)rewardIcons[j]).gameObject.SetActive(value: true);
 			}
-			if ((Object)rewardGrid != (Object)null)
+			if (rewardGrid != null)
 			{
 				rewardGrid.Reposition();
 			}

@@ -34,14 +34,14 @@ public class UILabelTooltip : MonoBehaviour
 			_instance = GameObjectUtils.AttatchObject<UILabelTooltip>(Target.transform, Resources.Load("Prefabs/UI/UIItems/UILabelToolTip") as GameObject);
 			_panelCache = _instance.GetComponent<UIPanel>();
 		}
-		if (!((Object)_instance == (Object)null))
+		if (_instance != null)
 		{
 			AdjustPosition();
 			_duration = duration;
 			// Alpha is snapped to 0 first, so each call fades in from invisible, even if a fade is
 			// still running.
 			TweenAlpha.Begin(_instance.gameObject, 0f, 0f);
-			if ((Object)parentPanel != (Object)null)
+			if (parentPanel != null)
 			{
 				_instance.transform.parent = Target.transform;
 				// Drawn 10 depth steps above the parent panel, so the tooltip renders over it.

@@ -309,7 +309,7 @@ public class UIRewardBoxOpenPopup : UIBoxOpenPopupBase
 
 		//
 		GearItemData gearData = GameItemTable.Instance.GetGear(reward.ID);
-		if (null != (object)gearData)
+		if (null != gearData)
 		{
 			SetGearReward(gearData, isNew);
 		}
@@ -462,7 +462,7 @@ public class UIRewardBoxOpenPopup : UIBoxOpenPopupBase
 			VipData vipData = null;
 			VipTable.Items.TryGetValue(info.vipID, out vipData);
 
-			if (null != (object)vipData)
+			if (null != vipData)
 			{
 				var atlas = vipData.GetIconName();
 				_vipIcon.SetTexture(atlas);
@@ -621,7 +621,7 @@ public class UIRewardBoxOpenPopup : UIBoxOpenPopupBase
 			{
 				VipOptionData optionData = vipData.GetOptionData(gradeType);
 
-				if (null == (object)optionData)
+				if (null == optionData)
 				{
 					// Grades with no option data or no collection list are skipped, so they never
 					// get a sponsor entry.
@@ -629,7 +629,7 @@ public class UIRewardBoxOpenPopup : UIBoxOpenPopupBase
 				}
 
 				AchievementCollectData collectData = AchievementManager.GetCollectionData(optionData.unlockId);
-				if (null == (object)collectData || null == (object)collectData.CollectList)
+				if (null == collectData || null == collectData.CollectList)
 				{
 					continue;
 				}

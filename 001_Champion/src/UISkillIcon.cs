@@ -312,7 +312,7 @@ public class UISkillIcon : MonoBehaviour
         double remainTime = (convertSkillItem.UpgradeEndTime - CommonUtil.UTCNow).TotalSeconds;
         // With an hour or more left, the first wait lasts until the remaining time reaches a whole
         // hour: 5400 s left waits 1800 s. After that the label refreshes every second.
-        float refreshTime = remainTime >= 3600 ? (float)(remainTime % 3600) : (float)1f;
+        float refreshTime = remainTime >= 3600 ? (float)(remainTime % 3600) : 1f;
 
         while (timerLabel != null && skill != null && convertSkillItem.UpgradeStatus == SkillUpgradeStatus.Upgrading && remainTime >= 0)
         {

@@ -118,7 +118,7 @@ namespace Champion.UI.Gear
                 string value = null;
                 if (data!=null)
                     value = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem(data.NameId);
-                labelSetName.DoRefresh((object)value);
+                labelSetName.DoRefresh(value);
             }
 
             if (labelGearDesc!=null){
@@ -128,7 +128,7 @@ namespace Champion.UI.Gear
                 Evdebex.GearSet.TargetCategory target = data.GetTargetCategory(selected.id);
                 string key = data.GetTargetDesc(target);
                 string value = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem(key);
-                labelGearDesc.DoRefresh((object)value);
+                labelGearDesc.DoRefresh(value);
             }
         }
 
