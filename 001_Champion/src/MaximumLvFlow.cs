@@ -102,7 +102,7 @@ public class MaximumLvFlow : TutorialBase
 	/// </summary>
 	public void OnCheckEvadeExecutable()
 	{
-		if (!(GameManager.player == null))
+		if (GameManager.player != null)
 		{
 			_checkEvadeExecutable.Value = (GameManager.player.CheckExecutable(CommandID.Evade_L) || GameManager.player.CheckExecutable(CommandID.Evade_R));
 		}
@@ -110,10 +110,10 @@ public class MaximumLvFlow : TutorialBase
 
 	protected void OnDownRecoverySeq()
 	{
-		UIRoundPanel uIRoundPanel = MonoSingleton<UIPanelManager>.instance.FindPanel("RoundPanel") as UIRoundPanel;
-		if (uIRoundPanel != null)
+		UIRoundPanel roundPanel = MonoSingleton<UIPanelManager>.instance.FindPanel("RoundPanel") as UIRoundPanel;
+		if (roundPanel != null)
 		{
-			uIRoundPanel.SetDownUI(true);
+			roundPanel.SetDownUI(true);
 		}
 	}
 

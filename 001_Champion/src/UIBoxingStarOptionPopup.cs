@@ -27,7 +27,7 @@ public class UIBoxingStarOptionPopup : UIPopupActivity
 
 	public void OnGameTab()
 	{
-		if (!(tabPanelActivity == null))
+		if (tabPanelActivity != null)
 		{
 			tabPanelActivity.SetTab(0, null);
 		}
@@ -35,7 +35,7 @@ public class UIBoxingStarOptionPopup : UIPopupActivity
 
 	public void OnNotificationTab()
 	{
-		if (!(tabPanelActivity == null))
+		if (tabPanelActivity != null)
 		{
 			tabPanelActivity.SetTab(1, null);
 		}
@@ -43,7 +43,7 @@ public class UIBoxingStarOptionPopup : UIPopupActivity
 
 	public void OnSupportTab()
 	{
-		if (!(tabPanelActivity == null))
+		if (tabPanelActivity != null)
 		{
 			tabPanelActivity.SetTab(2, null);
 		}

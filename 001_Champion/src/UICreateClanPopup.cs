@@ -55,15 +55,15 @@ public class UICreateClanPopup : UIPopupActivity
 		createClanPrice.text = BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance.Get(ConstantsType.CREATE_CLAN_FEE).ToString("n0");
 		clanName.characterLimit = clanNameLimit;
 		clanIntroduce.characterLimit = clanIntroduceLimit;
-		UIInputFilter uIInputFilter = clanName.gameObject.GetComponent<UIInputFilter>();
-		if (uIInputFilter != null)
+		UIInputFilter nameFilter = clanName.gameObject.GetComponent<UIInputFilter>();
+		if (nameFilter != null)
 		{
-			clanName.onValidate = uIInputFilter.CustomValidate;
+			clanName.onValidate = nameFilter.CustomValidate;
 		}
-		UIInputFilter uIInputFilter2 = clanIntroduce.gameObject.GetComponent<UIInputFilter>();
-		if (uIInputFilter2 != null)
+		UIInputFilter introduceFilter = clanIntroduce.gameObject.GetComponent<UIInputFilter>();
+		if (introduceFilter != null)
 		{
-			clanIntroduce.onValidate = uIInputFilter2.CustomValidate;
+			clanIntroduce.onValidate = introduceFilter.CustomValidate;
 		}
 	}
 

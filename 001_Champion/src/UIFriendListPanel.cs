@@ -114,8 +114,8 @@ public class UIFriendListPanel : UITabActivity
 
 	private void OnScrolling(UIRecyclingListItem item, int index)
 	{
-		UIFriendListItem uIFriendListItem = item.target.GetComponent<UIFriendListItem>();
-		if (uIFriendListItem == null)
+		UIFriendListItem friendItem = item.target.GetComponent<UIFriendListItem>();
+		if (friendItem == null)
 		{
 			return;
 		}
@@ -124,7 +124,7 @@ public class UIFriendListPanel : UITabActivity
 		FriendProfileData person = ((!_checkBtn.IsChecked) ? MaldivesFriend.IndexOf(index) : RestUserList[index]);
 		if (person != null)
 		{
-			uIFriendListItem.InitListItem(person, _scrollView, RefreshUI, this, index);
+			friendItem.InitListItem(person, _scrollView, RefreshUI, this, index);
 		}
 	}
 

@@ -91,12 +91,11 @@ public class UIGloveChangePopup : UIPopupActivity
 		{
 			return;
 		}
-		GameObject[] array = equipObjs;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject equipObj in equipObjs)
 		{
-			if (!(gameObject == null) && gameObject.transform.parent.Equals(targetObj))
+			if (equipObj != null && equipObj.transform.parent.Equals(targetObj))
 			{
-				gameObject.SetActive(value: false);
+				equipObj.SetActive(value: false);
 			}
 		}
 	}

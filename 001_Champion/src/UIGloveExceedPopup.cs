@@ -34,11 +34,11 @@ public class UIGloveExceedPopup : GloveActionResult
 	protected override void OnNextAnimation()
 	{
 		// Shows the exceed result with both gloves only if the result object was created.
-		UIGloveExceedResult uIGloveExceedResult = CreateResultObject<UIGloveExceedResult>();
-		if (!(uIGloveExceedResult == null))
+		UIGloveExceedResult exceedResult = CreateResultObject<UIGloveExceedResult>();
+		if (exceedResult != null)
 		{
-			uIGloveExceedResult.Init(mainGlove, prevGlove);
-			uIGloveExceedResult.StartActions();
+			exceedResult.Init(mainGlove, prevGlove);
+			exceedResult.StartActions();
 		}
 	}
 

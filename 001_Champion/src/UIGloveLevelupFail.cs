@@ -29,7 +29,7 @@ public class UIGloveLevelupFail : MonoBehaviour
 		int bonus = exp - GameItemManager.LastGloveBonusRate;
 		Evdebex.GameItem.GearItemData gearItemData = Evdebex.GameItem.GameItemTable.Instance.GetItemData(gloveItem.id) as Evdebex.GameItem.GearItemData;
 		// With no table data for the item, no label or slot is refreshed at all.
-		if (!(gearItemData == null))
+		if (gearItemData != null)
 		{
 			_LabelDesc.DoRefresh(bonus);
 			_LabelGloveName.DoRefresh(Evdebex.StringTable.StringTable.Instance.GetItem(gearItemData.nameID));

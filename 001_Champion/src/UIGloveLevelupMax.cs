@@ -54,28 +54,28 @@ public class UIGloveLevelupMax : UIGloveLevelupSuccess
 			{
 				continue;
 			}
-			UIGearOptionContainer uIGearOptionContainer = GameObjectUtils.AttatchObject<UIGearOptionContainer>(optionTarget, optionPrefab);
+			UIGearOptionContainer optionContainer = GameObjectUtils.AttatchObject<UIGearOptionContainer>(optionTarget, optionPrefab);
 			int optionLevelIndex = item.GetOptionLevelIndex(gearOption);
 			int valueFromLevelIndex = gearOption.GetValueFromLevelIndex(optionLevelIndex);
 			if (gearOption.GroupType == GearOptionGroupType.MAIN)
 			{
-				SetAnimTarget(uIGearOptionContainer.gameObject, _VarNameOptionAnimTarget);
+				SetAnimTarget(optionContainer.gameObject, _VarNameOptionAnimTarget);
 				// GROUP1 options also get the value one level index lower, so the container can
 				// show before and after.
-				int valueFromLevelIndex2 = gearOption.GetValueFromLevelIndex(optionLevelIndex - 1);
-				uIGearOptionContainer.Set(gearOption, valueFromLevelIndex, valueFromLevelIndex2);
-				newOptionObject = uIGearOptionContainer.gameObject;
+				int prevLevelValue = gearOption.GetValueFromLevelIndex(optionLevelIndex - 1);
+				optionContainer.Set(gearOption, valueFromLevelIndex, prevLevelValue);
+				newOptionObject = optionContainer.gameObject;
 			}
 			else
 			{
-				uIGearOptionContainer.Set(gearOption, valueFromLevelIndex);
+				optionContainer.Set(gearOption, valueFromLevelIndex);
 				// Only the last non-GROUP1 entry is marked as the unlocked option, and it also
 				// shows the gear's current max upgrade level.
 				if (i + 1 == count)
 				{
-					unlockObject = uIGearOptionContainer.gameObject;
+					unlockObject = optionContainer.gameObject;
 					SetAnimTarget(unlockObject, _VarNameUnlockAnimTarget);
-					uIGearOptionContainer.Set(CommonLogicFunc.GetGearCurMaxUpgradeLevel(gearItem));
+					optionContainer.Set(CommonLogicFunc.GetGearCurMaxUpgradeLevel(gearItem));
 				}
 			}
 		}

@@ -52,10 +52,9 @@ public class UIKnockoutInfoSeasonRewardListItem : MonoBehaviour
 		{
 			return;
 		}
-		UICommonRewardIcon[] array = rewardIcons;
-		foreach (UICommonRewardIcon uICommonRewardIcon in array)
+		foreach (UICommonRewardIcon rewardIcon in rewardIcons)
 		{
-			((Component)uICommonRewardIcon).gameObject.SetActive(value: false);
+			rewardIcon.gameObject.SetActive(value: false);
 		}
 		if (rewardItems != null && rewardItems.Count != 0)
 		{

@@ -51,10 +51,9 @@ public class UIKnockoutSeasonRewardPopup : UIPopupActivity
 		{
 			return;
 		}
-		UICommonRewardIcon[] array = rewardIcons;
-		foreach (UICommonRewardIcon uICommonRewardIcon in array)
+		foreach (UICommonRewardIcon rewardIcon in rewardIcons)
 		{
-			((Component)uICommonRewardIcon).gameObject.SetActive(value: false);
+			rewardIcon.gameObject.SetActive(value: false);
 		}
 		if (rewardItems != null && rewardItems.Count != 0)
 		{

@@ -120,7 +120,7 @@ public class UIProfileSkillListItem : MonoBehaviour
 
 	public void SetOutline(bool isOn)
 	{
-		if (!(_outline == null))
+		if (_outline != null)
 		{
 			_outline.cachedGameObject.SetActive(isOn);
 		}

@@ -179,10 +179,10 @@ public class UIProfileSkillTabPanel : UITabActivity
 		{
 			for (int i = 0; i < 4; i++)
 			{
-				UIProfileSkillListItem uIProfileSkillListItem = GameObjectUtils.AttatchObject<UIProfileSkillListItem>(_skillListItemTable.transform, MonoSingleton<Constants>.instance.GetPrefabPath(eUISourceType.LISTITEM, "ProfileSkillListItem"));
-				if (uIProfileSkillListItem != null)
+				UIProfileSkillListItem skillListItem = GameObjectUtils.AttatchObject<UIProfileSkillListItem>(_skillListItemTable.transform, MonoSingleton<Constants>.instance.GetPrefabPath(eUISourceType.LISTITEM, "ProfileSkillListItem"));
+				if (skillListItem != null)
 				{
-					_currentPresetSkillList.Add(uIProfileSkillListItem);
+					_currentPresetSkillList.Add(skillListItem);
 				}
 			}
 		}

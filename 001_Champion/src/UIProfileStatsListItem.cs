@@ -33,7 +33,7 @@ public class UIProfileStatsListItem : MonoBehaviour
 
 	public void AddRowStatItem(string rowStatName, StatType type)
 	{
-		if (!(_table == null))
+		if (_table != null)
 		{
 			// The row is created under this transform and then moved under the table, and
 			// Reposition then lays it out with the other rows.
@@ -63,10 +63,10 @@ public class UIProfileStatsListItem : MonoBehaviour
 		}
 		for (int i = 0; i < _rowStatList.Count; i++)
 		{
-			UIRowStatInfo uIRowStatInfo = _rowStatList[i];
-			if (uIRowStatInfo != null)
+			UIRowStatInfo rowStat = _rowStatList[i];
+			if (rowStat != null)
 			{
-				uIRowStatInfo.Refresh();
+				rowStat.Refresh();
 			}
 		}
 	}

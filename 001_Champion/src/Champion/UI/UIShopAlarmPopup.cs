@@ -52,11 +52,11 @@ namespace Champion.UI
 			foreach (CRMConditionInfo item in items)
 			{
 				ShopBaseData purchaseData = ShopPurchaseTable.Instance.GetPurchaseData(item.crm_id);
-				UIShopProductBase uIShopProductBase = UIShopProductBase.CreateSlot(table.gameObject, purchaseData.productID, ShopCategory.SPEND_MONEY);
-				if (uIShopProductBase != null)
+				UIShopProductBase product = UIShopProductBase.CreateSlot(table.gameObject, purchaseData.productID, ShopCategory.SPEND_MONEY);
+				if (product != null)
 				{
-					uIShopProductBase.Refresh();
-					products.Add(uIShopProductBase);
+					product.Refresh();
+					products.Add(product);
 				}
 				// Each listed offer is marked in the CRM notification state, whether or not its
 				// slot was created.
@@ -74,7 +74,7 @@ namespace Champion.UI
 
 		private void AutoScroll()
 		{
-			if (!(scrollView == null) && scrollView.shouldMoveHorizontally && products != null && products.Count != 0)
+			if (scrollView != null && scrollView.shouldMoveHorizontally && products != null && products.Count != 0)
 			{
 				Transform transform = products[0].transform;
 				scrollView.MoveRelative(-transform.localPosition);
