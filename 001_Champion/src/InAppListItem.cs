@@ -128,7 +128,7 @@ public class InAppListItem : UnityEngine.MonoBehaviour
         }
 
         bool isValid = !String.IsNullOrEmpty(str);
-        ((Component)label).gameObject.SetActive(isValid);
+        label.gameObject.SetActive(isValid);
         if (!isValid)
         {
             return;
@@ -148,7 +148,7 @@ public class InAppListItem : UnityEngine.MonoBehaviour
         }
 
         bool isValid = !String.IsNullOrEmpty(spriteName);
-        ((Component)sprite).gameObject.SetActive(isValid);
+        sprite.gameObject.SetActive(isValid);
 
         if (isValid)
         {

@@ -65,7 +65,7 @@ public class UIKnockoutInfoSeasonRewardListItem : MonoBehaviour
 					break;
 				}
 				rewardIcons[j].Set(rewardItems[j]);
-				((Component)rewardIcons[j]).gameObject.SetActive(value: true);
+				rewardIcons[j].gameObject.SetActive(value: true);
 			}
 			// The grid is repositioned only after the visible icons change, so hidden icons leave
 			// no gaps.

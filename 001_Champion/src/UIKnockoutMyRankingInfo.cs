@@ -70,7 +70,7 @@ public class UIKnockoutMyRankingInfo : MonoBehaviour
 					break;
 				}
 				rewardIcons[j].Set(rewardItems[j]);
-				((Component)rewardIcons[j]).gameObject.SetActive(value: true);
+				rewardIcons[j].gameObject.SetActive(value: true);
 			}
 			if (rewardGrid != null)
 			{

@@ -64,7 +64,7 @@ public class UIKnockoutSeasonRewardPopup : UIPopupActivity
 					break;
 				}
 				rewardIcons[j].Set(rewardItems[j]);
-				((Component)rewardIcons[j]).gameObject.SetActive(value: true);
+				rewardIcons[j].gameObject.SetActive(value: true);
 			}
 			if (rewardGrid != null)
 			{

@@ -66,12 +66,12 @@ public class UILabelTooltip : MonoBehaviour
 		if (pixelRect.position.x > vector.x || pixelRect.position.y > vector.y)
 		{
 			_instance.label.pivot = UIWidget.Pivot.BottomLeft;
-			((Component)_instance.label).transform.position = UICamera.mainCamera.ScreenToWorldPoint(new Vector3(20f, vector.y, vector.z));
+			_instance.label.transform.position = UICamera.mainCamera.ScreenToWorldPoint(new Vector3(20f, vector.y, vector.z));
 		}
 		if (pixelRect.size.x < vector2.x || pixelRect.size.y < vector2.y)
 		{
 			_instance.label.pivot = UIWidget.Pivot.BottomRight;
-			((Component)_instance.label).transform.position = UICamera.mainCamera.ScreenToWorldPoint(new Vector3(pixelRect.size.x - 20f, vector.y, vector.z));
+			_instance.label.transform.position = UICamera.mainCamera.ScreenToWorldPoint(new Vector3(pixelRect.size.x - 20f, vector.y, vector.z));
 		}
 	}
 
