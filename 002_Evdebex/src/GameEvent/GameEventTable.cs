@@ -48,10 +48,10 @@ namespace Evdebex.GameEvent
 				{
 					items.Add(data.EventType, data);
 				}
-				catch (Exception _e)
+				catch (Exception e)
 				{
 					message += string.Format("Build Failed : {0}\n", XmlFileName);
-					message += string.Format("  [Cause: {0}]\n", _e);
+					message += string.Format("  [Cause: {0}]\n", e);
 					return false;
 				}
 			}

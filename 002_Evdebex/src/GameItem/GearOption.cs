@@ -74,7 +74,7 @@ namespace Evdebex.GameItem
 						}						
 					}
 				}
-				catch (Exception _e)
+				catch (Exception e)
 				{
 					var sb = new StringBuilder();
 					sb.AppendLine("[GearOption] Parsing Error: OptionValues");
@@ -82,7 +82,7 @@ namespace Evdebex.GameItem
 					sb.AppendFormat(" * Value: {0}\n", value);
 					// Any parse failure aborts deserialization with the option ID and the raw text
 					// attached.
-					throw new Exception(sb.ToString(), _e);
+					throw new Exception(sb.ToString(), e);
 				}
 			}
 		}
