@@ -22,12 +22,12 @@ namespace Evdebex.LeagueAward
         {
             get
             {
-                int num = 0;
+                int total = 0;
                 foreach (KeyValuePair<StatType, StatItem> pair in this.StatList)
                 {
-                    num += pair.Value.STAT_LEVEL;
+                    total += pair.Value.STAT_LEVEL;
                 }
-                return num;
+                return total;
             }
         }
     }

@@ -125,9 +125,9 @@ namespace Evdebex.Rewards
         /// </summary>
         public int GetSortNum(string rewardType)
         {
-            int num = 0;
-            sortNum.TryGetValue(rewardType, out num);
-            return num;
+            int sortNumber = 0;
+            sortNum.TryGetValue(rewardType, out sortNumber);
+            return sortNumber;
         }
 
         public override void Release()
