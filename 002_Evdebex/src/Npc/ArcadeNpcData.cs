@@ -347,46 +347,46 @@ namespace Evdebex.Npc
                     {
                         return new List<BaseSkillItem>();
                     }
-                    string[] strArray = this._skillIdSet.Split(new char[] { ',' });
-                    string[] strArray2 = this._skillLevelSet.Split(new char[] { ',' });
+                    string[] skillIdTexts = this._skillIdSet.Split(new char[] { ',' });
+                    string[] levelTexts = this._skillLevelSet.Split(new char[] { ',' });
                     // There must be at least three level entries per id, or no skills are
                     // produced. Extra level entries are ignored.
-                    if ((strArray.Length * 3) > strArray2.Length)
+                    if ((skillIdTexts.Length * 3) > levelTexts.Length)
                     {
                         return this._skillCache;
                     }
                     try
                     {
-                        int num = 0;
-                        for (int i = 0; i < strArray.Length; i++)
+                        int levelIndex = 0;
+                        for (int i = 0; i < skillIdTexts.Length; i++)
                         {
-                            int skillId = int.Parse(strArray[i]);
+                            int skillId = int.Parse(skillIdTexts[i]);
                             // Skill ids not found in the table add no entry.
                             SkillItemData skillItemData = Evdebex.Xml.BaseTable<int, SkillItemData, SkillContainer, SkillTable>.Instance.GetSkillItemData(skillId);
                             if (skillItemData != null)
                             {
-                                int num4 = 0;
-                                int num2 = 0;
-                                int num3 = 0;
-                                int num5 = Evdebex.Xml.BaseTable<int, SkillItemData, SkillContainer, SkillTable>.Instance.GetAbilityMaxLevel(skillItemData.AbilityId_01(0));
+                                int level1 = 0;
+                                int level2 = 0;
+                                int level3 = 0;
+                                int maxLevel = Evdebex.Xml.BaseTable<int, SkillItemData, SkillContainer, SkillTable>.Instance.GetAbilityMaxLevel(skillItemData.AbilityId_01(0));
                                 // Each Math.Min clamps a level to the table maximum. If the table
                                 // maximum is 3, a listed level of 5 becomes 3.
-                                num4 = Math.Min(int.Parse(strArray2[num++]), num5);
-                                num5 = Evdebex.Xml.BaseTable<int, SkillItemData, SkillContainer, SkillTable>.Instance.GetAbilityMaxLevel(skillItemData.AbilityId_02(0));
-                                num2 = Math.Min(int.Parse(strArray2[num++]), num5);
-                                num5 = Evdebex.Xml.BaseTable<int, SkillItemData, SkillContainer, SkillTable>.Instance.GetAbilityMaxLevel(skillItemData.AbilityId_03(0));
-                                num3 = Math.Min(int.Parse(strArray2[num++]), num5);
+                                level1 = Math.Min(int.Parse(levelTexts[levelIndex++]), maxLevel);
+                                maxLevel = Evdebex.Xml.BaseTable<int, SkillItemData, SkillContainer, SkillTable>.Instance.GetAbilityMaxLevel(skillItemData.AbilityId_02(0));
+                                level2 = Math.Min(int.Parse(levelTexts[levelIndex++]), maxLevel);
+                                maxLevel = Evdebex.Xml.BaseTable<int, SkillItemData, SkillContainer, SkillTable>.Instance.GetAbilityMaxLevel(skillItemData.AbilityId_03(0));
+                                level3 = Math.Min(int.Parse(levelTexts[levelIndex++]), maxLevel);
                                 this._skillCache.Add(new SkillItem
                                 {
                                     Skill_ID = skillId,
-                                    AbilityLevel_1 = num4,
-                                    AbilityLevel_2 = num2,
-                                    AbilityLevel_3 = num3
+                                    AbilityLevel_1 = level1,
+                                    AbilityLevel_2 = level2,
+                                    AbilityLevel_3 = level3
                                 });
                             }
                             else
                             {
-                                num += 3;
+                                levelIndex += 3;
                             }
                         }
                         return this._skillCache;
@@ -415,9 +415,9 @@ namespace Evdebex.Npc
                     for (int i = 0; i < this.skills.Count; i++)
                     {
                         SkillSlotItem item = new SkillSlotItem();
-                        BaseSkillItem item2 = this.skills[i];
-                        SkillItemData data2 = Evdebex.Xml.BaseTable<int, SkillItemData, SkillContainer, SkillTable>.Instance.Get(item2.Skill_ID);
-                        if ((data2 != null) && (data2.Skill_Type == SkillType.STANCE))
+                        BaseSkillItem skill = this.skills[i];
+                        SkillItemData skillData = Evdebex.Xml.BaseTable<int, SkillItemData, SkillContainer, SkillTable>.Instance.Get(skill.Skill_ID);
+                        if ((skillData != null) && (skillData.Skill_Type == SkillType.STANCE))
                         {
                             // Stance skills always use the fixed stance slot.
                             item.SlotIdx = SkillSlotItem.StanceSkillSlotIdx;
@@ -431,7 +431,7 @@ namespace Evdebex.Npc
                             item.SlotIdx = (byte) (this._skillSlotCache.Count + 1);
                         }
                         // Skill ids are narrowed to short, so they must fit in 16 bits.
-                        item.EquippedSkillId = (short) item2.Skill_ID;
+                        item.EquippedSkillId = (short) skill.Skill_ID;
                         item.SkillPresetIdx = normalPreset.PresetIdx;
                         item.IsEquipped = true;
                         this._skillSlotCache.Add(item);
@@ -455,14 +455,14 @@ namespace Evdebex.Npc
                     return null;
                 }
                 List<int> list = new List<int>();
-                string[] strArray = this.GloveSubPresetIds.Split(new char[] { ',' });
-                if ((strArray == null) || (strArray.Length <= 0))
+                string[] presetIdTexts = this.GloveSubPresetIds.Split(new char[] { ',' });
+                if ((presetIdTexts == null) || (presetIdTexts.Length <= 0))
                 {
                     return null;
                 }
-                for (int i = 0; i < strArray.Length; i++)
+                for (int i = 0; i < presetIdTexts.Length; i++)
                 {
-                    list.Add(int.Parse(strArray[i]));
+                    list.Add(int.Parse(presetIdTexts[i]));
                 }
                 return list;
             }
@@ -529,9 +529,9 @@ namespace Evdebex.Npc
             {
                 id = this.outfitGear.id;
             }
-            foreach (int num2 in new int[] { id, this.EquipSkinID, this.EquipHairID, this.EquipHeadID, this.EquipFaceID, this.EquipTopID, this.EquipBottomID, this.EquipShoesID, this.EquipAccID, this.EquipMustacheID, this.EquipBeltID })
+            foreach (int costumeId in new int[] { id, this.EquipSkinID, this.EquipHairID, this.EquipHeadID, this.EquipFaceID, this.EquipTopID, this.EquipBottomID, this.EquipShoesID, this.EquipAccID, this.EquipMustacheID, this.EquipBeltID })
             {
-                InventoryItem item = MakeCostumeItem(num2);
+                InventoryItem item = MakeCostumeItem(costumeId);
                 if (item != null)
                 {
                     list.Add(item);
