@@ -217,10 +217,7 @@ namespace Evdebex.Skill
 							List<SkillAbilityItemData> abilityList = SkillTable.Instance.GetAbilityList(this.Abilities[i]);
 							if (abilityList != null && abilityList.Count > 0)
 							{
-								SkillItemData skillItemData = this;
-								int? num = skillItemData._MaxLevel;
-								int num2 = abilityList.Count - 1;
-								skillItemData._MaxLevel = ((num == null) ? null : new int?(num.GetValueOrDefault() + num2));
+								this._MaxLevel += abilityList.Count - 1;
 							}
 						}
 					}
@@ -261,12 +258,12 @@ namespace Evdebex.Skill
 		/// </summary>
 		public List<SkillAbilityItemData> GetAbilityData(int abilityNumber)
 		{
-			int num = abilityNumber - 1;
-			if (num < 0 || num >= this.Abilities.Length)
+			int index = abilityNumber - 1;
+			if (index < 0 || index >= this.Abilities.Length)
 			{
 				return null;
 			}
-			return SkillTable.Instance.GetAbilityList(this.Abilities[num]);
+			return SkillTable.Instance.GetAbilityList(this.Abilities[index]);
 		}
 
 		/// <summary>
