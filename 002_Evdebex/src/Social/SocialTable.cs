@@ -206,11 +206,11 @@ namespace Evdebex.Social
                 // between would therefore always fail.
                 SocialAchievements.Add(OSType.ANDROID, new Dictionary<int, SocialAchievementData>());
                 SocialAchievements.Add(OSType.IOS, new Dictionary<int, SocialAchievementData>());
-                foreach (SocialAchievementData data2 in container.AchievemetList)
+                foreach (SocialAchievementData achievement in container.AchievemetList)
                 {
                     // Each OriginID may appear once per OS. An OS without a bucket above throws
                     // KeyNotFoundException.
-                    SocialAchievements[data2.OS].Add(data2.OriginID, data2);
+                    SocialAchievements[achievement.OS].Add(achievement.OriginID, achievement);
                 }
             }
             catch
@@ -263,15 +263,15 @@ namespace Evdebex.Social
             {
                 return null;
             }
-            List<LeaderboardData> list2 = new List<LeaderboardData>();
+            List<LeaderboardData> matches = new List<LeaderboardData>();
             for (int i = 0; i < leaderBoardList.Count; i++)
             {
                 if (leaderBoardList[i].UpdateType == type)
                 {
-                    list2.Add(leaderBoardList[i]);
+                    matches.Add(leaderBoardList[i]);
                 }
             }
-            return list2;
+            return matches;
         }
 
         public override void Release()
