@@ -299,16 +299,16 @@ namespace Evdebex.Skill
                 // invalid or absent string gives an empty list.
                 if (this._subAbilityIDs == null)
                 {
-                    string[] strArray;
+                    string[] subAbilityIdTexts;
                     this._subAbilityIDs = new List<int>();
-                    if (XmlUtil.IsValidString(this.SubAbilityIDs) && ((strArray = this.SubAbilityIDs.Split(new char[] { ',' })) != null))
+                    if (XmlUtil.IsValidString(this.SubAbilityIDs) && ((subAbilityIdTexts = this.SubAbilityIDs.Split(new char[] { ',' })) != null))
                     {
-                        for (int i = 0; i < strArray.Length; i++)
+                        for (int i = 0; i < subAbilityIdTexts.Length; i++)
                         {
                             // int.Parse throws on spaces-only or non-numeric parts, so "3,,4"
                             // fails. "3, 4" parses, because int.Parse allows surrounding
                             // whitespace.
-                            this._subAbilityIDs.Add(int.Parse(strArray[i]));
+                            this._subAbilityIDs.Add(int.Parse(subAbilityIdTexts[i]));
                         }
                     }
                 }
