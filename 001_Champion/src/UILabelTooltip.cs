@@ -61,17 +61,17 @@ public class UILabelTooltip : MonoBehaviour
 	public static void AdjustPosition()
 	{
 		Rect pixelRect = UICamera.mainCamera.pixelRect;
-		Vector3 vector = UICamera.mainCamera.WorldToScreenPoint(_instance.label.worldCorners[0]);
-		Vector3 vector2 = UICamera.mainCamera.WorldToScreenPoint(_instance.label.worldCorners[2]);
-		if (pixelRect.position.x > vector.x || pixelRect.position.y > vector.y)
+		Vector3 bottomLeft = UICamera.mainCamera.WorldToScreenPoint(_instance.label.worldCorners[0]);
+		Vector3 topRight = UICamera.mainCamera.WorldToScreenPoint(_instance.label.worldCorners[2]);
+		if (pixelRect.position.x > bottomLeft.x || pixelRect.position.y > bottomLeft.y)
 		{
 			_instance.label.pivot = UIWidget.Pivot.BottomLeft;
-			_instance.label.transform.position = UICamera.mainCamera.ScreenToWorldPoint(new Vector3(20f, vector.y, vector.z));
+			_instance.label.transform.position = UICamera.mainCamera.ScreenToWorldPoint(new Vector3(20f, bottomLeft.y, bottomLeft.z));
 		}
-		if (pixelRect.size.x < vector2.x || pixelRect.size.y < vector2.y)
+		if (pixelRect.size.x < topRight.x || pixelRect.size.y < topRight.y)
 		{
 			_instance.label.pivot = UIWidget.Pivot.BottomRight;
-			_instance.label.transform.position = UICamera.mainCamera.ScreenToWorldPoint(new Vector3(pixelRect.size.x - 20f, vector.y, vector.z));
+			_instance.label.transform.position = UICamera.mainCamera.ScreenToWorldPoint(new Vector3(pixelRect.size.x - 20f, bottomLeft.y, bottomLeft.z));
 		}
 	}
 
