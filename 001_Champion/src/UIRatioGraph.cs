@@ -56,33 +56,29 @@ public sealed class UIRatioGraph : MonoBehaviour
     {
         // Clamps the new slice so the total never passes 100; e.g. 70 already shown plus 40
         // becomes 30.
-        bool flag = this.totalRatio + data.ratio > 100f;
-        if (flag)
+        if (this.totalRatio + data.ratio > 100f)
         {
-            float num = this.totalRatio + data.ratio - 100f;
-            data.ratio -= num;
+            float overflow = this.totalRatio + data.ratio - 100f;
+            data.ratio -= overflow;
         }
-        GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this._ratioSpritePrefab, new Vector3(0f, 0f, 0f), Quaternion.identity);
-        bool flag2 = gameObject == null;
-        if (!flag2)
+        GameObject ratioSprite = UnityEngine.Object.Instantiate<GameObject>(this._ratioSpritePrefab, new Vector3(0f, 0f, 0f), Quaternion.identity);
+        if (ratioSprite != null)
         {
-            gameObject.transform.parent = base.transform;
-            gameObject.transform.localPosition = new Vector3(0f, 0f, 0f);
-            gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
-            data.ratioSprite = gameObject;
-            GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(this._ratioLabelPrefab, new Vector3(0f, 0f, 0f), Quaternion.identity);
-            bool flag3 = gameObject2 == null;
-            if (!flag3)
+            ratioSprite.transform.parent = base.transform;
+            ratioSprite.transform.localPosition = new Vector3(0f, 0f, 0f);
+            ratioSprite.transform.localScale = new Vector3(1f, 1f, 1f);
+            data.ratioSprite = ratioSprite;
+            GameObject ratioLabel = UnityEngine.Object.Instantiate<GameObject>(this._ratioLabelPrefab, new Vector3(0f, 0f, 0f), Quaternion.identity);
+            if (ratioLabel != null)
             {
-                gameObject2.transform.parent = base.transform;
-                gameObject2.transform.localPosition = new Vector3(0f, 80f, 0f);
-                gameObject2.transform.localScale = new Vector3(1f, 1f, 1f);
-                data.ratioLabel = gameObject2;
+                ratioLabel.transform.parent = base.transform;
+                ratioLabel.transform.localPosition = new Vector3(0f, 80f, 0f);
+                ratioLabel.transform.localScale = new Vector3(1f, 1f, 1f);
+                data.ratioLabel = ratioLabel;
                 this.CalcRatioGraphData(data);
                 // A repeated key replaces the stored entry, but the old sprite and label stay in
                 // the scene and in the animation queue.
-                bool flag4 = this._ratioGraphDatas.ContainsKey(data.key);
-                if (flag4)
+                if (this._ratioGraphDatas.ContainsKey(data.key))
                 {
                     this._ratioGraphDatas[data.key] = data;
                 }
@@ -96,38 +92,35 @@ public sealed class UIRatioGraph : MonoBehaviour
 
     private void CalcRatioGraphData(RatioGraphData data)
     {
-        UISprite component = data.ratioSprite.GetComponent<UISprite>();
-        bool flag = component == null;
-        if (!flag)
+        UISprite sprite = data.ratioSprite.GetComponent<UISprite>();
+        if (sprite != null)
         {
             // Each slice is rotated to start where the previous ones end; e.g. a 25 total gives
             // -90 degrees.
-            bool flag2 = this.totalRatio != 0f;
-            if (flag2)
+            if (this.totalRatio != 0f)
             {
-                float num = this.totalRatio / 100f * 360f;
-                data.ratioSprite.transform.localEulerAngles = new Vector3(0f, 0f, -num);
+                float startAngle = this.totalRatio / 100f * 360f;
+                data.ratioSprite.transform.localEulerAngles = new Vector3(0f, 0f, -startAngle);
             }
             else
             {
                 data.ratioSprite.transform.localEulerAngles = new Vector3(0f, 0f, 0f);
             }
-            component.fillAmount = 0f;
-            component.depth = 10;
-            component.color = data.color;
+            sprite.fillAmount = 0f;
+            sprite.depth = 10;
+            sprite.color = data.color;
             // Total must grow after the rotation is set and before the label angle is worked out.
             this.totalRatio += data.ratio;
-            UILabel componentInChildren = data.ratioLabel.GetComponentInChildren<UILabel>();
-            bool flag3 = componentInChildren != null;
-            if (flag3)
+            UILabel label = data.ratioLabel.GetComponentInChildren<UILabel>();
+            if (label != null)
             {
-                componentInChildren.text = string.Format("{0}\n{1}", data.name, ((int)data.ratio).ToString() + "%");
-                componentInChildren.color = data.color;
+                label.text = string.Format("{0}\n{1}", data.name, ((int)data.ratio).ToString() + "%");
+                label.color = data.color;
                 // Label angle: 360 × total / 100 minus ratio, then back half a ratio, so the angle
                 // mixes degrees with percent units.
-                float num2 = 360f * this.totalRatio / 100f - data.ratio;
+                float labelAngle = 360f * this.totalRatio / 100f - data.ratio;
                 data.ratioLabel.transform.localPosition = new Vector3(0f, 80f, 0f);
-                data.ratioLabel.transform.RotateAround(base.transform.position, new Vector3(0f, 0f, 1f), -1f * (num2 - data.ratio / 2f));
+                data.ratioLabel.transform.RotateAround(base.transform.position, new Vector3(0f, 0f, 1f), -1f * (labelAngle - data.ratio / 2f));
                 data.ratioLabel.transform.localEulerAngles = new Vector3(0f, 0f, 0f);
                 data.ratioLabel.GetComponentInChildren<UILabel>().depth = 11;
                 // Labels stay hidden until their slice has finished filling in Update.
@@ -139,28 +132,24 @@ public sealed class UIRatioGraph : MonoBehaviour
 
     public bool RemoveRatioItem(string key)
     {
-        bool flag = this._ratioGraphDatas.ContainsKey(key);
         bool result;
-        if (flag)
+        if (this._ratioGraphDatas.ContainsKey(key))
         {
             RatioGraphData ratioGraphData = this._ratioGraphDatas[key];
-            bool flag2 = ratioGraphData == null;
-            if (flag2)
+            if (ratioGraphData == null)
             {
                 result = false;
             }
             else
             {
                 this.totalRatio -= ratioGraphData.ratio;
-                GameObject ratioSprite = ratioGraphData.ratioSprite;
-                UnityEngine.Object.Destroy(ratioSprite);
-                GameObject ratioLabel = ratioGraphData.ratioLabel;
-                UnityEngine.Object.Destroy(ratioLabel);
-                bool flag3 = this._ratioGraphDatas.Remove(key);
+                UnityEngine.Object.Destroy(ratioGraphData.ratioSprite);
+                UnityEngine.Object.Destroy(ratioGraphData.ratioLabel);
+                bool removed = this._ratioGraphDatas.Remove(key);
                 // Remaining slices are recomputed from zero so their angles close the gap; this
                 // also stops any running animation.
                 this.AnimationDataRefresh();
-                result = flag3;
+                result = removed;
             }
         }
         else
@@ -206,26 +195,22 @@ public sealed class UIRatioGraph : MonoBehaviour
 
     private void Update()
     {
-        bool flag = !this._isAnimationStart;
-        if (!flag)
+        if (this._isAnimationStart)
         {
-            bool flag2 = !this._isOneWidgetEnd && this._cachedRatioGraphData != null;
-            if (flag2)
+            if (!this._isOneWidgetEnd && this._cachedRatioGraphData != null)
             {
-                UISprite component = this._cachedRatioGraphData.ratioSprite.GetComponent<UISprite>();
-                float num = this._cachedRatioGraphData.ratio / 100f;
+                UISprite sprite = this._cachedRatioGraphData.ratioSprite.GetComponent<UISprite>();
+                float targetFill = this._cachedRatioGraphData.ratio / 100f;
                 // Fills at 1/1.5 of a full circle per second, clamped to the slice's share; e.g. a
                 // 30 ratio reaches 0.3 after 0.45 seconds.
-                component.fillAmount = Mathf.Min(component.fillAmount + Time.deltaTime / 1.5f, num);
-                bool flag3 = component.fillAmount >= num;
-                if (flag3)
+                sprite.fillAmount = Mathf.Min(sprite.fillAmount + Time.deltaTime / 1.5f, targetFill);
+                if (sprite.fillAmount >= targetFill)
                 {
                     this._cachedRatioGraphData.ratioLabel.SetActive(true);
                     this._isOneWidgetEnd = true;
                 }
             }
-            bool flag4 = this._ratioAnimation.Count > 0 && this._isOneWidgetEnd;
-            if (flag4)
+            if (this._ratioAnimation.Count > 0 && this._isOneWidgetEnd)
             {
                 this._isOneWidgetEnd = false;
                 this._cachedRatioGraphData = this._ratioAnimation.Dequeue();
@@ -233,8 +218,7 @@ public sealed class UIRatioGraph : MonoBehaviour
             else
             {
                 // Animation stops once the queue is empty and the last slice has finished.
-                bool flag5 = this._ratioAnimation.Count <= 0 && this._isOneWidgetEnd;
-                if (flag5)
+                if (this._ratioAnimation.Count <= 0 && this._isOneWidgetEnd)
                 {
                     this._isAnimationStart = false;
                 }
