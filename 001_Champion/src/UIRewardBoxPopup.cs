@@ -113,12 +113,12 @@ public class UIRewardBoxPopup : UIPopupActivity
 		OnClickAd = (OnClickAction)it["CLICK_OPEN_AD_BUTTON"];
 		// The tutorial box is paid with a fixed localized cost instead of the gold price, and it
 		// uses the gold-styled button.
-		int num = (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Items[ConstantsType.TUTORIAL_BOXNUMBER];
+		int tutorialBoxId = (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Items[ConstantsType.TUTORIAL_BOXNUMBER];
 		if (openNow)
 		{
-			btnOpenNowGold.SetActive(num == boxData.BoxID);
-			btnOpenNowSet.SetActive(num != boxData.BoxID);
-			labelOpenNowValueSet.text = ((boxData.BoxID == num) ? Evdebex.Xml.BaseTable<Evdebex.StringTable.LangId, Dictionary<string, string>, Evdebex.StringTable.StringContainer, Evdebex.StringTable.StringTable>.Instance.GetItem("Tutorial_TutorialBoxCost") : _openNowGold.ToString());
+			btnOpenNowGold.SetActive(tutorialBoxId == boxData.BoxID);
+			btnOpenNowSet.SetActive(tutorialBoxId != boxData.BoxID);
+			labelOpenNowValueSet.text = ((boxData.BoxID == tutorialBoxId) ? Evdebex.Xml.BaseTable<Evdebex.StringTable.LangId, Dictionary<string, string>, Evdebex.StringTable.StringContainer, Evdebex.StringTable.StringTable>.Instance.GetItem("Tutorial_TutorialBoxCost") : _openNowGold.ToString());
 		}
 		btnOpen.SetActive(!openNow);
 		if (OnClickOpen == null)
@@ -128,15 +128,14 @@ public class UIRewardBoxPopup : UIPopupActivity
 		SetPopupUI(it);
 		// A slot id of -1 means the box is not in a time slot, so the timer, time cut and ad parts
 		// stay hidden.
-		_infoExpiredTime.SetActive((_slotID > -1) ? true : false);
+		_infoExpiredTime.SetActive(_slotID > -1);
 		if (_slotID > -1)
 		{
 			PlayerTimeBox.TimeBoxData timeBox = TimeBoxService.GetTimeBox(_slotID);
 			Evdebex.Box.BoxData boxData = Evdebex.Xml.BaseTable<int, Evdebex.Box.BoxData, Evdebex.Box.BoxContainer, Evdebex.Box.BoxTable>.Instance.GetBoxData(timeBox.box_id);
 			// Shows the box's full opening time first. The countdown then overwrites it every
 			// second while the box is still timed.
-			TimeSpan timeSpan = new TimeSpan(0, 0, (int)boxData.OpenTime);
-			labelExpiredTime.DoRefresh(timeSpan.ToString(2));
+			labelExpiredTime.DoRefresh(new TimeSpan(0, 0, (int)boxData.OpenTime).ToString(2));
 			RefreshTimeCutUI();
 			if (openNow && timeBox.box_state != 1)
 			{
@@ -180,35 +179,34 @@ public class UIRewardBoxPopup : UIPopupActivity
 		int retainCount = MonoSingleton<PCDataManager>.instance.GetRetainCount(Evdebex.SuperRich.eSuperRichType.LEVELUP_TUNNING);
 		// Time cuts left = cuts owned minus cuts already used. For example, 5 owned and 2 used
 		// shows 3, and the cut button is enabled only while this is above 0.
-		int arg = retainCount - timeBoxData.vehicle_use_cnt;
-		labelVehicleCount.DoRefresh(arg, retainCount);
-		int num = (int)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.TIMEBOX_CUT_MINUTE];
-		bool num2 = MonoSingleton<StaffManager>.instance.IsPlayerStaffOfTypeActive(Evdebex.Shop.StaffOptionType.timer);
-		if (num2)
+		int cutsLeft = retainCount - timeBoxData.vehicle_use_cnt;
+		labelVehicleCount.DoRefresh(cutsLeft, retainCount);
+		int cutMinutes = (int)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.TIMEBOX_CUT_MINUTE];
+		if (MonoSingleton<StaffManager>.instance.IsPlayerStaffOfTypeActive(Evdebex.Shop.StaffOptionType.timer))
 		{
 			// The staff bonus is stored in seconds and converted to whole minutes here; integer
 			// division drops any leftover seconds.
-			num += MonoSingleton<Constants>.instance.StaffIncreaseTireEffect / 60;
+			cutMinutes += MonoSingleton<Constants>.instance.StaffIncreaseTireEffect / 60;
 		}
-		labelCutTimeCount.DoRefresh(num);
+		labelCutTimeCount.DoRefresh(cutMinutes);
 		if (_staffEffectUI != null)
 		{
 			// Passes this method as the callback so the panel refreshes again when the staff
 			// effect changes.
 			_staffEffectUI.Init(RefreshTimeCutUI);
 		}
-		int num3 = (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Items[ConstantsType.TUTORIAL_BOXNUMBER];
+		int tutorialBoxId = (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Items[ConstantsType.TUTORIAL_BOXNUMBER];
 		if (openNow)
 		{
-			btnOpenNowGold.SetActive(num3 == boxData.BoxID);
-			btnOpenNowSet.SetActive(num3 != boxData.BoxID);
+			btnOpenNowGold.SetActive(tutorialBoxId == boxData.BoxID);
+			btnOpenNowSet.SetActive(tutorialBoxId != boxData.BoxID);
 		}
 		else
 		{
 			btnOpenNowGold.SetActive(retainCount == 0);
 			btnOpenNowSet.SetActive(retainCount > 0);
 		}
-		objNoticeBox.SetActive(arg > 0);
+		objNoticeBox.SetActive(cutsLeft > 0);
 		PlayerTimeBox.TimeBoxData timeBox = TimeBoxService.GetTimeBox(_slotID);
 		if (timeBox.box_state == 1)
 		{
@@ -216,7 +214,7 @@ public class UIRewardBoxPopup : UIPopupActivity
 		}
 		else
 		{
-			btnCutTime.isEnabled = ((arg > 0) ? true : false);
+			btnCutTime.isEnabled = cutsLeft > 0;
 			UpdateRemainTimeText();
 		}
 	}
@@ -234,8 +232,8 @@ public class UIRewardBoxPopup : UIPopupActivity
 	public void OnClickOpenNowButton()
 	{
 		base.OnCancel();
-		int num = (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Items[ConstantsType.TUTORIAL_BOXNUMBER];
-		if (boxData.BoxID == num)
+		int tutorialBoxId = (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Items[ConstantsType.TUTORIAL_BOXNUMBER];
+		if (boxData.BoxID == tutorialBoxId)
 		{
 			OnClickOpenNow();
 		}
@@ -256,17 +254,17 @@ public class UIRewardBoxPopup : UIPopupActivity
 	/// </summary>
 	private void UpdateRemainTimeText()
 	{
-		if (!(labelExpiredTime != null))
+		if (labelExpiredTime == null)
 		{
 			return;
 		}
 		PlayerTimeBox.TimeBoxData timeBox = TimeBoxService.GetTimeBox(_slotID);
-		TimeSpan timeSpan = timeBox.box_time - TelteRex.Util.CommonUtil.UTCNow;
+		TimeSpan remainTime = timeBox.box_time - TelteRex.Util.CommonUtil.UTCNow;
 		_openNowGold = TimeBoxService.GetOpenPrice(timeBox);
 		labelOpenNowValueSet.text = _openNowGold.ToString();
-		if (timeSpan > TimeSpan.Zero)
+		if (remainTime > TimeSpan.Zero)
 		{
-			labelExpiredTime.DoRefresh(timeSpan.ToString(2));
+			labelExpiredTime.DoRefresh(remainTime.ToString(2));
 			return;
 		}
 		btnOpenNowSet.SetActive(false);
@@ -289,25 +287,22 @@ public class UIRewardBoxPopup : UIPopupActivity
 	{
 		// Must match the minute calculation in RefreshTimeCutUI so the floating text shows the
 		// same cut amount as the label.
-		int num = (int)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.TIMEBOX_CUT_MINUTE];
-		bool num2 = MonoSingleton<StaffManager>.instance.IsPlayerStaffOfTypeActive(Evdebex.Shop.StaffOptionType.timer);
-		if (num2)
+		int cutMinutes = (int)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.TIMEBOX_CUT_MINUTE];
+		if (MonoSingleton<StaffManager>.instance.IsPlayerStaffOfTypeActive(Evdebex.Shop.StaffOptionType.timer))
 		{
-			num += MonoSingleton<Constants>.instance.StaffIncreaseTireEffect / 60;
+			cutMinutes += MonoSingleton<Constants>.instance.StaffIncreaseTireEffect / 60;
 		}
 		_tweenTextTimeCut.SetActive(true);
-		DOTweenAnimation[] componentsInChildren = _tweenTextTimeCut.GetComponentsInChildren<DOTweenAnimation>();
 		// Restarts every tween under the text so a repeated cut replays the animation from the
 		// start.
-		foreach (DOTweenAnimation dOTweenAnimation in componentsInChildren)
+		foreach (DOTweenAnimation tween in _tweenTextTimeCut.GetComponentsInChildren<DOTweenAnimation>())
 		{
-			dOTweenAnimation.DORestart(false);
+			tween.DORestart(false);
 		}
-		UILabelHelper component = _tweenTextTimeCut.GetComponent<UILabelHelper>();
-		if (component != null)
+		UILabelHelper cutTimeLabel = _tweenTextTimeCut.GetComponent<UILabelHelper>();
+		if (cutTimeLabel != null)
 		{
-			TimeSpan timeSpan = new TimeSpan(0, num, 0);
-			component.DoRefresh(timeSpan.ToString(2));
+			cutTimeLabel.DoRefresh(new TimeSpan(0, cutMinutes, 0).ToString(2));
 		}
 		RefreshTimeCutUI();
 		Champion.UI.UIManager.instance.Notify("UpdateTimeBoxInfo");
@@ -325,8 +320,7 @@ public class UIRewardBoxPopup : UIPopupActivity
 
 	private void SetContentUI(Intent it)
 	{
-		string text = (string)it["TITLE"];
-		labelTier.DoRefresh(text);
+		labelTier.DoRefresh((string)it["TITLE"]);
 		string textureName = (string)it["BOX_IMG"];
 		Champion.UI.UITextureExtension.SetTexture(rewardBoxImg, textureName);
 		if (boxData == null)
