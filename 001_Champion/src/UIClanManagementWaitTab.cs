@@ -33,9 +33,9 @@ public class UIClanManagementWaitTab : UITabActivity
 		// unboxing cast throw.
 		_beforeMemberIdx = (long)Parcel["BEFORE_MEMBER"];
 
-		int num = BaseTable<int, GameCustomData, GameCustomContainer, GameCustomTable>.Instance.GetClanMemberMaxCount();
+		int maxMemberCount = BaseTable<int, GameCustomData, GameCustomContainer, GameCustomTable>.Instance.GetClanMemberMaxCount();
 
-		_memberCountLabel.DoRefresh(MonoSingleton<ClanManager>.instance.clanInfo.MemberCount, num);
+		_memberCountLabel.DoRefresh(MonoSingleton<ClanManager>.instance.clanInfo.MemberCount, maxMemberCount);
 
 		// The list is assigned and the scroll view built inside this callback, so the loop below
 		// sees the new list only if the callback runs before the call returns.
@@ -44,38 +44,38 @@ public class UIClanManagementWaitTab : UITabActivity
 			_list = joinList;
 			_parent.OnRefreshWaitUserCount(_list.Count);
 
-			num = BaseTable<int, GameCustomData, GameCustomContainer, GameCustomTable>.Instance.GetClanMemberMaxCount();
-			_memberCountLabel.DoRefresh(MonoSingleton<ClanManager>.instance.clanInfo.MemberCount, num);
+			maxMemberCount = BaseTable<int, GameCustomData, GameCustomContainer, GameCustomTable>.Instance.GetClanMemberMaxCount();
+			_memberCountLabel.DoRefresh(MonoSingleton<ClanManager>.instance.clanInfo.MemberCount, maxMemberCount);
 
 			OnRefresh();
 		});
 
-		int num2 = 0;
+		int targetIndex = 0;
 
 		// Index stays 0 when the earlier member is not found, which also means no scroll below.
 		for (int i = 0; _list != null && i < _list.Count; i++)
 		{
 			if (_list[i].FromMemberIdx == _beforeMemberIdx)
 			{
-				num2 = i;
+				targetIndex = i;
 				break;
 			}
 		}
 
-		int num3 = 4;
-		UIPanel component = _scrollView.GetComponent<UIPanel>();
-		if (component != null)
+		int visibleRowCount = 4;
+		UIPanel panel = _scrollView.GetComponent<UIPanel>();
+		if (panel != null)
 		{
 			// Visible row count is the clip height divided by cell height, e.g. 400 / 100 gives 4;
 			// the value 4 is used when no UIPanel is present.
-			num3 = (int)component.clipRange.w / (int)_scrollView.cellHeight;
+			visibleRowCount = (int)panel.clipRange.w / (int)_scrollView.cellHeight;
 		}
 
 		// Scroll only when the list overflows the visible rows and the target is not already the
 		// first row.
-		if (_list != null && _list.Count > num3 && num2 != 0)
+		if (_list != null && _list.Count > visibleRowCount && targetIndex != 0)
 		{
-			_scrollView.MoveTo(num2);
+			_scrollView.MoveTo(targetIndex);
 		}
 	}
 
@@ -100,25 +100,25 @@ public class UIClanManagementWaitTab : UITabActivity
 		_list = MonoSingleton<ClanManager>.instance.clanJoinReqList;
 		_parent.OnRefreshWaitUserCount(_list.Count);
 
-		int num = BaseTable<int, GameCustomData, GameCustomContainer, GameCustomTable>.Instance.GetClanMemberMaxCount();
+		int maxMemberCount = BaseTable<int, GameCustomData, GameCustomContainer, GameCustomTable>.Instance.GetClanMemberMaxCount();
 
-		_memberCountLabel.DoRefresh(MonoSingleton<ClanManager>.instance.clanInfo.MemberCount, num);
+		_memberCountLabel.DoRefresh(MonoSingleton<ClanManager>.instance.clanInfo.MemberCount, maxMemberCount);
 	}
 
 	public override void OnRefresh()
 	{
-		int num = 0;
+		int itemCount = 0;
 
 		if (_list != null)
 		{
-			num = _list.Count;
+			itemCount = _list.Count;
 		}
 
-		_scrollView.Initialization(num, OnScrolling);
+		_scrollView.Initialization(itemCount, OnScrolling);
 
 		// With fewer than 4 rows the view snaps back to the top so rows are not left scrolled out
 		// of place.
-		if (num < 4)
+		if (itemCount < 4)
 		{
 			_scrollView.ResetFirstPosition();
 		}
@@ -134,15 +134,15 @@ public class UIClanManagementWaitTab : UITabActivity
 
 	private void OnScrolling(UIRecyclingListItem item, int index)
 	{
-		UIClanManagementWaitItem component = item.GetComponent<UIClanManagementWaitItem>();
+		UIClanManagementWaitItem waitItem = item.GetComponent<UIClanManagementWaitItem>();
 
-		if (component == null)
+		if (waitItem == null)
 		{
 			return;
 		}
 
 		// Index comes from the scroll view, which was sized to _list.Count in OnRefresh.
 		ClanJoinHistoryInfo info = _list[index];
-		component.Init(info, this);
+		waitItem.Init(info, this);
 	}
 }
