@@ -62,8 +62,7 @@ public class UIRankChangeItem : MonoBehaviour
 
     private void InitGloveData(GearItemData itemData, GearItem item)
     {
-        bool flag = _uiGearData != null;
-        if (flag)
+        if (_uiGearData != null)
         {
             _uiGearData.Init(itemData, item, true, true);
         }
@@ -75,31 +74,27 @@ public class UIRankChangeItem : MonoBehaviour
     /// </summary>
     protected string GetScoreString(RankingType type)
     {
-        string empty = string.Empty;
-        RankingType rankingType = type;
-        if (rankingType == RankingType.LOOTER_LEAGUE)
+        string formatKey = string.Empty;
+        if (type == RankingType.LOOTER_LEAGUE)
         {
-            empty = "Popup_LooterLeagueRank_SocialGraph_ScoreColor";
+            formatKey = "Popup_LooterLeagueRank_SocialGraph_ScoreColor";
         }
         else
         {
-            bool flag = rankingType == RankingType.DIVISION_LEAGUE;
-            if (flag)
+            if (type == RankingType.DIVISION_LEAGUE)
             {
-                empty = "Popup_ChampionLeagueRank_SocialGraph_ScoreColor";
+                formatKey = "Popup_ChampionLeagueRank_SocialGraph_ScoreColor";
             }
         }
-        return StringTable.Instance.Format(empty, _rankData.Score.ToString("n0"));
+        return StringTable.Instance.Format(formatKey, _rankData.Score.ToString("n0"));
     }
 
     public void SetBackground()
     {
-        bool flag = this._background == null;
-        if (!flag)
+        if (this._background != null)
         {
             // The player's own row gets a distinct frame sprite.
-            bool flag2 = this._rankData.MemberIdx == MonoSingleton<PCDataManager>.instance.MEMBER_IDX;
-            if (flag2)
+            if (this._rankData.MemberIdx == MonoSingleton<PCDataManager>.instance.MEMBER_IDX)
             {
                 this._background.spriteName = "TCH_CommonGUI_btn_frm_MyList_on";
             }
@@ -114,8 +109,7 @@ public class UIRankChangeItem : MonoBehaviour
     {
         // Profile opening only works while in the game-result mode, which is cast to
         // GameResultMode.
-        bool flag = MonoSingleton<GameManager>.instance.CheckGameMode(GameType.GameResult);
-        if (flag)
+        if (MonoSingleton<GameManager>.instance.CheckGameMode(GameType.GameResult))
         {
             (MonoSingleton<GameManager>.instance.curGameMode as GameResultMode).OnShowUserProfile(this._rankData.MemberIdx);
         }

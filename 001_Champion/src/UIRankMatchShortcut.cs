@@ -27,9 +27,9 @@ public class UIRankMatchShortcut : MonoBehaviour
         {
             rankerMatchPoint = MonoSingleton<PCDataManager>.instance.RankerMatchPoint;
         }
-        bool flag = rankerMatchPoint > 0;
-        base.gameObject.SetActive(flag);
-        if (!flag)
+        bool hasPoints = rankerMatchPoint > 0;
+        base.gameObject.SetActive(hasPoints);
+        if (!hasPoints)
         {
             return;
         }
@@ -43,12 +43,10 @@ public class UIRankMatchShortcut : MonoBehaviour
 
     public void ShowToolTip()
     {
-        bool flag = this._tooltip == null;
-        if (!flag)
+        if (this._tooltip != null)
         {
             this._tooltip.SetActive(true);
-            bool flag2 = this._tooltip.GetComponent<Animation>() != null;
-            if (flag2)
+            if (this._tooltip.GetComponent<Animation>() != null)
             {
                 this._tooltip.GetComponent<Animation>().Play();
             }
@@ -57,8 +55,7 @@ public class UIRankMatchShortcut : MonoBehaviour
 
     public void HideToolTip()
     {
-        bool flag = this._tooltip == null;
-        if (!flag)
+        if (this._tooltip != null)
         {
             this._tooltip.SetActive(false);
         }
