@@ -71,8 +71,7 @@ public class UIGearSelectCataloguePopup : UIPopupActivity
 		// Nothing is selected on open, so the info toggle and the delivery button both start off
 		// until a list item is clicked.
 		_selectItemIndex = null;
-		bool flag2 = (_leftInfoToggle.value = _selectItemIndex.HasValue);
-		bool isEnabled = (_deliveryButton.isEnabled = flag2);
+		_deliveryButton.isEnabled = _leftInfoToggle.value = _selectItemIndex.HasValue;
 		GearSelectData gearSelectData = BaseTable<int, GearSelectData, GearSelectContainer, GearSelectTable>.Instance.GetGearSelectData(_gearSelectID);
 		_titleName.text = BaseTable<global::Evdebex.StringTable.LangId, Dictionary<string, string>, global::Evdebex.StringTable.StringContainer, global::Evdebex.StringTable.StringTable>.Instance.GetItem(gearSelectData.Name);
 		_titleDesc.text = BaseTable<global::Evdebex.StringTable.LangId, Dictionary<string, string>, global::Evdebex.StringTable.StringContainer, global::Evdebex.StringTable.StringTable>.Instance.GetItem(gearSelectData.Desc);
@@ -86,7 +85,7 @@ public class UIGearSelectCataloguePopup : UIPopupActivity
 			{
 				id = itemsByGroupID[i],
 				sn = i,
-				level = 1
+				level = GEAR_DEFAULT_LEVEL
 			};
 			_gearItemList.Add(item);
 		}
@@ -101,37 +100,36 @@ public class UIGearSelectCataloguePopup : UIPopupActivity
 	{
 		// Recycled rows can arrive without a target or without the list item component; those are
 		// skipped rather than filled.
-		if (item != null && !(item.target == null))
+		if (item != null && item.target != null)
 		{
-			UIGearListItem component = item.GetComponent<UIGearListItem>();
-			if (!(component == null))
+			UIGearListItem listItem = item.GetComponent<UIGearListItem>();
+			if (listItem != null)
 			{
 				GearItem gearItem = _gearItemList[index];
-				component.init(gearItem, base.gameObject, OnClickListItem, 1m);
+				listItem.init(gearItem, base.gameObject, OnClickListItem, 1m);
 				// Every recycled row must set the mark either way, or a reused row would keep the
 				// mark from the item it showed before.
 				if (_selectItemIndex.HasValue && _selectItemIndex == gearItem.sn)
 				{
-					component.SetSelectMark(true);
+					listItem.SetSelectMark(true);
 				}
 				else
 				{
-					component.SetSelectMark(false);
+					listItem.SetSelectMark(false);
 				}
-				component.SetDragScrollView();
+				listItem.SetDragScrollView();
 			}
 		}
 	}
 
 	public void OnClickListItem(UIGearListItem clickObject)
 	{
-		if (!(clickObject == null))
+		if (clickObject != null)
 		{
 			// Selection is stored by serial number, while the item ID for delivery is kept
 			// separately from the clicked row's data.
 			_selectItemIndex = (int)clickObject.Item.sn;
-			bool flag2 = (_leftInfoToggle.value = _selectItemIndex.HasValue);
-			bool isEnabled = (_deliveryButton.isEnabled = flag2);
+			_deliveryButton.isEnabled = _leftInfoToggle.value = _selectItemIndex.HasValue;
 			_detailView.Init(clickObject.currentGearItemData.itemID);
 			_selectItemID = clickObject.currentGearItemData.itemID;
 			// Redraw all visible rows so the old selection mark clears and the new one appears.
@@ -237,7 +235,7 @@ namespace UI.Popup.GearSelectCataloguePopup
 			if (_gearLevelText != null)
 			{
 				// The detail view always shows the gear at level 1 against its maximum level.
-				_gearLevelText.DoRefresh(1, gearItemData.GetMaxLevel());
+				_gearLevelText.DoRefresh(ITEM_LEVEL, gearItemData.GetMaxLevel());
 			}
 			SetOption(gearItemData);
 			SetTitle(gearItemData);
@@ -248,7 +246,7 @@ namespace UI.Popup.GearSelectCataloguePopup
 			int maxLevel = gearData.GetMaxLevel();
 			if (_gearOption != null)
 			{
-				_gearOption.Set(gearData, 1);
+				_gearOption.Set(gearData, ITEM_LEVEL);
 			}
 			// Gear has five option slots; a slot's guide shows only if its option group has at
 			// least one ACTIVE option.
@@ -272,11 +270,11 @@ namespace UI.Popup.GearSelectCataloguePopup
 			{
 				string enumString = EnumUtil<PremiumGearType>.Instance.GetEnumString(gearData.premiumGear);
 				_styleController.Select(enumString);
-				UITable component = _styleController.gameObject.GetComponent<UITable>();
-				if (component != null)
+				UITable styleTable = _styleController.gameObject.GetComponent<UITable>();
+				if (styleTable != null)
 				{
-					component.repositionNow = true;
-					component.Reposition();
+					styleTable.repositionNow = true;
+					styleTable.Reposition();
 				}
 			}
 		}
@@ -285,10 +283,10 @@ namespace UI.Popup.GearSelectCataloguePopup
 		{
 			if (_gearOptionGuides != null && index >= 0 && index < _gearOptionGuides.Length)
 			{
-				UIToggle uIToggle = _gearOptionGuides[index];
-				if (uIToggle != null)
+				UIToggle guide = _gearOptionGuides[index];
+				if (guide != null)
 				{
-					uIToggle.value = show;
+					guide.value = show;
 				}
 			}
 		}
@@ -310,7 +308,7 @@ namespace UI.Popup.GearSelectCataloguePopup
 
 		public void UpdateBackground()
 		{
-			if (!(_optionBackground == null))
+			if (_optionBackground != null)
 			{
 				_optionBackground.height = CalcBackgroundHeight();
 				if (_gridGuide != null)
@@ -330,19 +328,18 @@ namespace UI.Popup.GearSelectCataloguePopup
 		/// </summary>
 		private int CalcBackgroundHeight()
 		{
-			int num = 0;
+			int height = 0;
 			if (_optionContents != null)
 			{
-				UIWidget[] optionContents = _optionContents;
-				foreach (UIWidget uIWidget in optionContents)
+				foreach (UIWidget content in _optionContents)
 				{
-					if (uIWidget.gameObject.activeInHierarchy)
+					if (content.gameObject.activeInHierarchy)
 					{
-						num += uIWidget.height;
+						height += content.height;
 					}
 				}
 			}
-			return num;
+			return height;
 		}
 	}
 	public class UIGearSelectExplainView : MonoBehaviour
