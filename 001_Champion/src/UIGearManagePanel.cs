@@ -558,18 +558,18 @@ public class UIGearManagePanel : MonoBehaviour
 		
 		eMenuMode getMode = eMenuMode.GLOVE_MODE;
 		
-		GearManagementMode gearModifyMode = (GearManagementMode)MonoSingleton<GameModeManager>.instance.FindModeByType(GameType.GearManagementMode);
+		GearManagementMode gearManagementMode = (GearManagementMode)MonoSingleton<GameModeManager>.instance.FindModeByType(GameType.GearManagementMode);
 		// When both modes are on, the modify mode menu setting wins because it is read last. The
 		// null check runs before the isOn check, so a missing mode is skipped here.
+		if (gearManagementMode != null && gearManagementMode.isOn)
+		{
+			getMode = gearManagementMode.menuMode;	
+		}
+		
+		GearModifyMode gearModifyMode = (GearModifyMode)MonoSingleton<GameModeManager>.instance.FindModeByType(GameType.GearModifyMode);
 		if (gearModifyMode != null && gearModifyMode.isOn)
 		{
 			getMode = gearModifyMode.menuMode;	
-		}
-		
-		GearModifyMode gearModifyMode2 = (GearModifyMode)MonoSingleton<GameModeManager>.instance.FindModeByType(GameType.GearModifyMode);
-		if (gearModifyMode2 != null && gearModifyMode2.isOn)
-		{
-			getMode = gearModifyMode2.menuMode;	
 		}	
 		
 		gearList.Clear();
@@ -671,16 +671,16 @@ public class UIGearManagePanel : MonoBehaviour
 
         eMenuMode getMode = eMenuMode.GLOVE_MODE;
 
-        GearManagementMode gearModifyMode = (GearManagementMode)MonoSingleton<GameModeManager>.instance.FindModeByType(GameType.GearManagementMode);
+        GearManagementMode gearManagementMode = (GearManagementMode)MonoSingleton<GameModeManager>.instance.FindModeByType(GameType.GearManagementMode);
+        if (gearManagementMode != null && gearManagementMode.isOn)
+        {
+            getMode = gearManagementMode.menuMode;
+        }
+
+        GearModifyMode gearModifyMode = (GearModifyMode)MonoSingleton<GameModeManager>.instance.FindModeByType(GameType.GearModifyMode);
         if (gearModifyMode != null && gearModifyMode.isOn)
         {
             getMode = gearModifyMode.menuMode;
-        }
-
-        GearModifyMode gearModifyMode2 = (GearModifyMode)MonoSingleton<GameModeManager>.instance.FindModeByType(GameType.GearModifyMode);
-        if (gearModifyMode2 != null && gearModifyMode2.isOn)
-        {
-            getMode = gearModifyMode2.menuMode;
         }
 
         gearList.Clear();
