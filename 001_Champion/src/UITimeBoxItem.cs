@@ -111,10 +111,10 @@ public class UITimeBoxItem : MonoBehaviour
 				// The state's enum value is used as the index, so listStateObject must be in enum
 				// order.
 				bool active = i == (int)newState;
-				GameObject gameObject = listStateObject[i];
-				if (!(gameObject == null))
+				GameObject stateObject = listStateObject[i];
+				if (stateObject != null)
 				{
-					gameObject.SetActive(active);
+					stateObject.SetActive(active);
 				}
 			}
 		}
@@ -131,8 +131,7 @@ public class UITimeBoxItem : MonoBehaviour
 			break;
 		}
 		// Keeps the open-box notification matching the state shown in this slot.
-		bool flag = State == TimeBoxSlotState.Open;
-		if (flag)
+		if (State == TimeBoxSlotState.Open)
 		{
 			NotificationExtension.SetTimeBoxOpen(boxData, SlotId);
 		}
@@ -153,29 +152,29 @@ public class UITimeBoxItem : MonoBehaviour
 		SetBoxImage(spriteFiledBox);
 		if (labelTier != null)
 		{
-			string empty = string.Empty;
+			string tierName = string.Empty;
 			if (boxData != null)
 			{
-				empty = StringTable.Instance.GetItem(boxData.BoxTier);
+				tierName = StringTable.Instance.GetItem(boxData.BoxTier);
 			}
-			labelTier.DoRefresh(empty);
+			labelTier.DoRefresh(tierName);
 		}
 		UpdateAd();
 	}
 
 	private void UpdateAd()
 	{
-		if (!(toggleAd == null))
+		if (toggleAd != null)
 		{
-			bool flag = false;
+			bool showAd = false;
 			// The ad toggle is on only for an ad slot with an ad ready; showing it also logs the
 			// display and sets the current ad name.
 			if (TimeBoxService.IsAdBox(slotId))
 			{
-				flag = TimeBoxService.IsAdReady();
+				showAd = TimeBoxService.IsAdReady();
 			}
-			toggleAd.value = flag;
-			if (flag)
+			toggleAd.value = showAd;
+			if (showAd)
 			{
 				LogManager.instance.UserAction(LogBase.ActionName.ADMOB_FUNCTION_SHOW, "BoxOpen");
 				MonoSingleton<AdManager>.instance.curAdName = "BoxOpen";
@@ -185,7 +184,7 @@ public class UITimeBoxItem : MonoBehaviour
 
 	private void SetBoxImage(UITexture texture)
 	{
-		if (!(texture == null) && boxData != null)
+		if (texture != null && boxData != null)
 		{
 			texture.SetTexture(boxData.BoxImage);
 		}
@@ -216,8 +215,7 @@ public class UITimeBoxItem : MonoBehaviour
 		if (labelPrice != null)
 		{
 			// A price of zero shows a free-open text instead of the number.
-			bool flag = openPrice == 0;
-			if (flag)
+			if (openPrice == 0)
 			{
 				labelPrice.text = StringTable.Instance.GetItem("Tutorial_TutorialBoxCost");
 			}
