@@ -53,10 +53,10 @@ namespace Champion.UI
 			// not shown.
 			if (_commonRewardIconPos.transform.childCount != 0)
 			{
-				UICommonRewardIcon component = _commonRewardIconPos.GetChild(0).GetComponent<UICommonRewardIcon>();
-				if (component != null)
+				UICommonRewardIcon rewardIcon = _commonRewardIconPos.GetChild(0).GetComponent<UICommonRewardIcon>();
+				if (rewardIcon != null)
 				{
-					component.Init(toast.rewards);
+					rewardIcon.Init(toast.rewards);
 				}
 			}
 			else
@@ -64,18 +64,18 @@ namespace Champion.UI
 				string path = "Prefabs/UI/UIItems/CommonRewardIcon";
 				// First use loads the icon prefab from Resources and keeps it under the anchor for
 				// later toasts.
-				GameObject obj = Object.Instantiate(Resources.Load<GameObject>(path));
-				UICommonRewardIcon component2 = obj.GetComponent<UICommonRewardIcon>();
-				if (component2 != null)
+				GameObject iconObject = Object.Instantiate(Resources.Load<GameObject>(path));
+				UICommonRewardIcon rewardIcon = iconObject.GetComponent<UICommonRewardIcon>();
+				if (rewardIcon != null)
 				{
-					component2.Init(toast.rewards);
+					rewardIcon.Init(toast.rewards);
 				}
-				obj.transform.SetParent(_commonRewardIconPos.transform);
+				iconObject.transform.SetParent(_commonRewardIconPos.transform);
 				// Resets rotation, position and scale after parenting so the icon sits on the
 				// anchor at its own size.
-				obj.transform.localEulerAngles = Vector3.zero;
-				obj.transform.localPosition = Vector3.zero;
-				obj.transform.localScale = Vector3.one;
+				iconObject.transform.localEulerAngles = Vector3.zero;
+				iconObject.transform.localPosition = Vector3.zero;
+				iconObject.transform.localScale = Vector3.one;
 			}
 			if (_labelText != null)
 			{
