@@ -22,8 +22,7 @@ public class UIScoringRealNumber : UIScoringBase<double>
         }
 
         // Example: from 2 to 4 at t 0.25 gives 2.5.
-        double result = from + ((to - from) * t);
-        return result;
+        return from + ((to - from) * t);
     }
 
     protected override float GetSliderValue()
@@ -34,10 +33,10 @@ public class UIScoringRealNumber : UIScoringBase<double>
         if (rangeValue == 0.0f)
             return 0.0f;
 
-        double _t = valueCurrent - valueMin;
+        double offset = valueCurrent - valueMin;
 
         return 
-            Mathf.Clamp01((float)(_t / rangeValue));
+            Mathf.Clamp01((float)(offset / rangeValue));
     }
 
     protected override string ConvertValueToString()
