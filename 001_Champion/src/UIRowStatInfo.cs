@@ -39,19 +39,19 @@ public class UIRowStatInfo : MonoBehaviour
     /// </summary>
     public static string GetStatString_Format(StatType type)
     {
-        long num = CommonLogicFunc.GetStatLevelToValue(type, 0);
+        long baseValue = CommonLogicFunc.GetStatLevelToValue(type, 0);
         int trainingLevel = GameManager.player.stats.GetTrainingLevel(type);
         int extraLevel = GameManager.player.stats.GetExtraLevel(type);
         int maxStatLevel = CommonLogicFunc.GetMaxStatLevel(type);
-        StringTable instance = StringTable.Instance;
+        StringTable stringTable = StringTable.Instance;
         if (extraLevel > 0)
         {
             // With bonus levels the label gets the value at training plus extra levels, the bonus
             // part, and the value at max level; the bonus is the difference against the
             // training-only value.
-            return instance.Format("Scene_Profile_StatsTap_Stats_StatsValue_GlovesMirroredColor", CommonLogicFunc.GetStatLevelToValue(type, trainingLevel + extraLevel), CommonLogicFunc.GetStatLevelToValue(type, trainingLevel + extraLevel) - CommonLogicFunc.GetStatLevelToValue(type, trainingLevel), CommonLogicFunc.GetStatLevelToValue(type, maxStatLevel));
+            return stringTable.Format("Scene_Profile_StatsTap_Stats_StatsValue_GlovesMirroredColor", CommonLogicFunc.GetStatLevelToValue(type, trainingLevel + extraLevel), CommonLogicFunc.GetStatLevelToValue(type, trainingLevel + extraLevel) - CommonLogicFunc.GetStatLevelToValue(type, trainingLevel), CommonLogicFunc.GetStatLevelToValue(type, maxStatLevel));
         }
-        return instance.Format("Scene_Profile_StatsTap_Stats_StatsValue_BaseColor", CommonLogicFunc.GetStatLevelToValue(type, trainingLevel), CommonLogicFunc.GetStatLevelToValue(type, maxStatLevel));
+        return stringTable.Format("Scene_Profile_StatsTap_Stats_StatsValue_BaseColor", CommonLogicFunc.GetStatLevelToValue(type, trainingLevel), CommonLogicFunc.GetStatLevelToValue(type, maxStatLevel));
     }
 
     public void Refresh()
