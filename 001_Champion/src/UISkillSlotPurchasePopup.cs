@@ -74,22 +74,22 @@ public class UISkillSlotPurchasePopup : UIPopupActivity
 	{
 		if (parentObj != null)
 		{
-			GameObject gameObject = Mesh2DAnimation.CreateMesh2DAnimation("Ch_Npc_Ringgirl_01", parentObj);
-			if (gameObject != null)
+			GameObject npcObject = Mesh2DAnimation.CreateMesh2DAnimation("Ch_Npc_Ringgirl_01", parentObj);
+			if (npcObject != null)
 			{
 				// Scale and a 180 degree Y turn are applied after creation because the animation
 				// is spawned at its own default size and facing.
-				gameObject.transform.localScale = new Vector3(8f, 8f, 1f);
-				gameObject.transform.localRotation = Quaternion.Euler(new Vector3(0f, 180f, 0f));
-				Mesh2DAnimation component = gameObject.GetComponent<Mesh2DAnimation>();
-				if (component != null)
+				npcObject.transform.localScale = new Vector3(8f, 8f, 1f);
+				npcObject.transform.localRotation = Quaternion.Euler(new Vector3(0f, 180f, 0f));
+				Mesh2DAnimation npcAnimation = npcObject.GetComponent<Mesh2DAnimation>();
+				if (npcAnimation != null)
 				{
-					component.SetActiveMouth(false);
+					npcAnimation.SetActiveMouth(false);
 				}
 			}
 		}
 		// A zero purchase type shows only the NPC and leaves every label at its prefab text.
-		if (_purchaseType != 0)
+		if (_purchaseType != PurchasePopupType.Invalid)
 		{
 			switch (_purchaseType)
 			{
@@ -178,8 +178,8 @@ public class UISkillSlotPurchasePopup : UIPopupActivity
 		{
 			// With one slot already open the daily spirit cost applies, otherwise the weekly one;
 			// the constants are doubles and are cut to int.
-			int num = ((MonoSingleton<ClanManager>.instance.clanSkillSlotInfo.OpenSlotCount == 1) ? ((int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance.Get(ConstantsType.SKILL_CLAN_OPEN_SPIRIT_DAY)) : ((int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance.Get(ConstantsType.SKILL_CLAN_OPEN_SPIRIT_WEEK)));
-			_moneyLabel.text = num.ToString("n0");
+			int spiritCost = ((MonoSingleton<ClanManager>.instance.clanSkillSlotInfo.OpenSlotCount == 1) ? ((int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance.Get(ConstantsType.SKILL_CLAN_OPEN_SPIRIT_DAY)) : ((int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance.Get(ConstantsType.SKILL_CLAN_OPEN_SPIRIT_WEEK)));
+			_moneyLabel.text = spiritCost.ToString("n0");
 		}
 		if (_titleLabel != null)
 		{
