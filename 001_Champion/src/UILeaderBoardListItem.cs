@@ -442,7 +442,7 @@ public class UILeaderBoardListItem : MonoBehaviour
 
         double ret = 0;
         // Same percentage as GetRateToString, computed from today's rank.
-        if (total_count > 0) ret = ((float) today_Rank /total_count ) * 100f;
+        if (total_count > 0) ret = (today_Rank /total_count ) * 100f;
 
         string retStr = (ret > 0) ? MathExt.Ceiling(ret, 2).ToString() : "-";
         rankRate.DoRefresh(retStr);
