@@ -49,12 +49,12 @@ public class UICommonCostPopup : UIPopupActivity
 	{
 		// The cost value is shown in both the glove and the other cost labels; which one is
 		// visible depends on cost type.
-		string text = (string)it["COST_VALUE"];
+		string costValue = (string)it["COST_VALUE"];
 		titleText.text = (string)it["TITLE"];
 		descText.text = (string)it["CONTENT"];
 		costBtnText.text = (string)it["COST_BTN_NAME"];
-		gloveCostDescText.text = text;
-		sellCostLabel.text = text;
+		gloveCostDescText.text = costValue;
+		sellCostLabel.text = costValue;
 		// COST_TYPE is required; a missing or non-string value leaves costType null and the Equals
 		// calls below throw.
 		costType = it["COST_TYPE"] as string;
