@@ -57,16 +57,14 @@ public class UIClanMarkChangePopup : UIPopupActivity
 			}
 		}
 
-		UIClanCreateMarkItem[] componentsInChildren = _markList.GetComponentsInChildren<UIClanCreateMarkItem>();
-
-		foreach (UIClanCreateMarkItem uiclanCreateMarkItem in componentsInChildren)
+		foreach (UIClanCreateMarkItem markItem in _markList.GetComponentsInChildren<UIClanCreateMarkItem>())
 		{
-			if (uiclanCreateMarkItem.name.CompareTo(_prefabName) == 0)
+			if (markItem.name.CompareTo(_prefabName) == 0)
 			{
-				uiclanCreateMarkItem.selectObj.SetActive(true);
+				markItem.selectObj.SetActive(true);
 				// The current emblem gets a lasting "before" marker in addition to the selection
 				// highlight.
-				uiclanCreateMarkItem.beforeSelectObj.SetActive(true);
+				markItem.beforeSelectObj.SetActive(true);
 				break;
 			}
 		}
@@ -83,11 +81,9 @@ public class UIClanMarkChangePopup : UIPopupActivity
 
 	public void InitMarkList()
 	{
-		UIClanCreateMarkItem[] componentsInChildren = _markList.GetComponentsInChildren<UIClanCreateMarkItem>();
-
-		foreach (UIClanCreateMarkItem uiclanCreateMarkItem in componentsInChildren)
+		foreach (UIClanCreateMarkItem markItem in _markList.GetComponentsInChildren<UIClanCreateMarkItem>())
 		{
-			uiclanCreateMarkItem.selectObj.SetActive(false);
+			markItem.selectObj.SetActive(false);
 		}
 	}
 
@@ -95,17 +91,17 @@ public class UIClanMarkChangePopup : UIPopupActivity
 	{
 		InitMarkList();
 
-		UIClanCreateMarkItem component = obj.GetComponent<UIClanCreateMarkItem>();
+		UIClanCreateMarkItem markItem = obj.GetComponent<UIClanCreateMarkItem>();
 
-		if (component != null)
+		if (markItem != null)
 		{
-			component.selectObj.SetActive(true);
+			markItem.selectObj.SetActive(true);
 		}
 
 		_curMark = int.Parse(obj.name);
 		_selectName = _strMark[_curMark];
 
-		bool flag = true;
+		bool isNewMark = true;
 
 		string symbolMarkId = MonoSingleton<ClanManager>.instance.clanInfo.SymbolMarkId;
 
@@ -115,12 +111,12 @@ public class UIClanMarkChangePopup : UIPopupActivity
 		{
 			if (symbolMarkId.CompareTo(_selectName) == 0)
 			{
-				flag = false;
+				isNewMark = false;
 				break;
 			}
 		}
 
-		_changeButton.isEnabled = flag;
+		_changeButton.isEnabled = isNewMark;
 	}
 
 	public void OnChangeBtn()
