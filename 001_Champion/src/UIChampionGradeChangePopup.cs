@@ -221,8 +221,8 @@ public class UIChampionGradeChangePopup : UIPopupActivity
                     DivisionLeagueGrade curGrade = null;
                     DivisionLeagueTable.Items.TryGetValue(division, out curGrade);
 
-                    DivisionLeagueGrade nextGrade1 = null;
-                    DivisionLeagueTable.Items.TryGetValue(division + 1, out nextGrade1);
+                    DivisionLeagueGrade nextGrade = null;
+                    DivisionLeagueTable.Items.TryGetValue(division + 1, out nextGrade);
 
                     this.RefreshEmblemSprite(division);
 
@@ -231,21 +231,21 @@ public class UIChampionGradeChangePopup : UIPopupActivity
                     long min = 0;
                     long max = 0;
 
-                    if (curGrade != null && nextGrade1 != null)
+                    if (curGrade != null && nextGrade != null)
                     {
                         from = curGrade.StartScore;
                         // Only the final grade stops at the real score; lower grades fill to their
                         // top.
-                        to = division == curDivision ? prevProfileData.SCORE : nextGrade1.StartScore - 1;
+                        to = division == curDivision ? prevProfileData.SCORE : nextGrade.StartScore - 1;
                         min = curGrade.StartScore;
-                        max = nextGrade1.StartScore - 1;
+                        max = nextGrade.StartScore - 1;
 
-                        this._rightLabel.text = StringTable.Instance.Format("Scene_AwardsCeremony_EvaluateFlow_Trophy_EndValue", nextGrade1.StartScore - 1);
+                        this._rightLabel.text = StringTable.Instance.Format("Scene_AwardsCeremony_EvaluateFlow_Trophy_EndValue", nextGrade.StartScore - 1);
                     }
                     else
                     {
-                        DivisionLeagueGrade nextGrade2 = null;
-                        DivisionLeagueTable.Items.TryGetValue(division - 1, out nextGrade2);
+                        DivisionLeagueGrade prevGrade = null;
+                        DivisionLeagueTable.Items.TryGetValue(division - 1, out prevGrade);
 
                         _rightLabel.text = StringTable.Instance.GetItem("Scene_AwardsCeremony_EvaluateFlow_Trophy_LastGradeValue");
                         from = grade.StartScore;
@@ -253,7 +253,7 @@ public class UIChampionGradeChangePopup : UIPopupActivity
                         min =grade.StartScore;
                         // Top grade: the same mirrored upper bound as in the drop branch, raised
                         // to the score if the score is higher so the slider can reach it.
-                        max = (curGrade.StartScore * 2) - nextGrade2.StartScore;
+                        max = (curGrade.StartScore * 2) - prevGrade.StartScore;
                         max = max <= prevProfileData.SCORE ? prevProfileData.SCORE : max;
                    
                     }
@@ -271,7 +271,7 @@ public class UIChampionGradeChangePopup : UIPopupActivity
                     else if (curDivision > preDivision)
                     {
                         this.CreateEffect(this._effects[division - 1].UpEffects, this._leagueEmblem.transform);
-                        this.RefreshDescription(nextGrade1.DivisionGrade, UIChampionGradeChangePopup.eLeagueState.Elevation);
+                        this.RefreshDescription(nextGrade.DivisionGrade, UIChampionGradeChangePopup.eLeagueState.Elevation);
                     }
                     // Sound index 2 is for a rise, 1 for a maintained grade, and 0 is used by the
                     // drop loop.
@@ -313,14 +313,14 @@ public class UIChampionGradeChangePopup : UIPopupActivity
         _effectList.TryGetValue(effectObj.name, out particle);
         if (particle == null)
         {
-            GameObject obj = GameObject.Instantiate<GameObject>(effectObj);
-            obj.transform.parent = parent != null ? parent : this.transform;
-            obj.transform.localPosition = Vector3.zero;
-            obj.transform.localScale = Vector3.one;
-            particle = obj.GetComponent<ParticleSystem>();
+            GameObject effectInstance = GameObject.Instantiate<GameObject>(effectObj);
+            effectInstance.transform.parent = parent != null ? parent : this.transform;
+            effectInstance.transform.localPosition = Vector3.zero;
+            effectInstance.transform.localScale = Vector3.one;
+            particle = effectInstance.GetComponent<ParticleSystem>();
 
             _effectList.Add(effectObj.name, particle);
-            AdjustRenderQueue rendQueuefilter = obj.GetComponent<AdjustRenderQueue>();
+            AdjustRenderQueue rendQueuefilter = effectInstance.GetComponent<AdjustRenderQueue>();
 
             if (rendQueuefilter != null)
             {
@@ -364,10 +364,10 @@ public class UIChampionGradeChangePopup : UIPopupActivity
     /// </summary>
     private void RefreshDescription(int curDivision, eLeagueState leagueState)
     {
-        string album = StringTable.Instance.GetItem(string.Format("Common_ChampionGradeLevel_{0}", curDivision));
-        string text = string.Format("Scene_AwardsCeremony_EvaluateFlow_LeagueGradeChangeDesc_{0}", leagueState.ToString());
+        string gradeName = StringTable.Instance.GetItem(string.Format("Common_ChampionGradeLevel_{0}", curDivision));
+        string descKey = string.Format("Scene_AwardsCeremony_EvaluateFlow_LeagueGradeChangeDesc_{0}", leagueState.ToString());
         _desc.cachedGameObject.SetActive(true);
-        _desc.text = StringTable.Instance.Format(text, album);
+        _desc.text = StringTable.Instance.Format(descKey, gradeName);
     }
 
     /// <summary>
