@@ -113,18 +113,18 @@ public class SkillSystem : CharacterComponent, RoundEventHandler, Champion.IPrel
 
     public bool isTextSpawned {
         get {
-            bool flag = false;
+            bool spawned = false;
             for (int i = 0; i < buffList.Count; i++) {
-                flag |= buffList[i].isTextSpawned;
+                spawned |= buffList[i].isTextSpawned;
             }
             foreach (KeyValuePair<int, BaseBuff> pair in delayBuffItemList) {
                 BaseBuff dBuff = pair.Value;
                 if (dBuff == null) {
                     continue;
                 }
-                flag |= dBuff.isTextSpawned;
+                spawned |= dBuff.isTextSpawned;
             }
-            return flag;
+            return spawned;
         }
     }
 
