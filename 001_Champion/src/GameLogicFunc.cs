@@ -805,7 +805,7 @@ public static class GameLogicFunc
 
         // The base chance constant is a fraction. It is turned into a whole percent and clamped to
         // 0..100.
-        var chance = (int)Mathf.Clamp(Mathf.FloorToInt(CalcCriticalChance(hitter, target) * 100), 0, 100);
+        var chance = Mathf.Clamp(Mathf.FloorToInt(CalcCriticalChance(hitter, target) * 100), 0, 100);
 
         chance = CalcSkillCriticalRateUp(hitter, target, chance);
 
@@ -1410,7 +1410,7 @@ public static class GameLogicFunc
         var maxTime = MonoSingleton<Constants>.instance.roundTime * (MonoSingleton<Constants>.instance.roundCount - 1);
         var totalTime = MonoSingleton<Constants>.instance.roundTime * MonoSingleton<Constants>.instance.roundCount;
         var curTime = totalTime - GameTime.totalRoundTime;
-        var calc = Mathf.Floor(Mathf.Pow(MonoSingleton<Constants>.instance.winTimeMinScoreGuaranteeHandler + curTime / (float)totalTime, MonoSingleton<Constants>.instance.winTimeDecelerationHandler) * MonoSingleton<Constants>.instance.winTimeHandler);
+        var calc = Mathf.Floor(Mathf.Pow(MonoSingleton<Constants>.instance.winTimeMinScoreGuaranteeHandler + curTime / totalTime, MonoSingleton<Constants>.instance.winTimeDecelerationHandler) * MonoSingleton<Constants>.instance.winTimeHandler);
         if (curTime > maxTime)
             return MonoSingleton<Constants>.instance.winTimeHandler;
         else
@@ -2056,7 +2056,7 @@ public static class GameLogicFunc
             {
                 // The float Random.Range includes both ends, so 0 can be rolled and then adds no
                 // ability tag.
-                var randomDamage = Random.Range(0.0f, (float)additionalDamage);
+                var randomDamage = Random.Range(0.0f, additionalDamage);
                 if (randomDamage > 0f)
                 {
                     ability = SkillAbilityType.RandomDamage;
