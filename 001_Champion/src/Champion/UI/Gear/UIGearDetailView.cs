@@ -250,10 +250,10 @@ namespace Champion.UI.Gear
                 progressGearSet.gameObject.SetActive(!activeGearSet);
                 if (!activeGearSet)
                 {
-                    float num = setData.GetProgress(MonoSingleton<GameItemManager>.instance.GetEquipGears());
+                    float setProgress = setData.GetProgress(MonoSingleton<GameItemManager>.instance.GetEquipGears());
                     // The progress bar is filled with the inverse of GetProgress, clamped to 0..1;
                     // for example a result of 0.25 shows 0.75.
-                    progressGearSet.value = Mathf.Clamp01(1f - num);
+                    progressGearSet.value = Mathf.Clamp01(1f - setProgress);
                 }
             }
 
