@@ -157,8 +157,7 @@ public class ApiEmailController : MonoSingleton<ApiEmailController>
 				Result result = new Result();
 				if (request.request.downloadHandler != null)
 				{
-					string text = request.request.downloadHandler.text;
-					result = JsonMapper.ToObject<Result>(text);
+					result = JsonMapper.ToObject<Result>(request.request.downloadHandler.text);
 				}
 				request.onResponse(result);
 			}
