@@ -153,11 +153,9 @@ public class ResourceManager : MonoSingleton<ResourceManager>, IMemoryHandler
     {
         get
         {
-            string result = string.Empty;
             // Points inside the APK so AssetBundle.LoadFromFile can read bundles shipped in
             // StreamingAssets on Android.
-            result = "jar:file://" + Application.dataPath + "!/assets/";
-            return result;
+            return "jar:file://" + Application.dataPath + "!/assets/";
         }
     }
 
@@ -186,13 +184,13 @@ public class ResourceManager : MonoSingleton<ResourceManager>, IMemoryHandler
 
     public static T LoadSequenceAssetBundle<T>(string name, string prefabname) where T : UnityEngine.Object
     {
-        T result = (T)((object)null);
-        string text = prefabname.ToLower();
-        string path = Path.Combine(ResourceManager.GetStreamingAssetsPath, text);
+        T result = null;
+        string bundleFileName = prefabname.ToLower();
+        string path = Path.Combine(ResourceManager.GetStreamingAssetsPath, bundleFileName);
         AssetBundle assetBundle = AssetBundle.LoadFromFile(path);
         if (assetBundle == null)
         {
-            return (T)((object)null);
+            return null;
         }
         result = assetBundle.LoadAsset<T>(prefabname);
         // Unload(false) frees the bundle but keeps the loaded asset alive, so the bundle is opened
@@ -223,8 +221,8 @@ public class ResourceManager : MonoSingleton<ResourceManager>, IMemoryHandler
     /// </summary>
     public static Texture LoadLocalizeTexture(string path)
     {
-        string path2 = string.Format("{0}({1})", path, StringTable.Language);
-        Texture texture = ResourceManager.LoadTexture(path2);
+        string localizedPath = string.Format("{0}({1})", path, StringTable.Language);
+        Texture texture = ResourceManager.LoadTexture(localizedPath);
         if (texture == null)
         {
             texture = ResourceManager.LoadTexture(path);
@@ -263,16 +261,16 @@ public class ResourceManager : MonoSingleton<ResourceManager>, IMemoryHandler
     public static Font LoadFont(LangId langId)
     {
         Font font = null;
-        string text = string.Empty;
+        string fontPath = string.Empty;
         // Results are cached per language, including failures stored as an empty name, so a
         // missing font is looked up in Resources only once.
-        if (!ResourceManager._FontTable.TryGetValue(langId, out text))
+        if (!ResourceManager._FontTable.TryGetValue(langId, out fontPath))
         {
-            text = string.Format("Font/{0}", langId);
-            font = ResourceManager.LoadFont(text);
+            fontPath = string.Format("Font/{0}", langId);
+            font = ResourceManager.LoadFont(fontPath);
             if (font != null)
             {
-                ResourceManager._FontTable.Add(langId, text);
+                ResourceManager._FontTable.Add(langId, fontPath);
             }
             else
             {
@@ -281,7 +279,7 @@ public class ResourceManager : MonoSingleton<ResourceManager>, IMemoryHandler
         }
         else
         {
-            font = ResourceManager.LoadFont(text);
+            font = ResourceManager.LoadFont(fontPath);
         }
         return font;
     }
@@ -317,24 +315,24 @@ public class ResourceManager : MonoSingleton<ResourceManager>, IMemoryHandler
     /// </summary>
     public static T Load<T>(string pathName, string name = null) where T : UnityEngine.Object
     {
-        T t = (T)((object)null);
+        T asset = null;
         if (ResourceManager.activeAssetBundle)
         {
-            t = _assetBundleTable.LoadAssetBundle<T>(pathName, name);
-            if (t is GameObject)
+            asset = _assetBundleTable.LoadAssetBundle<T>(pathName, name);
+            if (asset is GameObject)
             {
-                RelinkShader((t as GameObject));
+                RelinkShader((asset as GameObject));
             }
         }
-        if (t == null)
+        if (asset == null)
         {
-            t = Resources.Load<T>(pathName);
+            asset = Resources.Load<T>(pathName);
         }
-        if (t == null && ResourceManager.activeAssetBundle)
+        if (asset == null && ResourceManager.activeAssetBundle)
         {
             unavailables.Add(pathName);
         }
-        return t;
+        return asset;
     }
 
     public void UnloadUnusedAssets()
@@ -382,33 +380,31 @@ public class ResourceManager : MonoSingleton<ResourceManager>, IMemoryHandler
 
         public AssetBundleTable()
         {
-            string text = assetBundlesPath;
-            if (!Directory.Exists(text))
+            string bundlesPath = assetBundlesPath;
+            if (!Directory.Exists(bundlesPath))
             {
                 return;
             }
             // Extensionless files are standalone bundles; each .packinginfo line is a hash key,
             // and the first pack listing a key wins.
-            string[] files = Directory.GetFiles(text);
-            string[] array = files;
+            string[] files = Directory.GetFiles(bundlesPath);
             int i = 0;
-            while (i < array.Length)
+            while (i < files.Length)
             {
-                string text2 = array[i];
-                string extension = Path.GetExtension(text2);
+                string filePath = files[i];
+                string extension = Path.GetExtension(filePath);
                 if (extension == string.Empty)
                 {
-                    this._fileNameTable.Add(Path.GetFileNameWithoutExtension(text2));
+                    this._fileNameTable.Add(Path.GetFileNameWithoutExtension(filePath));
                 }
                 else if (extension.Equals(".packinginfo"))
                 {
-                    string pack = Path.GetFileNameWithoutExtension(text2);
-                    string[] list = File.ReadAllLines(text2);
-                    string[] array2 = list;
+                    string pack = Path.GetFileNameWithoutExtension(filePath);
+                    string[] keys = File.ReadAllLines(filePath);
                     int j = 0;
-                    while (j < array2.Length)
+                    while (j < keys.Length)
                     {
-                        string key = array2[j];
+                        string key = keys[j];
                         if (!this._packingFileTable.ContainsKey(key))
                         {
                             this._packingFileTable.Add(key, pack);
@@ -437,12 +433,11 @@ public class ResourceManager : MonoSingleton<ResourceManager>, IMemoryHandler
 
         private void prepareDependencyData()
         {
-            string name = null;
             // The manifest bundle is read from a fixed name under the bundle directory and is
             // loaded lazily on first dependency lookup.
-            name = "Android";
-            string text = Path.Combine(assetBundlesPath, name);
-            _mani_assetBundle = AssetBundle.LoadFromFile(text);
+            string name = "Android";
+            string manifestPath = Path.Combine(assetBundlesPath, name);
+            _mani_assetBundle = AssetBundle.LoadFromFile(manifestPath);
             _manifest = (_mani_assetBundle.LoadAsset<AssetBundleManifest>("AssetBundleManifest"));
         }
 
@@ -460,11 +455,11 @@ public class ResourceManager : MonoSingleton<ResourceManager>, IMemoryHandler
                 }
             }
             _packingAssetBundle.Clear();
-            foreach (KeyValuePair<string, AssetBundle> keyValuePair2 in _loadedAssetTable)
+            foreach (KeyValuePair<string, AssetBundle> keyValuePair in _loadedAssetTable)
             {
-                if (null != keyValuePair2.Value)
+                if (null != keyValuePair.Value)
                 {
-                    keyValuePair2.Value.Unload(true);
+                    keyValuePair.Value.Unload(true);
                 }
             }
             _loadedAssetTable.Clear();
@@ -534,23 +529,23 @@ public class ResourceManager : MonoSingleton<ResourceManager>, IMemoryHandler
                 assetBundle.Unload(false);
                 return result;
             }
-            string text;
-            if (_packingFileTable.TryGetValue(hashString, out text))
+            string packName;
+            if (_packingFileTable.TryGetValue(hashString, out packName))
             {
-                string fullPath2 = Path.Combine(assetBundlesPath, text);
-                AssetBundle assetBundle2 = LoadPackingAssetBundle(fullPath2);
-                if (null == assetBundle2)
+                string packPath = Path.Combine(assetBundlesPath, packName);
+                AssetBundle packBundle = LoadPackingAssetBundle(packPath);
+                if (null == packBundle)
                 {
                     return default(T);
                 }
                 // A null from the name search makes Contains fail, so the method returns default
                 // instead of throwing.
-                string assetNameWithFullPath = getAssetNameWithFullPath(assetBundle2.GetAllAssetNames(), (name == null) ? assetPath : name);
-                if (!assetBundle2.Contains(assetNameWithFullPath))
+                string assetNameWithFullPath = getAssetNameWithFullPath(packBundle.GetAllAssetNames(), (name == null) ? assetPath : name);
+                if (!packBundle.Contains(assetNameWithFullPath))
                 {
                     return default(T);
                 }
-                return assetBundle2.LoadAsset(assetNameWithFullPath) as T;
+                return packBundle.LoadAsset(assetNameWithFullPath) as T;
             }
             return default(T);
         }
@@ -567,13 +562,13 @@ public class ResourceManager : MonoSingleton<ResourceManager>, IMemoryHandler
             return null;
         }
 
-        private string getAssetNameWithFullPath(string[] list, string assetPath)
+        private string getAssetNameWithFullPath(string[] assetNames, string assetPath)
         {
-            foreach (string text in list)
+            foreach (string assetName in assetNames)
             {
-                if (text.Contains(assetPath.ToLower()))
+                if (assetName.Contains(assetPath.ToLower()))
                 {
-                    return text;
+                    return assetName;
                 }
             }
             return null;
@@ -647,11 +642,9 @@ public class ResourceManager : MonoSingleton<ResourceManager>, IMemoryHandler
 
         private void prepareLoad(string bundleName)
         {
-            string[] assetbundleDependency = GetAssetbundleDependency(bundleName);
-            string[] array = assetbundleDependency;
-            foreach (string text in array)
+            foreach (string dependency in GetAssetbundleDependency(bundleName))
             {
-                string path = Path.Combine(assetBundlesPath, text);
+                string path = Path.Combine(assetBundlesPath, dependency);
                 LoadABFromCache(path);
             }
         }
@@ -662,25 +655,23 @@ public class ResourceManager : MonoSingleton<ResourceManager>, IMemoryHandler
         /// </summary>
         private AssetBundle LoadAssetBundle(string fullPath)
         {
-            string fileNameWithoutExtension = Path.GetFileNameWithoutExtension(fullPath);
-            prepareLoad(fileNameWithoutExtension);
-            AssetBundle assetBundle = LoadABFromCache(fullPath);
-            return assetBundle;
+            prepareLoad(Path.GetFileNameWithoutExtension(fullPath));
+            return LoadABFromCache(fullPath);
         }
     }
 
     public static string MakeMd5(string src)
     {
-        System.Text.UTF8Encoding uTF8Encoding = new System.Text.UTF8Encoding();
-        byte[] bytes = uTF8Encoding.GetBytes(src);
-        MD5CryptoServiceProvider mD5CryptoServiceProvider = new MD5CryptoServiceProvider();
-        byte[] array = mD5CryptoServiceProvider.ComputeHash(bytes);
+        System.Text.UTF8Encoding encoding = new System.Text.UTF8Encoding();
+        byte[] bytes = encoding.GetBytes(src);
+        MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
+        byte[] hash = md5.ComputeHash(bytes);
         System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < hash.Length; i++)
         {
             // Each byte becomes two lowercase hex digits, giving a 32-character key that matches
             // the bundle file names.
-            stringBuilder.Append(Convert.ToString(array[i], 16).PadLeft(2, '0'));
+            stringBuilder.Append(Convert.ToString(hash[i], 16).PadLeft(2, '0'));
         }
         return stringBuilder.ToString().PadLeft(32, '0');
     }
@@ -689,8 +680,7 @@ public class ResourceManager : MonoSingleton<ResourceManager>, IMemoryHandler
     {
         if (null != go)
         {
-            Renderer[] componentsInChildren = go.GetComponentsInChildren<Renderer>(true);
-            foreach (Renderer renderer in componentsInChildren)
+            foreach (Renderer renderer in go.GetComponentsInChildren<Renderer>(true))
             {
                 if (renderer.sharedMaterials != null)
                 {
@@ -719,12 +709,12 @@ public class ResourceManager : MonoSingleton<ResourceManager>, IMemoryHandler
         // copies that are no longer referenced.
         yield return new WaitUntil(() => scene.isLoaded);
         CrashTest.Log("RelinkShaderAsync RelinkShader", new object[0]);
-        GameObject[] objs = scene.GetRootGameObjects();
-        if (objs != null)
+        GameObject[] roots = scene.GetRootGameObjects();
+        if (roots != null)
         {
-            foreach (GameObject obj in objs)
+            foreach (GameObject root in roots)
             {
-                RelinkShader(obj);
+                RelinkShader(root);
             }
         }
         Resources.UnloadUnusedAssets();
