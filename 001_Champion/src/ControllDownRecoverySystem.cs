@@ -80,8 +80,8 @@ public sealed class ControllDownRecoverySystem : DownRecoverySystem
 			}
 			else if (MonoSingleton<GameManager>.instance.recoveryTouchCount > 0 && _isCountDownStart)
 			{
-				int num = MonoSingleton<GameManager>.instance.recoveryTouchCount;
-				_currentRecoveryPoint += GameLogicFunc.CalcDownRecoveryOneTabPoint(oneTabElapsedTime, num);
+				int touchCount = MonoSingleton<GameManager>.instance.recoveryTouchCount;
+				_currentRecoveryPoint += GameLogicFunc.CalcDownRecoveryOneTabPoint(oneTabElapsedTime, touchCount);
 				// Each tap batch postpones both the next tap window and the start of the drift by
 				// the configured intervals.
 				oneTabElapsedTime = Time.time + oneTabInterval;
@@ -189,10 +189,10 @@ public sealed class ControllDownRecoverySystem : DownRecoverySystem
 		// rollUpTime climbs to 1 and then wraps, so the displayed value catches up to the real
 		// gauge faster as each cycle goes on.
 		recoveryPointRollup = Mathf.Lerp(recoveryPointRollup, _currentRecoveryPoint, rollUpTime);
-		float num = Mathf.Clamp01(recoveryPointRollup / _necessaryRecoveryPoint);
+		float rollupRatio = Mathf.Clamp01(recoveryPointRollup / _necessaryRecoveryPoint);
 		if (_isCountDownStart)
 		{
-			MonoSingleton<SequenceManager>.instance.SetPlaybackTime(num);
+			MonoSingleton<SequenceManager>.instance.SetPlaybackTime(rollupRatio);
 			MonoSingleton<NewReplayManager>.instance.Record(new NewReplayEventOnDownRecoveryPointChange(GameTime.totalTime, GameManager.IsPlayer(target), _currentRecoveryPoint / _necessaryRecoveryPoint));
 		}
 		if (cameraTarget != null)
@@ -201,8 +201,8 @@ public sealed class ControllDownRecoverySystem : DownRecoverySystem
 			Camera.main.transform.position = cameraTarget.position + cameraOffset;
 		}
 		// The UI gets a whole percentage. For example, a ratio of 0.375 is sent as 38.
-		int data = Mathf.RoundToInt(num * 100f);
-		UIManager.instance.Notify("OnDownRecoveryPointChange", data);
+		int percent = Mathf.RoundToInt(rollupRatio * 100f);
+		UIManager.instance.Notify("OnDownRecoveryPointChange", percent);
 	}
 
 	public override void Init(string lastDownAniName, SideType attackSide, AttackType attackType)
@@ -229,26 +229,24 @@ public sealed class ControllDownRecoverySystem : DownRecoverySystem
 		cameraOffset = MonoSingleton<Constants>.instance.playerRecoveryCameraOffset;
 		Camera.main.nearClipPlane = MonoSingleton<Constants>.instance.playerRecoveryCameraNear;
 		Transform[] componentsInChildren = target.GetComponentsInChildren<Transform>();
-		string text = MonoSingleton<Constants>.instance.playerRecoveryTargetNodeName;
-		if (string.IsNullOrEmpty(text))
+		string targetNodeName = MonoSingleton<Constants>.instance.playerRecoveryTargetNodeName;
+		if (string.IsNullOrEmpty(targetNodeName))
 		{
-			text = "Bip001 HeadNub";
+			targetNodeName = "Bip001 HeadNub";
 		}
-		Transform[] array = componentsInChildren;
-		foreach (Transform transform in array)
+		foreach (Transform transform in componentsInChildren)
 		{
-			if (transform.name.Equals(text))
+			if (transform.name.Equals(targetNodeName))
 			{
 				cameraTarget = transform;
 				break;
 			}
 		}
-		array = GameManager.enemy.GetComponentsInChildren<Transform>();
-		foreach (Transform transform2 in array)
+		foreach (Transform enemyTransform in GameManager.enemy.GetComponentsInChildren<Transform>())
 		{
-			if (transform2.name.Equals("Bip001 Head"))
+			if (enemyTransform.name.Equals("Bip001 Head"))
 			{
-				lookAtTargetPos = transform2.position;
+				lookAtTargetPos = enemyTransform.position;
 				break;
 			}
 		}
@@ -276,20 +274,20 @@ public sealed class ControllDownRecoverySystem : DownRecoverySystem
 		cameraNear = Camera.main.nearClipPlane;
 		cameraOffset = MonoSingleton<Constants>.instance.playerRecoveryCameraOffset;
 		Camera.main.nearClipPlane = MonoSingleton<Constants>.instance.playerRecoveryCameraNear;
-		string text = MonoSingleton<Constants>.instance.playerRecoveryTargetNodeName;
-		if (string.IsNullOrEmpty(text))
+		string targetNodeName = MonoSingleton<Constants>.instance.playerRecoveryTargetNodeName;
+		if (string.IsNullOrEmpty(targetNodeName))
 		{
-			text = "Bip001 HeadNub";
+			targetNodeName = "Bip001 HeadNub";
 		}
-		Transform transform = target.FindTransform(text);
+		Transform transform = target.FindTransform(targetNodeName);
 		if (transform != null)
 		{
 			cameraTarget = transform;
 		}
-		Transform transform2 = GameManager.enemy.FindTransform("Bip001 Head");
-		if (transform2 != null)
+		Transform enemyHead = GameManager.enemy.FindTransform("Bip001 Head");
+		if (enemyHead != null)
 		{
-			lookAtTargetPos = transform2.position;
+			lookAtTargetPos = enemyHead.position;
 		}
 		GameManager.ActivateBlurEffect(true);
 		MonoSingleton<SequenceManager>.instance.OnPlayerDownRecovery(recoveryAnimName);
@@ -303,9 +301,9 @@ public sealed class ControllDownRecoverySystem : DownRecoverySystem
 	{
 		// Check for a knockout before base.Start runs, because the result decides whether a
 		// recovery starts at all.
-		bool num = CheckKo();
+		bool isKo = CheckKo();
 		base.Start();
-		if (!num)
+		if (!isKo)
 		{
 			if (target.curHP > 0f)
 			{
@@ -363,9 +361,9 @@ public sealed class ControllDownRecoverySystem : DownRecoverySystem
 		_immediatelyRecovery = true;
 		// A forced recovery sets HP to max when isFullRecovery is true, and otherwise to the
 		// computed partial value. The rollup display uses the same value.
-		float num = GameLogicFunc.CalcImmediatelyDownRecoveryHp(_downHP, target.maxHP);
-		target.curHP = (isFullRecovery ? target.maxHP : num);
-		_rollUpValue = (isFullRecovery ? target.maxHP : num);
+		float partialHp = GameLogicFunc.CalcImmediatelyDownRecoveryHp(_downHP, target.maxHP);
+		target.curHP = (isFullRecovery ? target.maxHP : partialHp);
+		_rollUpValue = (isFullRecovery ? target.maxHP : partialHp);
 		ResetSequencer();
 		RecoveryCompleted();
 		isApplyImmediatelyDownEffect = false;

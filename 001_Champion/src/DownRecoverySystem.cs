@@ -193,14 +193,14 @@ public class DownRecoverySystem : CharacterComponent, MatchEventHandler
 		{
 			// Spreads the rollup over about 1.5 seconds, e.g. a rollUpValue of 30 moves 20 per
 			// second.
-			float num = Time.deltaTime * (_rollUpValue / 1.5f);
+			float rollupStep = Time.deltaTime * (_rollUpValue / 1.5f);
 			if (_isRecoveryIncrease)
 			{
-				target.ProcRecovery(0f, num);
+				target.ProcRecovery(0f, rollupStep);
 			}
 			else
 			{
-				target.ProcRecovery(0f - num, 0f);
+				target.ProcRecovery(0f - rollupStep, 0f);
 			}
 			CheckRollupState();
 		}
@@ -208,9 +208,9 @@ public class DownRecoverySystem : CharacterComponent, MatchEventHandler
 		{
 			// Scaled by 1 / HpDeducationActiveTime, so with the default of 1 the per-second rate
 			// is used unchanged.
-			float num2 = Time.deltaTime * (1f / _hpDeducationActiveTime) * Constants.DownRecovery.RecoveryTimeScale;
-			float num3 = num2 * GameLogicFunc.CalcHealthDeducationAmount(target, _downHP, hpReducePercent);
-			target.ProcRecovery(-num3, 0f);
+			float scaledDeltaTime = Time.deltaTime * (1f / _hpDeducationActiveTime) * Constants.DownRecovery.RecoveryTimeScale;
+			float hpDrain = scaledDeltaTime * GameLogicFunc.CalcHealthDeducationAmount(target, _downHP, hpReducePercent);
+			target.ProcRecovery(-hpDrain, 0f);
 			// Keeps the rollup target equal to current HP, so a later rollup starts from the
 			// drained value.
 			_rollUpValue = target.curHP;
@@ -332,11 +332,11 @@ public class DownRecoverySystem : CharacterComponent, MatchEventHandler
 	/// </summary>
 	protected virtual bool CheckKo()
 	{
-		bool flag = target.curHP == 0f;
+		bool isZeroHp = target.curHP == 0f;
 		Character opponent = GameManager.GetOpponent(target);
-		bool num = opponent.CheckVIPOptionActivated(VIPOptionSystem.abilityType.hitDown);
-		bool num2 = MonoSingleton<GameManager>.instance.matchType == Evdebex.MatchRound.MatchType.TUTORIAL_KO;
-		return flag || num || num2;
+		bool isVipHitDown = opponent.CheckVIPOptionActivated(VIPOptionSystem.abilityType.hitDown);
+		bool isKoTutorial = MonoSingleton<GameManager>.instance.matchType == Evdebex.MatchRound.MatchType.TUTORIAL_KO;
+		return isZeroHp || isVipHitDown || isKoTutorial;
 	}
 
 	public virtual void Start()
@@ -389,20 +389,20 @@ public class DownRecoverySystem : CharacterComponent, MatchEventHandler
 			_isDownRecovery = false;
 			_isCountDownStart = false;
 			MonoSingleton<NewReplayManager>.instance.Record(new NewReplayEventUpdateDownRecoveryState(GameTime.totalTime, GameManager.IsPlayer(target), NewReplayDownRecoverySystem.State.Idle, 0f));
-			bool flag = vipExecute;
+			bool vipStandUp = vipExecute;
 			if (MonoSingleton<GameManager>.available)
 			{
 				if (!vipExecute)
 				{
 					// Without an explicit VIP request, the VIP option's own condition decides the
 					// stand-up variant.
-					flag = target.skillSystem.vipOptionSystem.ExecuteCondition();
+					vipStandUp = target.skillSystem.vipOptionSystem.ExecuteCondition();
 				}
-				MonoSingleton<GameManager>.instance.OnWakeUpListener(target, _immediatelyRecovery, flag);
+				MonoSingleton<GameManager>.instance.OnWakeUpListener(target, _immediatelyRecovery, vipStandUp);
 				PoolExtension.DespawnAll(PoolExtension.PoolName.RoundEffect);
 				MonoSingleton<GameManager>.instance.CountDownStop();
 			}
-			StandUp(flag);
+			StandUp(vipStandUp);
 			if (hasRecoveryEffect)
 			{
 				PlaySequence();
@@ -475,11 +475,11 @@ public class DownRecoverySystem : CharacterComponent, MatchEventHandler
 
 	private void PlaySequence()
 	{
-		USSequencer uSSequencer = MonoSingleton<SequenceManager>.instance.FindSequence(recoveryEffect, target, string.Empty);
-		if (!(uSSequencer == null))
+		USSequencer sequencer = MonoSingleton<SequenceManager>.instance.FindSequence(recoveryEffect, target, string.Empty);
+		if (!(sequencer == null))
 		{
 			playingSequence = true;
-			MonoSingleton<SequenceManager>.instance.Play(uSSequencer.name, target, null, 0f, SequenceManager.DefaultPlaybackRate, UnityEngine.PlayMode.StopSameLayer, (USSequencer s) =>
+			MonoSingleton<SequenceManager>.instance.Play(sequencer.name, target, null, 0f, SequenceManager.DefaultPlaybackRate, UnityEngine.PlayMode.StopSameLayer, (USSequencer s) =>
 			{
 				recoveryEffect = null;
 				playingSequence = false;
