@@ -55,33 +55,33 @@ public class UIGymPointShopPopup : UIPopupActivity
 	private void CategoryRelocation()
 	{
 		Vector4 baseClipRegion = scrollPanel.baseClipRegion;
-		float x = NGUIMath.CalculateRelativeWidgetBounds(scrollPanel.transform, scrollPanel.transform).size.x;
-		UIRoot component = NGUITools.GetRoot(base.gameObject).GetComponent<UIRoot>();
-		BoxCollider component2 = grid.GetComponent<BoxCollider>();
-		bool flag = false;
+		float contentWidth = NGUIMath.CalculateRelativeWidgetBounds(scrollPanel.transform, scrollPanel.transform).size.x;
+		UIRoot root = NGUITools.GetRoot(base.gameObject).GetComponent<UIRoot>();
+		BoxCollider dragCollider = grid.GetComponent<BoxCollider>();
+		bool fitsScreen = false;
 		// Content no wider than the screen is treated as exactly screen width and scrolling is
 		// turned off.
-		if (x <= (float)component.manualWidth)
+		if (contentWidth <= (float)root.manualWidth)
 		{
-			flag = true;
-			x = component.manualWidth;
+			fitsScreen = true;
+			contentWidth = root.manualWidth;
 		}
 		// Extra width beyond the screen plus the buffer, e.g. content 1500 on a 1280 root with
 		// buffer 100 gives 320.
-		float num = x - (float)component.manualWidth + scrolPanelBuffer;
+		float extraWidth = contentWidth - (float)root.manualWidth + scrolPanelBuffer;
 		// The clip gets that extra on both sides: 1280 + 640 = 1920 in the example.
-		scrollPanel.SetRect(0f, 0f, (float)component.manualWidth + num * 2f, baseClipRegion.w);
-		if (flag)
+		scrollPanel.SetRect(0f, 0f, (float)root.manualWidth + extraWidth * 2f, baseClipRegion.w);
+		if (fitsScreen)
 		{
-			component2.size = Vector3.zero;
+			dragCollider.size = Vector3.zero;
 			_scrollview.enabled = false;
 		}
 		else
 		{
 			// The drag collider spans two screen widths plus the extra and is centred halfway
 			// across, offset against the grid's Y.
-			component2.size = new Vector3((float)(component.manualWidth * 2) + num, component2.size.y, 0f);
-			component2.center = new Vector3(((float)component.manualWidth + num) / 2f, 0f - component2.transform.localPosition.y, 0f);
+			dragCollider.size = new Vector3((float)(root.manualWidth * 2) + extraWidth, dragCollider.size.y, 0f);
+			dragCollider.center = new Vector3(((float)root.manualWidth + extraWidth) / 2f, 0f - dragCollider.transform.localPosition.y, 0f);
 			_scrollview.enabled = true;
 		}
 	}
