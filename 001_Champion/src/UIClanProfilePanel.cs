@@ -134,7 +134,7 @@ public class UIClanProfilePanel : UIPanelActivity
         clanGradeSprite.spriteName = string.Format("TCH_ClanGUI_ico_Emblem_{0}", (curInfo.Division > 0) ? curInfo.Division : 1);
         int clanMaxLevel = MonoSingleton<ClanManager>.instance.clanMaxLevel;
         ClanLevelExpInfo clanLevelExpInfo = MonoSingleton<ClanManager>.instance.GetClanLevelExpInfo(curInfo.Level);
-        ClanLevelExpInfo clanLevelExpInfo2 = MonoSingleton<ClanManager>.instance.GetClanLevelExpInfo(curInfo.Level + 1);
+        ClanLevelExpInfo nextLevelExpInfo = MonoSingleton<ClanManager>.instance.GetClanLevelExpInfo(curInfo.Level + 1);
         // At max level the bar is forced full and no numbers are shown, because the next level's
         // entry would not be used.
         if (clanMaxLevel == curInfo.Level)
@@ -142,20 +142,20 @@ public class UIClanProfilePanel : UIPanelActivity
             expSlider.value = 1f;
             expValue.text = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem("Scene_Clan_Profile_CurrentContribute_Max");
         }
-        else if (clanLevelExpInfo != null && clanLevelExpInfo2 != null)
+        else if (clanLevelExpInfo != null && nextLevelExpInfo != null)
         {
             // Both values are measured from the start of the current level. With level exp 1000,
             // next level 1500 and accrued 1200, the span is 500 and the progress is 200, so the
             // bar reads 0.4.
-            float num = Mathf.Max((float)clanLevelExpInfo2.Exp - (float)clanLevelExpInfo.Exp, 0f);
-            float num2 = Mathf.Max((float)curInfo.AccrueExp - (float)clanLevelExpInfo.Exp, 0f);
+            float levelExpSpan = Mathf.Max((float)nextLevelExpInfo.Exp - (float)clanLevelExpInfo.Exp, 0f);
+            float levelExpProgress = Mathf.Max((float)curInfo.AccrueExp - (float)clanLevelExpInfo.Exp, 0f);
             // If the span is 0, the result is NaN or infinity. Clamp01 turns infinity into 1, but
             // NaN passes through unchanged.
-            expSlider.value = Mathf.Clamp01(num2 / num);
+            expSlider.value = Mathf.Clamp01(levelExpProgress / levelExpSpan);
             expValue.text = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.Format("Scene_Clan_Profile_CurrentContribute_Value", new object[2]
             {
-                num2,
-                num
+                levelExpProgress,
+                levelExpSpan
             });
         }
         MarlboroExtension.SetThumbnailImage(this, masterSocialTexture, curInfo.MasterMemberThumbnailUrl);
@@ -171,9 +171,9 @@ public class UIClanProfilePanel : UIPanelActivity
         OnCreateClanPlayLogs();
         // The shared item stock is shown only when the player is in a clan, the profile belongs to
         // that clan, and the inventory has been loaded.
-        bool flag = MonoSingleton<ClanManager>.instance.ClanIdx > 0 && curInfo.ClanIdx == MonoSingleton<ClanManager>.instance.ClanIdx && MonoSingleton<ClanManager>.instance.myClanInventory != null;
-        inventoryObj.SetActive(flag);
-        if (flag)
+        bool showInventory = MonoSingleton<ClanManager>.instance.ClanIdx > 0 && curInfo.ClanIdx == MonoSingleton<ClanManager>.instance.ClanIdx && MonoSingleton<ClanManager>.instance.myClanInventory != null;
+        inventoryObj.SetActive(showInventory);
+        if (showInventory)
         {
             chocobarText.text = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.Format("Scene_Clan_Profile_Chocobar_Value", new object[2]
             {
