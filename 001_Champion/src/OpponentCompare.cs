@@ -141,7 +141,7 @@ public class OpponentCompare : MonoBehaviour
 
 	private void InitStatData(OpponentType opponentType)
 	{
-		Dictionary<Evdebex.Stat.StatType, OpponentCompare.CompareStatData> dictionary = new Dictionary<Evdebex.Stat.StatType, OpponentCompare.CompareStatData>();
+		Dictionary<Evdebex.Stat.StatType, OpponentCompare.CompareStatData> stats = new Dictionary<Evdebex.Stat.StatType, OpponentCompare.CompareStatData>();
     	Character character= GetCharacter(opponentType);
 		Evdebex.Stat.StatData statData = GetStatData(opponentType);
 		// On a missing character or empty stats this returns before InitCategoryData, so the side
@@ -151,24 +151,24 @@ public class OpponentCompare : MonoBehaviour
 		{
 			return;
 		}
-		foreach (Evdebex.Stat.StatType current in  EnumUtil<Evdebex.Stat.StatType>.Instance.EnumValues)
+		foreach (Evdebex.Stat.StatType statType in  EnumUtil<Evdebex.Stat.StatType>.Instance.EnumValues)
 		{
 			// A stat missing from the data is skipped, so it adds zero to every category that
 			// lists it.
-			if (statData[current] == null)
+			if (statData[statType] == null)
 			{
 				continue;
 			}
 			OpponentCompare.CompareStatData value = new OpponentCompare.CompareStatData
 			{
-				trainingLevel = statData[current].STAT_LEVEL,
-                extraLevel = character.stats.GetExtraLevel(current)
+				trainingLevel = statData[statType].STAT_LEVEL,
+                extraLevel = character.stats.GetExtraLevel(statType)
 			};
 			// Add cannot throw here, since each enum value is visited once and the dictionary is
 			// new on every call.
-			dictionary.Add(current, value);
+			stats.Add(statType, value);
 		}
-		InitCategoryData(opponentType, dictionary);
+		InitCategoryData(opponentType, stats);
 	}
 
 	private void InitCategoryData(OpponentType opponentType, Dictionary<Evdebex.Stat.StatType, OpponentCompare.CompareStatData> stats)
@@ -178,27 +178,27 @@ public class OpponentCompare : MonoBehaviour
 		// gaps.
 		for (int i = 0; i < EnumUtil<StatCategory>.Instance.EnumCount; i++)
 		{
-			int num = 0;
-			int num2 = 0;
+			int trainingLevel = 0;
+			int extraLevel = 0;
 			StatCategory statCategory =  (StatCategory)i;
 			Evdebex.Stat.StatType[] statList = GetStatList(statCategory);
 			// GetStatList returns null for a category it does not list, and reading Length would
 			// then throw; every new StatCategory needs a case there.
 			for (int j = 0; j < statList.Length; j++)
 			{
-				OpponentCompare.CompareStatData compareStatData2;
-				if (stats.TryGetValue(statList[j], out compareStatData2))
+				OpponentCompare.CompareStatData statData;
+				if (stats.TryGetValue(statList[j], out statData))
 				{
 					// Category levels are plain sums, for example jab levels of 3, 2, 1 and 0 give
 					// a Jab training level of 6.
-					num += compareStatData2.trainingLevel;
-                    num2 += compareStatData2.extraLevel;
+					trainingLevel += statData.trainingLevel;
+                    extraLevel += statData.extraLevel;
 				}
 			}
 			OpponentCompare.CompareStatData value = new OpponentCompare.CompareStatData
 			{
-				trainingLevel = num,
-				extraLevel = num2,
+				trainingLevel = trainingLevel,
+				extraLevel = extraLevel,
 				categoryType = statCategory
 			};
 			// Overwriting instead of adding lets UpdateUI rebuild the target's data without
@@ -225,8 +225,8 @@ public class OpponentCompare : MonoBehaviour
 		}
 		for (int j = 0; j < this._detailStatItems.Count; j++)
 		{
-			StatCategory category2 = this._detailStatItems[j].category;
-			this._detailStatItems[j].listItem.Init(GetComapreData(OpponentType.Player, category2), this.GetComapreData(OpponentType.Target, category2));
+			StatCategory category = this._detailStatItems[j].category;
+			this._detailStatItems[j].listItem.Init(GetComapreData(OpponentType.Player, category), this.GetComapreData(OpponentType.Target, category));
 		}
 	}
 
@@ -264,20 +264,20 @@ public class OpponentCompare : MonoBehaviour
 
 	private void ShowStatCompare(int index)
 	{
-		bool flag = OpponentCompare.showDetail;
-		if (index == 0)
+		bool visible = OpponentCompare.showDetail;
+		if (index == (int)detailType.player)
 		{
-			this._detailPlayer.SetActive(flag);
+			this._detailPlayer.SetActive(visible);
 		}
-		else if (index == 1)
+		else if (index == (int)detailType.target)
 		{
-			this._detailTarget.SetActive(flag);
+			this._detailTarget.SetActive(visible);
 		}
 		// The bounds check keeps an index past the glove list from throwing; index 0 is the player
 		// and 1 the target.
 		if (index < this._previewGlove.Count)
 		{
-			this._previewGlove[index].gameObject.SetActive(flag);
+			this._previewGlove[index].gameObject.SetActive(visible);
 		}
 	}
 
