@@ -101,9 +101,9 @@ public class UICommonMember : MonoBehaviour
 		isClanAdmin = false;
 		// A ClanIdx of zero or below means the player has no clan; the request panel is shown
 		// instead of the info panel.
-		bool active = MonoSingleton<PCDataManager>.instance.ClanIdx > 0;
-		requestedClanParent.SetActive(!active);
-		clanInfoParent.SetActive(active);
+		bool hasClan = MonoSingleton<PCDataManager>.instance.ClanIdx > 0;
+		requestedClanParent.SetActive(!hasClan);
+		clanInfoParent.SetActive(hasClan);
 		if (MonoSingleton<ClanManager>.instance.clanInfo != null)
 		{
 			isMaster = (MonoSingleton<PCDataManager>.instance.MEMBER_IDX == MonoSingleton<ClanManager>.instance.clanInfo.MasterMemberIdx);
@@ -147,10 +147,10 @@ public class UICommonMember : MonoBehaviour
 			// Cached before OnNoticeTab, which reads it to lock the input for non-masters.
 			inputCollider = noticeOrGreetingInput.GetComponent<BoxCollider>();
 			OnNoticeTab(null);
-			UIInputFilter uIInputFilter = noticeOrGreetingInput.gameObject.GetComponent<UIInputFilter>();
-			if (uIInputFilter != null)
+			UIInputFilter inputFilter = noticeOrGreetingInput.gameObject.GetComponent<UIInputFilter>();
+			if (inputFilter != null)
 			{
-				noticeOrGreetingInput.onValidate = uIInputFilter.CustomValidate;
+				noticeOrGreetingInput.onValidate = inputFilter.CustomValidate;
 			}
 			// The emblem item is created once and reused on later rebuilds, so repeated calls do
 			// not stack emblems under clanMarkParent.
@@ -170,7 +170,7 @@ public class UICommonMember : MonoBehaviour
 			changeClanPanelText.text = (isNoneMemberPanel ? BaseTable<global::Evdebex.StringTable.LangId, Dictionary<string, string>, StringContainer, global::Evdebex.StringTable.StringTable>.Instance.GetItem("Scene_Main_Button_Clan") : BaseTable<global::Evdebex.StringTable.LangId, Dictionary<string, string>, StringContainer, global::Evdebex.StringTable.StringTable>.Instance.GetItem("Scene_Clan_Recommand_Search"));
 			int clanMaxLevel = MonoSingleton<ClanManager>.instance.clanMaxLevel;
 			ClanLevelExpInfo clanLevelExpInfo = MonoSingleton<ClanManager>.instance.GetClanLevelExpInfo(MonoSingleton<ClanManager>.instance.clanInfo.Level);
-			ClanLevelExpInfo clanLevelExpInfo2 = MonoSingleton<ClanManager>.instance.GetClanLevelExpInfo(MonoSingleton<ClanManager>.instance.clanInfo.Level + 1);
+			ClanLevelExpInfo nextLevelExpInfo = MonoSingleton<ClanManager>.instance.GetClanLevelExpInfo(MonoSingleton<ClanManager>.instance.clanInfo.Level + 1);
 			if (expSlider != null && clanLevelExpInfo != null)
 			{
 				// At max level the bar is shown full with the max text, even if the next-level row
@@ -180,19 +180,19 @@ public class UICommonMember : MonoBehaviour
 					expSlider.value = 1f;
 					expValue.text = BaseTable<global::Evdebex.StringTable.LangId, Dictionary<string, string>, StringContainer, global::Evdebex.StringTable.StringTable>.Instance.GetItem("Scene_Clan_Profile_CurrentContribute_Max");
 				}
-				else if (clanLevelExpInfo2 != null)
+				else if (nextLevelExpInfo != null)
 				{
 					// Progress is measured within the current level. Example: level needs 1000,
 					// next needs 1500, accrued 1200, giving 200 / 500 = 0.4. Both parts are
 					// floored at zero; if the span is zero the division yields NaN or infinity
 					// before the clamp.
-					float val = Mathf.Max((float)clanLevelExpInfo2.Exp - (float)clanLevelExpInfo.Exp, 0f);
-					float val2 = Mathf.Max((float)MonoSingleton<ClanManager>.instance.clanInfo.AccrueExp - (float)clanLevelExpInfo.Exp, 0f);
-					expSlider.value = Mathf.Clamp01(val2 / val);
+					float levelExpSpan = Mathf.Max((float)nextLevelExpInfo.Exp - (float)clanLevelExpInfo.Exp, 0f);
+					float levelExpProgress = Mathf.Max((float)MonoSingleton<ClanManager>.instance.clanInfo.AccrueExp - (float)clanLevelExpInfo.Exp, 0f);
+					expSlider.value = Mathf.Clamp01(levelExpProgress / levelExpSpan);
 					expValue.text = BaseTable<global::Evdebex.StringTable.LangId, Dictionary<string, string>, StringContainer, global::Evdebex.StringTable.StringTable>.Instance.Format("Scene_Clan_Profile_CurrentContribute_Value", new object[2]
 					{
-						val2,
-						val
+						levelExpProgress,
+						levelExpSpan
 					});
 				}
 			}
@@ -242,8 +242,8 @@ public class UICommonMember : MonoBehaviour
 	{
 		if (!(parentPanel == null))
 		{
-			bool flag = MonoSingleton<PCDataManager>.instance.ClanIdx > 0;
-			if (flag && currentIsNoneMemberPanel)
+			bool hasClan = MonoSingleton<PCDataManager>.instance.ClanIdx > 0;
+			if (hasClan && currentIsNoneMemberPanel)
 			{
 				parentPanel.InitMember();
 			}
