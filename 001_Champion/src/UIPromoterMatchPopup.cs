@@ -126,10 +126,8 @@ public class UIPromoterMatchPopup : UIPopupActivity
 		}
 		if (MatchData != null)
 		{
-			string item = Evdebex.Xml.BaseTable<Evdebex.StringTable.LangId, Dictionary<string, string>, Evdebex.StringTable.StringContainer, Evdebex.StringTable.StringTable>.Instance.GetItem(MatchData.Match_Name);
-			SetText(title, item);
-			string item2 = Evdebex.Xml.BaseTable<Evdebex.StringTable.LangId, Dictionary<string, string>, Evdebex.StringTable.StringContainer, Evdebex.StringTable.StringTable>.Instance.GetItem(MatchData.Match_Desc1);
-			SetText(condition, item2);
+			SetText(title, Evdebex.Xml.BaseTable<Evdebex.StringTable.LangId, Dictionary<string, string>, Evdebex.StringTable.StringContainer, Evdebex.StringTable.StringTable>.Instance.GetItem(MatchData.Match_Name));
+			SetText(condition, Evdebex.Xml.BaseTable<Evdebex.StringTable.LangId, Dictionary<string, string>, Evdebex.StringTable.StringContainer, Evdebex.StringTable.StringTable>.Instance.GetItem(MatchData.Match_Desc1));
 			SetBackground(MatchData.PosterBG_Image);
 			SetText(playerName, MonoSingleton<PCDataManager>.instance.userName);
 			SetText(myScore, MonoSingleton<PCDataManager>.instance.LeaderScore);
@@ -154,16 +152,15 @@ public class UIPromoterMatchPopup : UIPopupActivity
 
 	private void SetAnimation(Character character, string animName)
 	{
-		AnimationHelper component = character.GetComponent<AnimationHelper>();
-		component.Play(animName, false);
+		character.GetComponent<AnimationHelper>().Play(animName, false);
 	}
 
 	private void SetBackground(string prefabName)
 	{
-		GameObject gameObject = ResourceManager.LoadPrefab(MonoSingleton<Constants>.instance.GetPrefabPath(eUISourceType.POPUP, prefabName), null);
-		if (gameObject != null)
+		GameObject prefab = ResourceManager.LoadPrefab(MonoSingleton<Constants>.instance.GetPrefabPath(eUISourceType.POPUP, prefabName), null);
+		if (prefab != null)
 		{
-			GameObjectUtils.AttatchObject(base.transform, gameObject);
+			GameObjectUtils.AttatchObject(base.transform, prefab);
 		}
 	}
 
@@ -324,7 +321,7 @@ public class UIPromoterMatchPopup : UIPopupActivity
 			// The label counts up over bonusScoringDuration seconds while rewardValue jumps to the
 			// final total at once. The completion handler writes that total so no rounded value is
 			// left on screen.
-			Tweener t = DOVirtual.Float(rewardValue, rewardValue + delta, bonusScoringDuration, OnBonusScoringUpdate).OnComplete(OnBonusScoringComplete);
+			DOVirtual.Float(rewardValue, rewardValue + delta, bonusScoringDuration, OnBonusScoringUpdate).OnComplete(OnBonusScoringComplete);
 			rewardValue += delta;
 			if (!string.IsNullOrEmpty(scoringAudioName))
 			{
@@ -333,10 +330,10 @@ public class UIPromoterMatchPopup : UIPopupActivity
 		}
 	}
 
-	private void OnBonusScoringUpdate(float val)
+	private void OnBonusScoringUpdate(float value)
 	{
 		// Rounds up so the label never shows a value below the tween's real progress.
-		SetText(labelRewardValue, Mathf.CeilToInt(val));
+		SetText(labelRewardValue, Mathf.CeilToInt(value));
 	}
 
 	private void OnBonusScoringComplete()
