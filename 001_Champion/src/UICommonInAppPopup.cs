@@ -43,19 +43,18 @@ public class UICommonInAppPopup : UIPopupActivity
 
 	public override void OnCreate(Intent it)
 	{
-		int num = (int)it["APP_ID"];
+		int appId = (int)it["APP_ID"];
 		if (!initialized)
 		{
 			// The list is built only on the first OnCreate; later opens just retitle and scroll.
-			List<InAppItemData> items = BaseTable<KeyValuePair<string, int>, InAppItemData, InAppItemContainer, InAppItemTable>.Instance.GetItems((short)num);
+			List<InAppItemData> items = BaseTable<KeyValuePair<string, int>, InAppItemData, InAppItemContainer, InAppItemTable>.Instance.GetItems((short)appId);
 			if (items == null || items.Count == 0)
 			{
 				return;
 			}
-			SalesType[] salesTypes = SalesTypes;
 			// Only the first sales type, in order RESERVED, NORMAL, BEST, that has any items is
 			// listed; the rest are ignored.
-			foreach (SalesType type in salesTypes)
+			foreach (SalesType type in SalesTypes)
 			{
 				List<InAppItemData> list = FindItems(items, type);
 				if (list != null && list.Count != 0)
@@ -81,10 +80,10 @@ public class UICommonInAppPopup : UIPopupActivity
 			initialized = true;
 		}
 		// APP_ID 0 shows the cash product title; any other value shows the gold title.
-		string text2 = ((num != 0) ? "Popup_GoldProductList_Title" : "Popup_CashProductList_Title");
+		string titleKey = ((appId != 0) ? "Popup_GoldProductList_Title" : "Popup_CashProductList_Title");
 		if (title != null)
 		{
-			title.text = BaseTable<global::Evdebex.StringTable.LangId, Dictionary<string, string>, global::Evdebex.StringTable.StringContainer, global::Evdebex.StringTable.StringTable>.Instance.GetItem(text2);
+			title.text = BaseTable<global::Evdebex.StringTable.LangId, Dictionary<string, string>, global::Evdebex.StringTable.StringContainer, global::Evdebex.StringTable.StringTable>.Instance.GetItem(titleKey);
 		}
 		StartCoroutine(ScrollSelectedIAPObject());
 	}
