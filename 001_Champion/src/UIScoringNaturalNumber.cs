@@ -23,8 +23,7 @@ public class UIScoringNaturalNumber : UIScoringBase<long>
 
         // Rounds toward zero: from 0 to 10 at t 0.55 gives 5.
         long diff = (long)((double)(to - from) * t);
-        long result = from + diff;
-        return result;
+        return from + diff;
     }
 
     protected override float GetSliderValue()
@@ -36,10 +35,10 @@ public class UIScoringNaturalNumber : UIScoringBase<long>
         if (rangeValue == 0.0f)
             return 0.0f;
 
-        double _t = valueCurrent - valueMin;
+        double currentOffset = valueCurrent - valueMin;
 
         return 
-            Mathf.Clamp01((float)(_t / rangeValue));
+            Mathf.Clamp01((float)(currentOffset / rangeValue));
     }
 
     protected override string ConvertValueToString()

@@ -59,8 +59,7 @@ namespace Champion.UI
 		{
 			// Cast throws if any GameItemReward cannot be converted to RewardItem, and a null list
 			// throws too.
-			List<RewardItem> rewards = rewardList.Cast<RewardItem>().ToList();
-			return Create(rewards);
+			return Create(rewardList.Cast<RewardItem>().ToList());
 		}
 
 		public static ToastCommonRewardIcon Create(List<RewardItem> rewardList)
