@@ -53,10 +53,10 @@ public class UIGearOptionMyItem : MonoBehaviour
         }
         _rariry.spriteName = GearOptionTable.GetRarityIconName(gearOption.Rarity);
 
-        var viewColor = "Scene_EqiupTrade_BonusOption_Value";
+        var valueFormatId = "Scene_EqiupTrade_BonusOption_Value";
         // The value shown is the one at the item's current level, not the option's top value.
         var optionValue = GearOptionTable.GetOptionValueString(gearOption.Type, gearOption.Param, gearOption.GetValueFromLevelIndex(item.level));
-        SetOptionValue(optionValue, viewColor);
+        SetOptionValue(optionValue, valueFormatId);
 
         _rootPanel = panel;
     }
