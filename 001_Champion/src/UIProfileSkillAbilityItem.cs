@@ -41,22 +41,22 @@ public class UIProfileSkillAbilityItem : MonoBehaviour
 		// Any ability_index other than 1 to 3 leaves the default id, level 0 and a null list, so
 		// no row text is set.
 		_abilityId = SkillExtension.defaultSkillAbilityId;
-		int num = 0;
+		int abilityLevel = 0;
 		List<SkillAbilityItemData> list = null;
 		switch (ability_index)
 		{
 		case 1:
 			_abilityId = _skillItemData.AbilityId_01(0);
-			num = ((skillItem == null) ? 0 : skillItem.AbilityLevel_1);
+			abilityLevel = ((skillItem == null) ? 0 : skillItem.AbilityLevel_1);
 			list = _skillItemData.Ability_01;
 			break;
 		case 2:
-			num = ((skillItem == null) ? 0 : skillItem.AbilityLevel_2);
+			abilityLevel = ((skillItem == null) ? 0 : skillItem.AbilityLevel_2);
 			_abilityId = _skillItemData.AbilityId_02(0);
 			list = _skillItemData.Ability_02;
 			break;
 		case 3:
-			num = ((skillItem == null) ? 0 : skillItem.AbilityLevel_3);
+			abilityLevel = ((skillItem == null) ? 0 : skillItem.AbilityLevel_3);
 			_abilityId = _skillItemData.AbilityId_03(0);
 			list = _skillItemData.Ability_03;
 			break;
@@ -67,16 +67,16 @@ public class UIProfileSkillAbilityItem : MonoBehaviour
 		{
 			if (list != null && list.Count > 0)
 			{
-				num = Mathf.Min(SkillExtension.GetGloveSkillCurLv(_skillItem.Skill_ID), list.Count - 1);
+				abilityLevel = Mathf.Min(SkillExtension.GetGloveSkillCurLv(_skillItem.Skill_ID), list.Count - 1);
 			}
 		}
 		// The level is used as an index into the ability list, so a level at or past the list
 		// count leaves the previous icon and text untouched.
-		if (list != null && list.Count > 0 && list.Count > num)
+		if (list != null && list.Count > 0 && list.Count > abilityLevel)
 		{
-			if (!string.IsNullOrEmpty(list[num].Ability_ImgName))
+			if (!string.IsNullOrEmpty(list[abilityLevel].Ability_ImgName))
 			{
-				_abilityIcon.spriteName = list[num].Ability_ImgName;
+				_abilityIcon.spriteName = list[abilityLevel].Ability_ImgName;
 			}
 			int abilityMaxLevel = BaseTable<int, SkillItemData, SkillContainer, SkillTable>.Instance.GetAbilityMaxLevel(_abilityId);
 			// A max level of zero or less means the ability has no levels and gets the fixed-level
@@ -87,9 +87,9 @@ public class UIProfileSkillAbilityItem : MonoBehaviour
 			}
 			else
 			{
-				_abilityLevel.text = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.Format("Popup_SkillInfo_AbilityLv", num, abilityMaxLevel);
+				_abilityLevel.text = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.Format("Popup_SkillInfo_AbilityLv", abilityLevel, abilityMaxLevel);
 			}
-			_abilityDesc.text = SkillExtension.GetSkillAbilityDesc(_skillItem.Skill_ID, list[num], null);
+			_abilityDesc.text = SkillExtension.GetSkillAbilityDesc(_skillItem.Skill_ID, list[abilityLevel], null);
 		}
 	}
 }
