@@ -42,10 +42,10 @@ public class UIKnockoutProgressCell : MonoBehaviour
 		// so the reward toggle is hidden.
 		if (data == null || data.IntervalRewardPackageID == 0)
 		{
-			((Component)toggleIsRewarded).gameObject.SetActive(value: false);
+			toggleIsRewarded.gameObject.SetActive(value: false);
 			return;
 		}
-		((Component)toggleIsRewarded).gameObject.SetActive(value: true);
+		toggleIsRewarded.gameObject.SetActive(value: true);
 		List<RewardItem> packageItem = RewardTable.Instance.GetPackageItem(data.IntervalRewardPackageID);
 		// Only the first item of the package is shown, as its icon and its amount.
 		rewardIcon.Set(packageItem[0]);
@@ -58,9 +58,9 @@ public class UIKnockoutProgressCell : MonoBehaviour
 	/// </summary>
 	private void ResizeWidget(UIWidget widget, float defaultCellHeight, float cellHeight)
 	{
-		float x = widget.localSize.x;
-		float num = widget.localSize.y + cellHeight - defaultCellHeight;
-		widget.SetRect((0f - x) / 2f, (0f - num) / 2f, x, num);
+		float width = widget.localSize.x;
+		float height = widget.localSize.y + cellHeight - defaultCellHeight;
+		widget.SetRect((0f - width) / 2f, (0f - height) / 2f, width, height);
 	}
 
 	/// <summary>
@@ -68,8 +68,8 @@ public class UIKnockoutProgressCell : MonoBehaviour
 	/// </summary>
 	public void SetState(bool isClear, bool isOn)
 	{
-		((Component)clear).gameObject.SetActive(isClear);
-		((Component)on).gameObject.SetActive(isOn);
+		clear.gameObject.SetActive(isClear);
+		on.gameObject.SetActive(isOn);
 		toggleIsRewarded.value = isClear;
 	}
 }
