@@ -411,7 +411,7 @@ public class UIHealthClubPanel : UIPanelActivity
     {
         List<int> goodsIDList = new List<int>();
         List<int> expIdxList = new List<int>();
-        int num = 0;
+        int filledCount = 0;
 
         for (int i = 0; i < trainingSlot.Length; ++i)
         {
@@ -421,11 +421,11 @@ public class UIHealthClubPanel : UIPanelActivity
             {
                 goodsIDList.Add(trainingSlot[i].goodsItem.sgData.goods_id);
                 expIdxList.Add(trainingSlot[i].statChangeIdx);
-                ++num;
+                ++filledCount;
             }
         }
 
-        if (num > 0)
+        if (filledCount > 0)
         {
             hcm.TryTraining(useGymPoint, goodsIDList, expIdxList, curCharId, OnTrainingSuccess);
 
@@ -685,13 +685,13 @@ public class UIHealthClubPanel : UIPanelActivity
 
     public void OnResetSelectImage()
     {
-        UIHealthClubItem obj = null;
+        UIHealthClubItem item = null;
         for (int i = 0; i < equipGoodsScrollView.transform.childCount; ++i)
         {
-            obj = equipGoodsScrollView.transform.GetChild(i).GetComponent<UIHealthClubItem>();
-            if (obj != null)
+            item = equipGoodsScrollView.transform.GetChild(i).GetComponent<UIHealthClubItem>();
+            if (item != null)
             {
-                obj.SetSelect(false);
+                item.SetSelect(false);
             }
         }
     }
