@@ -35,12 +35,12 @@ public class UIGloveLevelupMax : UIGloveLevelupSuccess
 		int count = gearData.OptionGroupIDs.Count;
 		// Slots beyond the item's own option list stay empty, so count comes from the data table
 		// but entries come from the item.
-		int num = ((item.Options != null) ? item.Options.Count : 0);
+		int itemOptionCount = ((item.Options != null) ? item.Options.Count : 0);
 		GearItem gearItem = MonoSingleton<GameItemManager>.instance.GetGearItem(gearData.itemID);
 		for (int i = 0; i < count; i++)
 		{
 			GearOption gearOption = null;
-			if (i < num)
+			if (i < itemOptionCount)
 			{
 				gearOption = item.Options[i];
 			}
@@ -62,8 +62,8 @@ public class UIGloveLevelupMax : UIGloveLevelupSuccess
 				SetAnimTarget(optionContainer.gameObject, _VarNameOptionAnimTarget);
 				// GROUP1 options also get the value one level index lower, so the container can
 				// show before and after.
-				int prevLevelValue = gearOption.GetValueFromLevelIndex(optionLevelIndex - 1);
-				optionContainer.Set(gearOption, valueFromLevelIndex, prevLevelValue);
+				int previousLevelValue = gearOption.GetValueFromLevelIndex(optionLevelIndex - 1);
+				optionContainer.Set(gearOption, valueFromLevelIndex, previousLevelValue);
 				newOptionObject = optionContainer.gameObject;
 			}
 			else
@@ -95,9 +95,9 @@ public class UIGloveLevelupMax : UIGloveLevelupSuccess
 			// SetOptions.
 			position.y = unlockObject.transform.position.y;
 			_NewIconTargetUnlock.transform.position = position;
-			string value = string.Empty;
-			PlayMakerUtils.GetVariable(_FSM, _VarNameUnlockNewIconAnimName, out value);
-			newIconUnlock.Show(value);
+			string animName = string.Empty;
+			PlayMakerUtils.GetVariable(_FSM, _VarNameUnlockNewIconAnimName, out animName);
+			newIconUnlock.Show(animName);
 		}
 	}
 
