@@ -225,22 +225,22 @@ public class UIDefenseRecordListItem : MonoBehaviour, IResponse
 		// Splits played time into a 1-based round and the remainder within it: with roundTime 60,
 		// 130 gives round 3 and 10.
 		int roundTime = (int)MonoSingleton<Constants>.instance.roundTime;
-		int roundTimeSecond = matchLog.PLAYED_ROUND_TIME / roundTime + 1;
-		int roundPoint = matchLog.PLAYED_ROUND_TIME % roundTime;
+		int roundNumber = matchLog.PLAYED_ROUND_TIME / roundTime + 1;
+		int timeInRound = matchLog.PLAYED_ROUND_TIME % roundTime;
 
 		// Past the last round, clamp to the final round with a full round's time, e.g. round count
 		// 3 and 200 shows round 3 with 60.
-		bool isMaxRoundTime = roundTimeSecond > MonoSingleton<Constants>.instance.roundCount;
+		bool isMaxRoundTime = roundNumber > MonoSingleton<Constants>.instance.roundCount;
 		if (isMaxRoundTime)
 		{
-			roundTimeSecond = MonoSingleton<Constants>.instance.roundCount;
-			roundPoint = roundTime;
+			roundNumber = MonoSingleton<Constants>.instance.roundCount;
+			timeInRound = roundTime;
 		}
 
 		UILabelHelper roundTimeLabel = matchLog.WIN ? labelRoundTimeWin : labelRoundTimeLose;
 		if (roundTimeLabel != null)
 		{
-			roundTimeLabel.DoRefresh(roundTimeSecond, roundPoint);
+			roundTimeLabel.DoRefresh(roundNumber, timeInRound);
 		}
 	}
 	#endregion
