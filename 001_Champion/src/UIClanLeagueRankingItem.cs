@@ -102,8 +102,7 @@ public class UIClanLeagueRankingItem : MonoBehaviour
         }
         // The player's own clan gets a highlighted frame. Clans are matched by ClanIdx from
         // PCDataManager.
-        string spriteName = (_rankItem.ClanIdx == MonoSingleton<PCDataManager>.instance.ClanIdx) ? "TCH_CommonGUI_btn_frm_MyList_on" : "TCH_CommonGUI_btn_frm_UserList_on";
-        _clanBackground.spriteName = spriteName;
+        _clanBackground.spriteName = (_rankItem.ClanIdx == MonoSingleton<PCDataManager>.instance.ClanIdx) ? "TCH_CommonGUI_btn_frm_MyList_on" : "TCH_CommonGUI_btn_frm_UserList_on";
     }
     private void InitLabel()
     {

@@ -103,20 +103,20 @@ public class UIClanUserRankingItem : MonoBehaviour
     {
         // Rewards are looked up by week, division, the clan's division rank from ClanManager, and
         // the member's one-based rank.
-        List<RewardItem> rewardItem = BaseTable<int, ClanLeagueGrade, ClanLeagueContainer, ClanLeagueTable>.Instance.GetRewardItem((int)_divisionInfo.WeekIdx, _divisionInfo.Division, MonoSingleton<ClanManager>.instance.divisionRank, _ranking.Value);
-        if (rewardItem == null || rewardItem.Count <= 0)
+        List<RewardItem> rewards = BaseTable<int, ClanLeagueGrade, ClanLeagueContainer, ClanLeagueTable>.Instance.GetRewardItem((int)_divisionInfo.WeekIdx, _divisionInfo.Division, MonoSingleton<ClanManager>.instance.divisionRank, _ranking.Value);
+        if (rewards == null || rewards.Count <= 0)
         {
             return;
         }
         // Assumes there are at least as many serialized slots as rewards returned. Any extra slots
         // stay hidden from OnReset.
-        for (int i = 0; i < rewardItem.Count; i++)
+        for (int i = 0; i < rewards.Count; i++)
         {
             _rewardItems[i].SetActive(true);
             UITexture itemImage = _rewardItems[i].itemImage;
             UILabel itemCount = _rewardItems[i].itemCount;
-            itemImage.Set(rewardItem[i]);
-            StringFormat(ref itemCount, "Popup_Clan_Record_IndividualReward_Value", rewardItem[i].VALUE);
+            itemImage.Set(rewards[i]);
+            StringFormat(ref itemCount, "Popup_Clan_Record_IndividualReward_Value", rewards[i].VALUE);
         }
     }
     private void SpriteImage(ref UISprite sprite, string name)
