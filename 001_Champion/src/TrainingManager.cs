@@ -397,31 +397,31 @@ public class TrainingManager : MonoSingleton<TrainingManager>
     /// </summary>
     public List<Coach> GetOrderedCoachList()
     {
-        List<Coach> tmpList = new List<Coach>();
+        List<Coach> orderedCoaches = new List<Coach>();
         foreach( var coach in BaseTable<int, CoachItemData, CoachContainer, CoachTable>.Instance.Coaches.Values )
         {
             if( coach.isVisible )
             {
-                tmpList.Add( coach );
+                orderedCoaches.Add( coach );
             }
         }
 
         foreach( var status in _coachStatus.Values )
         {
-            if( tmpList.Find( o => o.Coach_ID == status.Coach_ID ) == null )
+            if( orderedCoaches.Find( o => o.Coach_ID == status.Coach_ID ) == null )
             {
-                tmpList.Add( GetCoach( status.Coach_ID ) );
+                orderedCoaches.Add( GetCoach( status.Coach_ID ) );
             }
         }
 
         // List.Sort is not stable, so coaches with equal ShowPriority may swap order between
         // calls.
-        tmpList.Sort( ( o1, o2 ) =>
+        orderedCoaches.Sort( ( o1, o2 ) =>
         {
             return o1.ShowPriority.CompareTo( o2.ShowPriority );
         } );
 
-        return tmpList;
+        return orderedCoaches;
     }
 
     public Coach GetCoach( int coachId )
@@ -550,20 +550,20 @@ public class TrainingManager : MonoSingleton<TrainingManager>
     /// </summary>
     public CoachStatus GetCoachStatusByStat( StatType type )
     {
-        List<int> tmpList = new List<int>();
-        foreach( var it in BaseTable<int, CoachItemData, CoachContainer, CoachTable>.Instance.Coaches.Values )
+        List<int> coachIds = new List<int>();
+        foreach( var coach in BaseTable<int, CoachItemData, CoachContainer, CoachTable>.Instance.Coaches.Values )
         {
-            if( it.TrainableStats.Exists( x => x.Stats_ID == type ) )
+            if( coach.TrainableStats.Exists( x => x.Stats_ID == type ) )
             {
-                tmpList.Add( it.Coach_ID );
+                coachIds.Add( coach.Coach_ID );
             }
         }
 
-        for( int i = 0; i < tmpList.Count; i++ )
+        for( int i = 0; i < coachIds.Count; i++ )
         {
-            if( _coachStatus.ContainsKey( tmpList[i] ) )
+            if( _coachStatus.ContainsKey( coachIds[i] ) )
             {
-                return _coachStatus[tmpList[i]];
+                return _coachStatus[coachIds[i]];
             }
         }
 
@@ -577,19 +577,19 @@ public class TrainingManager : MonoSingleton<TrainingManager>
 
     public bool IsRecruited( StatType type )
     {
-        List<int> tmpList = new List<int>();
-        foreach( var it in BaseTable<int, CoachItemData, CoachContainer, CoachTable>.Instance.Coaches.Values )
+        List<int> coachIds = new List<int>();
+        foreach( var coach in BaseTable<int, CoachItemData, CoachContainer, CoachTable>.Instance.Coaches.Values )
         {
-            if( it.TrainableStats.Exists( x => x.Stats_ID == type ) )
+            if( coach.TrainableStats.Exists( x => x.Stats_ID == type ) )
             {
-                tmpList.Add( it.Coach_ID );
+                coachIds.Add( coach.Coach_ID );
             }
         }
 
         bool recruited = false;
-        for( int i = 0; i < tmpList.Count; i++ )
+        for( int i = 0; i < coachIds.Count; i++ )
         {
-            if( _coachStatus.ContainsKey( tmpList[i] ) )
+            if( _coachStatus.ContainsKey( coachIds[i] ) )
             {
                 recruited = true;
             }
@@ -972,7 +972,6 @@ public class TrainingManager : MonoSingleton<TrainingManager>
     public bool isTotallyComplete( int coach_id )
     {
         var current = GetCoach( coach_id );
-        var status = GetCoachStatus( coach_id );
 
         for( int i = 0; i < current.TrainableStats.Count; i++ )
         {
@@ -992,38 +991,37 @@ public class TrainingManager : MonoSingleton<TrainingManager>
     /// </summary>
     public string GetSoundName( Coach coach, eTaskType state )
     {
-        var soundType = string.Empty;
+        var soundName = string.Empty;
         if( coach == null )
         {
-            return soundType;
+            return soundName;
         }
 
         switch( state )
         {
             case eTaskType.Standby:
                 {
-                    soundType = coach.DefaultSound;
+                    soundName = coach.DefaultSound;
                     break;
                 }
             case eTaskType.WORKING:
                 {
-                    soundType = coach.WaitSound;
+                    soundName = coach.WaitSound;
                     break;
                 }
             case eTaskType.Done:
                 {
-                    soundType = coach.WaitSound;
+                    soundName = coach.WaitSound;
                     break;
                 }
         }
 
-        return soundType;
+        return soundName;
     }
 
     public void SoundPlay( Coach coach, eTaskType state )
     {
-        string soundType = GetSoundName( coach, state );
-        SoundPlay( soundType );
+        SoundPlay( GetSoundName( coach, state ) );
     }
 
     /// <summary>
@@ -1052,7 +1050,7 @@ public class TrainingManager : MonoSingleton<TrainingManager>
     /// </summary>
     public eTrainingLimitBreak GetLimitBreakState( Coach coach )
     {
-        int tmpCount = 0;
+        int limitedCount = 0;
         int level = MonoSingleton<PCDataManager>.instance.level;
         eTrainingLimitBreak retType = eTrainingLimitBreak.Invalid;
         List<TrainableStat> trainableStats = coach.TrainableStats;
@@ -1066,16 +1064,16 @@ public class TrainingManager : MonoSingleton<TrainingManager>
 
             if( item.IsMaxLevel() == false && item.IsStatLimitBreak() )
             {
-                ++tmpCount;
+                ++limitedCount;
             }
         }
 
-        if( tmpCount == 0 )
+        if( limitedCount == 0 )
         {
             return retType;
         }
 
-        return tmpCount == coach.TrainableStats.Count ? eTrainingLimitBreak.AllLimit : eTrainingLimitBreak.Limit;
+        return limitedCount == coach.TrainableStats.Count ? eTrainingLimitBreak.AllLimit : eTrainingLimitBreak.Limit;
     }
 
     public bool isRest( int coach_id )
@@ -1143,7 +1141,7 @@ public class TrainingManager : MonoSingleton<TrainingManager>
 
         foreach( KeyValuePair<int, Coach> item in BaseTable<int, CoachItemData, CoachContainer, CoachTable>.Instance.Coaches )
         {
-            var keyValue = new Dictionary<CoachScriptState, string[]>();
+            var stateScripts = new Dictionary<CoachScriptState, string[]>();
             foreach( var state in EnumUtil<CoachScriptState>.Instance.EnumValues )
             {
                 int idx = 0;
@@ -1151,20 +1149,20 @@ public class TrainingManager : MonoSingleton<TrainingManager>
                 for( int i = 0; i < 10; i++ )
                 {
                     string key = string.Format( "{0}_{1}_{2}", item.Value.ScriptTypeID, state, ++idx );
-                    string scrpit = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem( key );
+                    string script = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem( key );
 
-                    if( string.IsNullOrEmpty( key ) || scrpit.Equals( "[ERROR]" ) )
+                    if( string.IsNullOrEmpty( key ) || script.Equals( "[ERROR]" ) )
                     {
                         break;
                     }
 
-                    strList.Add( scrpit );
+                    strList.Add( script );
                 }
 
-                keyValue.Add( state, strList.ToArray() );
+                stateScripts.Add( state, strList.ToArray() );
             }
 
-            messagePool.Add( item.Value.Coach_ID, keyValue );
+            messagePool.Add( item.Value.Coach_ID, stateScripts );
         }
     }
 
@@ -1263,13 +1261,13 @@ public class TrainingManager : MonoSingleton<TrainingManager>
                 }
             case CoachScriptState.STAT_WORK:
                 {
-                    string tmpStr = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetStatName( (StatType) status.TaskValue );
-                    return string.Format( stringArr[scriptIdx], tmpStr, BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetRemainTimeString( status.GetRemainTime() ) );
+                    string statName = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetStatName( (StatType) status.TaskValue );
+                    return string.Format( stringArr[scriptIdx], statName, BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetRemainTimeString( status.GetRemainTime() ) );
                 }
             case CoachScriptState.STAT_WORK_DONE:
                 {
-                    string tmpStr = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetStatName( (StatType) status.TaskValue );
-                    return string.Format( stringArr[scriptIdx], tmpStr );
+                    string statName = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetStatName( (StatType) status.TaskValue );
+                    return string.Format( stringArr[scriptIdx], statName );
                 }
             case CoachScriptState.POPUP_STAT_WORK_RESULT:
                 {
