@@ -146,8 +146,8 @@ public class OpponentPreviewSkill : MonoBehaviour
     {
         if (toggleGearSet != null)
         {
-            var item = Evdebex.Xml.BaseTable<int, Evdebex.GearSet.GearSetData, Evdebex.GearSet.GearSetContainer, Evdebex.GearSet.GearSetTable>.Instance.GetGearSet(_opponentData.subGloves);
-            if (item != null)
+            var gearSet = Evdebex.Xml.BaseTable<int, Evdebex.GearSet.GearSetData, Evdebex.GearSet.GearSetContainer, Evdebex.GearSet.GearSetTable>.Instance.GetGearSet(_opponentData.subGloves);
+            if (gearSet != null)
                 toggleGearSet.value = true;
             else
                 toggleGearSet.value = false;
@@ -229,11 +229,11 @@ public class OpponentPreviewSkill : MonoBehaviour
 
     private void UpdatePreset()
     {
-        var str = Evdebex.Xml.BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem("Scene_MatchReady_Title_Skill");
+        var skillTitle = Evdebex.Xml.BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem("Scene_MatchReady_Title_Skill");
         // The preset arrows stay hidden and the label shows the skill title text instead of a
         // preset number.
         _presetButton.show(false);
-        _presetButton.presetLabel(str);
+        _presetButton.presetLabel(skillTitle);
     }
 
 
@@ -247,8 +247,8 @@ public class OpponentPreviewSkill : MonoBehaviour
 
     private bool IsMegapunch(int skill_Id)
     {
-        SkillItemData theLevelOfData = MonoSingleton<SkillManager>.instance.GetSkillItemData(skill_Id);
-        if (theLevelOfData != null && theLevelOfData.Skill_Type == SkillType.MEGAPUNCH)
+        SkillItemData skillData = MonoSingleton<SkillManager>.instance.GetSkillItemData(skill_Id);
+        if (skillData != null && skillData.Skill_Type == SkillType.MEGAPUNCH)
             return true;
 
         return false;
