@@ -61,7 +61,7 @@ public class FunnulLogTool : LogBase {
 
 		// Maps every enum value from TUTORIAL_CONTROL_JAB_L up to, but not including,
 		// TUTORIAL_CONTROL. This depends on the order of the enum values.
-		for(ActionName eta = ActionName.TUTORIAL_CONTROL_JAB_L; eta < ActionName.TUTORIAL_CONTROL; ++eta) { actionFuncTable[eta] = new ActionFunction(LogEventNoParam); }
+		for(ActionName action = ActionName.TUTORIAL_CONTROL_JAB_L; action < ActionName.TUTORIAL_CONTROL; ++action) { actionFuncTable[action] = new ActionFunction(LogEventNoParam); }
 
 		// Add throws if the key is already present, so each of these actions must not have been
 		// set above, including by the loop.
@@ -117,8 +117,7 @@ public class FunnulLogTool : LogBase {
 	/// </summary>
 	static bool IsLogged( ActionName action ) {
 		string key = GetKeyName( action );
-		int flag = PlayerPrefs.GetInt( key, 0 );
-		return flag != 0;
+		return PlayerPrefs.GetInt( key, 0 ) != 0;
 	}
 
 	static void OnLogged( ActionName action ) {
@@ -131,8 +130,8 @@ public class FunnulLogTool : LogBase {
 	}
 
 	void LogEventNoParam( ActionName actionName, params string[] args ) {
-		var eta = EnumUtil<ActionName>.Instance.GetEnumString(actionName);
-		FirebaseAnalytics.LogEvent(eta);
+		var eventName = EnumUtil<ActionName>.Instance.GetEnumString(actionName);
+		FirebaseAnalytics.LogEvent(eventName);
 	}
 
 	/// <summary>
