@@ -97,9 +97,7 @@ namespace Champion.UI
 				return;
 			}
 
-			bool enabled = (TournamentManager.available && TournamentManager.instance.Use);
-
-			buttonTournament.isEnabled = enabled;
+			buttonTournament.isEnabled = (TournamentManager.available && TournamentManager.instance.Use);
 		}
 
 		public void OnClickRecord()
