@@ -654,8 +654,8 @@ namespace Champion.Game
             {
                 // Current is older than the live tournament: every match is marked seen and the
                 // data is reloaded to move to the new week.
-                bool hasTour = Current.GameIdx < Current.CurrentGameIdx;
-                if (hasTour)
+                bool isOutdated = Current.GameIdx < Current.CurrentGameIdx;
+                if (isOutdated)
                 {
                     LastMatchSeq = Current.match_idx;
 
