@@ -37,61 +37,61 @@ public class UIShopPanel : UIPanelActivity
     {
         ResetTabs();
         List<ShopOrderData> orderList = ShopPurchaseTable.Instance.orderList;
-        List<int> list = new List<int>();
-        GameObject original = ResourceManager.LoadPrefab(MonoSingleton<Constants>.instance.GetPrefabPath(eUISourceType.UIITEM, "ShopTabButton"));
-        GameObject original2 = ResourceManager.LoadPrefab(MonoSingleton<Constants>.instance.GetPrefabPath(eUISourceType.UIITEM, "ShopTabActivity"));
+        List<int> groupIds = new List<int>();
+        GameObject tabButtonPrefab = ResourceManager.LoadPrefab(MonoSingleton<Constants>.instance.GetPrefabPath(eUISourceType.UIITEM, "ShopTabButton"));
+        GameObject tabPanelPrefab = ResourceManager.LoadPrefab(MonoSingleton<Constants>.instance.GetPrefabPath(eUISourceType.UIITEM, "ShopTabActivity"));
         for (int i = 0; i < orderList.Count; i++)
         {
             ShopOrderData orderData = orderList[i];
-            if (!list.Contains(orderData.GroupID))
+            if (!groupIds.Contains(orderData.GroupID))
             {
-                GameObject gameObject = GameObjectUtils.AttatchObject(base.transform, original);
-                UITabButton component = gameObject.GetComponent<UITabButton>();
-                component.onTrigger = delegate
+                GameObject buttonObject = GameObjectUtils.AttatchObject(base.transform, tabButtonPrefab);
+                UITabButton tabButton = buttonObject.GetComponent<UITabButton>();
+                tabButton.onTrigger = delegate
                 {
                     OnTab(orderData.gearItemType);
                 };
-                component.SetButtonText(StringTable.Instance.GetItem(orderData.ShopName));
-                UIShopTabButton component2 = gameObject.GetComponent<UIShopTabButton>();
-                if (component2 != null)
+                tabButton.SetButtonText(StringTable.Instance.GetItem(orderData.ShopName));
+                UIShopTabButton shopTabButton = buttonObject.GetComponent<UIShopTabButton>();
+                if (shopTabButton != null)
                 {
-                    component2.AddCategory(orderData.gearItemType, true);
+                    shopTabButton.AddCategory(orderData.gearItemType, true);
                 }
-                GameObject gameObject2 = GameObjectUtils.AttatchObject(base.transform, original2);
-                UIShopTab component3 = gameObject2.GetComponent<UIShopTab>();
-                component3.SetOnScrollToCategory(MoveToCategory);
-                component3.AddShopOrderData(orderData);
-                tabPanelsByGroupID.Add(orderData.GroupID, component3);
+                GameObject panelObject = GameObjectUtils.AttatchObject(base.transform, tabPanelPrefab);
+                UIShopTab shopTab = panelObject.GetComponent<UIShopTab>();
+                shopTab.SetOnScrollToCategory(MoveToCategory);
+                shopTab.AddShopOrderData(orderData);
+                tabPanelsByGroupID.Add(orderData.GroupID, shopTab);
                 // Each category can appear only once in the order list, or Dictionary.Add throws.
-                tabPanelsByCategory.Add(orderData.gearItemType, component3);
-                tabButtonsByGroupID.Add(orderData.GroupID, component);
-                tabButtonsByCategory.Add(orderData.gearItemType, component);
-                list.Add(orderData.GroupID);
+                tabPanelsByCategory.Add(orderData.gearItemType, shopTab);
+                tabButtonsByGroupID.Add(orderData.GroupID, tabButton);
+                tabButtonsByCategory.Add(orderData.gearItemType, tabButton);
+                groupIds.Add(orderData.GroupID);
             }
             else
             {
-                UITabButton uITabButton = tabButtonsByGroupID[orderData.GroupID];
-                UIShopTab uIShopTab = tabPanelsByGroupID[orderData.GroupID];
-                tabPanelsByCategory.Add(orderData.gearItemType, uIShopTab);
-                tabButtonsByCategory.Add(orderData.gearItemType, uITabButton);
-                uIShopTab.AddShopOrderData(orderData);
-                UIShopTabButton component2 = uITabButton.GetComponent<UIShopTabButton>();
-                if (component2 != null)
+                UITabButton tabButton = tabButtonsByGroupID[orderData.GroupID];
+                UIShopTab shopTab = tabPanelsByGroupID[orderData.GroupID];
+                tabPanelsByCategory.Add(orderData.gearItemType, shopTab);
+                tabButtonsByCategory.Add(orderData.gearItemType, tabButton);
+                shopTab.AddShopOrderData(orderData);
+                UIShopTabButton shopTabButton = tabButton.GetComponent<UIShopTabButton>();
+                if (shopTabButton != null)
                 {
-                    component2.AddCategory(orderData.gearItemType, true);
+                    shopTabButton.AddCategory(orderData.gearItemType, true);
                 }
             }
         }
         // Tabs are added in ascending GroupID order, whatever order the order list has.
-        list.Sort();
-        for (int i = 0; i < list.Count; i++)
+        groupIds.Sort();
+        for (int i = 0; i < groupIds.Count; i++)
         {
-            int key = list[i];
-            UITabButton uITabButton2 = tabButtonsByGroupID[key];
-            UIShopTab uIShopTab2 = tabPanelsByGroupID[key];
+            int key = groupIds[i];
+            UITabButton tabButton = tabButtonsByGroupID[key];
+            UIShopTab shopTab = tabPanelsByGroupID[key];
             // The button text is set again from the first order data the panel holds.
-            uITabButton2.SetButtonText(StringTable.Instance.GetItem(uIShopTab2.GetFirstOrderData().ShopName));
-            tabPanelActivity.AddTabMenu(StringTable.Instance.GetItem(uIShopTab2.GetFirstOrderData().ShopName), uITabButton2, uIShopTab2);
+            tabButton.SetButtonText(StringTable.Instance.GetItem(shopTab.GetFirstOrderData().ShopName));
+            tabPanelActivity.AddTabMenu(StringTable.Instance.GetItem(shopTab.GetFirstOrderData().ShopName), tabButton, shopTab);
         }
     }
 
@@ -100,15 +100,15 @@ public class UIShopPanel : UIPanelActivity
         // The render texture is moved back under the panel first, so destroying tab panels does
         // not destroy it too.
         renderTexture.transform.SetParent(base.transform);
-        foreach (UITabButton value in tabButtonsByCategory.Values)
+        foreach (UITabButton tabButton in tabButtonsByCategory.Values)
         {
-            NGUITools.Destroy(value.gameObject);
+            NGUITools.Destroy(tabButton.gameObject);
         }
         tabButtonsByCategory.Clear();
         tabButtonsByGroupID.Clear();
-        foreach (UIShopTab value2 in tabPanelsByGroupID.Values)
+        foreach (UIShopTab tabPanel in tabPanelsByGroupID.Values)
         {
-            NGUITools.Destroy(value2.gameObject);
+            NGUITools.Destroy(tabPanel.gameObject);
         }
         tabPanelsByGroupID.Clear();
         tabPanelsByCategory.Clear();
@@ -117,14 +117,14 @@ public class UIShopPanel : UIPanelActivity
 
     private void OnTab(ShopCategory type)
     {
-        UIShopTab uIShopTab = currentTab;
+        UIShopTab previousTab = currentTab;
         // Throws if the category has no tab, so callers must pass a category from the order list.
         currentTab = tabPanelsByCategory[type];
-        if (uIShopTab != null)
+        if (previousTab != null)
         {
             // The new tab takes over the previous tab's horizontal position; the first tab opened
             // starts from its reset position.
-            currentTab.SetPosition(uIShopTab.PositionX);
+            currentTab.SetPosition(previousTab.PositionX);
         }
         else
         {
@@ -142,11 +142,11 @@ public class UIShopPanel : UIPanelActivity
             OnTab(ShopCategory.ROTATION);
             return;
         }
-        UIShopTab uIShopTab = currentTab;
+        UIShopTab previousTab = currentTab;
         currentTab = tabPanelsByGroupID[id];
-        if (uIShopTab != null)
+        if (previousTab != null)
         {
-            currentTab.SetPosition(uIShopTab.PositionX);
+            currentTab.SetPosition(previousTab.PositionX);
         }
         else
         {
