@@ -85,35 +85,35 @@ public class UIGearSlot : MonoBehaviour
 			return;
 		}
 		// Slots 3 to 6 unlock at table levels 4 to 7; any other slot index is always unlocked.
-		int num = (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.CT_GEAR_4_SLOT_UNLOCK_LV];
-		int num2 = (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.CT_GEAR_5_SLOT_UNLOCK_LV];
-		int num3 = (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.CT_GEAR_6_SLOT_UNLOCK_LV];
-		int num4 = (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.CT_GEAR_7_SLOT_UNLOCK_LV];
+		int gear4SlotUnlockLevel = (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.CT_GEAR_4_SLOT_UNLOCK_LV];
+		int gear5SlotUnlockLevel = (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.CT_GEAR_5_SLOT_UNLOCK_LV];
+		int gear6SlotUnlockLevel = (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.CT_GEAR_6_SLOT_UNLOCK_LV];
+		int gear7SlotUnlockLevel = (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.CT_GEAR_7_SLOT_UNLOCK_LV];
 		int level = MonoSingleton<PCDataManager>.instance.level;
-		bool flag = false;
+		bool isLocked = false;
 		int levelLimit = 0;
 		switch (slot.slotIndex)
 		{
 		case 3:
 			// Locked while the player's level is below the limit, so reaching the exact level
 			// unlocks the slot.
-			flag = ((level < num) ? true : false);
-			levelLimit = num;
+			isLocked = level < gear4SlotUnlockLevel;
+			levelLimit = gear4SlotUnlockLevel;
 			break;
 		case 4:
-			flag = ((level < num2) ? true : false);
-			levelLimit = num2;
+			isLocked = level < gear5SlotUnlockLevel;
+			levelLimit = gear5SlotUnlockLevel;
 			break;
 		case 5:
-			flag = ((level < num3) ? true : false);
-			levelLimit = num3;
+			isLocked = level < gear6SlotUnlockLevel;
+			levelLimit = gear6SlotUnlockLevel;
 			break;
 		case 6:
-			flag = ((level < num4) ? true : false);
-			levelLimit = num4;
+			isLocked = level < gear7SlotUnlockLevel;
+			levelLimit = gear7SlotUnlockLevel;
 			break;
 		}
-		if (flag)
+		if (isLocked)
 		{
 			slot.LockSlot(levelLimit);
 		}
@@ -132,12 +132,12 @@ public class UIGearSlot : MonoBehaviour
 	{
 		for (int i = 0; i < this.gloveSlotList.Count; i++)
 		{
-			UIGloveSlotItem uigloveSlotItem = this.gloveSlotList[i];
-			if (!(uigloveSlotItem == null))
+			UIGloveSlotItem slotItem = this.gloveSlotList[i];
+			if (!(slotItem == null))
 			{
 				// Locked slots are never highlighted as targets.
-				bool active = show && !uigloveSlotItem.isLock;
-				uigloveSlotItem.SetActiveGlowOutline(active);
+				bool active = show && !slotItem.isLock;
+				slotItem.SetActiveGlowOutline(active);
 			}
 		}
 	}
@@ -146,26 +146,26 @@ public class UIGearSlot : MonoBehaviour
 	{
 		// Non-glove gear: ATTACK targets list entry 0, anything else entry 1.
 		int index = (type != MainOptionType.ATTACK) ? 1 : 0;
-		UIGloveSlotItem uigloveSlotItem = this.gloveSlotList[index];
-		if (uigloveSlotItem == null)
+		UIGloveSlotItem slotItem = this.gloveSlotList[index];
+		if (slotItem == null)
 		{
 			return;
 		}
-		bool active = !uigloveSlotItem.isLock;
-		uigloveSlotItem.SetActiveGlowOutline(active);
+		bool active = !slotItem.isLock;
+		slotItem.SetActiveGlowOutline(active);
 	}
 
 	private void ShowGearSlotOutline(byte slotIndex)
 	{
 		// Glove slot indexes start at 2, so slot 2 is list entry 0.
-		int index = (int)(slotIndex - 2);
-		UIGloveSlotItem uigloveSlotItem = this.gloveSlotList[index];
-		if (uigloveSlotItem == null)
+		int index = slotIndex - 2;
+		UIGloveSlotItem slotItem = this.gloveSlotList[index];
+		if (slotItem == null)
 		{
 			return;
 		}
-		bool active = !uigloveSlotItem.isLock;
-		uigloveSlotItem.SetActiveGlowOutline(active);
+		bool active = !slotItem.isLock;
+		slotItem.SetActiveGlowOutline(active);
 	}
 
 	/// <summary>
@@ -223,8 +223,8 @@ public class UIGearSlot : MonoBehaviour
 		else
 		{
 			// Slot 5 maps to entry 0, matching the i+5 offset.
-			int index2 = (selected.slotIndex != 5) ? 1 : 0;
-			if (this.gloveSlotList[index2].isOnSelectGlowOutline)
+			int index = (selected.slotIndex != 5) ? 1 : 0;
+			if (this.gloveSlotList[index].isOnSelectGlowOutline)
 			{
 				this._onEquipSlotListener(selected);
 				this._onEquipSlotListener = null;
@@ -244,11 +244,11 @@ public class UIGearSlot : MonoBehaviour
 		{
 			return;
 		}
-		foreach (UIGloveSlotItem uigloveSlotItem in this.gloveSlotList)
+		foreach (UIGloveSlotItem slotItem in this.gloveSlotList)
 		{
-			if (uigloveSlotItem != null)
+			if (slotItem != null)
 			{
-				uigloveSlotItem.OnEquipSetGear(activated);
+				slotItem.OnEquipSetGear(activated);
 			}
 		}
 	}
