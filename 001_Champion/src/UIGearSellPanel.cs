@@ -23,26 +23,26 @@ public class UIGearSellPanel : UIPanelActivity
 		this.OnChangeSellCost(0L);
 		this.OnChangeDecompositionCost(0L);
 		GearSellMode gearSellMode = (GearSellMode)MonoSingleton<GameModeManager>.instance.FindModeByType(GameType.GearSellMode);
-		Intent refreshContext = new Intent();
-		refreshContext["ROOT_PANEL"] = this;
-		refreshContext["SELL_PANEL"] = true;
-		refreshContext["DECOMPOSITION_STATE"] = false;
+		Intent sellContext = new Intent();
+		sellContext["ROOT_PANEL"] = this;
+		sellContext["SELL_PANEL"] = true;
+		sellContext["DECOMPOSITION_STATE"] = false;
 		// Both scroll panels share this root; DECOMPOSITION_STATE alone tells them which list they
 		// manage.
-		this._scrollPanel.OnEnterPanel(refreshContext);
-		Intent refreshContext2 = new Intent();
-		refreshContext2["ROOT_PANEL"] = this;
-		refreshContext2["SELL_PANEL"] = true;
-		refreshContext2["DECOMPOSITION_STATE"] = true;
-		this._scrollDecompositionPanel.OnEnterPanel(refreshContext2);
+		this._scrollPanel.OnEnterPanel(sellContext);
+		Intent decompositionContext = new Intent();
+		decompositionContext["ROOT_PANEL"] = this;
+		decompositionContext["SELL_PANEL"] = true;
+		decompositionContext["DECOMPOSITION_STATE"] = true;
+		this._scrollDecompositionPanel.OnEnterPanel(decompositionContext);
 		// Defaults to the sell tab unless the game context carries IS_SELL = false.
-		bool flag = true;
+		bool isSell = true;
 		Intent context = MonoSingleton<GameManager>.instance.GetContext();
 		if (context != null && context.Contains("IS_SELL"))
 		{
-			flag = (bool)context["IS_SELL"];
+			isSell = (bool)context["IS_SELL"];
 		}
-		this.SetMenu((!flag) ? eGearSellState.DECOMPOSITION : eGearSellState.SELL);
+		this.SetMenu((!isSell) ? eGearSellState.DECOMPOSITION : eGearSellState.SELL);
 	}
 
 	public void OnChangeSellCost(long cost)
@@ -52,7 +52,7 @@ public class UIGearSellPanel : UIPanelActivity
 			this.scoringSellPrice.Play(cost, 0.5f);
 		}
 		// Sell stays disabled while nothing is priced, so a zero total can never be submitted.
-		this._btnSell.isEnabled = ((cost != 0L) ? true : false);
+		this._btnSell.isEnabled = cost != 0L;
 	}
 
 	public void OnChangeDecompositionCost(long cost)
@@ -62,7 +62,7 @@ public class UIGearSellPanel : UIPanelActivity
 			this.scoringDecompositionPrice.Play(cost, 0.1f);
 		}
 		// Dismantle button follows the same rule: enabled only for a non-zero cost.
-		this._btnDismantle.isEnabled = ((cost != 0L) ? true : false);
+		this._btnDismantle.isEnabled = cost != 0L;
 	}
 
 	/// <summary>
@@ -73,28 +73,27 @@ public class UIGearSellPanel : UIPanelActivity
 	{
 		if (UIGearManagePanel.GearSellList.Count <= 0)
 		{
-			string item = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem("Popup_GlovesSellFail_Title");
-			string item2 = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem("Popup_GlovesSellFail_Des_UnSelect");
-			UIPopupUtil.ShowCommonPopup(item, item2, true, null);
+			string title = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem("Popup_GlovesSellFail_Title");
+			string description = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem("Popup_GlovesSellFail_Des_UnSelect");
+			UIPopupUtil.ShowCommonPopup(title, description, true, null);
 			return;
 		}
 		long price = 0L;
-		bool flag = false;
+		bool hasNotMaterial = false;
 		// Example: two items costing 1200 and 800 give price 2000, shown later as "2,000".
 		for (int i = 0; i < UIGearManagePanel.GearSellList.Count; i++)
 		{
 			GearItem gearItem = UIGearManagePanel.GearSellList[i];
 			GearItemData itemData = GameItemTable.Instance.GetItemData(gearItem.id) as GearItemData;
-			long gloveSellCost = CommonLogicFunc.GetGloveSellCost(gearItem, itemData);
-			price += gloveSellCost;
+			price += CommonLogicFunc.GetGloveSellCost(gearItem, itemData);
 			// One NotMaterial item is enough to force the extra confirmation.
-			flag |= gearItem.NotMaterial;
+			hasNotMaterial |= gearItem.NotMaterial;
 		}
-		if (flag)
+		if (hasNotMaterial)
 		{
-			string item3 = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem("Popup_GlovesSellReconfirm_Title");
-			string item4 = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem("Popup_GlovesSellReconfirm_Desc");
-			UIPopupUtil.ShowCommonPopup(item3, item4, true, delegate
+			string title = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem("Popup_GlovesSellReconfirm_Title");
+			string description = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem("Popup_GlovesSellReconfirm_Desc");
+			UIPopupUtil.ShowCommonPopup(title, description, true, delegate
 			{
 				// price is captured here, so the cost popup shows the total from when Sell was
 				// pressed.
@@ -225,7 +224,7 @@ public class UIGearSellPanel : UIPanelActivity
 			this._scrollDecompositionPanel.ResetRaritySelectButton();
 			this.OnChangeDecompositionCost(0L);
 			UIGearManagePanel.InitDecompositionCoast();
-			AudioController.Play("Global_UI_GearBreak");
+			AudioController.Play(DISMANTLE_SOUND);
 		});
 	}
 
@@ -253,26 +252,26 @@ public class UIGearSellPanel : UIPanelActivity
 	/// </summary>
 	public void SetMenu(eGearSellState menu)
 	{
-		List<string> list = new List<string>();
-		list.Add("Common_Sell");
-		list.Add("Common_DisMantle");
+		List<string> tabLabelKeys = new List<string>();
+		tabLabelKeys.Add("Common_Sell");
+		tabLabelKeys.Add("Common_DisMantle");
 		for (int i = 0; i < this._menuButton.Length; i++)
 		{
-			bool flag = i == (int)menu;
-			this._menuButton[i]._background.SetActive(flag);
-			this._menuObj[i].SetActive(flag);
-			if (flag)
+			bool isSelected = i == (int)menu;
+			this._menuButton[i]._background.SetActive(isSelected);
+			this._menuObj[i].SetActive(isSelected);
+			if (isSelected)
 			{
 				this._menuButton[i]._label.text = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.Format("Scene_EquipSell_On_TabButton", new object[]
 				{
-					BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem(list[i])
+					BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem(tabLabelKeys[i])
 				});
 			}
 			else
 			{
 				this._menuButton[i]._label.text = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.Format("Scene_EquipSell_Off_TabButton", new object[]
 				{
-					BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem(list[i])
+					BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem(tabLabelKeys[i])
 				});
 			}
 		}
