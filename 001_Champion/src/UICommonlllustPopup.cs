@@ -11,30 +11,30 @@ public class UICommonlllustPopup : UICommonPopup
 	public override void OnCreate(Intent it)
 	{
 		base.OnCreate(it);
-		string text = (string)it["COACH_MESH_ILLUST"];
+		string illustPath = (string)it["COACH_MESH_ILLUST"];
 		// Each step bails out quietly, so a missing key, prefab or child leaves the plain common
 		// popup.
-		if (string.IsNullOrEmpty(text))
+		if (string.IsNullOrEmpty(illustPath))
 		{
 			return;
 		}
-		GameObject gameObject = ResourceManager.LoadPrefab(text);
-		if (!(gameObject != null))
+		GameObject illustPrefab = ResourceManager.LoadPrefab(illustPath);
+		if (!(illustPrefab != null))
 		{
 			return;
 		}
-		GameObject gameObject2 = NGUITools.AddChild(coachParentObj, gameObject);
-		if (!(gameObject2 != null))
+		GameObject illustObject = NGUITools.AddChild(coachParentObj, illustPrefab);
+		if (!(illustObject != null))
 		{
 			return;
 		}
 		// The mesh is turned to face the other way and scaled up in X and Y only, keeping Z at 1.
-		gameObject2.transform.localRotation = Quaternion.Euler(new Vector3(0f, 180f, 0f));
-		gameObject2.transform.localScale = new Vector3(8f, 8f, 1f);
-		Mesh2DAnimation component = gameObject2.GetComponent<Mesh2DAnimation>();
-		if (component != null)
+		illustObject.transform.localRotation = Quaternion.Euler(new Vector3(0f, 180f, 0f));
+		illustObject.transform.localScale = new Vector3(8f, 8f, 1f);
+		Mesh2DAnimation meshAnimation = illustObject.GetComponent<Mesh2DAnimation>();
+		if (meshAnimation != null)
 		{
-			component.SetActiveMouth(false);
+			meshAnimation.SetActiveMouth(false);
 		}
 	}
 
