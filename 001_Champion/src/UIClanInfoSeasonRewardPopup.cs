@@ -34,10 +34,10 @@ public class UIClanInfoSeasonRewardPopup : UIPopupActivity
 		_labelTitle.DoRefresh(seasonNum);
 
 		// Constant table stores doubles; the penalty rank is truncated to int for the tooltip.
-		int num = (int)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>
-			.Instance)[ConstantsType.CLAN_SEASON_END_PENALTY_RANK];
+		int penaltyRank = (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>
+			.Instance[ConstantsType.CLAN_SEASON_END_PENALTY_RANK];
 
-		_labelToolTip.DoRefresh(seasonNum, num);
+		_labelToolTip.DoRefresh(seasonNum, penaltyRank);
 
 		SeasonCycleRewardData seasonReward = BaseTable<int, DailyClanRewardData, ClanRewardContainer, ClanRewardTable>
 			.Instance
@@ -47,7 +47,7 @@ public class UIClanInfoSeasonRewardPopup : UIPopupActivity
 
 		// Running lower bound of the rank range; it assumes the rows are sorted by ascending
 		// SeasonRank.
-		int num2 = 1;
+		int rankMin = 1;
 		List<SeasonCycleRewardData> listSeasonReward = BaseTable<int, DailyClanRewardData, ClanRewardContainer, ClanRewardTable>
 			.Instance
 			.GetListSeasonReward(seasonNum);
@@ -69,10 +69,10 @@ public class UIClanInfoSeasonRewardPopup : UIPopupActivity
 			// Each row covers ranks from the previous row's rank plus one up to its own rank. For
 			// example, ranks 1, 3 and 10 give ranges 1, 2 to 3, and 4 to 10; a range of one rank
 			// is flagged isOnce.
-			item.isOnce = (listSeasonReward[i].SeasonRank == num2);
-			item.rankMin = num2;
+			item.isOnce = (listSeasonReward[i].SeasonRank == rankMin);
+			item.rankMin = rankMin;
 			item.rankMax = listSeasonReward[i].SeasonRank;
-			num2 = listSeasonReward[i].SeasonRank + 1;
+			rankMin = listSeasonReward[i].SeasonRank + 1;
 			item.index = i;
 			_listRewardData.Add(item);
 		}
@@ -82,16 +82,16 @@ public class UIClanInfoSeasonRewardPopup : UIPopupActivity
 
 	private void OnScrolling(UIRecyclingListItem item, int index)
 	{
-		UIClanInfoSeasonRewardItem component = item.GetComponent<UIClanInfoSeasonRewardItem>();
+		UIClanInfoSeasonRewardItem rewardItem = item.GetComponent<UIClanInfoSeasonRewardItem>();
 
-		if (component == null)
+		if (rewardItem == null)
 		{
 			return;
 		}
 
 		AddRankSeasonCycleRewardData info = _listRewardData[index];
 
-		component.SetInfo(info, null);
+		rewardItem.SetInfo(info, null);
 	}
 
 	public override void OnCancel()
