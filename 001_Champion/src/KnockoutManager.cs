@@ -176,10 +176,10 @@ public class KnockoutManager : MonoSingleton<KnockoutManager>
 			{
 				return knockoutCharContinueLimit;
 			}
-			int value = (from info in knockoutPlayer
+			int usedCount = (from info in knockoutPlayer
 			where info.character_id != 0
 			select info).Count();
-			return knockoutCharContinueLimit - value;
+			return knockoutCharContinueLimit - usedCount;
 		}
 	}
 
@@ -755,7 +755,7 @@ public class KnockoutManager : MonoSingleton<KnockoutManager>
 			return;
 		}
 		playerProfile = ReplayService.MakePlayerProfile();
-		List<InventoryItem> list = new List<InventoryItem>();
+		List<InventoryItem> costumes = new List<InventoryItem>();
 		// Only read in the fallback branch, and there it is assumed to be non-null.
 		FaceDependencyData faceDependencyInfo = CostumeItemTable.Instance.GetFaceDependencyInfo(CurrentCharacterInfo.character_id);
 		foreach (InventoryItem costume in playerProfile.Costumes)
@@ -765,11 +765,11 @@ public class KnockoutManager : MonoSingleton<KnockoutManager>
 			{
 				if (costume.id == CurrentCharacterInfo.character_id)
 				{
-					list.Add(costume);
+					costumes.Add(costume);
 				}
 				else
 				{
-					list.Add(new InventoryItem
+					costumes.Add(new InventoryItem
 					{
 						id = CurrentCharacterInfo.character_id
 					});
@@ -777,26 +777,26 @@ public class KnockoutManager : MonoSingleton<KnockoutManager>
 			}
 			else if (costumeItemData.dependencyID == 0 || costumeItemData.dependencyID == CurrentCharacterInfo.character_id)
 			{
-				list.Add(costume);
+				costumes.Add(costume);
 			}
 			else
 			{
 				switch (costumeItemData.costumeType)
 				{
 				case CostumeType.HAIR:
-					list.Add(new InventoryItem
+					costumes.Add(new InventoryItem
 					{
 						id = faceDependencyInfo.defaultHairID
 					});
 					break;
 				case CostumeType.MUSTACHE:
-					list.Add(new InventoryItem
+					costumes.Add(new InventoryItem
 					{
 						id = faceDependencyInfo.defaultMustacheID
 					});
 					break;
 				case CostumeType.Accessory:
-					list.Add(new InventoryItem
+					costumes.Add(new InventoryItem
 					{
 						id = faceDependencyInfo.defaultAccID
 					});
@@ -804,7 +804,7 @@ public class KnockoutManager : MonoSingleton<KnockoutManager>
 				}
 			}
 		}
-		playerProfile.Costumes = list;
+		playerProfile.Costumes = costumes;
 		playerProfile.CharacterStatData = MonoSingleton<HealthClubManager>.instance.GetStatData(CurrentCharacterInfo.character_id);
 	}
 
@@ -815,19 +815,18 @@ public class KnockoutManager : MonoSingleton<KnockoutManager>
 	public static float GetDPRecovery(Character target)
 	{
 		float maxHP = target.maxHP;
-		float num = GameLogicFunc.CalcGuardRecoveryDP(target);
-		float num2 = maxHP * MonoSingleton<Constants>.instance.KnockoutDefaultDPRecovery + num * MonoSingleton<Constants>.instance.KnockoutDPRecoveryWeight;
-		return num2;
+		float guardRecoveryDP = GameLogicFunc.CalcGuardRecoveryDP(target);
+		return maxHP * MonoSingleton<Constants>.instance.KnockoutDefaultDPRecovery + guardRecoveryDP * MonoSingleton<Constants>.instance.KnockoutDPRecoveryWeight;
 	}
 
 	public void ShowChangeKnockoutInfoPopup()
 	{
 		MonoSingleton<UIPopupManager>.instance.ClosePopup();
-		string item = StringTable.Instance.GetItem("Popup_knockoutEnd_Title");
-		string item2 = StringTable.Instance.GetItem("Popup_knockoutEnd_Desc");
+		string title = StringTable.Instance.GetItem("Popup_knockoutEnd_Title");
+		string description = StringTable.Instance.GetItem("Popup_knockoutEnd_Desc");
 		// The flag (ignoreDuplicationCheck) lets this popup show even when several requests detect the season
 		// end at the same time.
-		UIPopupUtil.ShowCommonPopup(item, item2, true, delegate
+		UIPopupUtil.ShowCommonPopup(title, description, true, delegate
 		{
 			ResetInformation();
 			MonoSingleton<GameManager>.instance.Goto("Menu");
