@@ -85,36 +85,36 @@ public class UIChampionRankingTab : UITabPanel
             UIRecyclingScrollView.OnChangeIndexCallback callback = delegate (UIRecyclingListItem item, int index) {
                 if ((item != null) && (item.target != null))
                 {
-                    UIChampionLeagueListItem component = item.target.GetComponent<UIChampionLeagueListItem>();
+                    UIChampionLeagueListItem leagueListItem = item.target.GetComponent<UIChampionLeagueListItem>();
                     TCRankingProfile profile = DivisionLeagueManager.TranslateRankingProfile(index + 1, CurRanking[index]);
-                    bool flag = false;
-                    bool flag2 = false;
+                    bool showRankerMatch = false;
+                    bool disableRankerMatch = false;
                     // Only rows inside the band [rankerMatchMaxUp, rankerMatchMaxDown] get a
                     // challenge button, and the player's own row is always left out. For example,
                     // with MyRank 10, an up offset of 3 and a down offset of 5, ranks 7 to 15
                     // qualify except 10.
                     if (((CurRanking.MyRank != profile.Rank) && (rankerMatchMaxUp <= profile.Rank)) && (profile.Rank <= rankerMatchMaxDown))
                     {
-                        flag = true;
+                        showRankerMatch = true;
                         // A row in the band is shown but disabled when any of three things holds:
                         // the rival's last session is younger than MATCH_FIND_PLAYER_RECHARGE_TIME
                         // minutes, their super protection has not yet expired, or they were
                         // already attacked today in RANKER_MATCH mode. All comparisons use UTC.
                         if ((DateTime.UtcNow < CurRanking[index].LastSessionUpdateTime.AddMinutes(Evdebex.Xml.BaseTable<Evdebex.Constants.ConstantsType, double, Evdebex.Constants.ConstantContainer, Evdebex.Constants.ConstantTable>.Instance[Evdebex.Constants.ConstantsType.MATCH_FIND_PLAYER_RECHARGE_TIME])) || ((DateTime.UtcNow < CurRanking[index].ExpireSuperProtect) || MonoSingleton<RevengeMatchManager>.instance.isTodayAttacked(CurRanking[index].MEMBER_IDX, Evdebex.MatchRound.eModeType.RANKER_MATCH)))
                         {
-                            flag2 = true;
+                            disableRankerMatch = true;
                         }
                     }
-                    component.InitListItem(profile, this, this.scrollView, flag, flag2, index);
+                    leagueListItem.InitListItem(profile, this, this.scrollView, showRankerMatch, disableRankerMatch, index);
                     // Keeps the player's own row so that OnEnable can refresh it when the panel is
                     // shown again.
                     if (profile.MemberIdx == MonoSingleton<PCDataManager>.instance.MEMBER_IDX)
                     {
-                        this.myRankListItem = component;
+                        this.myRankListItem = leagueListItem;
                     }
                     // The cache feeds OnCreateCompleted. Entries are appended every time the
                     // callback runs and are never removed in this class.
-                    this.cachedList.Add(component);
+                    this.cachedList.Add(leagueListItem);
                 }
             };
             this.scrollView.Initialization(this.CurRanking.Count, callback);
@@ -133,10 +133,10 @@ public class UIChampionRankingTab : UITabPanel
             this.scrollView.AutoScroll(this.GetScrollIndex(), float.MaxValue, () => this.scrollView.RestrictWithinBounds(true));
             // Each child UIPanel is refreshed after the list and labels change, so NGUI redraws
             // the new content.
-            UIPanel[] componentsInChildren = base.GetComponentsInChildren<UIPanel>();
-            for (int i = 0; i < componentsInChildren.Length; i++)
+            UIPanel[] childPanels = base.GetComponentsInChildren<UIPanel>();
+            for (int i = 0; i < childPanels.Length; i++)
             {
-                componentsInChildren[i].Refresh();
+                childPanels[i].Refresh();
             }
             this.isCreatedList = true;
         }
@@ -249,7 +249,7 @@ public class UIChampionRankingTab : UITabPanel
                             // time. When the rows are rebuilt, the "session younger than recharge
                             // time" test in the list callback then no longer disables this rival
                             // on that ground.
-                            item.LastSessionUpdateTime = DateTime.UtcNow.AddMinutes((double)-Evdebex.Xml.BaseTable<Evdebex.Constants.ConstantsType, double, Evdebex.Constants.ConstantContainer, Evdebex.Constants.ConstantTable>.Instance[Evdebex.Constants.ConstantsType.MATCH_FIND_PLAYER_RECHARGE_TIME]);
+                            item.LastSessionUpdateTime = DateTime.UtcNow.AddMinutes(-Evdebex.Xml.BaseTable<Evdebex.Constants.ConstantsType, double, Evdebex.Constants.ConstantContainer, Evdebex.Constants.ConstantTable>.Instance[Evdebex.Constants.ConstantsType.MATCH_FIND_PLAYER_RECHARGE_TIME]);
                         }
                     }
                     MonoSingleton<UIPopupManager>.instance.ClosePopup();
@@ -258,7 +258,7 @@ public class UIChampionRankingTab : UITabPanel
                 {
                     // For this error code the button is disabled and the rival's session time is
                     // pushed forward, so the row stays blocked locally.
-                    if (result.errorCode == 0x7535)
+                    if (result.errorCode == (int)Evdebex.ExceptionCode.ExceptionCodes.MATCH_LOGIN_USER)
                     {
                         listItem.SendMessage("RankerMatchButtonDisabled", true);
                         if (this.CurRanking != null)
@@ -274,7 +274,7 @@ public class UIChampionRankingTab : UITabPanel
                         }
                         UIPopupShortcut.CanNotStartRankerMatchPopup(result.errorCode);
                     }
-                    else if (result.errorCode == 90003)
+                    else if (result.errorCode == (int)Evdebex.ExceptionCode.ExceptionCodes.RANKER_MATCH_PROTECTION)
                     {
                         listItem.SendMessage("RankerMatchButtonDisabled", true);
                         if (this.CurRanking != null)
@@ -283,21 +283,21 @@ public class UIChampionRankingTab : UITabPanel
                         }
                         UIPopupShortcut.CanNotStartRankerMatchPopup(result.errorCode);
                     }
-                    else if (result.errorCode == 30008)
+                    else if (result.errorCode == (int)Evdebex.ExceptionCode.ExceptionCodes.RANKER_MATCH_NOT_ENOUGH_LEADER_SCORE)
                     {
                         listItem.SendMessage("RankerMatchButtonDisabled", true);
                         UIPopupShortcut.CanNotStartRankerMatchPopup(result.errorCode);
                     }
-                    else if (result.errorCode == 30006)
+                    else if (result.errorCode == (int)Evdebex.ExceptionCode.ExceptionCodes.MATCH_NOT_ENOUGH_RANKER_POINT)
                     {
                         UIPopupShortcut.CanNotStartRankerMatchPopup(result.errorCode);
                     }
-                    else if (result.errorCode == 30009)
+                    else if (result.errorCode == (int)Evdebex.ExceptionCode.ExceptionCodes.MATCH_ALREADY_FIGHT_USER)
                     {
                         listItem.SendMessage("RankerMatchButtonDisabled", true);
                         UIPopupShortcut.CanNotStartRankerMatchPopup(result.errorCode);
                     }
-                    else if (result.errorCode == 90004)
+                    else if (result.errorCode == (int)Evdebex.ExceptionCode.ExceptionCodes.PLAYER_SUPER_PROTECTION)
                     {
                         listItem.SendMessage("RankerMatchButtonDisabled", true);
                         string title = Evdebex.Xml.BaseTable<Evdebex.StringTable.LangId, Dictionary<string, string>, Evdebex.StringTable.StringContainer, Evdebex.StringTable.StringTable>.Instance.GetItem("Popup_SuperShielderGuide_Title");
