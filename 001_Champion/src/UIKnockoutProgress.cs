@@ -39,19 +39,19 @@ public class UIKnockoutProgress : MonoBehaviour
 	{
 		int knockoutOppoGroupCount = MonoSingleton<Constants>.instance.KnockoutOppoGroupCount;
 		// Example: with 20 cells of 30 px and 10 groups, each cell is 20*30/10 = 60 px.
-		float num = (float)defaultCellCount * defaultCellHeight / (float)knockoutOppoGroupCount;
-		grid.cellHeight = num;
+		float cellHeight = (float)defaultCellCount * defaultCellHeight / (float)knockoutOppoGroupCount;
+		grid.cellHeight = cellHeight;
 		// Cells are built from the highest group down, and the list is reversed after the loop so
 		// cells[0] holds group 1.
-		for (int num2 = knockoutOppoGroupCount; num2 > 0; num2--)
+		for (int opIdx = knockoutOppoGroupCount; opIdx > 0; opIdx--)
 		{
-			GameObject obj = UnityEngine.Object.Instantiate(cellPrefab, grid.transform);
-			UIKnockoutProgressCell component = obj.GetComponent<UIKnockoutProgressCell>();
-			if (!((UnityEngine.Object)component == (UnityEngine.Object)null))
+			GameObject cellObject = UnityEngine.Object.Instantiate(cellPrefab, grid.transform);
+			UIKnockoutProgressCell cell = cellObject.GetComponent<UIKnockoutProgressCell>();
+			if (!(cell == null))
 			{
-				component.Init(defaultCellHeight, num);
-				component.SetReward(KnockOutGameTable.Instance.GetKoutData(num2));
-				cells.Add(component);
+				cell.Init(defaultCellHeight, cellHeight);
+				cell.SetReward(KnockOutGameTable.Instance.GetKoutData(opIdx));
+				cells.Add(cell);
 			}
 		}
 		cells.Reverse();
