@@ -87,7 +87,7 @@ public class UIClanMatchResult : MonoBehaviour
 		_acquireWinPoint = acquireWinPoint;
 		if (winPointTable != null)
 		{
-			for (int i = BaseTable<int, GameCustomData, GameCustomContainer, GameCustomTable>.Instance.GetClanWarWinpointMax(), j = 0; j < i; j++)
+			for (int winPointMax = BaseTable<int, GameCustomData, GameCustomContainer, GameCustomTable>.Instance.GetClanWarWinpointMax(), j = 0; j < winPointMax; j++)
 			{
 				ClanWinPointItem clanWinPointItem = GameObjectUtils.AttatchObject<ClanWinPointItem>(winPointTable.transform, MonoSingleton<Constants>.instance.GetPrefabPath(eUISourceType.UIITEM, "ClanWinPoint"));
 				if (clanWinPointItem != null)
@@ -107,18 +107,18 @@ public class UIClanMatchResult : MonoBehaviour
 		// Started after the markers exist so the coroutine sees the full list; a null
 		// winPointTable leaves the list empty and the loops do nothing.
 		StartCoroutine("OnWinPointAnimation");
-		int num = 0;
+		int downPoint = 0;
 		// Round 1 knockdowns count double: 2 in round 1 and 1 in round 3 give 2*2 + 1 = 5.
-		num += analytics.EnemyAnalytics.Round1DownCount * 2 + analytics.EnemyAnalytics.Round2DownCount + analytics.EnemyAnalytics.Round3DownCount;
+		downPoint += analytics.EnemyAnalytics.Round1DownCount * 2 + analytics.EnemyAnalytics.Round2DownCount + analytics.EnemyAnalytics.Round3DownCount;
 		// Adds 2 more only for a win with exactly one enemy knockdown that was a clean or perfect
 		// KO.
 		if (analytics.isPlayerWin && analytics.EnemyAnalytics.GetTotalDownCount() == 1 && (analytics.isCleanKo || analytics.isPerfectKo))
 		{
-			num += 2;
+			downPoint += 2;
 		}
 		downScoreText.text = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.Format("Scene_ClanMatchResult_DownPoint", new object[1]
 		{
-			num
+			downPoint
 		});
 		// The bonus type decides which condition label is shown; any other value leaves
 		// megaBonusText unchanged.
@@ -153,10 +153,10 @@ public class UIClanMatchResult : MonoBehaviour
 			{
 				// HP percentage, e.g. 30 of 120 HP gives 25; a zero max HP gives a non-numeric
 				// result in float division.
-				float num2 = (float)analytics.PlayerCurrentHP / (float)analytics.PlayerMaxHP * 100f;
+				float hpPercent = (float)analytics.PlayerCurrentHP / (float)analytics.PlayerMaxHP * 100f;
 				megaBonusText.text = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.Format("Scene_ClanMatchResult_EvadeCounterPoint", new object[1]
 				{
-					(analytics.isPlayerWin && num2 >= (float)BaseTable<Evdebex.Constants.ConstantsType, double, Evdebex.Constants.ConstantContainer, Evdebex.Constants.ConstantTable>.Instance.Get(Evdebex.Constants.ConstantsType.CLAN_BATTLE_EVADECOUNTER_CLEAR_HP_CONDITION)) ? 1 : 0
+					(analytics.isPlayerWin && hpPercent >= (float)BaseTable<Evdebex.Constants.ConstantsType, double, Evdebex.Constants.ConstantContainer, Evdebex.Constants.ConstantTable>.Instance.Get(Evdebex.Constants.ConstantsType.CLAN_BATTLE_EVADECOUNTER_CLEAR_HP_CONDITION)) ? 1 : 0
 				});
 			}
 			break;
