@@ -154,9 +154,9 @@ public class UIProfileSkillTabPanel : UITabActivity
 				_skillPresetSlots[skillPresetIdx].Add(_skillSlotList[i]);
 				continue;
 			}
-			List<SkillSlotItem> list = new List<SkillSlotItem>();
-			list.Add(_skillSlotList[i]);
-			_skillPresetSlots.Add(skillPresetIdx, list);
+			List<SkillSlotItem> presetSlots = new List<SkillSlotItem>();
+			presetSlots.Add(_skillSlotList[i]);
+			_skillPresetSlots.Add(skillPresetIdx, presetSlots);
 		}
 	}
 
@@ -168,8 +168,7 @@ public class UIProfileSkillTabPanel : UITabActivity
 			return;
 		}
 		// Preset 1 gets the defense guide text and every other preset the offense text.
-		string text = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem((_currentSelectedPresetIdx == 1) ? "Scene_Profile_SkillTap_Defense_EquipSkillGuide" : "Scene_Profile_SkillTap_Offense_EquipSkillGuide") + " " + BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.Format("Scene_Profile_SkillTap_EquipSkillCountGuide", _currentSkillSlotCount, _totalSkillSlotCount);
-		_skillTitle.text = text;
+		_skillTitle.text = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem((_currentSelectedPresetIdx == 1) ? "Scene_Profile_SkillTap_Defense_EquipSkillGuide" : "Scene_Profile_SkillTap_Offense_EquipSkillGuide") + " " + BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.Format("Scene_Profile_SkillTap_EquipSkillCountGuide", _currentSkillSlotCount, _totalSkillSlotCount);
 	}
 
 	private void OnCreateSkillListItems()
@@ -198,51 +197,51 @@ public class UIProfileSkillTabPanel : UITabActivity
 		}
 		// Counts slots whose equipped skill is found in the skill list, which feeds the title.
 		_currentSkillSlotCount = 0;
-		if (_skillPresetSlots.TryGetValue(_currentSelectedPresetIdx, out var value))
+		if (_skillPresetSlots.TryGetValue(_currentSelectedPresetIdx, out var presetSlots))
 		{
 			OnCreateSkillListItems();
-			List<SkillSlotItem> list = new List<SkillSlotItem>(value);
+			List<SkillSlotItem> slots = new List<SkillSlotItem>(presetSlots);
 			// Pads with nulls up to the item count, and a null entry renders as a locked slot. For
 			// example 2 slots with 4 items gives 2 slots and 2 nulls.
-			for (int i = 0; i < list.Count; i++)
+			for (int i = 0; i < slots.Count; i++)
 			{
-				if (list.Count < _currentPresetSkillList.Count)
+				if (slots.Count < _currentPresetSkillList.Count)
 				{
-					list.Add(null);
+					slots.Add(null);
 				}
 			}
 			// Moves the first equipped berserk skill slot to the end, behind the null padding, so
 			// it is always shown last.
-			int num = -1;
-			for (int j = 0; j < value.Count; j++)
+			int berserkIndex = -1;
+			for (int j = 0; j < presetSlots.Count; j++)
 			{
-				if (value[j].IsEquipped)
+				if (presetSlots[j].IsEquipped)
 				{
-					SkillItemData skillItemData = MonoSingleton<SkillManager>.instance.GetSkillItemData(value[j].EquippedSkillId);
+					SkillItemData skillItemData = MonoSingleton<SkillManager>.instance.GetSkillItemData(presetSlots[j].EquippedSkillId);
 					if (skillItemData != null && skillItemData.Skill_Type == SkillType.SKILL_TYPE_BERSERK)
 					{
-						num = j;
+						berserkIndex = j;
 						break;
 					}
 				}
 			}
-			if (num != -1)
+			if (berserkIndex != -1)
 			{
-				list.RemoveAt(num);
-				list.Add(value[num]);
+				slots.RemoveAt(berserkIndex);
+				slots.Add(presetSlots[berserkIndex]);
 			}
 			// Read after the berserk move, so a berserk slot first in the preset does not become
 			// the default selection.
-			SkillSlotItem skillSlotItem = list[0];
-			// Expects list to be at least as long as the item list. A preset with more than four
+			SkillSlotItem skillSlotItem = slots[0];
+			// Expects slots to be at least as long as the item list. A preset with more than four
 			// slots shows only the first four.
 			for (int k = 0; k < _currentPresetSkillList.Count; k++)
 			{
 				_currentPresetSkillList[k].gameObject.SetActive(true);
-				Evdebex.Skill.BaseSkillItem skillItem = GetSkillItem((list[k] != null) ? list[k].EquippedSkillId : SkillExtension.defaultSkillId);
+				Evdebex.Skill.BaseSkillItem skillItem = GetSkillItem((slots[k] != null) ? slots[k].EquippedSkillId : SkillExtension.defaultSkillId);
 				// A padded slot with no data gets index k + 2, which is what index-based selection
 				// compares against.
-				_currentPresetSkillList[k].Initialization(list[k], skillItem, (list[k] != null) ? list[k].SlotIdx : (k + 2), this);
+				_currentPresetSkillList[k].Initialization(slots[k], skillItem, (slots[k] != null) ? slots[k].SlotIdx : (k + 2), this);
 				if (skillItem != null)
 				{
 					_currentSkillSlotCount++;
@@ -307,8 +306,8 @@ public class UIProfileSkillTabPanel : UITabActivity
 		// index has no skill and counts as empty.
 		if (_skillPresetSlots.ContainsKey(_currentSelectedPresetIdx))
 		{
-			List<SkillSlotItem> source = _skillPresetSlots[_currentSelectedPresetIdx];
-			SkillSlotItem skillSlotItem = source.Find((SkillSlotItem o) => o.SlotIdx == slotIdx);
+			List<SkillSlotItem> presetSlots = _skillPresetSlots[_currentSelectedPresetIdx];
+			SkillSlotItem skillSlotItem = presetSlots.Find((SkillSlotItem o) => o.SlotIdx == slotIdx);
 			if (skillSlotItem == null)
 			{
 				OnSelectedLockSkillSlot();
