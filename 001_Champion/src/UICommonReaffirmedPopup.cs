@@ -124,47 +124,47 @@ public class UICommonReaffirmedPopup : UIPopupActivity
 
 	private void UpdatePriceIcon(string priceType)
 	{
-		string text = string.Empty;
+		string iconName = string.Empty;
 		if (priceType == "T")
 		{
-			text = "TCH_CommonGUI_ico_GlovePiont";
+			iconName = "TCH_CommonGUI_ico_GlovePiont";
 		}
 		else
 		{
-			text = priceType.GetPriceIconName();
+			iconName = priceType.GetPriceIconName();
 		}
 	}
 
 	private void SetRewardTexture(UITexture texture, eResourceType type)
 	{
-		string text = string.Empty;
+		string textureName = string.Empty;
 		switch (type)
 		{
 		case eResourceType.Chilli:
-			text = "TCH_CommonGUI_img_RewardChilli";
+			textureName = "TCH_CommonGUI_img_RewardChilli";
 			break;
 		case eResourceType.Chocobar:
-			text = "TCH_CommonGUI_img_RewardChocobar1";
+			textureName = "TCH_CommonGUI_img_RewardChocobar1";
 			break;
 		case eResourceType.Diamond:
-			text = "TCH_CommonGUI_img_RewardDiamond1";
+			textureName = "TCH_CommonGUI_img_RewardDiamond1";
 			break;
 		case eResourceType.Energe:
-			text = "TCH_CommonGUI_img_RewardEnerge";
+			textureName = "TCH_CommonGUI_img_RewardEnerge";
 			break;
 		case eResourceType.GlobePoint:
-			text = "TCH_CommonGUI_img_RewardGlobePoint";
+			textureName = "TCH_CommonGUI_img_RewardGlobePoint";
 			break;
 		case eResourceType.Gold:
-			text = "TCH_CommonGUI_img_RewardGold";
+			textureName = "TCH_CommonGUI_img_RewardGold";
 			break;
 		case eResourceType.Drink:
-			text = "TCH_CommonGUI_img_RewardClanDrink";
+			textureName = "TCH_CommonGUI_img_RewardClanDrink";
 			break;
 		}
-		if (!string.IsNullOrEmpty(text))
+		if (!string.IsNullOrEmpty(textureName))
 		{
-			texture.mainTexture = text.LoadRewardTexture();
+			texture.mainTexture = textureName.LoadRewardTexture();
 		}
 	}
 
