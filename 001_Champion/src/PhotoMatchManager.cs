@@ -138,11 +138,11 @@ public class PhotoMatchManager : MonoSingleton<PhotoMatchManager>
                 this.playerSearchData.Costumes = BuildPlayerCostumeList(false);
             }
 
-            PhotoMatchService.RequestMatchPlayerData(delegate (TelteRex.MaldivesResult result2, Evdebex.MatchBot.MatchUserProfile searchData2)
+            PhotoMatchService.RequestMatchPlayerData(delegate (TelteRex.MaldivesResult enemyResult, Evdebex.MatchBot.MatchUserProfile enemyProfile)
             {
-                if (result2.isSuccess)
+                if (enemyResult.isSuccess)
                 {
-                    this.enemySearchData = searchData2;
+                    this.enemySearchData = enemyProfile;
                     this.enemySearchData.Costumes = BuildEnemyCostumeList(false);
                 }
 
