@@ -31,12 +31,12 @@ public class UIWeeklyRewardPopup : UIPopupActivity
 		}
 
 		// Rewards for the player's division; the second argument is passed as 1.
-		List<DivisionLeagueReward> list = DivisionLeagueTable.Instance.GetRewards(ranking.MyData.DIVISION, 1);
-		if (list == null)
+		List<DivisionLeagueReward> rewards = DivisionLeagueTable.Instance.GetRewards(ranking.MyData.DIVISION, 1);
+		if (rewards == null)
 		{
 			return;
 		}
-		UIRewardSlot(list);
+		UIRewardSlot(rewards);
 		// Lays out the grid only after all slots have been added.
 		grid.Reposition();
     }
@@ -45,7 +45,7 @@ public class UIWeeklyRewardPopup : UIPopupActivity
 	{
 		// First rank of the current range; each RewardRange is that range's last rank. Ranges 1, 3
 		// and 10 give the rows "1", "2 ~ 3" and "4 ~ 10".
-		int count = 1;
+		int firstRank = 1;
 		foreach (DivisionLeagueReward reward in rewardList)
 		{
 			if (reward == null)
@@ -58,34 +58,34 @@ public class UIWeeklyRewardPopup : UIPopupActivity
 			{
 				continue;
 			}
-			UILeagueWeeklyReward component = slot.GetComponent<UILeagueWeeklyReward>();
-			if (component != null)
+			UILeagueWeeklyReward weeklyReward = slot.GetComponent<UILeagueWeeklyReward>();
+			if (weeklyReward != null)
 			{
-				component.Set(reward.Rewards);
+				weeklyReward.Set(reward.Rewards);
 			}
 
-			if (component != null && component.rankingText != null)
+			if (weeklyReward != null && weeklyReward.rankingText != null)
 			{
-				UILabel label = component.rankingText.GetComponent<UILabel>();
+				UILabel label = weeklyReward.rankingText.GetComponent<UILabel>();
 				// Only the first row, the range starting at rank 1, gets the larger font.
-				SetTextSize(label, count);
+				SetTextSize(label, firstRank);
 
 				var rank = reward.RewardRange;
 
 				string rankingString = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetRankingString(rank.ToString());
 
 				// A range covering one rank shows that rank alone.
-				if (rank - count >= 1)
+				if (rank - firstRank >= 1)
 				{
-					string strCount = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetRankingString(count.ToString());
+					string strFirstRank = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetRankingString(firstRank.ToString());
 					string strRank = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetRankingString(rank.ToString());
 
-					rankingString = string.Format("{0} ~ {1}", strCount, strRank);
+					rankingString = string.Format("{0} ~ {1}", strFirstRank, strRank);
 				}
 
-				component.rankingText.Text = rankingString;
+				weeklyReward.rankingText.Text = rankingString;
 				// The next range starts just after this one ends.
-				count = rank + 1;
+				firstRank = rank + 1;
 			}
 		}
 	}
@@ -97,13 +97,12 @@ public class UIWeeklyRewardPopup : UIPopupActivity
 		{
 			return null;
 		}
-		GameObject gameObject = GameObjectUtils.AttatchObject(grid.transform, prefab);
-		return gameObject;
+		return GameObjectUtils.AttatchObject(grid.transform, prefab);
 	}
 
-	private void SetTextSize(UILabel label, int num)
+	private void SetTextSize(UILabel label, int firstRank)
 	{
-		if (num == 1)
+		if (firstRank == 1)
 		{
 			label.fontSize = fontSizeFirst;
 
