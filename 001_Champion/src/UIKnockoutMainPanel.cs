@@ -68,7 +68,7 @@ public class UIKnockoutMainPanel : UIPanelActivity
 		// background scene.
 		if (IsTopRankerSceneActive())
 		{
-			if ((UnityEngine.Object)knockoutTopRanker != (UnityEngine.Object)null)
+			if (knockoutTopRanker != null)
 			{
 				knockoutTopRanker.Init();
 			}
@@ -87,7 +87,7 @@ public class UIKnockoutMainPanel : UIPanelActivity
 		// Stops a pending LoadTopRankers so the background scene is not added after this panel has
 		// left.
 		StopAllCoroutines();
-		if ((UnityEngine.Object)knockoutTopRanker != (UnityEngine.Object)null)
+		if (knockoutTopRanker != null)
 		{
 			knockoutTopRanker.Stop();
 		}
@@ -117,7 +117,7 @@ public class UIKnockoutMainPanel : UIPanelActivity
 	/// </summary>
 	private void InitTopRankerInfo()
 	{
-		if ((UnityEngine.Object)disableObject != (UnityEngine.Object)null)
+		if (disableObject != null)
 		{
 			disableObject.SetActive(value: false);
 		}
@@ -126,12 +126,11 @@ public class UIKnockoutMainPanel : UIPanelActivity
 		List<KnockOutRankingInfo> top3RankerKnockoutDataList = MonoSingleton<KnockoutManager>.instance.top3RankerKnockoutDataList;
 		if (top3RankerProfileList == null || top3RankerKnockoutDataList == null)
 		{
-			UIKnockoutTopRankerInfo[] array = topRankerInfos;
-			foreach (UIKnockoutTopRankerInfo uIKnockoutTopRankerInfo in array)
+			foreach (UIKnockoutTopRankerInfo topRankerInfo in topRankerInfos)
 			{
-				((Component)uIKnockoutTopRankerInfo).gameObject.SetActive(value: false);
+				topRankerInfo.gameObject.SetActive(value: false);
 			}
-			if ((UnityEngine.Object)disableObject != (UnityEngine.Object)null)
+			if (disableObject != null)
 			{
 				disableObject.SetActive(value: true);
 			}
@@ -145,19 +144,19 @@ public class UIKnockoutMainPanel : UIPanelActivity
 			// whatever state they already had.
 			if (top3RankerProfileList.Count <= j || top3RankerKnockoutDataList.Count <= j)
 			{
-				((Component)topRankerInfos[j]).gameObject.SetActive(value: false);
-				if ((UnityEngine.Object)disableObject != (UnityEngine.Object)null)
+				topRankerInfos[j].gameObject.SetActive(value: false);
+				if (disableObject != null)
 				{
 					disableObject.SetActive(value: true);
 				}
 				break;
 			}
-			int num = MonoSingleton<KnockoutManager>.instance.IndexToLikeFlag(j);
-			((Component)topRankerInfos[j]).gameObject.SetActive(value: true);
+			int likeFlag = MonoSingleton<KnockoutManager>.instance.IndexToLikeFlag(j);
+			topRankerInfos[j].gameObject.SetActive(value: true);
 			// Like counts are matched by member index rather than by position, because the info
 			// list may be ordered differently from the profiles.
 			KnockOutRankerInfo rankerInfo = (top3RankerKnockoutInfoList != null) ? top3RankerKnockoutInfoList.Find((KnockOutRankerInfo info) => info.member_idx == top3RankerProfileList[j].MemberIdx) : null;
-			topRankerInfos[j].SetInfo(rankerInfo, top3RankerProfileList[j], top3RankerKnockoutDataList[j], num, RefreshTopRankerInfo);
+			topRankerInfos[j].SetInfo(rankerInfo, top3RankerProfileList[j], top3RankerKnockoutDataList[j], likeFlag, RefreshTopRankerInfo);
 		}
 		OnTopRankerFxOn();
 		RefreshTopRankerInfo();
@@ -208,7 +207,7 @@ public class UIKnockoutMainPanel : UIPanelActivity
 		SceneManager.SetActiveScene(scene);
 		MonoSingleton<GameManager>.instance.sceneManager.ChangeCamera();
 		knockoutTopRanker = UnityEngine.Object.FindObjectOfType<KnockoutTopRanker>();
-		if ((UnityEngine.Object)knockoutTopRanker != (UnityEngine.Object)null)
+		if (knockoutTopRanker != null)
 		{
 			knockoutTopRanker.Init();
 		}
