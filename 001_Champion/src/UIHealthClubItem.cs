@@ -120,7 +120,7 @@ public class UIHealthClubItem : MonoBehaviour
 		unLock = info.goods_level == 0;
 		//내 스포츠 용품 수리 중이라면
 		objRepair.SetActive(info.goods_level != 0 && info.durability == 0);
-		((Component)labelPercentage).gameObject.SetActive(false);
+		labelPercentage.gameObject.SetActive(false);
 		objAddPercentage.SetActive(false);
 		objDownPercentage.SetActive(false);
 
@@ -166,7 +166,7 @@ public class UIHealthClubItem : MonoBehaviour
 		unLock = sportingGoods.goods_level == 0;
 		//내 스포츠 용품 수리 중이라면
 		objRepair.SetActive(sportingGoods.durability == 0);
-		((Component)labelPercentage).gameObject.SetActive(true);
+		labelPercentage.gameObject.SetActive(true);
 		getExp = table.GetExpAfterTrainingByClient(lastPercent, mainPanel.GetSlots(), _equipSlotIdx, sportingGoods.goods_level, sportingGoods.durability, 1);
 		// Efficiency percent = expected exp / full power * 100. For example, 150 of 200 gives 75.
 		double perc = getExp/tgd.TrainingPower*100;
@@ -198,21 +198,21 @@ public class UIHealthClubItem : MonoBehaviour
 	/// arrStringColor must be ordered from the highest percent down, because the first match wins.
 	/// A value below every threshold leaves the previous text in place.
 	/// </summary>
-	private void SetPercentString(int percnet)
+	private void SetPercentString(int percent)
 	{
 		//최대이면 최대 그렇지 않으면 해당 스트링
-		if(percnet >= maxStringColor.percent)
+		if(percent >= maxStringColor.percent)
 		{
 			labelPercentage.text = 
-				string.Format(BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem(maxStringColor.colorString), percnet);
+				string.Format(BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem(maxStringColor.colorString), percent);
 			return;
 		}
 
 		for(int i = 0; i<arrStringColor.Length; i++)
 		{
-			if(percnet >= arrStringColor[i].percent)
+			if(percent >= arrStringColor[i].percent)
 			{
-				labelPercentage.text = string.Format(BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem(arrStringColor[i].colorString), percnet);
+				labelPercentage.text = string.Format(BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem(arrStringColor[i].colorString), percent);
 				break;
 			}
 		}
