@@ -132,8 +132,6 @@ public class UIGearDetailView : MonoBehaviour
 
         GearItem item = glove;
 
-        item = glove;
-
         GearOptionExtension.OptionUISetting(_options, glove);
         _gearIcon.init(item, gameObject, true, 1m, true);
 
@@ -554,10 +552,6 @@ public class UIGearDetailView : MonoBehaviour
             glove = MonoSingleton<GameItemManager>.instance.GetGearItemFromSn(this.gloveSn);
             gearData = GameItemTable.Instance.GetGear(glove.id);
 
-            GearItem item = glove;
-
-            item = glove;
-
             int curPlayerLevel = MonoSingleton<PCDataManager>.instance.level;
             // A player below the level stored in the matching constant cannot equip gloves with
             // these main option types; otherwise only the table's equip flag decides.
@@ -574,8 +568,7 @@ public class UIGearDetailView : MonoBehaviour
             }
             else
             {
-                bool flag = gearData.disableEquip;
-                _equipButton.isEnabled = !flag;    //비활성화 조건 파악
+                _equipButton.isEnabled = !gearData.disableEquip;    //비활성화 조건 파악
 
                 return;
             }
