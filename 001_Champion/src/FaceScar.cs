@@ -90,15 +90,14 @@ public class FaceScar : CharacterComponent
 	public override void OnPartsChanged()
 	{
 		bruiseTargets = new System.Collections.Generic.Dictionary<SkinnedMeshRenderer, int[]>();
-		SkinnedMeshRenderer[] componentsInChildren = target.GetComponentsInChildren<SkinnedMeshRenderer>(true);
-		foreach (SkinnedMeshRenderer skinnedMeshRenderer in componentsInChildren)
+		foreach (SkinnedMeshRenderer skinnedMeshRenderer in target.GetComponentsInChildren<SkinnedMeshRenderer>(true))
 		{
 			if (!(skinnedMeshRenderer == null) && !bruiseTargets.ContainsKey(skinnedMeshRenderer))
 			{
-				int[] array = FindBlendShapeIndices(skinnedMeshRenderer, BlendShapeNamePrefix);
-				if (array != null && array.Length != 0)
+				int[] blendShapeIndices = FindBlendShapeIndices(skinnedMeshRenderer, BlendShapeNamePrefix);
+				if (blendShapeIndices != null && blendShapeIndices.Length != 0)
 				{
-					bruiseTargets.Add(skinnedMeshRenderer, array);
+					bruiseTargets.Add(skinnedMeshRenderer, blendShapeIndices);
 				}
 			}
 		}
@@ -113,8 +112,7 @@ public class FaceScar : CharacterComponent
 			{
 				if (!(bruiseTarget.Key == null) && bruiseTarget.Value != null)
 				{
-					int[] value = bruiseTarget.Value;
-					foreach (int index in value)
+					foreach (int index in bruiseTarget.Value)
 					{
 						bruiseTarget.Key.SetBlendShapeWeight(index, weight);
 					}
@@ -127,8 +125,7 @@ public class FaceScar : CharacterComponent
 			float alpha = Mathf.Clamp01(weight / (WeightMax - WeightMin));
 			for (int j = 0; j < bruiseMaterials.Length; j++)
 			{
-				Material material = bruiseMaterials[j];
-				PartsMaterial.ApplyDecalAlpha(material, alpha);
+				PartsMaterial.ApplyDecalAlpha(bruiseMaterials[j], alpha);
 			}
 		}
 		MonoSingleton<NewReplayManager>.instance.Record(new Champion.NewReplay.NewReplayEventApplyFaceScar(GameTime.totalTime, GameManager.IsPlayer(target), weight));
@@ -149,8 +146,8 @@ public class FaceScar : CharacterComponent
 			// least ScarDamageRate of max HP.
 			if (!(normalizeDP > ScarHpRate))
 			{
-				float num = result.damageDP * target.inverseMaxHP;
-				if (!(num < ScarDamageRate))
+				float damageRate = result.damageDP * target.inverseMaxHP;
+				if (!(damageRate < ScarDamageRate))
 				{
 					Scar();
 				}
@@ -160,7 +157,7 @@ public class FaceScar : CharacterComponent
 
 	private static int[] FindBlendShapeIndices(SkinnedMeshRenderer smr, string prefixName)
 	{
-		System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
+		System.Collections.Generic.List<int> indices = new System.Collections.Generic.List<int>();
 		if (smr != null && smr.sharedMesh.blendShapeCount > 0)
 		{
 			Mesh sharedMesh = smr.sharedMesh;
@@ -171,10 +168,10 @@ public class FaceScar : CharacterComponent
 				// same weight.
 				if (blendShapeName.StartsWith(prefixName, System.StringComparison.CurrentCultureIgnoreCase))
 				{
-					list.Add(i);
+					indices.Add(i);
 				}
 			}
 		}
-		return list.ToArray();
+		return indices.ToArray();
 	}
 }
