@@ -64,8 +64,7 @@ namespace Champion.UI
 			} else {
 				uiroot = UIRoot.list[0];
 			}
-			UIManager uimanager = uiroot.gameObject.AddComponent<UIManager>();
-			return uimanager;
+			return uiroot.gameObject.AddComponent<UIManager>();
         }
         #endregion
         #region fade
