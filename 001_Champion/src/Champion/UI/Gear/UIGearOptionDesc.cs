@@ -49,8 +49,7 @@ namespace Champion.UI.Gear
             // 설명
             if (this.labelDetail != null)
             {
-                string text = GearOptionTable.GetOptionDetailDesc(option.Type, option.Param);
-                this.labelDetail.DoRefresh(text);
+                this.labelDetail.DoRefresh(GearOptionTable.GetOptionDetailDesc(option.Type, option.Param));
             }
         }
 
