@@ -90,8 +90,8 @@ namespace Champion.DataTable
 						// Load has completed.
 						thread.Join();
 					}
-				} catch (Exception _e) {
-					Error = _e;
+				} catch (Exception e) {
+					Error = e;
 				}
 
 				thread = null;
