@@ -547,7 +547,7 @@ public class MatchService
             {
                 // Error 30003 shows the league reset guide and restarts the client once the popup
                 // is confirmed; the callback below still runs with null data.
-                if (search_result.errorCode == 30003)
+                if (search_result.errorCode == (int)Evdebex.ExceptionCode.ExceptionCodes.MATCH_DIVISION_RESET)
                 {
                     UIPopupUtil.ShowCommonPopup(
                         BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem("Popup_LeagueResetGuide_Title"),
@@ -558,7 +558,7 @@ public class MatchService
                             TelteRexController.Instance.Restart();
                         });
                 }
-                else if (search_result.errorCode == 30100)
+                else if (search_result.errorCode == (int)Evdebex.ExceptionCode.ExceptionCodes.SCORE_SYNC_ERROR)
                 {
                     PCDataManager.instance.RefreshProfile(ack, true);
                     DivisionLeagueManager.instance.LoadRanking(null);

@@ -290,7 +290,7 @@ public class RevengeMatchManager : MonoSingleton<RevengeMatchManager>
                 string message = StringTable.Instance.GetItem("Popup_DefenseRecordUnavailabletarget_Desc");
                 UIPopupUtil.ShowCommonPopup(title, message);
             }
-            else if (result.errorCode == 90004) //슈퍼보호로 인한 실패
+            else if (result.errorCode == (int)Evdebex.ExceptionCode.ExceptionCodes.PLAYER_SUPER_PROTECTION) //슈퍼보호로 인한 실패
             {
                 string title = StringTable.Instance.GetItem("Popup_SuperShielderGuide_Title");
                 string message = StringTable.Instance.GetItem("Popup_SuperShielderGuide_Desc");

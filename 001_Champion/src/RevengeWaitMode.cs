@@ -184,7 +184,7 @@ public class RevengeWaitMode : GameMode
                         UIPopupUtil.ShowImagePopup(title, desc,
                             ImageType.Texture, "Textures/Reward_Icon/TCH_InappGUI_itm_Goldshield");
                     }
-                    else if (result.errorCode == 90004)
+                    else if (result.errorCode == (int)Evdebex.ExceptionCode.ExceptionCodes.PLAYER_SUPER_PROTECTION)
                     {
                         string title = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>
                         .Instance.GetItem("Popup_SuperShielderGuide_Title");

@@ -148,15 +148,15 @@ public class UISocialFindFriendsTab : UITabActivity
 			{
 				// The listed error codes get an inline message in searchResultLabel; any other
 				// failure shows the generic server error popup.
-				if(result.errorCode == 3025) // 검색 결과 없음
+				if(result.errorCode == (int)Evdebex.ExceptionCode.ExceptionCodes.NOT_FOUND_FRIEND_BY_NAME) // 검색 결과 없음
 				{
 					searchResultLabel.text = StringTable.Instance.GetItem("Scene_Social_Popup_Search_NotExist");
 				}
-				else if(result.errorCode == 3024) // 이미 친구임
+				else if(result.errorCode == (int)Evdebex.ExceptionCode.ExceptionCodes.ALREADY_FRIEND_STATE) // 이미 친구임
 				{
 					searchResultLabel.text = StringTable.Instance.GetItem("Scene_Social_Popup_Search_AlreadyFriend");
 				}
-				else if(result.errorCode == 3027) // 자신을 검색
+				else if(result.errorCode == (int)Evdebex.ExceptionCode.ExceptionCodes.FRIEND_CAN_NOT_INVITE_ME) // 자신을 검색
 				{
 					searchResultLabel.text = StringTable.Instance.GetItem("Scene_Social_Popup_Search_SelfSearch");
 				}
