@@ -101,8 +101,7 @@ namespace Champion.UI
                 this.purchaseButton.SetActive(false);
                 // With no parent skill in the table the only condition is the player level;
                 // otherwise it names the parent skill and the level that skill must reach.
-                bool flag = !SkillTable.Instance.Exists(this.skill.Parent_Skill_ID);
-                if (flag)
+                if (!SkillTable.Instance.Exists(this.skill.Parent_Skill_ID))
                 {
                     this.unLockMessage.text = string.Format(StringTable.Instance.GetItem("Scene_Skill_Management_UnlockConditionLV"), this.skill.Unlock_LV);
                 }
@@ -111,8 +110,7 @@ namespace Champion.UI
                     Evdebex.Skill.SkillItemData skillItemData = SkillTable.Instance.GetSkillItemData(this.skill.Parent_Skill_ID);
                     // Stays empty if the parent row exists but its data is null.
                     this.unLockMessage.text = string.Empty;
-                    bool flag2 = skillItemData != null;
-                    if (flag2)
+                    if (skillItemData != null)
                     {
                         // The message shows Unlock_LV + 1, so an Unlock_LV of 2 reads as level 3.
                         this.unLockMessage.text = string.Format(StringTable.Instance.GetItem("Scene_Skill_Management_UnlockConditionSkill"), StringTable.Instance.GetItem(skillItemData.Name), this.skill.Unlock_LV + 1);
@@ -127,8 +125,7 @@ namespace Champion.UI
 
         public void RefreshUI()
         {
-            bool flag = this.skill.IsClanSkill();
-            if (flag)
+            if (this.skill.IsClanSkill())
             {
                 this.RefreshClanSkill();
             }
@@ -140,13 +137,13 @@ namespace Champion.UI
 
         private void RefreshClanSkill()
         {
-            short num2 = 0;
+            short unlockClanLevel = 0;
             // Locked when the table has no unlock level for the skill, or the player's clan is
             // below it. With no clan info only the table lookup counts.
-            bool flag = (!SkillTable.Instance.GetUnlockClanLevel(this.skill.Skill_ID, out num2) || (MonoSingleton<ClanManager>.instance.clanInfo != null && num2 > MonoSingleton<ClanManager>.instance.clanInfo.Level));
+            bool isLocked = (!SkillTable.Instance.GetUnlockClanLevel(this.skill.Skill_ID, out unlockClanLevel) || (MonoSingleton<ClanManager>.instance.clanInfo != null && unlockClanLevel > MonoSingleton<ClanManager>.instance.clanInfo.Level));
             string arg = StringTable.Instance.Format("Common_AchievementDesc_CLAN_LEVEL", new object[]
             {
-                num2
+                unlockClanLevel
             });
             // Boxed as object so both the 0 fallback and the clan level go into the format
             // argument array.
@@ -158,18 +155,17 @@ namespace Champion.UI
             string arg2 = StringTable.Instance.Format("Common_AchievementRate", new object[]
             {
                 clanLevel,
-                num2
+                unlockClanLevel
             });
             // Chooses the completed or not-yet wording from the lock state; arg and arg2 are built
             // but not used afterwards.
-            string key = (!flag) ? "Scene_Costum_Condition_Des_Completed" : "Scene_Costum_Condition_Des_Yet";
+            string key = (!isLocked) ? "Scene_Costum_Condition_Des_Completed" : "Scene_Costum_Condition_Des_Yet";
             this.price.text = StringTable.Instance.Format("Popup_PurchaseSkill_BuyValue", new object[]
             {
                 this.skill.PurchasePriceValue.ToString("n0")
             });
             this.priceInfo.text = StringTable.Instance.GetItem("Popup_PurchaseSkill_ClanSkillOk_Button");
-            bool maxLevel = this.MaxLevel;
-            if (maxLevel)
+            if (this.MaxLevel)
             {
                 this._skillLevel.text = StringTable.Instance.GetItem("Popup_PurchaseSkill_SkillLevel_LvMax");
                 this._masterIcon.SetActive(true);
@@ -189,16 +185,14 @@ namespace Champion.UI
         private void RefreshNormalSkill()
         {
             // Unlike the clan path, a null skill leaves the popup untouched here.
-            bool flag = this.skill == null;
-            if (!flag)
+            if (this.skill != null)
             {
                 this.price.text = StringTable.Instance.Format("Popup_PurchaseSkill_BuyValue", new object[]
                 {
                     this.skill.PurchasePriceValue.ToString("n0")
                 });
                 this.priceInfo.text = StringTable.Instance.GetItem("Popup_PurchaseSkill_SkillOk_Button");
-                bool maxLevel = this.MaxLevel;
-                if (maxLevel)
+                if (this.MaxLevel)
                 {
                     this._skillLevel.text = StringTable.Instance.GetItem("Popup_PurchaseSkill_SkillLevel_LvMax");
                     this._masterIcon.SetActive(true);
@@ -327,13 +321,11 @@ namespace Champion.UI
 
         private void UpdateDefaultInfo()
         {
-            bool flag = this.iconSkill != null;
-            if (flag)
+            if (this.iconSkill != null)
             {
                 this.iconSkill.Set(this.skill);
             }
-            bool flag2 = this._skillName != null;
-            if (flag2)
+            if (this._skillName != null)
             {
                 string skillTypeName = StringTable.Instance.GetSkillTypeName(this.skill.Skill_Type);
                 string skillName = StringTable.Instance.GetSkillName(this.skill.Skill_ID);
@@ -343,8 +335,7 @@ namespace Champion.UI
                     skillName
                 });
             }
-            bool flag3 = this._skillDesc != null;
-            if (flag3)
+            if (this._skillDesc != null)
             {
                 this._skillDesc.text = StringTable.Instance.GetItem(this.skill.SkillDescID);
             }
@@ -375,37 +366,32 @@ namespace Champion.UI
         private void SetOption(Evdebex.Skill.SkillItemData data, int optionIdx)
         {
             // More option indices than widgets are ignored.
-            bool flag = this.options == null || optionIdx >= this.options.Count;
-            if (!flag)
+            bool noOptionWidget = this.options == null || optionIdx >= this.options.Count;
+            if (!noOptionWidget)
             {
                 UISkillOption optionWidget = this.options[optionIdx];
                 Evdebex.Skill.SkillAbilityItemData skillAbilityItemData = null;
-                bool flag2 = data != null;
-                if (flag2)
+                if (data != null)
                 {
                     List<Evdebex.Skill.SkillAbilityItemData> abilityData = data.GetAbilityData(optionIdx + 1);
-                    bool flag3 = this.MaxLevel;
-                    if (flag3)
+                    if (this.MaxLevel)
                     {
-                        bool flag4 = abilityData != null && abilityData.Count > 0;
-                        if (flag4)
+                        if (abilityData != null && abilityData.Count > 0)
                         {
                             skillAbilityItemData = abilityData[abilityData.Count - 1];
                         }
                     }
                     else
                     {
-                        bool flag5 = abilityData != null && abilityData.Count > 0;
-                        if (flag5)
+                        if (abilityData != null && abilityData.Count > 0)
                         {
                             skillAbilityItemData = abilityData[0];
                         }
                     }
                 }
-                bool flag6 = skillAbilityItemData != null;
-                optionWidget.SetActive(flag6);
-                bool flag7 = !flag6;
-                if (!flag7)
+                bool hasAbility = skillAbilityItemData != null;
+                optionWidget.SetActive(hasAbility);
+                if (hasAbility)
                 {
                     string colorCode = this.MaxLevel ? this.colorCodeMax : this.colorCodeDefault;
                     optionWidget.SetColorCode(colorCode);
