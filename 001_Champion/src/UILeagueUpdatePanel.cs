@@ -118,7 +118,7 @@ public class UILeagueUpdatePanel : UIPanelActivity
         GameManager.player.cachedGameObject.SetActive(true);
         GameManager.enemy.cachedGameObject.SetActive(true);
         this.CurPosition = 0;
-        ((UnityEngine.Collider)this._collider).enabled = false;
+        this._collider.enabled = false;
         this._skipButton.SetActive(false);
         this._dragView = base.GetComponent<UIDragView>();
         this.AdjustCostumeList();
@@ -169,10 +169,10 @@ public class UILeagueUpdatePanel : UIPanelActivity
                     {
                         for (int j = 0; j < rewardItem.Count; j++)
                         {
-                            RewardItem rewardItem2 = rewardItem[j];
-                            if (rewardItem2.TYPE == "I")
+                            RewardItem reward = rewardItem[j];
+                            if (reward.TYPE == "I")
                             {
-                                CostumeItemData costumeItemData = GameItemTable.Instance.GetItemData(rewardItem2.ID) as CostumeItemData;
+                                CostumeItemData costumeItemData = GameItemTable.Instance.GetItemData(reward.ID) as CostumeItemData;
                                 if (costumeItemData != null && costumeItemData.costumeType == CostumeType.RITUAL_TOOL)
                                 {
                                     InventoryItem inventoryItem = new InventoryItem();
@@ -235,7 +235,7 @@ public class UILeagueUpdatePanel : UIPanelActivity
     /// </summary>
     public void SkipEvent()
     {
-        GameObject gameObject = GameObjectUtils.AttatchObject(base.transform, this._fadeEffect);
+        GameObjectUtils.AttatchObject(base.transform, this._fadeEffect);
         base.StopAllCoroutines();
         this._skipButton.GetComponent<BoxCollider>().enabled = false;
         if (SequenceManager.isPlaying)
@@ -270,25 +270,25 @@ public class UILeagueUpdatePanel : UIPanelActivity
     /// </summary>
     private void ForceSettingMyInfo()
     {
-        int num = DivisionLeagueManager.InvalidRank;
+        int rank = DivisionLeagueManager.InvalidRank;
         DivisionLeagueAwardData divisionLeagueAwardData = null;
         if (this.awardList != null)
         {
-            long mEMBER_IDX = MonoSingleton<PCDataManager>.instance.MEMBER_IDX;
+            long memberIdx = MonoSingleton<PCDataManager>.instance.MEMBER_IDX;
             for (int i = 0; i < this.awardList.Count; i++)
             {
-                if (this.awardList[i].MemberIdx == mEMBER_IDX)
+                if (this.awardList[i].MemberIdx == memberIdx)
                 {
                     divisionLeagueAwardData = this.awardList[i];
                     this.CurShowIndex = i;
-                    num = MonoSingleton<DivisionLeagueManager>.instance.GetRank(divisionLeagueAwardData.MemberIdx, true);
+                    rank = MonoSingleton<DivisionLeagueManager>.instance.GetRank(divisionLeagueAwardData.MemberIdx, true);
                     break;
                 }
             }
         }
         this.CharacterSetting(this.CurrentTarget, divisionLeagueAwardData, true);
-        this.PlayFirstGesture(num);
-        this.AttachInfos(divisionLeagueAwardData, num, true, false);
+        this.PlayFirstGesture(rank);
+        this.AttachInfos(divisionLeagueAwardData, rank, true, false);
         this.SendMessageToInfoObject("ActiveColliders", true);
     }
 
@@ -298,11 +298,11 @@ public class UILeagueUpdatePanel : UIPanelActivity
     /// </summary>
     private void StartSound(int rank)
     {
-        int num = (rank >= 4) ? 3 : (rank - 1);
-        if (num >= 0)
+        int sequencerIndex = (rank >= 4) ? 3 : (rank - 1);
+        if (sequencerIndex >= 0)
         {
-            this._soundSequencers[num].Stop();
-            this._soundSequencers[num].Play();
+            this._soundSequencers[sequencerIndex].Stop();
+            this._soundSequencers[sequencerIndex].Play();
         }
     }
 
@@ -319,9 +319,9 @@ public class UILeagueUpdatePanel : UIPanelActivity
         // units above it.
         character.transform.localPosition = new Vector3(-16.23449f, -63.40168f, -0.2411795f);
         character.transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
-        GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this._shadowObject);
-        gameObject.transform.parent = character.transform;
-        gameObject.transform.localPosition = new Vector3(0f, 0.3f, 0f);
+        GameObject shadow = UnityEngine.Object.Instantiate<GameObject>(this._shadowObject);
+        shadow.transform.parent = character.transform;
+        shadow.transform.localPosition = new Vector3(0f, 0.3f, 0f);
         return true;
     }
 
@@ -337,8 +337,8 @@ public class UILeagueUpdatePanel : UIPanelActivity
         int rank = 0;
         this.curAward = null;
         this.ControlActiveArrow(false);
-        string sqeuenceName = this.sequencerStringList[0];
-        this.ShowSequence(sqeuenceName, true);
+        string sequenceName = this.sequencerStringList[0];
+        this.ShowSequence(sequenceName, true);
         Character thirdCharacter = null;
         // At most three players stand on the podium at once. A third character is created only
         // when there are three or more awards, and it is destroyed once the intro ends.
@@ -360,7 +360,7 @@ public class UILeagueUpdatePanel : UIPanelActivity
                 this.CharacterSetting(characters[i], this.awardList[i], false);
             }
         }
-        float duration = MonoSingleton<SequenceManager>.instance.GetDuration(sqeuenceName);
+        float duration = MonoSingleton<SequenceManager>.instance.GetDuration(sequenceName);
         // The fade starts at five sixths of the sequence, so the intro's full length is covered by
         // the two waits. For example, a 6 s sequence waits 5 s, fades, and then waits 1 s.
         float fadeTime = duration / 6f;
@@ -383,22 +383,22 @@ public class UILeagueUpdatePanel : UIPanelActivity
             this.AttachInfos(this.curAward, rank, false, true);
             this.PlayFirstGesture(rank);
         }
-        sqeuenceName = this.idleSequencerStrings[0];
-        MonoSingleton<SequenceManager>.instance.AwardIdleSequence(sqeuenceName);
+        sequenceName = this.idleSequencerStrings[0];
+        MonoSingleton<SequenceManager>.instance.AwardIdleSequence(sequenceName);
         // The info object's effect fires 0.4 s into the idle sequence, and the rest of the wait is
         // duration minus 0.4, so the idle sequence must last at least 0.4 s.
         yield return YieldInstructionCache.WaitForSeconds(0.4f);
         this.SendMessageToInfoObject("OnEffect");
-        duration = MonoSingleton<SequenceManager>.instance.GetDuration(sqeuenceName);
+        duration = MonoSingleton<SequenceManager>.instance.GetDuration(sequenceName);
         yield return YieldInstructionCache.WaitForSeconds(duration - 0.4f);
         MonoSingleton<SequenceManager>.instance.Stop();
         if (this.awardList != null && this.awardList.Count > 0)
         {
             for (int j = 1; j < this.awardList.Count; j++)
             {
-                sqeuenceName = this.sequencerStringList[j];
-                duration = MonoSingleton<SequenceManager>.instance.GetDuration(sqeuenceName);
-                this.ShowSequence(sqeuenceName, true);
+                sequenceName = this.sequencerStringList[j];
+                duration = MonoSingleton<SequenceManager>.instance.GetDuration(sequenceName);
+                this.ShowSequence(sequenceName, true);
                 // CurPosition alternates between the player and enemy characters, so one stays on
                 // stage while the other walks in.
                 this.CurPosition++;
@@ -411,9 +411,9 @@ public class UILeagueUpdatePanel : UIPanelActivity
                 this.PlayFirstGesture(rank);
                 MonoSingleton<SequenceManager>.instance.Stop();
                 yield return null;
-                sqeuenceName = this.idleSequencerStrings[j];
-                duration = MonoSingleton<SequenceManager>.instance.GetDuration(sqeuenceName);
-                MonoSingleton<SequenceManager>.instance.AwardIdleSequence(sqeuenceName);
+                sequenceName = this.idleSequencerStrings[j];
+                duration = MonoSingleton<SequenceManager>.instance.GetDuration(sequenceName);
+                MonoSingleton<SequenceManager>.instance.AwardIdleSequence(sequenceName);
                 yield return YieldInstructionCache.WaitForSeconds(0.4f);
                 this.SendMessageToInfoObject("OnEffect");
                 yield return YieldInstructionCache.WaitForSeconds(duration - 0.4f);
@@ -429,9 +429,9 @@ public class UILeagueUpdatePanel : UIPanelActivity
             // Positions cycle through 0 to 3. Going past 3 wraps to 0, and that picks sequence
             // slot 0 again.
             this.CurPosition = ((this.CurPosition != 4) ? this.CurPosition : 0);
-            sqeuenceName = this.sequencerStringList[this.CurPosition];
-            duration = MonoSingleton<SequenceManager>.instance.GetDuration(sqeuenceName);
-            this.ShowSequence(sqeuenceName, true);
+            sequenceName = this.sequencerStringList[this.CurPosition];
+            duration = MonoSingleton<SequenceManager>.instance.GetDuration(sequenceName);
+            this.ShowSequence(sequenceName, true);
             this.ForceSettingMyInfo();
             yield return YieldInstructionCache.WaitForSeconds(duration);
             MonoSingleton<SequenceManager>.instance.Stop();
@@ -466,15 +466,15 @@ public class UILeagueUpdatePanel : UIPanelActivity
         {
             return;
         }
-        long mEMBER_IDX = MonoSingleton<PCDataManager>.instance.MEMBER_IDX;
-        DivisionRankingProfileData profileData = MonoSingleton<DivisionLeagueManager>.instance.GetProfileData(mEMBER_IDX);
+        long memberIdx = MonoSingleton<PCDataManager>.instance.MEMBER_IDX;
+        DivisionRankingProfileData profileData = MonoSingleton<DivisionLeagueManager>.instance.GetProfileData(memberIdx);
         int division = profileData.DIVISION;
-        string item = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem(string.Format("Common_ChampionGradeLevel_{0}", division));
-        string item2 = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem("Popup_AwardsCeremony_ChampionLeagueReward_Title");
-        string text = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.Format("Popup_AwardsCeremony_ChampionLeagueReward_Desc", item);
+        string gradeName = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem(string.Format("Common_ChampionGradeLevel_{0}", division));
+        string title = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem("Popup_AwardsCeremony_ChampionLeagueReward_Title");
+        string desc = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.Format("Popup_AwardsCeremony_ChampionLeagueReward_Desc", gradeName);
         for (int i = 0; i < rewardList.Count; i++)
         {
-            UIPopupUtil.InsertRewardPopup(rewardList[i], item2, text, null, true);
+            UIPopupUtil.InsertRewardPopup(rewardList[i], title, desc, null, true);
         }
     }
 
@@ -484,16 +484,15 @@ public class UILeagueUpdatePanel : UIPanelActivity
     /// </summary>
     private void CharacterSetting(Character target, DivisionLeagueAwardData data, bool showBeltEffect)
     {
-        int rank = DivisionLeagueManager.InvalidRank;
-        float num = 0f;
+        float effectDelay = 0f;
         if (data != null)
         {
             MonoSingleton<GameItemManager>.instance.ApplyGlove(target, data.gloveItem);
             GameItemManager.ApplyCostumes(target, data.costumeList);
-            int num2 = MonoSingleton<DivisionLeagueManager>.instance.GetRank(data.MemberIdx, true) - 1;
-            if (0 <= num2 && num2 < this._effectActiveDelay.Length)
+            int delayIndex = MonoSingleton<DivisionLeagueManager>.instance.GetRank(data.MemberIdx, true) - 1;
+            if (0 <= delayIndex && delayIndex < this._effectActiveDelay.Length)
             {
-                num = this._effectActiveDelay[num2];
+                effectDelay = this._effectActiveDelay[delayIndex];
             }
         }
         else
@@ -514,7 +513,7 @@ public class UILeagueUpdatePanel : UIPanelActivity
             base.CancelInvoke("ShowBeltEffect");
             if (data != null)
             {
-                base.Invoke("ShowBeltEffect", num);
+                base.Invoke("ShowBeltEffect", effectDelay);
             }
         }
     }
@@ -538,8 +537,7 @@ public class UILeagueUpdatePanel : UIPanelActivity
         {
             return;
         }
-        Transform transform = this.CurrentTarget.FindTransform("Bip001 Pelvis");
-        effect.transform.parent = transform;
+        effect.transform.parent = this.CurrentTarget.FindTransform("Bip001 Pelvis");
         effect.transform.localPosition = new Vector3(-1.035084f, 0.3145515f, -0.02344402f);
         effect.transform.localRotation = Quaternion.Euler(new Vector3(-85.00009f, 40.28526f, 49.85302f));
         effect.SetActive(true);
@@ -557,21 +555,21 @@ public class UILeagueUpdatePanel : UIPanelActivity
         }
         int division = MonoSingleton<DivisionLeagueManager>.instance.GetProfileData(data.MemberIdx).DIVISION;
         int rank = MonoSingleton<DivisionLeagueManager>.instance.GetRank(data.MemberIdx, true);
-        Dictionary<string, GameObject>.Enumerator enumerator2 = this.effects.GetEnumerator();
-        while (enumerator2.MoveNext())
+        Dictionary<string, GameObject>.Enumerator enumerator = this.effects.GetEnumerator();
+        while (enumerator.MoveNext())
         {
-            if (!(enumerator2.Current.Value == null))
+            if (!(enumerator.Current.Value == null))
             {
-                enumerator2.Current.Value.SetActive(false);
+                enumerator.Current.Value.SetActive(false);
             }
         }
         List<RewardItem> rewardItem = BaseTable<int, DivisionLeagueGrade, DivisionLeagueContainer, DivisionLeagueTable>.Instance.GetRewardItem(MonoSingleton<DivisionLeagueManager>.instance.PrevWeekIdx, division, rank, 0, false);
         for (int i = 0; i < rewardItem.Count; i++)
         {
-            RewardItem rewardItem2 = rewardItem[i];
-            if (rewardItem2.TYPE == "I")
+            RewardItem reward = rewardItem[i];
+            if (reward.TYPE == "I")
             {
-                CostumeItemData costumeItemData = GameItemTable.Instance.GetItemData(rewardItem2.ID) as CostumeItemData;
+                CostumeItemData costumeItemData = GameItemTable.Instance.GetItemData(reward.ID) as CostumeItemData;
                 if (costumeItemData != null && costumeItemData.costumeType == CostumeType.RITUAL_TOOL)
                 {
                     // Effect prefabs are matched by name as partsName plus "effect". Each key is
@@ -584,9 +582,9 @@ public class UILeagueUpdatePanel : UIPanelActivity
                         {
                             return this.effects[effectKey];
                         }
-                        GameObject gameObject = GameObject.Instantiate(original) as GameObject;
-                        this.effects.Add(effectKey, gameObject);
-                        return gameObject;
+                        GameObject effect = GameObject.Instantiate(original);
+                        this.effects.Add(effectKey, effect);
+                        return effect;
                     }
                 }
             }
