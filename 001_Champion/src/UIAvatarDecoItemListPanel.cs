@@ -170,12 +170,12 @@ public class UIAvatarDecoItemListPanel : MonoBehaviour
 		this.scrollview.movement = UIRecyclingScrollView.Movement.Vertical;
 		this.scrollview.Initialization(this.costumeItemList.Count, new UIRecyclingScrollView.OnChangeIndexCallback(this.OnScrolling));
 		int count = this.costumeItemList.Count;
-		int num = 0;
+		int ownedCount = 0;
 		for (int j = 0; j < count; j++)
 		{
 			if (MaldivesInventory.IsOwnItem(this.costumeItemList[j].itemID))
 			{
-				num++;
+				ownedCount++;
 			}
 		}
 		if (this.collectStatus != null)
@@ -184,7 +184,7 @@ public class UIAvatarDecoItemListPanel : MonoBehaviour
 			// / 12" in the localized format.
 			this.collectStatus.text = string.Format("{0} / {1}", BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.Format("Scene_Costum_CostumeRate", new object[]
 			{
-				num
+				ownedCount
 			}), BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.Format("Scene_Costum_CostumeRate_Max", new object[]
 			{
 				count
@@ -199,26 +199,26 @@ public class UIAvatarDecoItemListPanel : MonoBehaviour
 		{
 			return;
 		}
-		CostumeListItem component = item.GetComponent<CostumeListItem>();
-		if (component == null)
+		CostumeListItem costumeListItem = item.GetComponent<CostumeListItem>();
+		if (costumeListItem == null)
 		{
 			return;
 		}
 		// Called for each row the recycling view reuses, so each row must be fully set up again
 		// for its new index.
-		component.Init(this.costumeItemList[index], new Action<CostumeListItem, bool>(this.RefreshInfomations), true);
-		bool flag = MonoSingleton<GameItemManager>.instance.IsEquipCostume(component.Item.itemID);
-		if (MonoSingleton<GameItemManager>.available && flag)
+		costumeListItem.Init(this.costumeItemList[index], new Action<CostumeListItem, bool>(this.RefreshInfomations), true);
+		bool isEquipped = MonoSingleton<GameItemManager>.instance.IsEquipCostume(costumeListItem.Item.itemID);
+		if (MonoSingleton<GameItemManager>.available && isEquipped)
 		{
-			bool flag2 = MonoSingleton<GameItemManager>.instance.IsHideCostume(component.Item.itemID);
+			bool isHidden = MonoSingleton<GameItemManager>.instance.IsHideCostume(costumeListItem.Item.itemID);
 			// A hidden item that is equipped shows as hidden, not as equipped.
-			if (flag2)
+			if (isHidden)
 			{
-				component.SetHided(flag2);
+				costumeListItem.SetHided(isHidden);
 			}
 			else
 			{
-				component.SetEquiped(flag);
+				costumeListItem.SetEquiped(isEquipped);
 			}
 		}
 	}
@@ -229,10 +229,10 @@ public class UIAvatarDecoItemListPanel : MonoBehaviour
 	/// </summary>
 	private int CostumeSort(CostumeItemData a, CostumeItemData b)
 	{
-		int num = BaseTable<int, CostumeProductData, CostumeProductContainer, CostumeProductTable>.Instance.CostumeSort(a.itemID, b.itemID);
-		if (num != 0)
+		int rankingOrder = BaseTable<int, CostumeProductData, CostumeProductContainer, CostumeProductTable>.Instance.CostumeSort(a.itemID, b.itemID);
+		if (rankingOrder != 0)
 		{
-			return num;
+			return rankingOrder;
 		}
 		if (a.arrayPriority == b.arrayPriority)
 		{
@@ -361,12 +361,12 @@ public class UIAvatarDecoItemListPanel : MonoBehaviour
 	{
 		foreach (UIRecyclingListItem current in this.scrollview.Items)
 		{
-			CostumeListItem component = current.GetComponent<CostumeListItem>();
-			if (component != null && component.Item.itemID == _item.itemID)
+			CostumeListItem costumeListItem = current.GetComponent<CostumeListItem>();
+			if (costumeListItem != null && costumeListItem.Item.itemID == _item.itemID)
 			{
 				// Selection comes only from rows the scroll view currently holds. If no row
 				// matches, the selection is cleared.
-				this.curCostumeItem = component.Item;
+				this.curCostumeItem = costumeListItem.Item;
 				return;
 			}
 		}
@@ -396,9 +396,9 @@ public class UIAvatarDecoItemListPanel : MonoBehaviour
 			// too few, a popup shows and no request is sent.
 			if (purchaseData.priceItemId == giftReceitItemID && MaldivesInventory.GetItemCount(giftReceitItemID) < purchaseData.priceAmount)
 			{
-				string item = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem("Common_Popup_Title_CostumeTicketLag");
-				string item2 = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem("Common_Popup_Desc_CostumeTicketLag");
-				UIPopupUtil.ShowCommonPopup(item, item2);
+				string title = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem("Common_Popup_Title_CostumeTicketLag");
+				string desc = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem("Common_Popup_Desc_CostumeTicketLag");
+				UIPopupUtil.ShowCommonPopup(title, desc);
 			}
 			else
 			{
@@ -422,17 +422,17 @@ public class UIAvatarDecoItemListPanel : MonoBehaviour
 		this.StartAnimation();
 		// Set when an equipped face style is not the one the bought item depends on. In that case
 		// nothing is equipped automatically.
-		bool flag = false;
+		bool otherFaceStyleEquipped = false;
 		foreach (InventoryItem current in MonoSingleton<GameItemManager>.instance.equipCostumeList)
 		{
 			CostumeItemData costumeItemData = GameItemTable.Instance.GetItemData(current.id) as CostumeItemData;
 			if (costumeItemData.costumeType == CostumeType.FaceStyle && costumeItemData.itemID != this.curCostumeItem.dependencyID)
 			{
-				flag = true;
+				otherFaceStyleEquipped = true;
 				break;
 			}
 		}
-		if (!flag)
+		if (!otherFaceStyleEquipped)
 		{
 			if (this.curCostumeItem.costumeType == CostumeType.FaceStyle)
 			{
@@ -463,18 +463,18 @@ public class UIAvatarDecoItemListPanel : MonoBehaviour
 		// For each equipped item, finds the set items of the same costume type so they can replace
 		// it in one request.
 		List<KeyValuePair<InventoryItem, CostumeItemData>> changItemList = new List<KeyValuePair<InventoryItem, CostumeItemData>>();
-		List<KeyValuePair<long, short>> list = new List<KeyValuePair<long, short>>();
+		List<KeyValuePair<long, short>> equipList = new List<KeyValuePair<long, short>>();
 		using (List<InventoryItem>.Enumerator enumerator = MonoSingleton<GameItemManager>.instance.equipCostumeList.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
 			{
 				InventoryItem _invenItem = enumerator.Current;
 				CostumeItemData itemData = GameItemTable.Instance.GetItemData(_invenItem.id) as CostumeItemData;
-				SetItemList.ForEach(delegate(CostumeItemData __item)
+				SetItemList.ForEach(delegate(CostumeItemData setItem)
 				{
-					if (__item.costumeType == itemData.costumeType)
+					if (setItem.costumeType == itemData.costumeType)
 					{
-						changItemList.Add(new KeyValuePair<InventoryItem, CostumeItemData>(_invenItem, __item));
+						changItemList.Add(new KeyValuePair<InventoryItem, CostumeItemData>(_invenItem, setItem));
 					}
 				});
 			}
@@ -490,18 +490,17 @@ public class UIAvatarDecoItemListPanel : MonoBehaviour
 				MonoSingleton<GameItemManager>.instance.equipCostumeList.Add(inventoryItem);
 			}
 		}
-		foreach (InventoryItem current2 in MonoSingleton<GameItemManager>.instance.equipCostumeList)
+		foreach (InventoryItem equipped in MonoSingleton<GameItemManager>.instance.equipCostumeList)
 		{
-			CostumeItemData costumeItemData = GameItemTable.Instance.GetItemData(current2.id) as CostumeItemData;
+			CostumeItemData costumeItemData = GameItemTable.Instance.GetItemData(equipped.id) as CostumeItemData;
 			// The full equipped list is sent as (serial, type) pairs.
-			KeyValuePair<long, short> item = new KeyValuePair<long, short>(current2.sn, (short)costumeItemData.costumeType);
-			list.Add(item);
+			KeyValuePair<long, short> item = new KeyValuePair<long, short>(equipped.sn, (short)costumeItemData.costumeType);
+			equipList.Add(item);
 		}
-		MonoSingleton<GameItemManager>.instance.RequestItemEquipAll(list, new GameItemManager.PurchaseCallback(this.RefreshCostuemObject));
-		string empty = string.Empty;
-		empty = string.Format(MonoSingleton<GameItemManager>.instance._costumeNewKey, curItem.id, curItem.sn);
+		MonoSingleton<GameItemManager>.instance.RequestItemEquipAll(equipList, new GameItemManager.PurchaseCallback(this.RefreshCostuemObject));
+		string newKey = string.Format(MonoSingleton<GameItemManager>.instance._costumeNewKey, curItem.id, curItem.sn);
 		// Writes 2 under the item's new-icon key after equipping.
-		CommonUtil.SetInt(empty, 2);
+		CommonUtil.SetInt(newKey, 2);
 	}
 
 	private void CurItemEquip()
@@ -513,15 +512,14 @@ public class UIAvatarDecoItemListPanel : MonoBehaviour
 		}
 		// The first owned copy is equipped.
 		MonoSingleton<GameItemManager>.instance.RequestItemEquip(costumeItemsInMyList[0].sn, (short)this.curCostumeItem.costumeType, new GameItemManager.PurchaseCallback(this.RefreshCostuemObject));
-		string text = string.Empty;
-		text = string.Format(MonoSingleton<GameItemManager>.instance._costumeNewKey, costumeItemsInMyList[0].id, costumeItemsInMyList[0].sn);
-		CommonUtil.SetInt(text, 2);
+		string newKey = string.Format(MonoSingleton<GameItemManager>.instance._costumeNewKey, costumeItemsInMyList[0].id, costumeItemsInMyList[0].sn);
+		CommonUtil.SetInt(newKey, 2);
 	}
 
 	private void StartAnimation()
 	{
 		string aniName = MonoSingleton<Constants>.instance.SuccessAnimationNames[UnityEngine.Random.Range(0, MonoSingleton<Constants>.instance.SuccessAnimationNames.Length)];
-		float num = 0f;
+		float animLength = 0f;
 		GameManager.player.Idle(aniName);
 		AudioController.Play(this._purchaseAudioID);
 		AnimationState animationState = GameManager.player.GetComponent<Animation>()[GameManager.player.curAnimName];
@@ -530,10 +528,10 @@ public class UIAvatarDecoItemListPanel : MonoBehaviour
 			this.InvokeStopResetAnimation();
 			return;
 		}
-		num = animationState.length;
+		animLength = animationState.length;
 		// Goes back to Shop_Idle after one full play of the random success clip. Without a clip
 		// state it goes back at once.
-		base.Invoke("InvokeStopResetAnimation", num);
+		base.Invoke("InvokeStopResetAnimation", animLength);
 	}
 
 	private void InvokeStopResetAnimation()
