@@ -55,11 +55,11 @@ public class UIClanCreatePopup : UIPopupActivity
 	{
 		_parentPanel = it["PARENT"] as UIClanMainPanel;
 
-		int num = BaseTable<int, GameCustomData, GameCustomContainer, GameCustomTable>.Instance.GetClanCreateCost();
+		int cost = BaseTable<int, GameCustomData, GameCustomContainer, GameCustomTable>.Instance.GetClanCreateCost();
 
 		bool clanCreateCostCashType = BaseTable<int, GameCustomData, GameCustomContainer, GameCustomTable>.Instance.GetClanCreateCostCashType();
 
-		_price.DoRefresh(num);
+		_price.DoRefresh(cost);
 
 		string priceIconName = MarlboroExtension.GetPriceIconName(BaseTable<int, GameCustomData, GameCustomContainer, GameCustomTable>.Instance.GetClanCreateCostCashTypeString());
 
@@ -76,11 +76,9 @@ public class UIClanCreatePopup : UIPopupActivity
 
 	public void InitMarkList()
 	{
-		UIClanCreateMarkItem[] componentsInChildren = _markList.GetComponentsInChildren<UIClanCreateMarkItem>();
-
-		foreach (UIClanCreateMarkItem uiclanCreateMarkItem in componentsInChildren)
+		foreach (UIClanCreateMarkItem markItem in _markList.GetComponentsInChildren<UIClanCreateMarkItem>())
 		{
-			uiclanCreateMarkItem.selectObj.SetActive(false);
+			markItem.selectObj.SetActive(false);
 		}
 	}
 
@@ -154,11 +152,11 @@ public class UIClanCreatePopup : UIPopupActivity
 	{
 		InitMarkList();
 
-		UIClanCreateMarkItem component = obj.GetComponent<UIClanCreateMarkItem>();
+		UIClanCreateMarkItem markItem = obj.GetComponent<UIClanCreateMarkItem>();
 
-		if (component != null)
+		if (markItem != null)
 		{
-			component.selectObj.SetActive(true);
+			markItem.selectObj.SetActive(true);
 		}
 
 		// Throws FormatException if the clicked object's name is not an integer.

@@ -67,9 +67,9 @@ public class UIClanInfoPopup : UIPopupActivity
 		_clanName.DoRefresh(clanInfo.Name);
 		_desc.DoRefresh(clanInfo.Notice);
 
-		int num = BaseTable<int, GameCustomData, GameCustomContainer, GameCustomTable>.Instance.GetClanMemberMaxCount();
+		int maxMemberCount = BaseTable<int, GameCustomData, GameCustomContainer, GameCustomTable>.Instance.GetClanMemberMaxCount();
 
-		_memberCount.DoRefresh(clanInfo.MemberCount, num);
+		_memberCount.DoRefresh(clanInfo.MemberCount, maxMemberCount);
 		_masterName.DoRefresh(clanInfo.MasterMembmerName);
 		_condition.DoRefresh(clanInfo.JoinCondition);
 
@@ -94,11 +94,11 @@ public class UIClanInfoPopup : UIPopupActivity
 		// any request is sent.
 		if (MonoSingleton<PCDataManager>.instance.LeaderScore < clanInfo.JoinCondition)
 		{
-			string item = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem("Popup_ClanjoinUnsatisfied_Title");
+			string title = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem("Popup_ClanjoinUnsatisfied_Title");
 
-			string item2 = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem("Popup_ClanjoinUnsatisfied_Desc");
+			string desc = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem("Popup_ClanjoinUnsatisfied_Desc");
 
-			UIPopupUtil.ShowCommonPopup(item, item2);
+			UIPopupUtil.ShowCommonPopup(title, desc);
 
 			return;
 		}
@@ -106,11 +106,11 @@ public class UIClanInfoPopup : UIPopupActivity
 		// A clan already at the configured maximum member count is rejected locally.
 		if (clanInfo.MemberCount >= BaseTable<int, GameCustomData, GameCustomContainer, GameCustomTable>.Instance.GetClanMemberMaxCount())
 		{
-			string item3 = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem("Popup_TargetClanMemberFull_Title");
+			string title = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem("Popup_TargetClanMemberFull_Title");
 
-			string item4 = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem("Popup_TargetClanMemberFull_Desc");
+			string desc = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem("Popup_TargetClanMemberFull_Desc");
 
-			UIPopupUtil.ShowCommonPopup(item3, item4);
+			UIPopupUtil.ShowCommonPopup(title, desc);
 
 			return;
 		}

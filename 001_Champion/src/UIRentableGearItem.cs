@@ -41,16 +41,14 @@ public class UIRentableGearItem : MonoBehaviour
         // The profile picture is set only when the member is found among friends; the name label
         // always uses the data's userName.
         Evdebex.Friend.FriendProfileData friendProfileData = MaldivesFriend.Find(data.memberIdx);
-        bool flag = friendProfileData != null;
-        if (flag)
+        if (friendProfileData != null)
         {
             this.socialTexture.SetProfilePicture(this, friendProfileData.ProfileImageUrl);
         }
         this.nameLabel.text = StringTable.Instance.Format("Popup_RentGlove_UserNickName", data.userName);
         // Glove text, rarity and texture are set only when the item id resolves to gear data.
         Evdebex.GameItem.GearItemData gearItemData = GameItemTable.Instance.GetItemData(data.itemId) as Evdebex.GameItem.GearItemData;
-        bool flag2 = gearItemData != null;
-        if (flag2)
+        if (gearItemData != null)
         {
             this.gloveLabel.text = StringTable.Instance.Format("Popup_RentGlove_GlovesName", StringTable.Instance.Format("Label_DisplayLevel", data.itemLevel), StringTable.Instance.GetItem(gearItemData.nameID));
             MonoSingleton<GameItemManager>.instance.SetRarityImage(this.gloveRaritySprite, gearItemData);
@@ -65,8 +63,7 @@ public class UIRentableGearItem : MonoBehaviour
 
     protected void OnGlovePress()
     {
-        bool flag = this.targetPanel != null;
-        if (flag)
+        if (this.targetPanel != null)
         {
             this.targetPanel.SendMessage("OnGlovePress", this.cachedRentalGloveData, SendMessageOptions.DontRequireReceiver);
         }
@@ -74,8 +71,7 @@ public class UIRentableGearItem : MonoBehaviour
 
     protected void OnGloveRelease()
     {
-        bool flag = this.targetPanel != null;
-        if (flag)
+        if (this.targetPanel != null)
         {
             this.targetPanel.SendMessage("OnGloveRelease", this.cachedRentalGloveData, SendMessageOptions.DontRequireReceiver);
         }
@@ -83,8 +79,7 @@ public class UIRentableGearItem : MonoBehaviour
 
     private void OnToggleActive()
     {
-        bool flag = this.targetPanel != null;
-        if (flag)
+        if (this.targetPanel != null)
         {
             // No DontRequireReceiver here, so Unity logs an error if the panel has no
             // OnToggleActive.
