@@ -90,23 +90,23 @@ public class UIShopOrder : MonoBehaviour, ISerializationCallbackReceiver
         {
             return null;
         }
-        GameObject gameObject = GameObjectUtils.AttatchObject(parent.transform, original);
-        UIShopOrder component = gameObject.GetComponent<UIShopOrder>();
-        if (component == null || !component.Init(category, productInfo))
+        GameObject orderObject = GameObjectUtils.AttatchObject(parent.transform, original);
+        UIShopOrder shopOrder = orderObject.GetComponent<UIShopOrder>();
+        if (shopOrder == null || !shopOrder.Init(category, productInfo))
         {
             return null;
         }
-        component.CreateSlot(productInfo);
+        shopOrder.CreateSlot(productInfo);
         // An empty category is destroyed and null is returned, so callers must handle a missing
         // category.
-        if (component.productCount == 0)
+        if (shopOrder.productCount == 0)
         {
-            NGUITools.Destroy(gameObject);
+            NGUITools.Destroy(orderObject);
             return null;
         }
         // Runs after the slots exist so an expired rotation timer can mark them sold out.
-        component.SetRemainTime();
-        return component;
+        shopOrder.SetRemainTime();
+        return shopOrder;
     }
 
     private void CreateSlot(ShopService.ShopProductInfo productInfo)
@@ -126,10 +126,10 @@ public class UIShopOrder : MonoBehaviour, ISerializationCallbackReceiver
         }
         else
         {
-            List<ShopBaseData> value = null;
+            List<ShopBaseData> tableDataList = null;
             List<ShopProductData> shopProductList = productInfo.GetShopProductList(shopCategory);
-            ShopPurchaseTable.Instance.shopTableData.TryGetValue(categoryType, out value);
-            CreateSlot(value, shopProductList);
+            ShopPurchaseTable.Instance.shopTableData.TryGetValue(categoryType, out tableDataList);
+            CreateSlot(tableDataList, shopProductList);
         }
         Reposition();
     }
@@ -150,16 +150,15 @@ public class UIShopOrder : MonoBehaviour, ISerializationCallbackReceiver
             // Find never returns null here.
             baseDataList.Sort((ShopBaseData baseData1, ShopBaseData baseData2) => productDataList.Find((ShopProductData productData) => productData.productId == baseData1.productID).order.CompareTo(productDataList.Find((ShopProductData productData) => productData.productId == baseData2.productID).order));
         }
-        foreach (ShopBaseData baseData3 in baseDataList)
+        foreach (ShopBaseData baseData in baseDataList)
         {
-            if (!baseData3.used)
+            if (!baseData.used)
             {
                 continue;
             }
             // Products that are unused or closed get no slot at all, so productCount can end at
             // zero.
-            bool flag = IsClose(baseData3);
-            if (flag)
+            if (IsClose(baseData))
             {
                 continue;
             }
@@ -168,18 +167,18 @@ public class UIShopOrder : MonoBehaviour, ISerializationCallbackReceiver
             {
                 // With a server list the slot gets the server record, which keeps its order and
                 // details; without one it gets a new record holding only the ID.
-                shopProductData = productDataList.Find((ShopProductData data) => data.productId == baseData3.productID);
+                shopProductData = productDataList.Find((ShopProductData data) => data.productId == baseData.productID);
             }
             else
             {
                 shopProductData = new ShopProductData();
-                shopProductData.productId = baseData3.productID;
+                shopProductData.productId = baseData.productID;
             }
-            UIShopProductBase uIShopProductBase = UIShopProductBase.CreateSlot(grid.gameObject, shopProductData, shopCategory);
-            if (uIShopProductBase != null)
+            UIShopProductBase product = UIShopProductBase.CreateSlot(grid.gameObject, shopProductData, shopCategory);
+            if (product != null)
             {
-                AddProduct(uIShopProductBase);
-                SetProductSize(uIShopProductBase);
+                AddProduct(product);
+                SetProductSize(product);
             }
         }
         SetGridMaxPerLine();
@@ -442,8 +441,8 @@ public class UIShopOrder : MonoBehaviour, ISerializationCallbackReceiver
         }
         if (buttonAd != null)
         {
-            bool flag = buttonAd.Show = ShopService.IsAdReady();
-            if (flag)
+            bool isAdReady = buttonAd.Show = ShopService.IsAdReady();
+            if (isAdReady)
             {
                 float adExpireTimeSecs = ShopService.GetAdExpireTimeSecs();
                 // Stops any earlier expiry wait so only one coroutine disables the button; the
