@@ -36,11 +36,11 @@ namespace Champion.CharacterComponent
 				character.onPartsChange += RefreshTargets;
 			}
 			// character is used here even when the null check above failed.
-			AnimationHelper component = character.GetComponent<AnimationHelper>();
-			if (component != null)
+			AnimationHelper animationHelper = character.GetComponent<AnimationHelper>();
+			if (animationHelper != null)
 			{
-				component.onStarted += OnPlayAnim;
-				component.onLoop += OnPlayAnim;
+				animationHelper.onStarted += OnPlayAnim;
+				animationHelper.onLoop += OnPlayAnim;
 			}
 		}
 
@@ -50,11 +50,11 @@ namespace Champion.CharacterComponent
 			{
 				character.onPartsChange -= RefreshTargets;
 			}
-			AnimationHelper component = character.GetComponent<AnimationHelper>();
-			if (component != null)
+			AnimationHelper animationHelper = character.GetComponent<AnimationHelper>();
+			if (animationHelper != null)
 			{
-				component.onStarted -= OnPlayAnim;
-				component.onLoop -= OnPlayAnim;
+				animationHelper.onStarted -= OnPlayAnim;
+				animationHelper.onLoop -= OnPlayAnim;
 			}
 		}
 
@@ -64,9 +64,9 @@ namespace Champion.CharacterComponent
 			{
 				LoadTable();
 			}
-			FacialExpressionData value = null;
-			dataTable.TryGetValue(mainAnimName, out value);
-			return value;
+			FacialExpressionData data = null;
+			dataTable.TryGetValue(mainAnimName, out data);
+			return data;
 		}
 
 		private static void LoadTable()
@@ -90,12 +90,12 @@ namespace Champion.CharacterComponent
 		private void RefreshTargets()
 		{
 			targets.Clear();
-			FacialExpressionTarget[] componentsInChildren = GetComponentsInChildren<FacialExpressionTarget>();
-			if (componentsInChildren != null && componentsInChildren.Length > 0)
+			FacialExpressionTarget[] facialTargets = GetComponentsInChildren<FacialExpressionTarget>();
+			if (facialTargets != null && facialTargets.Length > 0)
 			{
-				for (int i = 0; i < componentsInChildren.Length; i++)
+				for (int i = 0; i < facialTargets.Length; i++)
 				{
-					FacialExpressionTarget facialExpressionTarget = componentsInChildren[i];
+					FacialExpressionTarget facialExpressionTarget = facialTargets[i];
 					Animation animation = facialExpressionTarget.GetComponent<Animation>();
 					if (animation == null)
 					{
@@ -114,13 +114,13 @@ namespace Champion.CharacterComponent
 			{
 				return;
 			}
-			AnimationClip[] array = Resources.LoadAll<AnimationClip>(AssetPath);
+			AnimationClip[] clips = Resources.LoadAll<AnimationClip>(AssetPath);
 			for (int i = 0; i < targets.Count; i++)
 			{
 				Animation animation = targets[i];
-				for (int j = 0; j < array.Length; j++)
+				for (int j = 0; j < clips.Length; j++)
 				{
-					AnimationClip animationClip = array[j];
+					AnimationClip animationClip = clips[j];
 					// Only missing clips are added, so repeated part changes don't duplicate them.
 					if (animation.GetClip(animationClip.name) == null)
 					{
@@ -164,22 +164,22 @@ namespace Champion.CharacterComponent
 			}
 			// Follows the body's playback speed, e.g. table speed 1.2 with the body at 0.5 gives
 			// 0.6.
-			float num = data.facialAnimSpeed * GetMainAnimSpeed(mainAnimName);
+			float facialSpeed = data.facialAnimSpeed * GetMainAnimSpeed(mainAnimName);
 			int randomWeightedIndex = data.facialAnimWeights.GetRandomWeightedIndex();
 			if (RandomExtensions.InvalidIndex != randomWeightedIndex)
 			{
 				string facialAnimName = data.facialAnimNames[randomWeightedIndex];
-				Play(facialAnimName, num);
+				Play(facialAnimName, facialSpeed);
 			}
 		}
 
 		private float GetMainAnimSpeed(string mainAnimName)
 		{
 			float result = 1f;
-			Animation component = character.GetComponent<Animation>();
-			if (component != null)
+			Animation mainAnimation = character.GetComponent<Animation>();
+			if (mainAnimation != null)
 			{
-				AnimationState animationState = component[mainAnimName];
+				AnimationState animationState = mainAnimation[mainAnimName];
 				if (animationState != null)
 				{
 					result = animationState.speed;
