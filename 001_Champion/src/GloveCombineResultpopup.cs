@@ -128,7 +128,7 @@ public class GloveCombineResultpopup : GloveActionResult
             },
             () =>
             {
-                int gloveArmsID = (int)((ConstantBase)ConstantBase.Instance)[ConstantsType.CONSTANT_TYPE_GEAR_ARMS_ID];
+                int gloveArmsID = (int)ConstantBase.Instance[ConstantsType.CONSTANT_TYPE_GEAR_ARMS_ID];
                 GearItem item = MaldivesInventory.Find(gloveArmsID) as GearItem;
                 // When the default glove is not found in the inventory, nothing is equipped and
                 // the mode is not dismissed.
@@ -170,7 +170,7 @@ public class GloveCombineResultpopup : GloveActionResult
 		AudioController.Play("UI_Alarm_Reward");
 	}
 
-	private void StartTCStar(int num)
+	private void StartTCStar(int starIndex)
     {
         int interval = GetInterval(resultGloveData.rarity);
         AudioController.Play("UI_Gloves_CountStars");
@@ -178,7 +178,7 @@ public class GloveCombineResultpopup : GloveActionResult
 		starobj.transform.parent = _starContainer.transform;
         // Positions match the centred grid cells: the x value is interval * (index - (rarity - 1)
         // / 2).
-        starobj.transform.localPosition = new Vector3(interval * ((resultGloveData.rarity - 1) * -0.5f + num), grid.transform.localPosition.y, 0);
+        starobj.transform.localPosition = new Vector3(interval * ((resultGloveData.rarity - 1) * -0.5f + starIndex), grid.transform.localPosition.y, 0);
 	}
 
     /// <summary>

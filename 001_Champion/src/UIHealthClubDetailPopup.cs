@@ -278,23 +278,23 @@ public class UIHealthClubDetailPopup : UIPopupActivity
 		//상단에 표시될 스포츠 용품 효율
 		string text = string.Empty;
 		// The level 1 row supplies the power shown for an item that is not owned yet.
-		TrainingGoodsData zero = BaseTable<int, TrainingCharcterData, GymContainer, GymTable>.Instance.GetTrainingGoodsData (sportingGoodsData.goods_id, 1);
+		TrainingGoodsData firstLevelData = BaseTable<int, TrainingCharcterData, GymContainer, GymTable>.Instance.GetTrainingGoodsData (sportingGoodsData.goods_id, 1);
 		if (sportingGoodsData.goods_level==0) //레벨이 0이면
 		{
 			//미보유
 			text = string.Format(
 				BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem("Popup_SportsGoodsDetail_SportsGoodsPower_NotReady"),
-				zero.TrainingPower);
+				firstLevelData.TrainingPower);
 		}
 		//수리중일 때
 		else if (sportingGoodsData.durability==0)
 		{
 			// The power shown while broken is the constant times the full power. For example,
 			// power 200 with a constant of 0.5 gives 100.
-			float t2 = (float)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.CONST_GYN_CHANGE_ITEM_WAITTIME];
+			float repairRate = (float)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.CONST_GYN_CHANGE_ITEM_WAITTIME];
 			text = string.Format(
 				BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetItem("Popup_SportsGoodsDetail_SportsGoodsPower_Broken"),
-				(int)((float)trainingGoodsData.TrainingPower * t2));
+				(int)((float)trainingGoodsData.TrainingPower * repairRate));
 		}
 		else
 		{
@@ -342,7 +342,7 @@ public class UIHealthClubDetailPopup : UIPopupActivity
 			{
 				TimeSpan t = repairTime - CommonUtil.UTCNow;
 				labelRepairTime.DoRefresh(t.ToString(2));
-				float repairRate = (float)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance).Get(ConstantsType.CONST_GYN_CHANGE_ITEM_WAITTIME);
+				float repairRate = (float)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance.Get(ConstantsType.CONST_GYN_CHANGE_ITEM_WAITTIME);
 				// Shows the cut as a whole percent. For example, a rate of 0.7 shows 30.
 				labelRepairMinusPercent.DoRefresh(100 - (int)(100f * repairRate));
 				long remainsRepairCost = Evdebex.Common.CommonLogicFunc.GetImmediatlyPrice(t.TotalSeconds);
