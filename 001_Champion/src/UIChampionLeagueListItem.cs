@@ -75,14 +75,14 @@ public class UIChampionLeagueListItem : MonoBehaviour
 	{
 		// True only on the first call for this row; the first thumbnail is loaded by
 		// OnCreateCompleted instead.
-		bool flag = _rankData == null;
+		bool isFirstInit = _rankData == null;
 		_rankData = profile;
 		_targetScrollView = scrollView;
 		_panel = panel;
 		_logIndex = index;
 		// A recycled row must cancel loads started for its previous profile, otherwise an old
 		// picture could land on the new one.
-		if (!flag)
+		if (!isFirstInit)
 		{
 			StopCoroutine("DownloadUITexture");
 			if (_delayThumbnail != null)
@@ -122,14 +122,14 @@ public class UIChampionLeagueListItem : MonoBehaviour
 		{
 			RankerMatchButtonDisabled(disableRankerMatch);
 		}
-		TCImageButton component = GetComponent<TCImageButton>();
+		TCImageButton rowButton = GetComponent<TCImageButton>();
 		if (profile.MemberIdx == MonoSingleton<PCDataManager>.instance.MEMBER_IDX)
 		{
 			_background.spriteName = "TCH_CommonGUI_btn_frm_MyList_on";
-			if (component != null)
+			if (rowButton != null)
 			{
-				component.normalSprite = "TCH_CommonGUI_btn_frm_MyList_on";
-				component.pressedSprite = "TCH_CommonGUI_btn_frm_MyList_down";
+				rowButton.normalSprite = "TCH_CommonGUI_btn_frm_MyList_on";
+				rowButton.pressedSprite = "TCH_CommonGUI_btn_frm_MyList_down";
 			}
 			// The current player's greeting comes from local data rather than the ranking entry,
 			// so a just-edited greeting shows at once.
@@ -138,10 +138,10 @@ public class UIChampionLeagueListItem : MonoBehaviour
 		else
 		{
 			_background.spriteName = "TCH_CommonGUI_btn_frm_UserList_on";
-			if (component != null)
+			if (rowButton != null)
 			{
-				component.normalSprite = "TCH_CommonGUI_btn_frm_UserList_on";
-				component.pressedSprite = "TCH_CommonGUI_btn_frm_UserList_down";
+				rowButton.normalSprite = "TCH_CommonGUI_btn_frm_UserList_on";
+				rowButton.pressedSprite = "TCH_CommonGUI_btn_frm_UserList_down";
 			}
 			_reply.text = _rankData.Reply.GetReplyString("Popup_CommonRank_SocialGraph_GreetingColor");
 		}

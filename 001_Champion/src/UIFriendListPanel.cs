@@ -105,17 +105,17 @@ public class UIFriendListPanel : UITabActivity
 		int friendPointGachaAvailableCount = BaseTable<int, GameCustomData, GameCustomContainer, GameCustomTable>.Instance.GetFriendPointGachaAvailableCount();
 		// A draw is possible only while today's draw count is under the table limit and points
 		// cover the constant cost.
-		bool flag = MonoSingleton<PCDataManager>.instance.FriendPointGachCount < friendPointGachaAvailableCount && (double)MonoSingleton<PCDataManager>.instance.FriendPoint >= BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Items[ConstantsType.COST_FRIEND_POINT];
+		bool canDrawGacha = MonoSingleton<PCDataManager>.instance.FriendPointGachCount < friendPointGachaAvailableCount && (double)MonoSingleton<PCDataManager>.instance.FriendPoint >= BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Items[ConstantsType.COST_FRIEND_POINT];
 		_emptyText.SetActive(MaldivesFriend.Count <= 0);
 		_friendPointLabel.text = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.Format("Popup_LooterLeagueRank_FriendsPointRewardGuide_Color", MonoSingleton<PCDataManager>.instance.FriendPoint);
-		string format = ((!flag) ? "Popup_LooterLeagueRank_RankTap_Button_FriendGacha_PointNone" : "Popup_LooterLeagueRank_RankTap_Button_FriendGacha_Point");
+		string format = ((!canDrawGacha) ? "Popup_LooterLeagueRank_RankTap_Button_FriendGacha_PointNone" : "Popup_LooterLeagueRank_RankTap_Button_FriendGacha_Point");
 		_price.text = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.Format(format, BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Items[ConstantsType.COST_FRIEND_POINT]);
 	}
 
 	private void OnScrolling(UIRecyclingListItem item, int index)
 	{
-		UIFriendListItem friendItem = item.target.GetComponent<UIFriendListItem>();
-		if (friendItem == null)
+		UIFriendListItem friendListItem = item.target.GetComponent<UIFriendListItem>();
+		if (friendListItem == null)
 		{
 			return;
 		}
@@ -124,7 +124,7 @@ public class UIFriendListPanel : UITabActivity
 		FriendProfileData person = ((!_checkBtn.IsChecked) ? MaldivesFriend.IndexOf(index) : RestUserList[index]);
 		if (person != null)
 		{
-			friendItem.InitListItem(person, _scrollView, RefreshUI, this, index);
+			friendListItem.InitListItem(person, _scrollView, RefreshUI, this, index);
 		}
 	}
 

@@ -45,14 +45,14 @@ public class UIPresentGuidePopup : UIPopupActivity
 
         if (parentObj != null)
         {
-            GameObject obj = Mesh2DAnimation.CreateMesh2DAnimation("Ch_Npc_Ringgirl_01",parentObj);
-            if (obj != null)
+            GameObject ringGirl = Mesh2DAnimation.CreateMesh2DAnimation("Ch_Npc_Ringgirl_01",parentObj);
+            if (ringGirl != null)
             {
                 // A Y rotation of 180 degrees mirrors the character to face the other way, and the
                 // scale enlarges it nine times in the X and Y directions.
-                obj.transform.localScale = new Vector3(9f,9f,1f);
-                obj.transform.localRotation = Quaternion.Euler(new Vector3(0,180,0));
-                Mesh2DAnimation meshAni = obj.GetComponent<Mesh2DAnimation>();
+                ringGirl.transform.localScale = new Vector3(9f,9f,1f);
+                ringGirl.transform.localRotation = Quaternion.Euler(new Vector3(0,180,0));
+                Mesh2DAnimation meshAni = ringGirl.GetComponent<Mesh2DAnimation>();
                 if (meshAni != null)
                 {
                     meshAni.SetActiveMouth(false);
@@ -154,16 +154,16 @@ public class UIPresentGuidePopup : UIPopupActivity
         if (_itemLabel != null)
             _itemLabel.text = sb.ToString();
         
-        int tempValue = 0;
-        // If parsing fails, tempValue stays 0.
-        int.TryParse(data.AchievementValue, out tempValue);
+        int achievementValue = 0;
+        // If parsing fails, achievementValue stays 0.
+        int.TryParse(data.AchievementValue, out achievementValue);
         
         if (_bubbleLabel != null)
         {
             // Parity picks the bubble text: an even or unparsable value gives _01, and an odd
             // value gives _02. For example, 5 gives "..._Desc_02".
-            int num = 1 + (tempValue % 2);
-            _bubbleLabel.text = BaseStringTable.Instance.Format(string.Format("Popup_LoseCheckGuide_Present_Desc_{0:00}", num));
+            int bubbleIndex = 1 + (achievementValue % 2);
+            _bubbleLabel.text = BaseStringTable.Instance.Format(string.Format("Popup_LoseCheckGuide_Present_Desc_{0:00}", bubbleIndex));
         }
     }
 }
