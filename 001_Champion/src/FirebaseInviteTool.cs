@@ -57,8 +57,8 @@ public class FirebaseInviteTool : UnityEngine.MonoBehaviour
     {
         if (it.Contains("FI_EVENT_END_TIME"))
         {
-            System.Object value4 = it["FI_EVENT_END_TIME"];
-            m_expireTime = DateTime.Parse(value4.ToString());
+            System.Object endTime = it["FI_EVENT_END_TIME"];
+            m_expireTime = DateTime.Parse(endTime.ToString());
         }
 
         InviteDicAdd(m_inviterKey, string.Empty);
@@ -103,12 +103,12 @@ public class FirebaseInviteTool : UnityEngine.MonoBehaviour
 
         // Parses the query by hand. For example, "?ID=Bob%20K&MemberIdx=42" gives sName "Bob%20K"
         // and sIdx "42". Pairs without '=' are skipped, and a repeated key keeps its last value.
-        string[] test = dynamicLinkEventArgs.ReceivedDynamicLink.Url.Query.TrimStart('?').Split('&');
+        string[] queryPairs = dynamicLinkEventArgs.ReceivedDynamicLink.Url.Query.TrimStart('?').Split('&');
         string sName = null;
         string sIdx = null;
-        for (int i = 0; i < test.Length; i++)
+        for (int i = 0; i < queryPairs.Length; i++)
         {
-            string[] sValue = test[i].Split('=');
+            string[] sValue = queryPairs[i].Split('=');
             if (sValue.Length < 2)
                 continue;
             if (sValue[0] == "ID")
@@ -237,12 +237,11 @@ public class FirebaseInviteTool : UnityEngine.MonoBehaviour
     /// </summary>
     public string GetInviter(string InviteKey)
     {
-        string suqa = string.Empty;
         if (!string.IsNullOrEmpty(m_dicInvite[InviteKey]))
             return m_dicInvite[InviteKey];
         else if (CommonUtil.LocalHasKey(InviteKey))
             return CommonUtil.GetLocalPrefs(InviteKey);
-        else return suqa;
+        else return string.Empty;
     }
 
     void OnDestroy()

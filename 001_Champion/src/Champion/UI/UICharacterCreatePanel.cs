@@ -90,13 +90,13 @@ namespace Champion.UI
         {
             // Hides the label when there is no inviter for this install; otherwise shows the
             // inviter value.
-            var clickka = FirebaseInviteTool.instance.GetInviter(FirebaseInviteTool.instance.m_inviterKey);
-            if (string.IsNullOrEmpty(clickka))
+            var inviterName = FirebaseInviteTool.instance.GetInviter(FirebaseInviteTool.instance.m_inviterKey);
+            if (string.IsNullOrEmpty(inviterName))
             {
                 label_Recommeded.gameObject.SetActive(false);
                 return;
             }
-            label_Recommeded.DoRefresh(clickka);
+            label_Recommeded.DoRefresh(inviterName);
         }
         private void InitCountry()
         {
