@@ -37,10 +37,10 @@ public class SocialService
 	{
 		// Game friends and social-network friends carry the member index in differently named
 		// fields, so the flag picks which one is read; the matching part of selected must be set.
-		long num = ((!isSocialFriend) ? selected.gameFriendInfo.friend_member_idx : selected.socialFriendInfo.friend_memberidx);
+		long friendMemberIdx = ((!isSocialFriend) ? selected.gameFriendInfo.friend_member_idx : selected.socialFriendInfo.friend_memberidx);
 		JsonData jsonData = new JsonData();
 		jsonData["IS_SOCIAL_FRIEND"] = isSocialFriend;
-		jsonData["FRIEND_MEMBERIDX"] = num;
+		jsonData["FRIEND_MEMBERIDX"] = friendMemberIdx;
 		// Every field in the reply is optional; any missing key, or any failed request, leaves
 		// that callback argument null.
 		TelteRexController.Instance.SendPacket("SocialSystem/RequestSendPoint", jsonData, delegate(MaldivesResult req_result, JsonData req, JsonData ack)

@@ -32,7 +32,7 @@ public class UIAcquisitionCompensation : MonoBehaviour
 	/// <summary>
 	/// Sets only child labels named ScoreLabel or RatingLabel, wrapped in a fixed colour tag.
 	/// </summary>
-	void SetText(GameObject target, string str1, string str2)
+	void SetText(GameObject target, string scoreText, string ratingText)
 	{
 		UILabel[] labels = target.GetComponentsInChildren<UILabel>();
 
@@ -44,11 +44,11 @@ public class UIAcquisitionCompensation : MonoBehaviour
 				switch(label.name)
 				{
 					case "ScoreLabel":
-						label.text = string.Format("[fbff00]{0}[-]", str1);
+						label.text = string.Format("[fbff00]{0}[-]", scoreText);
 						break;
 
 					case "RatingLabel":
-						label.text = string.Format("[fbff00]{0}[-]", str2);
+						label.text = string.Format("[fbff00]{0}[-]", ratingText);
 						break;
 				}
 			}

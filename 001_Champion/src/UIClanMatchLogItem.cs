@@ -61,9 +61,9 @@ public class UIClanMatchLogItem : MonoBehaviour
         // The float cast makes the value passed to Format a float rather than the original integer
         // score.
         StringFormat(ref _clanScore, key, Mathf.Abs((float)_rankItem.Score));
-        int memerberCount = GetMemerberCount(_rankItem.Mode);
+        int memberCount = GetMemerberCount(_rankItem.Mode);
         // The same count is passed twice, e.g. a mode of 5 members per side is given as 5 and 5.
-        StringFormat(ref _clanMode, "Popup_Clan_Record_Mode_Value", memerberCount, memerberCount);
+        StringFormat(ref _clanMode, "Popup_Clan_Record_Mode_Value", memberCount, memberCount);
         StringFormat(ref _clanIntro, "Popup_Clan_Ranking_Greeting_Desc", _rankItem.Introduction);
         // Elapsed time is measured since the match ended, from the current UTC time.
         StringFormat(ref _clanTimer, BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.GetDoubleRemainTimeString(Constants.UTCNow - _rankItem.EndDate));

@@ -48,10 +48,10 @@ public class UICommonNewCostPopup : UIPopupActivity
 
 	public override void OnCreate(Intent it)
 	{
-		string text = (string)it["COST_VALUE"];
+		string costValue = (string)it["COST_VALUE"];
 		titleText.text = (string)it["TITLE"];
 		descText.text = (string)it["CONTENTS"];
-		sellCostLabel.text = text;
+		sellCostLabel.text = costValue;
 		costType = it["COST_TYPE"] as string;
 		// Cost type "S" uses the glove star icon; any other type asks for its price icon.
 		if (costType.Equals("S"))

@@ -241,10 +241,10 @@ public class UIGloveOptionItem : MonoBehaviour
         string colorStringID = GearOptionTable.GetRarityColorStringID(option.Rarity);
         string optionValue = GearOptionTable.GetOptionValueString(option.Type, option.Param, value);
 		// paramInt must have a value for normal options, or .Value throws.
-		string temp = MonoSingleton<GameItemManager>.instance.GetGloveUpgradeValue((StatType)option.paramInt.Value, value, prev);
-		if (string.IsNullOrEmpty(temp) == false)
+		string upgradeSuffix = MonoSingleton<GameItemManager>.instance.GetGloveUpgradeValue((StatType)option.paramInt.Value, value, prev);
+		if (string.IsNullOrEmpty(upgradeSuffix) == false)
 		{
-			optionValue = string.Format("{0}{1}", optionValue, temp);
+			optionValue = string.Format("{0}{1}", optionValue, upgradeSuffix);
 		}
 		SetOptionValue(optionValue, colorStringID);
     }
