@@ -112,16 +112,16 @@ public class DivisionRanking
         table?.TryGetValue(PCDataManager.instance.MEMBER_IDX, out myData);
         // Every entry gets the local player's tier, not its own. If the local player is not in the
         // list, the tier stays 1.
-        var rank = 1;
+        var tier = 1;
         if (myData != null)
-            rank = TierTable.Instance.GetMyTier((int)((DivisionRankingItem)myData).SCORE);//xmlから選択
+            tier = TierTable.Instance.GetMyTier((int)((DivisionRankingItem)myData).SCORE);//xmlから選択
 
         for (var i = 0; i < items.Count; i++)
         {
             // Tierrank is the 1-based position after sorting. For example, scores 900, 700, 500
             // give ranks 1, 2, 3.
             items[i].Tierrank = i + 1;
-            items[i].Tier = rank;
+            items[i].Tier = tier;
         }
     }
 
