@@ -476,7 +476,7 @@ public class DownRecoverySystem : CharacterComponent, MatchEventHandler
 	private void PlaySequence()
 	{
 		USSequencer sequencer = MonoSingleton<SequenceManager>.instance.FindSequence(recoveryEffect, target, string.Empty);
-		if (!(sequencer == null))
+		if (sequencer != null)
 		{
 			playingSequence = true;
 			MonoSingleton<SequenceManager>.instance.Play(sequencer.name, target, null, 0f, SequenceManager.DefaultPlaybackRate, UnityEngine.PlayMode.StopSameLayer, (USSequencer s) =>

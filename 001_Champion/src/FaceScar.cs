@@ -92,7 +92,7 @@ public class FaceScar : CharacterComponent
 		bruiseTargets = new System.Collections.Generic.Dictionary<SkinnedMeshRenderer, int[]>();
 		foreach (SkinnedMeshRenderer skinnedMeshRenderer in target.GetComponentsInChildren<SkinnedMeshRenderer>(true))
 		{
-			if (!(skinnedMeshRenderer == null) && !bruiseTargets.ContainsKey(skinnedMeshRenderer))
+			if (skinnedMeshRenderer != null && !bruiseTargets.ContainsKey(skinnedMeshRenderer))
 			{
 				int[] blendShapeIndices = FindBlendShapeIndices(skinnedMeshRenderer, BlendShapeNamePrefix);
 				if (blendShapeIndices != null && blendShapeIndices.Length != 0)
@@ -110,7 +110,7 @@ public class FaceScar : CharacterComponent
 		{
 			foreach (System.Collections.Generic.KeyValuePair<SkinnedMeshRenderer, int[]> bruiseTarget in bruiseTargets)
 			{
-				if (!(bruiseTarget.Key == null) && bruiseTarget.Value != null)
+				if (bruiseTarget.Key != null && bruiseTarget.Value != null)
 				{
 					foreach (int index in bruiseTarget.Value)
 					{

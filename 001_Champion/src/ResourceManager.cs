@@ -75,7 +75,7 @@ public class ResourceManager : MonoSingleton<ResourceManager>, IMemoryHandler
                 if (bundleRequest != null)
                 {
                     yield return bundleRequest;
-                    if (!(bundleRequest.assetBundle == null))
+                    if (bundleRequest.assetBundle != null)
                     {
                         bundle = bundleRequest.assetBundle;
                         AssetBundleRequest assetRequest = bundleRequest.assetBundle.LoadAssetAsync(path);
@@ -686,7 +686,7 @@ public class ResourceManager : MonoSingleton<ResourceManager>, IMemoryHandler
                 {
                     foreach (Material material in renderer.sharedMaterials)
                     {
-                        if (!(material == null) && !(material.shader == null))
+                        if (material != null && material.shader != null)
                         {
                             // Looking the shader up again by name binds materials to the shader
                             // available at runtime rather than the copy stored in the bundle.

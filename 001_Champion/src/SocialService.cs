@@ -141,7 +141,7 @@ public class SocialService
 	{
 		// A null selection sends nothing and never calls the callback, so callers waiting on it
 		// get no reply.
-		if (!(selected == null))
+		if (selected != null)
 		{
 			JsonData jsonData = new JsonData();
 			jsonData["INVITE_MEMBERIDX"] = selected.inviteInfo.memberidx;

@@ -240,7 +240,7 @@ public class UICommonMember : MonoBehaviour
 	/// </summary>
 	public void OnChangeClanPanelClick()
 	{
-		if (!(parentPanel == null))
+		if (parentPanel != null)
 		{
 			bool hasClan = MonoSingleton<PCDataManager>.instance.ClanIdx > 0;
 			if (hasClan && currentIsNoneMemberPanel)
@@ -297,7 +297,7 @@ public class UICommonMember : MonoBehaviour
 		noticeTab.isChecked = true;
 		greetingTab.isChecked = false;
 		chattingTab.isChecked = false;
-		if (!(noticeOrGreetingInput == null) && MonoSingleton<ClanManager>.instance.clanInfo != null)
+		if (noticeOrGreetingInput != null && MonoSingleton<ClanManager>.instance.clanInfo != null)
 		{
 			if (inputCollider != null)
 			{
@@ -314,7 +314,7 @@ public class UICommonMember : MonoBehaviour
 		noticeTab.isChecked = false;
 		greetingTab.isChecked = true;
 		chattingTab.isChecked = false;
-		if (!(noticeOrGreetingInput == null) && MonoSingleton<ClanManager>.instance.clanInfo != null)
+		if (noticeOrGreetingInput != null && MonoSingleton<ClanManager>.instance.clanInfo != null)
 		{
 			if (inputCollider != null)
 			{

@@ -88,7 +88,7 @@ public class UICreateClanPopup : UIPopupActivity
 
 	public void OnClanNameSubmit()
 	{
-		if (!(clanName == null))
+		if (clanName != null)
 		{
 			if (clanName.value.Length < 2)
 			{
@@ -150,7 +150,7 @@ public class UICreateClanPopup : UIPopupActivity
 
 	public void OnCreateClanClick()
 	{
-		if (!(clanName == null) && !(clanIntroduce == null) && !(freeJoinToggle == null))
+		if (clanName != null && clanIntroduce != null && freeJoinToggle != null)
 		{
 			if (clanName.value.Length < 2)
 			{

@@ -133,7 +133,7 @@ public class UIGearSlot : MonoBehaviour
 		for (int i = 0; i < this.gloveSlotList.Count; i++)
 		{
 			UIGloveSlotItem slotItem = this.gloveSlotList[i];
-			if (!(slotItem == null))
+			if (slotItem != null)
 			{
 				// Locked slots are never highlighted as targets.
 				bool active = show && !slotItem.isLock;

@@ -88,7 +88,7 @@ public class UIGloveLevelupMax : UIGloveLevelupSuccess
 
 	public void ShowNewIconUnlock()
 	{
-		if (!(newIconUnlock == null))
+		if (newIconUnlock != null)
 		{
 			Vector3 position = _NewIconTargetUnlock.transform.position;
 			// Moves the icon to the unlocked option's height; unlockObject must already be set by

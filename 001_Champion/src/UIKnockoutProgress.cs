@@ -47,7 +47,7 @@ public class UIKnockoutProgress : MonoBehaviour
 		{
 			GameObject cellObject = UnityEngine.Object.Instantiate(cellPrefab, grid.transform);
 			UIKnockoutProgressCell cell = cellObject.GetComponent<UIKnockoutProgressCell>();
-			if (!(cell == null))
+			if (cell != null)
 			{
 				cell.Init(defaultCellHeight, cellHeight);
 				cell.SetReward(KnockOutGameTable.Instance.GetKoutData(opIdx));

@@ -558,7 +558,7 @@ public class UILeagueUpdatePanel : UIPanelActivity
         Dictionary<string, GameObject>.Enumerator enumerator = this.effects.GetEnumerator();
         while (enumerator.MoveNext())
         {
-            if (!(enumerator.Current.Value == null))
+            if (enumerator.Current.Value != null)
             {
                 enumerator.Current.Value.SetActive(false);
             }

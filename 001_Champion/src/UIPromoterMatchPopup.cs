@@ -184,7 +184,7 @@ public class UIPromoterMatchPopup : UIPopupActivity
 
 	private void SetText(UILabelHelper label, object param)
 	{
-		if (!(label == null))
+		if (label != null)
 		{
 			label.DoRefresh(param);
 		}

@@ -413,7 +413,7 @@ public class UIShopOrder : MonoBehaviour, ISerializationCallbackReceiver
 
     private void SetGridOffset()
     {
-        if (!(grid == null))
+        if (grid != null)
         {
             grid.transform.localPosition = GetGridOffset(categoryType);
         }
@@ -482,7 +482,7 @@ public class UIShopOrder : MonoBehaviour, ISerializationCallbackReceiver
 
     private void Reposition()
     {
-        if (!(grid == null))
+        if (grid != null)
         {
             grid.Reposition();
         }
