@@ -724,7 +724,7 @@ public class Constants : MonoSingleton<Constants>
     {
         get 
         {
-            return (int) ((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.NumberOfSecondsPerRound];
+            return (int) BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.NumberOfSecondsPerRound];
         }
     }
 
@@ -792,7 +792,7 @@ public class Constants : MonoSingleton<Constants>
     {
         get
         {
-            return (int) ((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.NumberOfRounds];
+            return (int) BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.NumberOfRounds];
         }
     }
 
@@ -800,7 +800,7 @@ public class Constants : MonoSingleton<Constants>
     {
         get
         {
-            return (float) ((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.ProvisionRecoveryRatePerUseChocoboar];
+            return (float) BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.ProvisionRecoveryRatePerUseChocoboar];
         }
     }
 
@@ -808,7 +808,7 @@ public class Constants : MonoSingleton<Constants>
     {
         get
         {
-            return (float) ((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.ProvisionRecoveryRatePerUseHpPotion];
+            return (float) BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.ProvisionRecoveryRatePerUseHpPotion];
         }
     }
 
@@ -816,7 +816,7 @@ public class Constants : MonoSingleton<Constants>
     {
         get
         {
-            return (float) ((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.GlovesRecoveryRatePerUseFirstAidKit];
+            return (float) BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.GlovesRecoveryRatePerUseFirstAidKit];
         }
     }
 
@@ -824,7 +824,7 @@ public class Constants : MonoSingleton<Constants>
     {
         get
         {
-            return (float) ((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.ExcitationRecoveryValuePerRage];
+            return (float) BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.ExcitationRecoveryValuePerRage];
         }
     }
 
@@ -858,7 +858,7 @@ public class Constants : MonoSingleton<Constants>
     {
         get
         {
-            return (int) ((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.ChallengeRoundAPCost];
+            return (int) BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.ChallengeRoundAPCost];
         }
     }
 
@@ -866,7 +866,7 @@ public class Constants : MonoSingleton<Constants>
     {
         get
         {
-            return (int) ((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.RevengeRoundAPCost];
+            return (int) BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.RevengeRoundAPCost];
         }
     }
 
@@ -874,7 +874,7 @@ public class Constants : MonoSingleton<Constants>
     {
         get
         {
-            return (int) ((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.RankingRoundAPCost];
+            return (int) BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.RankingRoundAPCost];
         }
     }
 
@@ -882,7 +882,7 @@ public class Constants : MonoSingleton<Constants>
     {
         get
         {
-            return (int)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.FriendshipRoundAPCost];
+            return (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.FriendshipRoundAPCost];
         }
     }
 
@@ -890,7 +890,7 @@ public class Constants : MonoSingleton<Constants>
     {
         get
         {
-            return (int)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.FriendshipRoundRecoveryTimeUnitApPoint];
+            return (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.FriendshipRoundRecoveryTimeUnitApPoint];
         }
     }
 
@@ -898,7 +898,7 @@ public class Constants : MonoSingleton<Constants>
     {
         get
         {
-            return (int)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.FriendlyPointMaximumValue];
+            return (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.FriendlyPointMaximumValue];
         }
     }
 
@@ -1008,62 +1008,62 @@ public class Constants : MonoSingleton<Constants>
 
     public float damageToOtherCharacterHandler
     {
-        get { return (float)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.DamageToOtherCharacterHandler]; }
+        get { return (float)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.DamageToOtherCharacterHandler]; }
     }
 
     public float counterAttackDamageHandler
     {
-        get { return (float)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.CounterAttackDamageHandler]; }
+        get { return (float)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.CounterAttackDamageHandler]; }
     }
 
     public float comboAttackDamageHandler
     {
-        get { return (float)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.ComboAttackDamageHandler]; }
+        get { return (float)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.ComboAttackDamageHandler]; }
     }
 
     public float winTimeHandler
     {
-        get { return (float)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.WinTimeHandler]; }
+        get { return (float)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.WinTimeHandler]; }
     }
 
     public float playerRemainHPHandler
     {
-        get { return (float)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.PlayerRemainHPHandler]; }
+        get { return (float)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.PlayerRemainHPHandler]; }
     }
 
     public float counterDamageManagementLevelHandler
     {
-        get { return (float)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.CounterDamageManagementLevelHandler]; }
+        get { return (float)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.CounterDamageManagementLevelHandler]; }
     }
 
     public float comboDamageManagementLevelHandler
     {
-        get { return (float)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.ComboDamageManagementLevelHandler]; }
+        get { return (float)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.ComboDamageManagementLevelHandler]; }
     }
 
     public float megaPunchHandler
     {
-        get { return (float)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.MegaPunchHandler]; }
+        get { return (float)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.MegaPunchHandler]; }
     }
 
     public float koProphecyHandler
     {
-        get { return (float)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.KoProphecyHandler]; }
+        get { return (float)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.KoProphecyHandler]; }
     }
 
     public float gainInitiativeHandler
     {
-        get { return (float)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.GainInitiativeHandler]; }
+        get { return (float)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.GainInitiativeHandler]; }
     }
 
     public float groggyScoreHandler
     {
-        get { return (float)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.GroggyScoreHandler]; }
+        get { return (float)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.GroggyScoreHandler]; }
     }
 
     public float criticalSuccessRateHandler
     {
-        get { return (float)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.CriticalSuccessRateHandler]; }
+        get { return (float)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.CriticalSuccessRateHandler]; }
     }
 
     public float evadeSkipTime
@@ -1081,62 +1081,62 @@ public class Constants : MonoSingleton<Constants>
 
     public float counterScoreHandler
     {
-        get { return (float)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.CounterScoreHandler]; }
+        get { return (float)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.CounterScoreHandler]; }
     }
 
     public float comboScoreHandler
     {
-        get { return (float)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.ComboScoreHandler]; }
+        get { return (float)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.ComboScoreHandler]; }
     }
 
     public float remainHPAdjustmentHandler
     {
-        get { return (float)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.RemainHPAdjustmentHandler]; }
+        get { return (float)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.RemainHPAdjustmentHandler]; }
     }
 
     public float comboDamageManagementLevelAdjustmentHandler
     {
-        get { return (float)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.ComboDamageManagementLevelAdjustmentHandler]; }
+        get { return (float)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.ComboDamageManagementLevelAdjustmentHandler]; }
     }
 
     public float criticalSuccessRateAdjustmentHandler
     {
-        get { return (float)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.CriticalSuccessRateAdjustmentHandler]; }
+        get { return (float)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.CriticalSuccessRateAdjustmentHandler]; }
     }
 
     public float gameResultScoreHandler
     {
-        get { return (float)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.GameResultScoreHandler]; }
+        get { return (float)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.GameResultScoreHandler]; }
     }
 
     public float maxGameResultScore
     {
-        get { return (float)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.MaxGameResultScore]; }
+        get { return (float)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.MaxGameResultScore]; }
     }
 
     public float offenseScoreHandler
     {
-        get { return (float)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.OffenseScoreHandler]; }
+        get { return (float)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.OffenseScoreHandler]; }
     }
 
     public float defenseScoreHandler
     {
-        get { return (float)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.DefenseScoreHandler]; }
+        get { return (float)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.DefenseScoreHandler]; }
     }
 
     public float entertainerScoreHandler
     {
-        get { return (float)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.EntertainerScoreHandler]; }
+        get { return (float)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.EntertainerScoreHandler]; }
     }
 
     public float winTimeDecelerationHandler
     {
-        get { return (float)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.WinTimeDecelerationHandler]; }
+        get { return (float)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.WinTimeDecelerationHandler]; }
     }
 
     public float winTimeMinScoreGuaranteeHandler
     {
-        get { return (float)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.WinTimeMinScoreGuaranteeHandler]; }
+        get { return (float)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.WinTimeMinScoreGuaranteeHandler]; }
     }
 
     public int gloveLimitBreakTerm
@@ -1158,10 +1158,10 @@ public class Constants : MonoSingleton<Constants>
         {
             return new float[]
             {
-                (float)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.GameResultScoreAdjustmentHandler1],
-                (float)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.GameResultScoreAdjustmentHandler2],
-                (float)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.GameResultScoreAdjustmentHandler3],
-                (float)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.GameResultScoreAdjustmentHandler4]
+                (float)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.GameResultScoreAdjustmentHandler1],
+                (float)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.GameResultScoreAdjustmentHandler2],
+                (float)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.GameResultScoreAdjustmentHandler3],
+                (float)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.GameResultScoreAdjustmentHandler4]
             };
         }
     }
@@ -1188,7 +1188,7 @@ public class Constants : MonoSingleton<Constants>
             {
                 if (!hitDelayPenalty.HasValue)
                 {
-                    hitDelayPenalty = (float)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance).Get(ConstantsType.HitDelayPenalty);
+                    hitDelayPenalty = (float)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance.Get(ConstantsType.HitDelayPenalty);
                 }
 
                 return (float)hitDelayPenalty;
@@ -1201,7 +1201,7 @@ public class Constants : MonoSingleton<Constants>
             {
                 if (!hitDelayMax.HasValue)
                 {
-                    hitDelayMax = (float)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance).Get(ConstantsType.HitDelayMax);
+                    hitDelayMax = (float)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance.Get(ConstantsType.HitDelayMax);
                 }
 
                 return (float)hitDelayMax;
@@ -1214,7 +1214,7 @@ public class Constants : MonoSingleton<Constants>
             {
                 if (!combinationMax.HasValue)
                 {
-                    combinationMax = (float)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance).Get(ConstantsType.CombinationMax);
+                    combinationMax = (float)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance.Get(ConstantsType.CombinationMax);
                 }
 
                 return (float)combinationMax;
@@ -1227,7 +1227,7 @@ public class Constants : MonoSingleton<Constants>
             {
                 if (!combinationMin.HasValue)
                 {
-                    combinationMin = (float)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance).Get(ConstantsType.CombinationMin);
+                    combinationMin = (float)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance.Get(ConstantsType.CombinationMin);
                 }
 
                 return (float)combinationMin;
@@ -1240,7 +1240,7 @@ public class Constants : MonoSingleton<Constants>
             {
                 if (!combinationLevelHandler.HasValue)
                 {
-                    combinationLevelHandler = (float)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance).Get(ConstantsType.CombinationLevelHandler);
+                    combinationLevelHandler = (float)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance.Get(ConstantsType.CombinationLevelHandler);
                 }
 
                 return (float)combinationLevelHandler;
@@ -1273,7 +1273,7 @@ public class Constants : MonoSingleton<Constants>
             {
                 if (!matchCountMax.HasValue)
                 {
-                    matchCountMax = Mathf.Max(0, (int)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance).Get(ConstantsType.GroupPvPPlayCount));
+                    matchCountMax = Mathf.Max(0, (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance.Get(ConstantsType.GroupPvPPlayCount));
                 }
                 return matchCountMax.Value;
             }
@@ -1285,7 +1285,7 @@ public class Constants : MonoSingleton<Constants>
             {
                 if (!rechargeCountMax.HasValue)
                 {
-                    rechargeCountMax = Mathf.Max(0, (int)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance).Get(ConstantsType.NumberOfGroupPvPRechargeings));
+                    rechargeCountMax = Mathf.Max(0, (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance.Get(ConstantsType.NumberOfGroupPvPRechargeings));
                 }
                 return rechargeCountMax.Value;
             }
@@ -1297,7 +1297,7 @@ public class Constants : MonoSingleton<Constants>
             {
                 if (!rechargeProductId.HasValue)
                 {
-                    rechargeProductId = (int)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance).Get(ConstantsType.IconForGroupPvPRecharging);
+                    rechargeProductId = (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance.Get(ConstantsType.IconForGroupPvPRecharging);
                 }
                 return rechargeProductId.Value;
             }
@@ -1309,7 +1309,7 @@ public class Constants : MonoSingleton<Constants>
             {
                 if (!profileUpdateTerm.HasValue)
                 {
-                    int time = Mathf.Max(0, (int) ((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance).Get(ConstantsType.ExposureCycleSecondsForGroupPvPMyInfo));
+                    int time = Mathf.Max(0, (int) BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance.Get(ConstantsType.ExposureCycleSecondsForGroupPvPMyInfo));
                     profileUpdateTerm = TimeSpan.FromSeconds(time);
                 }
                 return profileUpdateTerm.Value;
@@ -1322,7 +1322,7 @@ public class Constants : MonoSingleton<Constants>
             {
                 if (!rankingUpdateTerm.HasValue)
                 {
-                    int time = Mathf.Max(0, (int)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance).Get(ConstantsType.GroupPVPRankingRefreshCycleValue));
+                    int time = Mathf.Max(0, (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance.Get(ConstantsType.GroupPVPRankingRefreshCycleValue));
                     rankingUpdateTerm = TimeSpan.FromSeconds(time);
                 }
                 return rankingUpdateTerm.Value;
@@ -1336,12 +1336,12 @@ public class Constants : MonoSingleton<Constants>
         #region properties
         public static float RecoveryTime
         {
-            get { return (float)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance).Get(ConstantsType.RecoverySecondsPerDownAction); }
+            get { return (float)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance.Get(ConstantsType.RecoverySecondsPerDownAction); }
         }
 
         public static float RecoveryRealTime
         {
-            get { return (float)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance).Get(ConstantsType.ActualTimeForDownRecoverySeconds); }
+            get { return (float)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance.Get(ConstantsType.ActualTimeForDownRecoverySeconds); }
         }
 
         public static float RecoveryTimeScale
@@ -1356,17 +1356,17 @@ public class Constants : MonoSingleton<Constants>
 
         public static float RecoveryPointPerTouch
         {
-            get { return (float)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance).Get(ConstantsType.DefensePointValuePerOneTap); }
+            get { return (float)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance.Get(ConstantsType.DefensePointValuePerOneTap); }
         }
 
         public static float AutoRecoveryPointPerSec
         {
-            get { return (float)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance).Get(ConstantsType.DefensePointPerSecond); }
+            get { return (float)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance.Get(ConstantsType.DefensePointPerSecond); }
         }
 
         public static float OneTabInterval
         {
-            get { return (float)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance).Get(ConstantsType.ScreenTouchInputStandardSeconds); }
+            get { return (float)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance.Get(ConstantsType.ScreenTouchInputStandardSeconds); }
         }
         #endregion
     }
@@ -1419,25 +1419,25 @@ public class Constants : MonoSingleton<Constants>
 
     #region Skill Table
 
-    public int maxPowerJab { get { return (int)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.JabAttackMaxValue]; } }
-    public int maxPowerHook { get { return (int)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.HookAttackMaxValue]; } }
-    public int maxPowerUppercut { get { return (int)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.UprCutAttackMaxValue]; } }
-    public int maxResistJab { get { return (int)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.JabGuardMaxValue]; } }
-    public int maxResistHook { get { return (int)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.HookGuardMaxValue]; } }
-    public int maxResistUppercut { get { return (int)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.UprCutGuardMaxValue]; } }
-    public int maxCombinationJab { get { return (int)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.JabComboMaxValue]; } }
-    public int maxCombinationHook { get { return (int)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.HookComboMaxValue]; } }
-    public int maxCombinationUppercut { get { return (int)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.UprCutComboMaxValue]; } }
-    public int maxCriticalJab { get { return (int)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.JabCriticalMaxValue]; } }
-    public int maxCriticalHook { get { return (int)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.HookCriticalMaxValue]; } }
-    public int maxCriticalUppercut { get { return (int)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.UprCutCriticalMaxValue]; } }
-    public int maxSpeedJab { get { return (int)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.JabSpeedMaxValue]; } }
-    public int maxSpeedHook { get { return (int)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.HookSpeedMaxValue]; } }
-    public int maxSpeedUppercut { get { return (int)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.UprCutSpeedMaxValue]; } }
-    public int maxHealth { get { return (int)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.StaminaMaxValue]; } }
-    public int maxRecovery { get { return (int)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.DefensePointMaxValue]; } }
-    public float clinchSuccessBaseDpRecoverRate { get { return (float)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.ClinchSuccessBase_dpRecoverRate]; } }
-    public float clinchButtonOccurConditionOneDamageRate { get { return (float)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.ClinchButtonOccurConditionOneDamageRate]; } }
+    public int maxPowerJab { get { return (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.JabAttackMaxValue]; } }
+    public int maxPowerHook { get { return (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.HookAttackMaxValue]; } }
+    public int maxPowerUppercut { get { return (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.UprCutAttackMaxValue]; } }
+    public int maxResistJab { get { return (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.JabGuardMaxValue]; } }
+    public int maxResistHook { get { return (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.HookGuardMaxValue]; } }
+    public int maxResistUppercut { get { return (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.UprCutGuardMaxValue]; } }
+    public int maxCombinationJab { get { return (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.JabComboMaxValue]; } }
+    public int maxCombinationHook { get { return (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.HookComboMaxValue]; } }
+    public int maxCombinationUppercut { get { return (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.UprCutComboMaxValue]; } }
+    public int maxCriticalJab { get { return (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.JabCriticalMaxValue]; } }
+    public int maxCriticalHook { get { return (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.HookCriticalMaxValue]; } }
+    public int maxCriticalUppercut { get { return (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.UprCutCriticalMaxValue]; } }
+    public int maxSpeedJab { get { return (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.JabSpeedMaxValue]; } }
+    public int maxSpeedHook { get { return (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.HookSpeedMaxValue]; } }
+    public int maxSpeedUppercut { get { return (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.UprCutSpeedMaxValue]; } }
+    public int maxHealth { get { return (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.StaminaMaxValue]; } }
+    public int maxRecovery { get { return (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.DefensePointMaxValue]; } }
+    public float clinchSuccessBaseDpRecoverRate { get { return (float)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.ClinchSuccessBase_dpRecoverRate]; } }
+    public float clinchButtonOccurConditionOneDamageRate { get { return (float)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.ClinchButtonOccurConditionOneDamageRate]; } }
     #endregion
 
     #region 메엘북 심사 이벤트

@@ -181,7 +181,7 @@ public class UIRewardBoxPopup : UIPopupActivity
 		// shows 3, and the cut button is enabled only while this is above 0.
 		int cutsLeft = retainCount - timeBoxData.vehicle_use_cnt;
 		labelVehicleCount.DoRefresh(cutsLeft, retainCount);
-		int cutMinutes = (int)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.TIMEBOX_CUT_MINUTE];
+		int cutMinutes = (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.TIMEBOX_CUT_MINUTE];
 		if (MonoSingleton<StaffManager>.instance.IsPlayerStaffOfTypeActive(Evdebex.Shop.StaffOptionType.timer))
 		{
 			// The staff bonus is stored in seconds and converted to whole minutes here; integer
@@ -287,7 +287,7 @@ public class UIRewardBoxPopup : UIPopupActivity
 	{
 		// Must match the minute calculation in RefreshTimeCutUI so the floating text shows the
 		// same cut amount as the label.
-		int cutMinutes = (int)((BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance)[ConstantsType.TIMEBOX_CUT_MINUTE];
+		int cutMinutes = (int)BaseTable<ConstantsType, double, ConstantContainer, ConstantTable>.Instance[ConstantsType.TIMEBOX_CUT_MINUTE];
 		if (MonoSingleton<StaffManager>.instance.IsPlayerStaffOfTypeActive(Evdebex.Shop.StaffOptionType.timer))
 		{
 			cutMinutes += MonoSingleton<Constants>.instance.StaffIncreaseTireEffect / 60;

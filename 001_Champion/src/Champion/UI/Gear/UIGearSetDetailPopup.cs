@@ -84,7 +84,7 @@ namespace Champion.UI.Gear
 		/// </summary>
 		public static Intent CreateContext(int setId, Action<int> onBackup = null)
 		{
-			if(((BaseTable<int, GearSetData, GearSetContainer, GearSetTable>)BaseTable<int, GearSetData, GearSetContainer, GearSetTable>.Instance).Exists(setId) == false)
+			if(BaseTable<int, GearSetData, GearSetContainer, GearSetTable>.Instance.Exists(setId) == false)
 				return null;
 
 			Intent intent = new Intent();
@@ -112,7 +112,7 @@ namespace Champion.UI.Gear
 			if(context != null && context.Contains("SET_ID") == true)
 			{
 				int setId = context.GetValue<int>("SET_ID");
-				data = ((BaseTable<int, GearSetData, GearSetContainer, GearSetTable>)BaseTable<int, GearSetData, GearSetContainer, GearSetTable>.Instance).Get(setId);
+				data = BaseTable<int, GearSetData, GearSetContainer, GearSetTable>.Instance.Get(setId);
 			}
 
 			InitData();
@@ -196,7 +196,7 @@ namespace Champion.UI.Gear
 				// Spawn slot i maps to TargetCategory i + 1, so slot 0 is category 1.
 				TargetCategory targetCategory = (TargetCategory)(1 + i);
 				int itemId = data.GetTargetItem(targetCategory);
-				GearItemData gearData = ((BaseTable<int, GearItemData, GearItemContainer, GearItemTable>)BaseTable<int, GearItemData, GearItemContainer, GearItemTable>.Instance).Get(itemId);
+				GearItemData gearData = BaseTable<int, GearItemData, GearItemContainer, GearItemTable>.Instance.Get(itemId);
 
 				gearItems[i].Set(gearData);
 				// targetGear is taken afresh for each set, so rarity and maxLevel come from the
