@@ -110,12 +110,12 @@ public class UIChampionLeagueListItem : MonoBehaviour
 		// gives TCH_CommonGUI_ico_2.
 		if (4 > _rankData.Rank)
 		{
-			_profileBackSprite.cachedGameObject.SetActive(value: true);
+			_profileBackSprite.cachedGameObject.SetActive(true);
 			_profileBackSprite.spriteName = $"TCH_CommonGUI_ico_{_rankData.Rank}";
 		}
 		else
 		{
-			_profileBackSprite.cachedGameObject.SetActive(value: false);
+			_profileBackSprite.cachedGameObject.SetActive(false);
 		}
 		_rankerMatchButton.gameObject.SetActive(showRankerMatch);
 		if (showRankerMatch)
@@ -149,12 +149,12 @@ public class UIChampionLeagueListItem : MonoBehaviour
 		// Ranks above 3 show a text rank; ranks 1 to 3 show only the icon and clear the label.
 		if (_rankData.Rank > 3)
 		{
-			_rankIcon.cachedGameObject.SetActive(value: false);
+			_rankIcon.cachedGameObject.SetActive(false);
 			_rank.text = BaseTable<LangId, Dictionary<string, string>, StringContainer, StringTable>.Instance.Format("Popup_CommonRank_SocialGraph_Ranking", _rankData.Rank);
 		}
 		else
 		{
-			_rankIcon.cachedGameObject.SetActive(value: true);
+			_rankIcon.cachedGameObject.SetActive(true);
 			_rankIcon.spriteName = rankingIconName;
 			_rank.text = string.Empty;
 		}

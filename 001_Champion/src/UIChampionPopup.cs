@@ -45,7 +45,7 @@ public class UIChampionPopup : UITabPopup
 		}
 		// The new mark is shown only when at least one defence record counts as new; attack
 		// records do not affect it.
-		newMark.SetActive(value: false);
+		newMark.SetActive(false);
 		List<Evdebex.MatchRound.MatchLogItem> defenseLog = MonoSingleton<RevengeMatchManager>.instance.DefenseLog;
 		if (defenseLog != null && defenseLog.Count > 0)
 		{
@@ -53,7 +53,7 @@ public class UIChampionPopup : UITabPopup
 			{
 				if (MonoSingleton<RevengeMatchManager>.instance.IsNewMatchLog(defenseLog[i]))
 				{
-					newMark.SetActive(value: true);
+					newMark.SetActive(true);
 					break;
 				}
 			}

@@ -76,7 +76,7 @@ public class UIGloveChangePopup : UIPopupActivity
 					}
 					else if (outLineObj != null && component.transform.Equals(outLineObj.transform.parent))
 					{
-						outLineObj.SetActive(value: false);
+						outLineObj.SetActive(false);
 					}
 				}
 			});
@@ -95,7 +95,7 @@ public class UIGloveChangePopup : UIPopupActivity
 		{
 			if (equipObj != null && equipObj.transform.parent.Equals(targetObj))
 			{
-				equipObj.SetActive(value: false);
+				equipObj.SetActive(false);
 			}
 		}
 	}
@@ -115,7 +115,7 @@ public class UIGloveChangePopup : UIPopupActivity
 		// slot.
 		if (equipObjs != null && equipObjs.Length > slotIdx && equipObjs[slotIdx] != null)
 		{
-			equipObjs[slotIdx].SetActive(value: true);
+			equipObjs[slotIdx].SetActive(true);
 			equipObjs[slotIdx].transform.parent = parent;
 			equipObjs[slotIdx].transform.localPosition = Vector3.zero;
 		}
@@ -132,7 +132,7 @@ public class UIGloveChangePopup : UIPopupActivity
 	{
 		if (outLineObj != null)
 		{
-			outLineObj.SetActive(value: true);
+			outLineObj.SetActive(true);
 			outLineObj.transform.parent = parent;
 			outLineObj.transform.localPosition = Vector3.zero;
 		}

@@ -54,7 +54,7 @@ public class UIKnockoutInfoSeasonRewardListItem : MonoBehaviour
 		}
 		foreach (UICommonRewardIcon rewardIcon in rewardIcons)
 		{
-			rewardIcon.gameObject.SetActive(value: false);
+			rewardIcon.gameObject.SetActive(false);
 		}
 		if (rewardItems != null && rewardItems.Count != 0)
 		{
@@ -65,7 +65,7 @@ public class UIKnockoutInfoSeasonRewardListItem : MonoBehaviour
 					break;
 				}
 				rewardIcons[j].Set(rewardItems[j]);
-				rewardIcons[j].gameObject.SetActive(value: true);
+				rewardIcons[j].gameObject.SetActive(true);
 			}
 			// The grid is repositioned only after the visible icons change, so hidden icons leave
 			// no gaps.

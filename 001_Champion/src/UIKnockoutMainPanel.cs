@@ -119,7 +119,7 @@ public class UIKnockoutMainPanel : UIPanelActivity
 	{
 		if (disableObject != null)
 		{
-			disableObject.SetActive(value: false);
+			disableObject.SetActive(false);
 		}
 		List<KnockOutRankerInfo> top3RankerKnockoutInfoList = MonoSingleton<KnockoutManager>.instance.top3RankerKnockoutInfoList;
 		List<MatchUserProfile> top3RankerProfileList = MonoSingleton<KnockoutManager>.instance.top3RankerProfileList;
@@ -128,11 +128,11 @@ public class UIKnockoutMainPanel : UIPanelActivity
 		{
 			foreach (UIKnockoutTopRankerInfo topRankerInfo in topRankerInfos)
 			{
-				topRankerInfo.gameObject.SetActive(value: false);
+				topRankerInfo.gameObject.SetActive(false);
 			}
 			if (disableObject != null)
 			{
-				disableObject.SetActive(value: true);
+				disableObject.SetActive(true);
 			}
 			// Set even on the empty path, so LoadTopRankers does not wait forever.
 			isTopRankerInitialized = true;
@@ -144,15 +144,15 @@ public class UIKnockoutMainPanel : UIPanelActivity
 			// whatever state they already had.
 			if (top3RankerProfileList.Count <= j || top3RankerKnockoutDataList.Count <= j)
 			{
-				topRankerInfos[j].gameObject.SetActive(value: false);
+				topRankerInfos[j].gameObject.SetActive(false);
 				if (disableObject != null)
 				{
-					disableObject.SetActive(value: true);
+					disableObject.SetActive(true);
 				}
 				break;
 			}
 			int likeFlag = MonoSingleton<KnockoutManager>.instance.IndexToLikeFlag(j);
-			topRankerInfos[j].gameObject.SetActive(value: true);
+			topRankerInfos[j].gameObject.SetActive(true);
 			// Like counts are matched by member index rather than by position, because the info
 			// list may be ordered differently from the profiles.
 			KnockOutRankerInfo rankerInfo = (top3RankerKnockoutInfoList != null) ? top3RankerKnockoutInfoList.Find((KnockOutRankerInfo info) => info.member_idx == top3RankerProfileList[j].MemberIdx) : null;

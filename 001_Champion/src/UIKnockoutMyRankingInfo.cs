@@ -59,7 +59,7 @@ public class UIKnockoutMyRankingInfo : MonoBehaviour
 		}
 		foreach (UICommonRewardIcon rewardIcon in rewardIcons)
 		{
-			rewardIcon.gameObject.SetActive(value: false);
+			rewardIcon.gameObject.SetActive(false);
 		}
 		if (rewardItems != null && rewardItems.Count != 0)
 		{
@@ -70,7 +70,7 @@ public class UIKnockoutMyRankingInfo : MonoBehaviour
 					break;
 				}
 				rewardIcons[j].Set(rewardItems[j]);
-				rewardIcons[j].gameObject.SetActive(value: true);
+				rewardIcons[j].gameObject.SetActive(true);
 			}
 			if (rewardGrid != null)
 			{

@@ -42,10 +42,10 @@ public class UIKnockoutProgressCell : MonoBehaviour
 		// so the reward toggle is hidden.
 		if (data == null || data.IntervalRewardPackageID == 0)
 		{
-			toggleIsRewarded.gameObject.SetActive(value: false);
+			toggleIsRewarded.gameObject.SetActive(false);
 			return;
 		}
-		toggleIsRewarded.gameObject.SetActive(value: true);
+		toggleIsRewarded.gameObject.SetActive(true);
 		List<RewardItem> packageItem = RewardTable.Instance.GetPackageItem(data.IntervalRewardPackageID);
 		// Only the first item of the package is shown, as its icon and its amount.
 		rewardIcon.Set(packageItem[0]);

@@ -53,7 +53,7 @@ public class UIKnockoutSeasonRewardPopup : UIPopupActivity
 		}
 		foreach (UICommonRewardIcon rewardIcon in rewardIcons)
 		{
-			rewardIcon.gameObject.SetActive(value: false);
+			rewardIcon.gameObject.SetActive(false);
 		}
 		if (rewardItems != null && rewardItems.Count != 0)
 		{
@@ -64,7 +64,7 @@ public class UIKnockoutSeasonRewardPopup : UIPopupActivity
 					break;
 				}
 				rewardIcons[j].Set(rewardItems[j]);
-				rewardIcons[j].gameObject.SetActive(value: true);
+				rewardIcons[j].gameObject.SetActive(true);
 			}
 			if (rewardGrid != null)
 			{
