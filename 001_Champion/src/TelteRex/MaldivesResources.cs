@@ -600,6 +600,7 @@ namespace TelteRex {
 				inputStream.Read(info_block, 0, info_block.Length);
 				using (var info_block_stream = new MemoryStream(info_block)) {
 					System.Runtime.Serialization.Formatters.Binary.BinaryFormatter deserializer = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+					deserializer.Binder = new PackInfoBinder();
 					packInfo = (Dictionary<string, int>)deserializer.Deserialize(info_block_stream);
 				}
 
@@ -1324,6 +1325,22 @@ namespace TelteRex {
 
 			while (MonoSingleton<UIPopupManager>.instance.Count > 0)
 				yield return null;
+		}
+
+		/// <summary>
+		/// Lets a pack's info block hold only its name-to-length dictionary, so downloaded bytes
+		/// make no other type.
+		/// </summary>
+		private sealed class PackInfoBinder : System.Runtime.Serialization.SerializationBinder
+		{
+			public override Type BindToType(string assemblyName, string typeName)
+			{
+				Type type = Type.GetType(typeName + ", " + assemblyName);
+				if (type == typeof(Dictionary<string, int>) || type == typeof(KeyValuePair<string, int>)
+					|| (type != null && type.Assembly == typeof(object).Assembly && typeof(IEqualityComparer<string>).IsAssignableFrom(type)))
+					return type;
+				throw new System.Runtime.Serialization.SerializationException("Unexpected type in pack info: " + typeName);
+			}
 		}
 	}
 }
