@@ -649,11 +649,11 @@ namespace Champion.Game
       if (coachStatus.TaskState != Evdebex.Coach.eTaskType.NONE)
         return false;
 
-      if (coachStatus.currentTrainingID < SkillTrainingCoachTable.Items[coachStatus.CurrentLevel].MaxTrainingID)
-        return false;
-
       SkillTrainingCoachTable.Items.TryGetValue(coachStatus.CurrentLevel, out var skillTrainingCoachItemData);
       if (skillTrainingCoachItemData == null)
+        return false;
+
+      if (coachStatus.currentTrainingID < skillTrainingCoachItemData.MaxTrainingID)
         return false;
 
       return skillTrainingCoachItemData.UpgradeCondition == achievementId;
