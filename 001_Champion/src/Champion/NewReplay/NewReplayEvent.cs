@@ -1,6 +1,7 @@
 using Evdebex.NewReplay;
 using UnityEngine;
 using System;
+using System.Globalization;
 using DG.Tweening;
 
 namespace Champion.NewReplay
@@ -58,20 +59,19 @@ namespace Champion.NewReplay
         }
         protected string Vector3ToString(Vector3 v)
         {
-            // Uses the current culture's number format, which must match what ArgToVector3 parses
-            // back.
-            return string.Format("{0},{1},{2}", v.x, v.y, v.z);
+            // Written in the invariant number format, which ArgToVector3 parses back.
+            return string.Format(CultureInfo.InvariantCulture, "{0},{1},{2}", v.x, v.y, v.z);
         }
         protected Vector3 ArgToVector3(string arg)
         {
             // Needs at least three comma parts or indexing throws; unparsable parts become 0.
             string[] temp = arg.Split(',');
             float x;
-            float.TryParse(temp[0], out x);
+            float.TryParse(temp[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x);
             float y;
-            float.TryParse(temp[1], out y);
+            float.TryParse(temp[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y);
             float z;
-            float.TryParse(temp[2], out z);
+            float.TryParse(temp[2], NumberStyles.Float, CultureInfo.InvariantCulture, out z);
 
             Vector3 vec3 = new Vector3(x, y, z);
             return vec3;
