@@ -340,8 +340,7 @@ namespace Champion.NewReplay
 
 		private void PlayIntroNpc(JaltaVan.USSequencer sequencer)
 		{
-			// This step reads introPlayerName too, and plays that sequence on the enemy.
-			string sequence = this.replayData.introPlayerName;
+			string sequence = this.replayData.introNpcName;
 
 			if (string.IsNullOrEmpty(sequence))
 			{
