@@ -51,6 +51,10 @@ namespace HutongGames.PlayMaker.Actions
 			if (!Application.isPlaying)
 				return;
 
+			// Invalid checks both sides, as in AttackResultBoolTest.
+			if (characterType != CharacterType.Invalid && isPlayer != (characterType == CharacterType.Player))
+				return;
+
 			bool bAttackTypeAllOfAttack = false;
 			Character charObject = isPlayer == true ? GameManager.player : GameManager.enemy;
 			// Falls back to the previous attack so a result that arrives after the current attack
