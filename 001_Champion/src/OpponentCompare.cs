@@ -111,7 +111,7 @@ public class OpponentCompare : MonoBehaviour
 
 		if (_detailTitle_Target != null)
 		{
-			_detailTitle_Target.text = MonoSingleton<PCDataManager>.instance.userName;
+			_detailTitle_Target.text = GetOpponentName();
 		}
 
 		if (MonoSingleton<GameManager>.instance.CheckGameMode(GameType.ReplayWaitMode))
@@ -367,6 +367,44 @@ public class OpponentCompare : MonoBehaviour
 			break;
 		}
 		return null;
+	}
+
+	/// <summary>
+	/// The opponent's name from the same source as GetOpponentStata; empty in another mode.
+	/// </summary>
+	private string GetOpponentName()
+	{
+		switch (MonoSingleton<GameModeManager>.instance.curGameMode.ModeId)
+		{
+		case GameType.ArcadeExhibitionMode:
+			if (MonoSingleton<Npc>.instance.selected != null)
+			{
+				return MonoSingleton<Npc>.instance.selected.name;
+			}
+			break;
+		case GameType.ClanWaitMode:
+			if (MonoSingleton<ClanManager>.instance.currentWarTargetProfile != null)
+			{
+				return MonoSingleton<ClanManager>.instance.currentWarTargetProfile.UserName;
+			}
+			break;
+		case GameType.ReplayWaitMode:
+			if (MonoSingleton<NewReplayManager>.instance.enemyProfile != null)
+			{
+				return MonoSingleton<NewReplayManager>.instance.enemyProfile.UserName;
+			}
+			break;
+		case GameType.LeaguePlayerSearch:
+		case GameType.RevengeWaitMode:
+		case GameType.RankerMatchWaitMode:
+		case GameType.SocialMatchWaitMode:
+			if (MonoSingleton<GameManager>.instance.searchedData != null)
+			{
+				return MonoSingleton<GameManager>.instance.searchedData.name;
+			}
+			break;
+		}
+		return string.Empty;
 	}
 
 	private Evdebex.Stat.StatType[] GetStatList(StatCategory category)
