@@ -513,7 +513,9 @@ public class PCDataManager : MonoSingleton<PCDataManager>
 		}
 
 		SuperRichData tem = SuperRichTable.Instance.GetSuperRichData(slot.equipped_house_item_id);
-		return tem.SceneHouse;
+		if (tem == null)
+			tem = SuperRichTable.Instance.GetSuperRichData(MonoSingleton<Constants>.instance.SuperRich_Dummy_House);
+		return tem != null ? tem.SceneHouse : null;
 	}
 
 	public bool IsEquipSuperRich_opponent(int idx)
