@@ -437,8 +437,8 @@ public class RoundSystem : GameTimeComponent, MatchEventHandler, IEventSystemHan
 		{
             downPlayer.SetRecoveryRollup(false);
             downPlayer.Expression(ExpressionType.Cry, 0f);
+            downPlayer.gameResultAttribute.isKoDown = true;
         }
-        downPlayer.gameResultAttribute.isKoDown = true;
 
 		// A knockout in round one marks the other fighter as a first-round KO winner.
 		if(GameManager.instance.currentRoundCount == 1)
