@@ -112,6 +112,8 @@ public class UICommonRewardIcon : MonoBehaviour
 			return;
 		}
 
+		this.Set(rewardList[0]);
+
 		if (countText != null)
 		{
 			if (rewardList[0].TYPE == "E")
@@ -124,8 +126,6 @@ public class UICommonRewardIcon : MonoBehaviour
 				countText.gameObject.SetActive(false);
 			}
 		}
-
-		this.Set(rewardList[0]);
 	}
 
 	/// <summary>
