@@ -459,10 +459,10 @@ public class UIMatchResult : UIPanelActivity, IBackable {
         }
         else
         {
-            UpdateLevelLabel( matchResult.LEVELUP_RESULT.PREV_LEVEL );
-            
             if( matchResult.LEVELUP_RESULT != null )
             {
+                UpdateLevelLabel( matchResult.LEVELUP_RESULT.PREV_LEVEL );
+
                 int level = matchResult.LEVELUP_RESULT.PREV_LEVEL;
                 long exp = matchResult.LEVELUP_RESULT.PREV_CEXP;
                 long max = 1;
