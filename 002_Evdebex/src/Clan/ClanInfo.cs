@@ -155,11 +155,7 @@ namespace Evdebex.Clan
         [TelteRex.LitJson.JsonAttrib(Name = "LastPlayTime")]
         public DateTime LastPlayTime { get; set; }
 
-        /// <summary>
-        /// This shares column index 11 with LastPlayTime. Check the mapping before relying on this
-        /// value in RefreshDonationPoint.
-        /// </summary>
-        [DatabaseColumn(11)]
+        [DatabaseColumn(12)]
         [TelteRex.LitJson.JsonAttrib(Name = "LastDonationTime")]
         public DateTime LastDonationTime { get; set; }
 
