@@ -180,7 +180,7 @@ namespace Evdebex.Friend
         protected Security.ev_bool _NorMaterial = false;
 
 
-        [DatabaseColumn(150)]
+        [DatabaseColumn(151)]
         [JsonAttrib(Name = "changedid")]
         public int ChangedId { get; set; }
 
