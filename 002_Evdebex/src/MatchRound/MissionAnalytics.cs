@@ -20,9 +20,8 @@ namespace Evdebex.MatchRound
 		private static MatchType matchType;
 
 		/// <summary>
-		/// Only ARCADE and EVENT matches look up a mission. CHALLENGER keeps the mission from the
-		/// previous call, so it depends on what an earlier call left. Every mission also requires a
-		/// player win.
+		/// ARCADE and EVENT matches look up the mission of their NPC, CHALLENGER the mission the
+		/// analytics name. Every mission also requires a player win.
 		/// </summary>
 		public static bool Analysis(MatchAnalytics analytics, MatchType type)
 		{
@@ -54,7 +53,10 @@ namespace Evdebex.MatchRound
 			}
 			else if (matchType == MatchType.CHALLENGER)
 			{
+				var challengerAnalytics = analytics as ChallengerMatchAnalytics;
 				result = matchAnalyticsData.Analysis();
+
+				currentMission = NpcMissionTable.Instance.GetMissionData(challengerAnalytics.NpcMissionIdx);
 			}
 			else
 			{
