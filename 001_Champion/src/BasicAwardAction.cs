@@ -22,7 +22,7 @@ public class BasicAwardAction : MonoBehaviour
 	private bool _isShowNextRanker = true;
 	/// <summary>
 	/// Rank is 1-based; index into _awardRankers with _currentRank - 1. After a skip it becomes
-	/// FindIndex + 1, so it is 0 when the current member is not in the list.
+	/// FindIndex + 1, or the last rank when the current member is not in the list.
 	/// </summary>
 	protected int _currentRank = 1; // ranker rank [1 ~ awardList.Count + 1]
 
@@ -219,8 +219,7 @@ public class BasicAwardAction : MonoBehaviour
 	/// <returns>The ranker memeber idx.</returns>
 	protected long GetRankerMemberIdx()
 	{
-		// Returns -1 when the list is missing or the rank is past its end. Rank 0, which is set
-		// after a skip when the viewer is not ranked, is not guarded here and would index -1.
+		// Returns -1 when the list is missing or the rank is past its end.
 		if (_awardRankers == null || _awardRankers.Count < _currentRank) {
 			return -1;
 		}
@@ -333,8 +332,10 @@ public class BasicAwardAction : MonoBehaviour
 			MonoSingleton<SequenceManager>.instance.Stop();
 			isAllFinished = true;
 
-			// FindIndex returns -1 when the viewer is absent, which gives rank 0.
+			// FindIndex returns -1 when the viewer is absent, which keeps the last rank.
 			_currentRank = _awardRankers.FindIndex(o => o.MemberIdx == GetCurrentIdx()) + 1;
+			if (_currentRank == 0)
+				_currentRank = _awardRankers.Count;
 
 			// 현재 rank에 맞게 장식 과정에서 순서가 꼬이지 않도록 하기 위함
 			EquipCostume(GetOthercharacter(), GetRankerCostumeList(_currentRank));
@@ -372,12 +373,13 @@ public class BasicAwardAction : MonoBehaviour
 		}
 		else if (CurrentFSMStateName.Equals("ShowRanker")) {
 			// The ShowRanker branch covers three cases. At the last rank on the first pass, it
-			// jumps to the viewer's own rank, or enables browsing if the viewer is already shown.
+			// jumps to the viewer's own rank, or enables browsing if the viewer is already shown or
+			// is not in the list.
 			// After a full skip, it enables browsing. Otherwise it loops to the next ranker.
 			bool isRankerOver = _awardRankers.Count == _currentRank;
 			// ranker 재생 완료시
 			if (isRankerOver && !isAllFinished) {
-				if (isRankerOver && _awardRankers[_currentRank - 1].MemberIdx != GetCurrentIdx() && !isAllFinished) {
+				if (isRankerOver && _awardRankers[_currentRank - 1].MemberIdx != GetCurrentIdx() && _awardRankers.Exists(o => o.MemberIdx == GetCurrentIdx()) && !isAllFinished) {
 					// 넘기기 버튼 다음줄에 현재 유저의 idx가 가리킬 때
 					_currentRank = _awardRankers.FindIndex(o => o.MemberIdx == GetCurrentIdx()) + 1;
 					isAllFinished = true;
