@@ -127,6 +127,8 @@ public class ProfilePictureService
             if (url.StartsWith("http") == false)
             {
                 texture = ResourceManager.LoadTexture(url) as Texture2D;
+                if (result != null)
+                    result(MaldivesResult.CreateSuccess(), texture);
                 return;
             }
 
