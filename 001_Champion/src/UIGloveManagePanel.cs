@@ -232,6 +232,11 @@ public class UIGloveManagePanel : UITabActivity
             // Selection marks come from the static sell list, so a recycled row redraws its mark
             // from the list rather than keeping what it showed before.
             listItem.SetSelectMark(_sellGloveList.Contains(glove) == true);
+            GearSlotItem slot = MonoSingleton<GameItemManager>.instance.GetGearSlotItemFromSn(glove.sn);
+            if (slot != null)
+                RefreshEquipObject(listItem.transform, slot.SlotIdx);
+            else
+                SetDeactiveEquipMark(listItem.transform);
         }
         else
         {
