@@ -1,6 +1,9 @@
 using System;
+using System.Globalization;
 using System.IO;
+using Champion.NewReplay;
 using Evdebex.NewReplay;
+using UnityEngine;
 using Xunit;
 
 namespace Champion.Tests
@@ -40,6 +43,26 @@ namespace Champion.Tests
             NewReplayData noSkills = NewReplayData.LoadReplayJson(ReplayJson.Replace("\"Skills\":[],", ""), ref err);
             noSkills.SetValidateFlag();
             Assert.False(noSkills.IsValid);
+        }
+
+        [Fact]
+        public void AMoveRecordedOnACommaDecimalDeviceKeepsItsDirectionInTheInvariantFormAndReadsItBack()
+        {
+            CultureInfo device = CultureInfo.CurrentCulture;
+            CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            comma.NumberFormat.NumberDecimalSeparator = ",";
+            comma.NumberFormat.NumberGroupSeparator = ".";
+            try
+            {
+                CultureInfo.CurrentCulture = comma;
+                NewReplayRecordEvent record = new NewReplayEventMove(2f, true, new Vector3(1.5f, -0.25f, 0f), 3.5f, 0.75f).ToRecord();
+                Assert.Equal("1.5,-0.25,0", record.args[1]);
+                Assert.Equal(record.args, NewReplayEvent.Parse(record).ToRecord().args);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = device;
+            }
         }
     }
 }

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Champion.NewReplay;
 using Champion.Start;
 using Evdebex.NewReplay;
@@ -10,8 +11,9 @@ namespace Champion.Tests
 {
 	/// <summary>
 	/// Replays: the top menu's defence records list the server stand-in's match log; a record's Replay downloads its
-	/// replay from the URL the server gives, the replay's wait screen starts it, and the replay plays back through its
-	/// events to the end it records; its cheater report reaches the server and the answer is shown.
+	/// replay from the URL the server gives, the replay's wait screen (its compare titled with the opponent's name) starts
+	/// it, each boxer's intro plays and the replay plays back through its events to the end it records; its cheater report
+	/// reaches the server and the answer is shown.
 	/// </summary>
 	[Collection("Engine")]
 	public class ReplayJobTests
@@ -28,8 +30,14 @@ namespace Champion.Tests
 			FromTheStart.ToMainMenu();
 			Champion.Start.Screen.Click("DefenseRecord");
 			Assert.True(FromTheStart.Run(() => Labels("DefenseRecordListItem0").Contains("IronFist")));
+			// The wait screen's compare has no target detail title in its prefab: it is handed one.
+			MonoSingleton<UIPanelManager>.instance.Preload("OpponentSearchPanel");
+			OpponentCompare compare = MonoSingleton<UIPanelManager>.instance.FindPanel("OpponentSearchPanel").GetComponentInChildren<OpponentCompare>(true);
+			UILabel targetTitle = new GameObject("TargetTitle").AddComponent<UILabel>();
+			typeof(OpponentCompare).GetField("_detailTitle_Target", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(compare, targetTitle);
 			Champion.Start.Screen.Click("DefenseRecordListItem0/Replay");
 			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("OpponentSearchPanel/Replay") && !FromTheStart.Shown("DefenseRecordPopup")));
+			Assert.Equal("IronFist", targetTitle.text);
 			Champion.Start.Screen.Click("OpponentSearchPanel/Replay");
 			// The end it records: the viewer knocked out (0), the attacker at 80, in round 1.
 			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("RoundPanel/KO") && Labels("RoundPanel").StartsWith("0|80|Round 1|")));
@@ -62,7 +70,7 @@ namespace Champion.Tests
 		}
 
 		[Fact]
-		public void AReplayPlaysBackThroughItsEventsToTheEndItRecords()
+		public void AReplayPlaysBothIntrosThenBackThroughItsEventsToTheEndItRecords()
 		{
 			FromTheStart.ToMainMenu();
 			string err = null;
@@ -71,10 +79,16 @@ namespace Champion.Tests
 			// The viewer, the player here, is the replay's enemy: the last HP the data records for each side.
 			float viewerHP = LastHP(data, "0"), attackerHP = LastHP(data, "1");
 			float end = data.records.Last().fireTime;
+			// Each boxer's intro, the file's player's (the attacker's) and its enemy's (the viewer's).
+			data.introPlayerName = "Character_Create_Outro";
+			data.introNpcName = "Character_Create_Intro";
 
 			MonoSingleton<NewReplayManager>.instance.LoadReplay(data);
 			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("OpponentSearchPanel/Replay")));
 			Champion.Start.Screen.Click("OpponentSearchPanel/Replay");
+			// The viewer's intro plays first, then the attacker's on the enemy, before the events.
+			Assert.True(FromTheStart.Run(() => MonoSingleton<SequenceManager>.instance.IsPlaying("Character_Create_Intro")));
+			Assert.True(FromTheStart.Run(() => MonoSingleton<SequenceManager>.instance.IsPlaying("Character_Create_Outro")));
 			Assert.True(FromTheStart.Run(() => MonoSingleton<GameManager>.instance.isNewReplayPlaying && NewReplayTime.totalTime >= end));
 			for (int i = 0; i < 120; i++)
 				EngineLoop.Step();
