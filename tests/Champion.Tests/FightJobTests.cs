@@ -31,5 +31,17 @@ namespace Champion.Tests
 			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MainPanel") != null));
 			EngineLoop.Clear();
 		}
+
+		[Fact]
+		public void AnArcadeResultWithoutALevelUpPartStillShowsTheExperience()
+		{
+			// the server's answer gives the experience but no LEVELUP_RESULT
+			FromTheStart.ToArcadeBout(FromTheStart.DataFile(text => text.Replace("\"ACQUIRE_EXP\": 30, \"LEVELUP_RESULT\": { \"PREV_LEVEL\": 1, "
+				+ "\"PREV_CEXP\": 0, \"CURRENT_LEVEL\": 1, \"CURRENT_CEXP\": 30 }", "\"ACQUIRE_EXP\": 30")));
+			Assert.True(FromTheStart.Run(() => Champion.Start.Screen.Find("MatchResultPanel/Next") != null)
+				|| FromTheStart.Run(() => Champion.Start.Screen.Find("MatchResultPanel/Next") != null));
+			Assert.Contains("+30 EXP", FromTheStart.Labels("MatchResultPanel"));
+			EngineLoop.Clear();
+		}
 	}
 }

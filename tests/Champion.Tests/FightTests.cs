@@ -8,6 +8,7 @@ using Evdebex.InGame;
 using Evdebex.Skill;
 using Evdebex.Stat;
 using Evdebex.Xml;
+using HutongGames.PlayMaker.Actions;
 using UnityEngine;
 using Xunit;
 
@@ -120,6 +121,38 @@ namespace Champion.Tests
 			Assert.Equal(9, punches);
 			Assert.Same(enemy, gm.downPlayer);
 			Assert.Equal(1, enemy.downRecoverySystem.downCount);
+		}
+
+		[Fact]
+		public void ATutorialCheckOnThePlayersPunchesIsNotMetByTheEnemys()
+		{
+			Fight(10, 2);
+			var check = new CheckSingleAttackResult { characterType = CharacterType.Player,
+				attackType = AttackType.Jab, attackResultType = AttackResultType.Hit, isSuccessed = false };
+			check.OnEnter();
+			try
+			{
+				Jab(enemy);
+				gm.ProcAttackResult(enemy);
+				enemy.OnStateChange(BoxerState.Idle);
+				Assert.False(check.isSuccessed.Value);
+				Jab(player);
+				gm.ProcAttackResult(player);
+				Assert.True(check.isSuccessed.Value);
+			}
+			finally
+			{
+				check.OnExit();
+			}
+		}
+
+		[Fact]
+		public void AKnockOutWithNoBoxerDownMarksNoKoDown()
+		{
+			Fight(10, 10);
+			gm.downPlayer = null;
+			gm.roundSystem.KoEvent();
+			Assert.False(player.gameResultAttribute.isKoDown || enemy.gameResultAttribute.isKoDown);
 		}
 
 		[Fact]
