@@ -8,6 +8,10 @@ using Evdebex.DivisionLeague;
 using Evdebex.GameCustomData;
 using Evdebex.GameItem;
 using Evdebex.MatchBot;
+using Evdebex.MatchRound;
+using MatchType = Evdebex.MatchRound.MatchType;
+using Evdebex.Npc;
+using Evdebex.NpcMission;
 using Evdebex.Skill;
 using Evdebex.Steal;
 using Evdebex.StringTable;
@@ -79,6 +83,29 @@ namespace Champion.Tests
                 + "<Constant Type=\"StealRateHandler\" Value=\"1\" /><Constant Type=\"StealRateHandler\" Value=\"2\" />"
                 + "</Constants></ConstantTable>", ref message));
             Assert.Contains("Duplicate", message);
+        }
+
+        [Fact]
+        public void ChallengerMissionIsTheOneItsAnalyticsNameNotTheLastArcadeOnes()
+        {
+            // Every constant at 1, so the analytics can score a fight.
+            BuildConstants(Enum.GetNames(typeof(ConstantsType)).Where(n => n != "None").SelectMany(n => new[] { n, "1" }).ToArray());
+            NpcMissionTable.Instance.Release();
+            ArcadeNpcTable.Instance.Release();
+            string message = "";
+            Assert.True(Build<NpcMissionContainer>(NpcMissionTable.Instance, "<NpcMissionTable><NpcMission>" + string.Concat(Enumerable.Range(1, 4).Select(i =>
+                "<Data NpcMission_Idx=\"" + i + "\" Mission_Type=\"Win\" Reward_Type=\"GOLD\" />")) + "</NpcMission></NpcMissionTable>", ref message), message);
+            Assert.True(Build<ArcadeNpcContainer>(ArcadeNpcTable.Instance, File.ReadAllText(Path.Combine(Champion.Start.FirstScene.RepoRoot,
+                "001_Champion", "Resources", "XML", "ArcadeNpcTable.xml")), ref message), message);
+
+            Assert.True(MissionAnalytics.Analysis(new ArcadeMatchAnalytics { NpcID = 101, Winner = eWinnerType.PLAYER,
+                PlayerAnalytics = new GameResultAttribute(), EnemyAnalytics = new GameResultAttribute() }, MatchType.ARCADE));
+            // The challenger match names no mission: the arcade match's Win mission is not its own.
+            Assert.False(MissionAnalytics.Analysis(new ChallengerMatchAnalytics { Winner = eWinnerType.PLAYER,
+                PlayerAnalytics = new GameResultAttribute(), EnemyAnalytics = new GameResultAttribute() }, MatchType.CHALLENGER));
+            ArcadeNpcTable.Instance.Release();
+            NpcMissionTable.Instance.Release();
+            ConstantTable.Instance.Release();
         }
 
         [Fact]

@@ -220,5 +220,17 @@ namespace Champion.Tests
 			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("SkillCoachPanel/Master") && Labels().Contains("0 trainings left")));
 			EngineLoop.Clear();
 		}
+
+		[Fact]
+		public void AnAchievementCompletedWithTheSkillCoachAtALevelWithNoRowThrowsNothing()
+		{
+			// The skill coach idle at level 2, which the coach table has no row for.
+			FromTheStart.ToMainMenu(FromTheStart.DataFile(text => text.Replace(
+				"{ \"Coach_ID\": 0, \"TaskState\": 1, \"TaskValue\": -1, \"CurrentLevel\": 1,",
+				"{ \"Coach_ID\": 0, \"TaskState\": 0, \"TaskValue\": -1, \"CurrentLevel\": 2,")));
+			Assert.Equal(2, MonoSingleton<TrainingManager>.instance.GetCoachStatus().CurrentLevel);
+			Assert.Null(Record.Exception(() => Champion.Game.NotificationExtension.CompleteAchievement(103)));
+			EngineLoop.Clear();
+		}
 	}
 }
