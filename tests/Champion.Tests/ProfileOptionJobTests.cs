@@ -102,5 +102,13 @@ namespace Champion.Tests
 			Assert.False(TelteRex.MaldivesNotification.Instance.IsAllowedNotification(Evdebex.Notification.NotificationTypes.DEFENCE_RESULT));
 			EngineLoop.Clear();
 		}
+
+		[Fact]
+		public void AProfilePictureFromALocalPathIsHandedToTheCallback()
+		{
+			bool called = false;
+			ProfilePictureService.SetProfilePicture((Texture2D)null, "Textures/Profile/Default", false, null, (result, texture) => called = result.isSuccess);
+			Assert.True(called);
+		}
 	}
 }

@@ -1,9 +1,12 @@
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using Champion.Start;
+using Evdebex.Rewards;
 using UnityEngine;
 using Xunit;
 
@@ -119,6 +122,24 @@ namespace Champion.Tests
 
 			Champion.Start.Screen.Click("Subscribe");
 			Assert.True(FromTheStart.Run(() => FromTheStart.Labels("CommonPopup").Contains("code 98601")));
+			EngineLoop.Clear();
+		}
+
+		[Fact]
+		public void ARewardIconOfBoxesShowsHowManyBoxesItHolds()
+		{
+			FromTheStart.ToMainMenu();   // the string table
+			UICommonRewardIcon icon = new GameObject("RewardIcon").AddComponent<UICommonRewardIcon>();
+			GameObject countObject = new GameObject("Count");
+			countObject.transform.parent = icon.transform;
+			UILabel label = countObject.AddComponent<UILabel>();
+			UILabelHelper count = countObject.AddComponent<UILabelHelper>();
+			count.StringId = "Shop_Count";
+			typeof(UICommonRewardIcon).GetField("countText", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(icon, count);
+
+			icon.Init(new List<RewardItem> { new RewardItem(RewardTypes.REWARD_BOX, 1, 1), new RewardItem(RewardTypes.REWARD_BOX, 2, 1) });
+			Assert.True(countObject.activeSelf);
+			Assert.Equal("x2", label.text);
 			EngineLoop.Clear();
 		}
 	}
