@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.IO;
 using Champion.NewReplay;
 using Evdebex.NewReplay;
@@ -48,21 +47,12 @@ namespace Champion.Tests
         [Fact]
         public void AMoveRecordedOnACommaDecimalDeviceKeepsItsDirectionInTheInvariantFormAndReadsItBack()
         {
-            CultureInfo device = CultureInfo.CurrentCulture;
-            CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
-            comma.NumberFormat.NumberDecimalSeparator = ",";
-            comma.NumberFormat.NumberGroupSeparator = ".";
-            try
+            EvdebexTableTests.OnACommaDecimalDevice(() =>
             {
-                CultureInfo.CurrentCulture = comma;
                 NewReplayRecordEvent record = new NewReplayEventMove(2f, true, new Vector3(1.5f, -0.25f, 0f), 3.5f, 0.75f).ToRecord();
                 Assert.Equal("1.5,-0.25,0", record.args[1]);
                 Assert.Equal(record.args, NewReplayEvent.Parse(record).ToRecord().args);
-            }
-            finally
-            {
-                CultureInfo.CurrentCulture = device;
-            }
+            });
         }
     }
 }

@@ -116,6 +116,13 @@ namespace Champion.Tests
             Assert.True(Build<GameCustomContainer>(GameCustomTable.Instance, "<GameCustomTable><GameCustom>"
                 + "<Data item_key=\"TC_ALBA_GOLD_RATE\" item_value=\"1.5\" item_value_type=\"float\" item_active=\"Y\" />"
                 + "</GameCustom></GameCustomTable>", ref message), message);
+            OnACommaDecimalDevice(() => Assert.Equal(1.5f, GameCustomTable.Instance.GetAlbaGoldRate()));
+            GameCustomTable.Instance.Release();
+        }
+
+        /// <summary>Runs act with a culture whose decimal separator is a comma, then puts the device's back.</summary>
+        internal static void OnACommaDecimalDevice(Action act)
+        {
             CultureInfo device = CultureInfo.CurrentCulture;
             CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
             comma.NumberFormat.NumberDecimalSeparator = ",";
@@ -123,12 +130,11 @@ namespace Champion.Tests
             try
             {
                 CultureInfo.CurrentCulture = comma;
-                Assert.Equal(1.5f, GameCustomTable.Instance.GetAlbaGoldRate());
+                act();
             }
             finally
             {
                 CultureInfo.CurrentCulture = device;
-                GameCustomTable.Instance.Release();
             }
         }
 
