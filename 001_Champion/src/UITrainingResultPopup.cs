@@ -189,8 +189,8 @@ public class UITrainingResultPopup : UIPopupActivity
 
     public void SoundPlay()
     {
-        // Reads coachStatus.Coach_ID directly, so this depends on a coach status having been
-        // passed in the intent.
+        // Without a coach status there is no coach whose sound to play.
+        if (null == coachStatus) return;
         Coach coach = MonoSingleton<TrainingManager>.instance.GetCoach(coachStatus.Coach_ID);
         if (null == coach) return;
 

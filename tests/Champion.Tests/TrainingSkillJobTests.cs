@@ -78,6 +78,17 @@ namespace Champion.Tests
 		}
 
 		[Fact]
+		public void ATrainingResultOpenedWithoutACoachStatusStillOpens()
+		{
+			FromTheStart.ToMainMenu();
+			Intent intent = new Intent();
+			intent["TRAIN_PREV_STAT"] = PCDataManager.instance.stats[Evdebex.Stat.StatType.POWER_JAB];
+			UIPopupUtil.ShowPopup("TrainingResultPopup", intent);
+			Assert.True(FromTheStart.Run(() => FromTheStart.Shown("TrainingResultPopup")));
+			EngineLoop.Clear();
+		}
+
+		[Fact]
 		public void SkillShopRefusesADearSkillBuysOneEquipsItOpensASlotAndResets()
 		{
 			FromTheStart.ToMainMenu();
