@@ -579,10 +579,9 @@ public class BoxerStats
 
     public void AddNpcStatDownLevel(ST.StatType[] type, int level)
     {
-        ev_int value = MIN_LEVEL;
-
         for (int i = 0; i < type.Length; i++)
         {
+            ev_int value = MIN_LEVEL;
             if (opponetStatDownLevels.ContainsKey(type[i]))
             {
                 opponetStatDownLevels.TryGetValue(type[i], out value);
@@ -824,8 +823,7 @@ public class BoxerStats
 
 			int value = (int)adds[(ST.StatType)index];
             // Extras over the combined cap are limited to the glove cap only when the stat would
-            // overflow; the reduced value is written back into extraLevels, so the stored bonus
-            // itself shrinks and does not return when the overflow goes away.
+            // overflow; the stored bonus in extraLevels keeps its full value.
             int expLevel = (int)(totals[index] + value);
             int maxTrainingLv = GetTotalMaxStatLevel((ST.StatType)index);
             int maxGloveLv = CommonLogicFunc.GetMaxGloveStatLevel((ST.StatType)index);
@@ -833,7 +831,6 @@ public class BoxerStats
             {
                 if (value > maxGloveLv)
 			    {
-				    adds[(ST.StatType)index] = (ev_int)maxGloveLv;
                     value = maxGloveLv;
 			    }
             }

@@ -65,14 +65,14 @@ namespace Champion.Tests
 		}
 
 		/// <summary>
-		/// A new fight: 100 HP each; a jab hits for 10 × (level × 0.1 + 1); resist lowers it by the
+		/// A new fight: 100 HP each; jab levels up to 50 by training and 5 more by gloves; a jab hits for 10 × (level × 0.1 + 1); resist lowers it by the
 		/// defence curve (point 0.8); a jab costs 0.3 stamina, an evade 0.1; stamina comes back at 0.5 a
 		/// second after 1 second of rest, and below 0.2 a punch does 40% less.
 		/// </summary>
 		void Fight(int playerJab, int enemyJab)
 		{
 			string rows = "";
-			object[] pairs = { "BaseHP", 100, "MaxPowerJab", 50, "MaxResistJab", 50, "DefaultLv_Value_PowerJab", 10,
+			object[] pairs = { "BaseHP", 100, "MaxPowerJab", 50, "GloveStatLevelMax_PowerJab", 5, "MaxResistJab", 50, "DefaultLv_Value_PowerJab", 10,
 				"ExpressCalculationHD_Power", 0.1, "DefenceStatCalcPoint", 0.8, "STAMINA_COMMAND_ATTACK_JAB", 0.3,
 				"STAMINA_COMMAND_ATTACK_EVADE", 0.1, "STAMINA_RECOVERY", 0.5, "STAMINA_RECOVERY_TIME", 1,
 				"STAMINA_PENALTY_ATTACK", 0.4, "LOW_STAMINA_GAUGE", 0.2 };
@@ -153,6 +153,27 @@ namespace Champion.Tests
 			gm.downPlayer = null;
 			gm.roundSystem.KoEvent();
 			Assert.False(player.gameResultAttribute.isKoDown || enemy.gameResultAttribute.isKoDown);
+		}
+
+		[Fact]
+		public void AGlovesBonusHeldToTheCapAtTheTopComesBackWholeBelowIt()
+		{
+			Fight(50, 2);
+			player.stats.AddExtraLevel(StatType.POWER_JAB, 8);
+			Assert.Equal(55, player.stats.GetStatLevel(StatType.POWER_JAB));
+			player.stats.SetTrainingLevel(StatType.POWER_JAB, 10);
+			Assert.Equal(18, player.stats.GetStatLevel(StatType.POWER_JAB));
+		}
+
+		[Fact]
+		public void AStatDownOnSeveralStatsLowersEachByTheGivenLevelsOnly()
+		{
+			Fight(10, 10);
+			enemy.stats.SetTrainingLevel(StatType.RESIST_JAB, 10);
+			enemy.stats.AddNpcStatDownLevel(StatType.POWER_JAB, 5);
+			enemy.stats.AddNpcStatDownLevel(new[] { StatType.POWER_JAB, StatType.RESIST_JAB }, 1);
+			Assert.Equal(4, enemy.stats.GetStatLevel(StatType.POWER_JAB));
+			Assert.Equal(9, enemy.stats.GetStatLevel(StatType.RESIST_JAB));
 		}
 
 		[Fact]
