@@ -9,7 +9,7 @@ namespace Champion.Tests
 	/// <summary>
 	/// The friends job from the start: the main menu's Friend button opens the friend popup, whose list comes from the
 	/// server stand-in (SocialSystem/EnterFriend); a gift to a resting friend, once confirmed, reaches the server and
-	/// stamps that friend's last gift time.
+	/// stamps that friend's last gift time; the channel answers a send to someone not in the friend list with an error.
 	/// </summary>
 	[Collection("Engine")]
 	public class FriendJobTests
@@ -29,6 +29,14 @@ namespace Champion.Tests
 			Champion.Start.Screen.Click("OK");
 			Assert.True(FromTheStart.Run(() => MaldivesFriend.Find(202L).lastGameFriendGiftAPTime > System.DateTime.MinValue));
 			EngineLoop.Clear();
+		}
+
+		[Fact]
+		public void AMatchResultForSomeoneNotInTheFriendListIsAnsweredWithAnError()
+		{
+			MaldivesResult answer = null;
+			MaldivesChannelFactory.GetCurChannel(false).SocialMatchResultWin(999L, result => answer = result);
+			Assert.False(answer.isSuccess);
 		}
 	}
 }

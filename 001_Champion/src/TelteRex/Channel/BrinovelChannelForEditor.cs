@@ -91,9 +91,8 @@ namespace TelteRex.Channel
 		}
 
 		/// <summary>
-		/// When the friend is not found, the method returns without ever invoking result, so a
-		/// caller waiting on the callback is left waiting. The same is true of the three methods
-		/// below.
+		/// When the friend is not found, result gets a client error (-1) at once. The same holds for
+		/// the three methods below.
 		/// </summary>
 		public override void ApGiftChannelFriend(long toMemberIdx, OnActionResult result)
         {
@@ -101,6 +100,7 @@ namespace TelteRex.Channel
 
 			if (friendProfile == null)
 			{
+				result.Invoke(MaldivesResult.CreateError(MaldivesResult.ErrorLevel.ERROR, MaldivesResult.ErrorTag.CLIENT, -1, "friend not found"));
 				return;
 			}
 
@@ -114,6 +114,7 @@ namespace TelteRex.Channel
 
             if (friendProfile == null)
             {
+                result.Invoke(MaldivesResult.CreateError(MaldivesResult.ErrorLevel.ERROR, MaldivesResult.ErrorTag.CLIENT, -1, "friend not found"));
                 return;
             }
 
@@ -127,6 +128,7 @@ namespace TelteRex.Channel
 
             if (friendProfile == null)
             {
+                result.Invoke(MaldivesResult.CreateError(MaldivesResult.ErrorLevel.ERROR, MaldivesResult.ErrorTag.CLIENT, -1, "friend not found"));
                 return;
             }
 
@@ -140,6 +142,7 @@ namespace TelteRex.Channel
 
             if (friendProfile == null)
             {
+                result.Invoke(MaldivesResult.CreateError(MaldivesResult.ErrorLevel.ERROR, MaldivesResult.ErrorTag.CLIENT, -1, "friend not found"));
                 return;
             }
 

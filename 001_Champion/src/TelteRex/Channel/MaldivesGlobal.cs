@@ -79,14 +79,17 @@ namespace TelteRex.Channel
 		}
 
 		/// <summary>
-		/// When the friend is not found this returns without invoking result, so callers get no
-		/// callback. The same holds for the three methods below.
+		/// When the friend is not found, result gets a client error (-1) at once. The same holds for
+		/// the three methods below.
 		/// </summary>
 		public override void ApGiftChannelFriend(long toMemberIdx, OnActionResult result)
 		{
 			Evdebex.Friend.FriendProfileData friend = MaldivesFriend.Find(toMemberIdx);
 			if (friend == null)
+			{
+				result.Invoke(MaldivesResult.CreateError(MaldivesResult.ErrorLevel.ERROR, MaldivesResult.ErrorTag.CLIENT, -1, "friend not found"));
 				return;
+			}
 
 			RequestSendMessage(friend.FriendUID, string.Empty, string.Empty, null, result);
 		}
@@ -95,7 +98,10 @@ namespace TelteRex.Channel
 		{
 			Evdebex.Friend.FriendProfileData friend = MaldivesFriend.Find(toMemberIdx);
 			if (friend == null)
+			{
+				result.Invoke(MaldivesResult.CreateError(MaldivesResult.ErrorLevel.ERROR, MaldivesResult.ErrorTag.CLIENT, -1, "friend not found"));
 				return;
+			}
 
 			RequestSendMessage(friend.FriendUID, string.Empty, string.Empty, null, result);
 		}
@@ -104,7 +110,10 @@ namespace TelteRex.Channel
 		{
 			Evdebex.Friend.FriendProfileData friend = MaldivesFriend.Find(toMemberIdx);
 			if (friend == null)
+			{
+				result.Invoke(MaldivesResult.CreateError(MaldivesResult.ErrorLevel.ERROR, MaldivesResult.ErrorTag.CLIENT, -1, "friend not found"));
 				return;
+			}
 
 			RequestSendMessage(friend.FriendUID, string.Empty, string.Empty, null, result);
 		}
@@ -113,7 +122,10 @@ namespace TelteRex.Channel
 		{
 			Evdebex.Friend.FriendProfileData friend = MaldivesFriend.Find(toMemberIdx);
 			if (friend == null)
+			{
+				result.Invoke(MaldivesResult.CreateError(MaldivesResult.ErrorLevel.ERROR, MaldivesResult.ErrorTag.CLIENT, -1, "friend not found"));
 				return;
+			}
 
 			RequestSendMessage(friend.FriendUID, string.Empty, string.Empty, null, result);
 		}
